@@ -1,0 +1,72 @@
+using System.Collections;
+
+using WelneLio.Audio;
+using WelneLio.Randoms;
+using BrateVo.DotRike;
+
+
+namespace InGame
+{
+	/// <summary>
+	/// Side effect that poisons the target with PoisonMagic, using Values as the status parameters.
+	/// </summary>
+	public class SkillSideEffectPoison : SkillBase
+	{
+		/// <summary>
+		/// Once set this flag is never cleared, so on a reused instance every later poison also
+		/// counts as guarded.
+		/// </summary>
+		private bool _isPoisonGuarded = false;
+
+		public override bool IsSideEffect => true;
+
+		public SkillSideEffectPoison( BrateVo.DotRike.Skill skill, SkillOwner skillOwner ) : base( skill, skillOwner )
+		{
+		}
+
+		public override IEnumerator PlaySideEffect( CharacterBase target, MainSystem sys )
+		{
+			if ( _isPoisonGuarded )
+			{
+				yield break;
+			}
+
+			sys.Play( ResourceModel.SoundEffects.EffectStatusPoison );
+			yield return SSEffect.PersistentPoison( target );
+		}
+
+		/// <summary>
+		/// Returns true even when the guard roll wins, so the guard message is still shown.
+		/// </summary>
+		public override bool NeedsApplySideEffect( CharacterBase target, RandomBase random )
+		{
+			// Already poisoned targets get no side effect at all.
+			if ( target.IsStatus( StatusType.PoisonMagic ) )
+			{
+				return false;
+			}
+
+			if ( target.DrawStatusAilmentGuardProbability( StatusType.PoisonMagic, random ) )
+			{
+				_isPoisonGuarded = true;
+				return true;
+			}
+
+			return true;
+		}
+
+		public override IEnumerator ApplySideEffect( CharacterBase target, MainSystem sys )
+		{
+			if ( _isPoisonGuarded )
+			{
+				yield return sys.MessageWithWait( string.Format( TermDefinition.DungeonPage.GuardPoison, target.Name ) );
+			}
+			else
+			{
+				sys.Play( ResourceModel.SoundEffects.PlayerMagicalAttack );
+				target.ApplyStatus( StatusType.PoisonMagic, new StatusParams( Values ) );
+				yield return LogApplyStatus( target, StatusType.PoisonMagic, sys );
+			}
+		}
+	}
+}
