@@ -1,4 +1,3 @@
-using BrateVo.Bcl;
 using BrateVo.DotRike;
 using WelneLio.Graphs;
 using System.Collections.Generic;

@@ -4,9 +4,7 @@ using BrateVo.DotRike.Dialog;
 using BrateVo.DotRike.Game;
 using BrateVo.DotRike.Pages.Dungeon;
 using TaskNavigation.Navigatables;
-using TaskNavigation.Navigatables.Cameras;
 using TaskNavigation.Navigatables.Dialogs;
-using TaskNavigation.Navigatables.Pages;
 using UnityEngine;
 
 namespace InGame

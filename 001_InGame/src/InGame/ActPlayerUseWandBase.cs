@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using UniRx;
-using Observable = UniRx.Observable;
 using UnityEngine;
 using BrateVo.DotRike;
 using BrateVo.DotRike.ResourceModel;

@@ -3,14 +3,11 @@ using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.UI;
 using GeneratedCommon;
-using GeneratedCommon.Gen;
 using GeneratedCommon.Tasks;
 using BrateVo.DotRike;
 using WelneLio;
 using WelneLio.UI;
 using WelneLio.UI.Controls;
-using WelneLio.Promise;
-using OcRx;
 using TaskNavigation;
 using UniRx;
 

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Linq;
 using System.Threading;
 using UnityEngine;
-using Loc = BrateVo.DotRike.Vector2<int>;
 
 namespace InGame {
 	public static class CAction {

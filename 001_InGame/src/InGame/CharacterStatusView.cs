@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using GeneratedCommon;
-using GeneratedCommon.Gen;
 using BrateVo.DotRike;
-using Library_SpriteStudio.KeyFrame;
 using Library_SpriteStudio.Utility;
 using WelneLio.Timer;
 

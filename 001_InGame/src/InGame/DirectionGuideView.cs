@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using BrateVo.DotRike;
 using WelneLio;
-using Library_SpriteStudio.KeyFrame;
 using Library_SpriteStudio.Utility;
 using GeneratedCommon;
 

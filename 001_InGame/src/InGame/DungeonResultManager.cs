@@ -1,4 +1,3 @@
-using GeneratedCommon.Dependency;
 using BrateVo.DotRike;
 using BrateVo.DotRike.Game;
 

@@ -1,12 +1,9 @@
 using System.Collections;
 using System.Linq;
-using BrateVo.DotRike.System;
 using UnityEngine;
 
 namespace InGame
 {
-    using Common;
-
     /// <summary>
     /// エフェクト処理ヘルパー
     /// </summary>

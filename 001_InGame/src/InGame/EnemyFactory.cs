@@ -24,8 +24,8 @@ namespace InGame
                 expBonus: 0,
                 offenseCorrection: 0,
                 followLoc: null,
-                ss: SSCharacter.Create(CharacterType.Enemy, enemyMaster.ImageId),
-                animationParams: GetAnimationParams(enemyMaster),
+                ssCharacter: SSCharacter.Create(CharacterType.Enemy, enemyMaster.ImageId),
+                animParams: GetAnimationParams(enemyMaster),
                 enemyMaster: enemyMaster,
                 settingMaster: settingMaster
             );
@@ -50,8 +50,8 @@ namespace InGame
                 expBonus: data.ExpBonus,
                 offenseCorrection: data.OffenseCorrection,
                 followLoc: followLoc,
-                ss: SSCharacter.Create(CharacterType.Enemy, enemyMaster.ImageId),
-                animationParams: GetAnimationParams(enemyMaster),
+                ssCharacter: SSCharacter.Create(CharacterType.Enemy, enemyMaster.ImageId),
+                animParams: GetAnimationParams(enemyMaster),
                 enemyMaster: enemyMaster,
                 settingMaster: settingMaster
             );

@@ -1,7 +1,5 @@
 using WelneLio;
-using WelneLio.UI.Controls.BindingTarget;
 using BrateVo;
-using BrateVo.Manager;
 using System;
 using System.ComponentModel;
 using UnityEngine;

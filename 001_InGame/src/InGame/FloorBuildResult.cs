@@ -1,7 +1,4 @@
-using BrateVo.Common;
-using BrateVo.Common.Collections;
 using BrateVo.DotRike;
-using RandManager;
 
 namespace InGame
 {

@@ -1,6 +1,5 @@
 using BrateVo.DotRike;
 using BrateVo.DotRike.Game;
-using BrateVo.DotRike.Models;
 using UniRx;
 using UnityEngine;
 

@@ -1,9 +1,7 @@
 using BrateVo.DotRike;
-using BrateVo.DotRike.System;
 using System.Collections.Generic;
 
 namespace InGame {
-    using Common = InGame.Common;
 
     /// <summary>
     /// ヘルプ表示のリクエストを管理するキュー

@@ -10,7 +10,6 @@ using WelneLio;
 using WelneLio.Audio;
 using WelneLio.Audio.Unity;
 using WelneLio.Resource;
-using WelneLio.Resource.Unity;
 using WelneLio.UI.Controls;
 using BrateVo.DotRike.Game;
 using GeneratedCommon.Tasks;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using BrateVo.DotRike.System;
 
 namespace InGame
 {

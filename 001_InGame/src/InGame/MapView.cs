@@ -3,7 +3,6 @@ using System.Linq;
 using BrateVo.DotRike;
 using WelneLio.Randoms;
 using WelneLio.Resource;
-using WelneLio.ResourceAccess.AssetBundle;
 using UnityEngine;
 
 namespace InGame

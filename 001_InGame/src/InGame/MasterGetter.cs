@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BrateVo.DotRike;
-using BrateVo.DotRike.Schemas;
 using WelneLio.Inventories;
 using WelneLio.Randoms;
 

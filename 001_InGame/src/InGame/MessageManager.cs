@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using BrateVo.Bcl;
 using BrateVo.DotRike;
 using BrateVo.DotRike.Pages.Dungeon;
 

@@ -1,6 +1,4 @@
 using BrateVo.DotRike;
-using InGame.Views;
-using BrateVo.MezzMaster.Game;
 
 namespace InGame
 {

@@ -1,5 +1,4 @@
 using BrateVo.DotRike;
-using InGame.Views;
 
 namespace InGame
 {

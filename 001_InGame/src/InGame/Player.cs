@@ -1,4 +1,3 @@
-using WelneLio.Collections;
 using WelneLio.Randoms;
 using BrateVo.DotRike;
 using System;
@@ -16,6 +15,16 @@ namespace InGame
 {
 	public class Player : CharacterBase
 	{
+		/// <summary>
+		/// Frame numbers of the player's motions at which the next beat of an action starts.
+		/// </summary>
+		public enum Ani
+		{
+			Throw = 6,
+			ShotNormal = 12,
+			ThrowLast = 14,
+		}
+
 		ReactiveProperty<float> _expGauge = new ReactiveProperty<float>(0f);
 		ReactiveCollection<DungeonItem> _items = new ReactiveCollection<DungeonItem>();
 		ReactiveCollection<DungeonItem> _crystals = new ReactiveCollection<DungeonItem>();

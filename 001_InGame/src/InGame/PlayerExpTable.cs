@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using BrateVo.Bcl;
 using BrateVo.DotRike;
 
 namespace InGame

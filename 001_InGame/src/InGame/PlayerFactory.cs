@@ -31,12 +31,12 @@ namespace InGame
                 dir: Dir.South,
                 isSkinDiving: isSkinDiving,
                 identifiedItemMasterIds: Array.Empty<int>(),
-                hpNaturalHealingFraction: 0,
+                initialHpNaturalHealingFraction: 0,
 				ssCharacter: SSCharacter.Create(CharacterType.Player, characterMaster.ImageId),
-				gameSetting: masterGetter.DungeonSettingMaster,
+				settingMaster: masterGetter.DungeonSettingMaster,
                 expTable: table,
                 boostAbility: boostAbility,
-                sealing: SealType.None);
+                sealing: SealType.None, continueCount: 0, deathReason: 0);
 
             // Levels start at 1, so each level above 1 is one forced level-up; a requested level
             // above the table's maximum is capped there, e.g. level 5 gives four level-ups.
@@ -76,9 +76,9 @@ namespace InGame
                 dir: data.Dir,
                 isSkinDiving: data.IsSkinDiving,
                 identifiedItemMasterIds: data.IdentifiedItemMasterIds,
-                hpNaturalHealingFraction: data.HpNaturalHealingFraction,
+                initialHpNaturalHealingFraction: data.HpNaturalHealingFraction,
 				ssCharacter: SSCharacter.Create(CharacterType.Player, characterMaster.ImageId),
-				gameSetting: masterGetter.DungeonSettingMaster,
+				settingMaster: masterGetter.DungeonSettingMaster,
                 expTable: masterGetter.PlayerExpTable,
                 boostAbility: boostAbility,
                 sealing: data.Sealing ?? SealType.None,

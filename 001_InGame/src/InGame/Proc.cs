@@ -4,8 +4,6 @@ using System.Linq;
 using WelneLio.Randoms;
 using BrateVo.DotRike;
 using BrateVo.DotRike.ResourceModel;
-using InGame.Views;
-using BrateVo.MezzMaster.Game;
 using UnityEngine;
 
 namespace InGame

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BrateVo.DotRike;
 using BrateVo.DotRike.ResourceModel;
-using InGame.Views;
 
 namespace InGame
 {

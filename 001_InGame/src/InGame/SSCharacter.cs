@@ -5,7 +5,6 @@ using Library_SpriteStudio;
 using WelneLio;
 using UnityEngine;
 using BrateVo.DotRike;
-using UnityEngine.Assertions;
 
 namespace InGame
 {

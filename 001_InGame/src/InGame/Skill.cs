@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using BrateVo.DotRike;
-using BrateVo.DotRike.DataModels;
 using BrateVo.DotRike.Game;
 using BrateVo.DotRike.ResourceModel;
 using UnityEngine;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Linq;
 using WelneLio;
 using WelneLio.Randoms;
-using WelneLio.Unity;
 using BrateVo.DotRike;
 using BrateVo.DotRike.ResourceModel;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System.Collections;
-using WelneLio.Unity;
 using BrateVo.DotRike;
 using BrateVo.DotRike.ResourceModel;
 using UnityEngine;

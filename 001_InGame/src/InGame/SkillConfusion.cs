@@ -1,6 +1,5 @@
 using System.Collections;
 using WelneLio.Audio;
-using WelneLio.Unity;
 using BrateVo.DotRike;
 using BrateVo.DotRike.ResourceModel;
 

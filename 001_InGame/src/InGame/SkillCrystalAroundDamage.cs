@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using WelneLio.Unity;
 using BrateVo.DotRike;
 using BrateVo.DotRike.ResourceModel;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using BrateVo.DotRike;
-using BrateVo.DotRike.Constants;
 using BrateVo.DotRike.ResourceModel;
 using WelneLio.Randoms;
 using TaskNavigation;

@@ -1,6 +1,5 @@
 using System.Collections;
 using BrateVo.DotRike;
-using BrateVo.DotRike.Constants;
 using BrateVo.DotRike.ResourceModel;
 using TaskNavigation;
 using UnityEngine;

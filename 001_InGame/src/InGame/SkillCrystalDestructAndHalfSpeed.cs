@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Linq;
 using BrateVo.DotRike;
-using BrateVo.DotRike.Constants;
 using BrateVo.DotRike.ResourceModel;
 using TaskNavigation;
 using UnityEngine;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using BrateVo.DotRike;
-using BrateVo.DotRike.Constants;
 using BrateVo.DotRike.ResourceModel;
 using UnityEngine;
 

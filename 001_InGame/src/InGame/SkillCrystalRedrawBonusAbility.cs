@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using BrateVo.DotRike;
-using BrateVo.DotRike.Constants;
 using BrateVo.DotRike.ResourceModel;
 using UnityEngine;
 

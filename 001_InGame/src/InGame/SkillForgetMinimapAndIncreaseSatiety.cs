@@ -1,7 +1,6 @@
 using System.Collections;
 using BrateVo.DotRike;
 using BrateVo.DotRike.ResourceModel;
-using BrateVo.DotRike.Definition;
 using UnityEngine;
 
 namespace InGame

@@ -1,6 +1,5 @@
 using System.Collections;
 using BrateVo.DotRike;
-using BrateVo.DotRike.Definition;
 using BrateVo.DotRike.ResourceModel;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using BrateVo.DotRike.Definition;
 
 // これは wand でありスキルではない。
 namespace InGame

@@ -3,9 +3,7 @@ using System.Collections;
 using BrateVo.DotRike;
 using BrateVo.DotRike.ResourceModel;
 using BrateVo.DotRike.Game;
-using TaskStateMachine;
 using UnityEngine;
-using Logger = WelneLio.Logger;
 
 namespace InGame
 {
@@ -102,13 +100,13 @@ namespace InGame
             var findResult = sys.FindFrontCharacter(targetPlayer.Loc, targetPlayer.Dir.Opposite(), ThrustRange);
             
             var srcLoc = targetPlayer.Loc;
-            var dstLoc = findResult.Type == FindResultType.None ? findResult.DestinationLoc : findResult.PrevDestinationLoc;
+            var dstLoc = findResult.Type == FindFrontResultType.Destination ? findResult.DestinationLoc : findResult.PrevDestinationLoc;
 
             var srcPos = srcLoc.ToPosition();
             var dstPos = dstLoc.ToPosition();
             // On a collision the sprite overshoots by 0.55 of a cell toward the obstacle. The
             // logical cell dstLoc is not changed by this.
-            if (findResult.Type != FindResultType.None)
+            if (findResult.Type != FindFrontResultType.Destination)
             {
                 var senderReverseDirDelta = senderEnemy.Toward(targetPlayer).Delta();
                 dstPos += new Vector3(senderReverseDirDelta.Col * Config.ActualMapChipSize * 0.55f, -senderReverseDirDelta.Row * Config.ActualMapChipSize * 0.55f);

@@ -1,6 +1,5 @@
 using System;
 using BrateVo.DotRike;
-using BrateVo.DotRike.DataModels;
 using BrateVo.DotRike.Game;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using System.Linq;
-using BrateVo.Bcl;
 using BrateVo.DotRike;
 
 namespace InGame

@@ -5,8 +5,6 @@ using UnityEngine.UI;
 using WelneLio.UI.Controls;
 using BrateVo.DotRike;
 using BrateVo.DotRike.UI;
-using BrateVo.Drama.Views.Constants;
-using BrateVo.DotRike.ResourceModel.Contents;
 
 namespace InGame
 {

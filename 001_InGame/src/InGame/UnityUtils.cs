@@ -5,7 +5,6 @@ using WelneLio.Randoms;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using WelneLio.Support.Unity;
 
 // ReSharper disable once CheckNamespace
 namespace InGame

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
 using WelneLio.Randoms;
-using WelneLio.Support;
 
 namespace InGame
 {
@@ -81,7 +80,7 @@ namespace InGame
             return list.ToArray();
         }
         
-        public static T Clamp<T>(T val, T low, T high) where T : IComparable<T>
+        public static T Clamp<T>(this T val, T low, T high) where T : IComparable<T>
         {
             if (val.CompareTo(low) < 0) return low;
             if (val.CompareTo(high) > 0) return high;
@@ -500,7 +499,7 @@ namespace InGame
             random.SaveState(state, 0);
         }
         
-        public static Tuple<char[,], Loc> TrimMargin(char[,] map) // 開始位置
+        public static Tuple<char[,], Loc> TrimMargin(this char[,] map) // 開始位置
         {
             var row = map.GetLength(0);
             var col = map.GetLength(1);
@@ -541,7 +540,7 @@ namespace InGame
             return Tuple.Create(result, new Loc(rowMin, colMin));
         }
                 
-        public static char[,] WithMargin(char[,] map, int marginRow, int marginCol)
+        public static char[,] WithMargin(this char[,] map, int marginRow, int marginCol)
         {
             var row = map.GetLength(0);
             var col = map.GetLength(1);
@@ -568,7 +567,7 @@ namespace InGame
             return hashSet.ToArray();
         }
         
-        public static T[] ExceptWith<T>(T[] xs, IEnumerable<T> other1, IEnumerable<T> other2) where T : IEquatable<T>
+        public static T[] ExceptWith<T>(this T[] xs, IEnumerable<T> other1, IEnumerable<T> other2) where T : IEquatable<T>
         {
             var hashSet = new HashSet<T>(xs);
             hashSet.ExceptWith(other1);

@@ -1,6 +1,5 @@
 using System;
 using WelneLio.Timeline;
-using ZalnoVex;
 
 namespace WelneLio.Updatables
 {
@@ -34,6 +33,10 @@ namespace WelneLio.Updatables
 
         public override void Update(ref UpdateTime time)
         {
+            // The base call runs first: the timeline's finish completes and disposes this
+            // instruction, after which the base would throw.
+            base.Update(ref time);
+
             if (!Timeline.IsDisposed)
             {
                 // The local clock moves only by delta time, so the timeline stands still while no
@@ -41,8 +44,6 @@ namespace WelneLio.Updatables
                 Clock.CurrentTime += time.DeltaTime;
                 Timeline.Update();
             }
-
-            base.Update(ref time);
         }
 
         public override void Dispose()

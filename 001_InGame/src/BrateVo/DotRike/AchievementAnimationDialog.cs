@@ -1,4 +1,3 @@
-using BrateVo.Bcl;
 using System;
 using System.Collections;
 using System.Collections.Generic;

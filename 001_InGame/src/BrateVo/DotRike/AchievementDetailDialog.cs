@@ -1,4 +1,3 @@
-using BrateVo.Bcl;
 using BrateVo.DotRike.UI;
 using System;
 using System.Collections.Generic;

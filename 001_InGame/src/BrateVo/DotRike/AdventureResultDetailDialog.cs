@@ -9,7 +9,6 @@ using BrateVo.Drama;
 using WelneLio;
 using WelneLio.UI.Controls;
 using UniRx;
-using Unity.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using GeneratedCommon.Tasks;

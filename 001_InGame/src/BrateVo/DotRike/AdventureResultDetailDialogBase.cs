@@ -7,7 +7,6 @@ using BrateVo.Drama;
 using WelneLio.UI.Controls;
 using TaskNavigation.Navigatables.Dialogs;
 using UniRx;
-using Unity.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -5,7 +5,6 @@ using BrateVo.DotRike.UI;
 using BrateVo.Drama;
 using WelneLio.UI.Controls;
 using UniRx;
-using Unity.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using GeneratedCommon.Tasks;

@@ -6,7 +6,6 @@ using BrateVo.DotRike.UI;
 using BrateVo.Drama;
 using TaskNavigation.Navigatables.Dialogs;
 using UniRx;
-using Unity.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;

@@ -4,7 +4,6 @@ using BrateVo.DotRike.Game;
 using BrateVo.DotRike.UI;
 using BrateVo.Drama;
 using UniRx;
-using Unity.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using GeneratedCommon.Tasks;

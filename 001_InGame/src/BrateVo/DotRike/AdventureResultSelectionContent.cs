@@ -2,7 +2,6 @@ namespace BrateVo.DotRike
 {
     using WelneLio;
     using WelneLio.UI.Controls;
-    using WelneLio.UI.Controls.BindingTarget;
     using BrateVo.DotRike.Dialog;
     using BrateVo.DotRike.UI;
     using System;

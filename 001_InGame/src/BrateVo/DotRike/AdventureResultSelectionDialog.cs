@@ -3,7 +3,6 @@ namespace BrateVo.DotRike
     using GeneratedCommon.Tasks;
     using WelneLio;
     using WelneLio.UI.Controls;
-    using WelneLio.UI.Controls.BindingTarget;
     using BrateVo.DotRike;
     using BrateVo.DotRike.Dialog;
     using BrateVo.DotRike.Game.Children;

@@ -2,7 +2,6 @@ using DialogBase = TaskNavigation.Navigatables.Dialogs.DialogBase;
 using UnityEngine;
 using UnityEngine.UI;
 using TaskNavigation.Navigatables.Dialogs;
-using BrateVo.Bcl;
 using BrateVo.DotRike.UI;
 using BrateVo.DotRike;
 using UniRx;

@@ -7,14 +7,12 @@ using GeneratedCommon.Serialization;
 using WelneLio;
 using WelneLio.Inventories;
 using WelneLio.Resource;
-using WelneLio.Resource.Unity;
 using WelneLio.Storage;
 using BrateVo.DotRike.Game;
 using BrateVo.DotRike.Game.Children;
 using BrateVo.DotRike.Pages;
 using TaskNavigation.Navigatables.Dialogs;
 using GeneratedCommon.Tasks;
-using BrateVo.Bcl.Tasks;
 
 namespace BrateVo.DotRike
 {

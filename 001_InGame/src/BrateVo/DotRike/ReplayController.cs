@@ -1,4 +1,3 @@
-using BrateVo.Bcl;
 using GeneratedCommon.Tasks;
 using System.Threading.Tasks;
 

@@ -1,4 +1,3 @@
-using BrateVo.Bcl;
 using BrateVo.DotRike.Game;
 using System;
 using System.Threading.Tasks;

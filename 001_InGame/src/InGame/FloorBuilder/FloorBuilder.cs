@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using WelneLio.Randoms;
 using BrateVo.DotRike;
-using BrateVo.Domain.Numerics;
 
 namespace InGame.FloorBuilder
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BrateVo.Bcl;
-using BrateVo.Common;
 using BrateVo.DotRike;
 using WelneLio.Randoms;
 

@@ -1,4 +1,3 @@
-using BrateVo.Bcl;
 using UnityEngine;
 using UnityEngine.UI;
 

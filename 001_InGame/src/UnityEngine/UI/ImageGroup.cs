@@ -1,4 +1,3 @@
-using BrateVo.Bcl;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

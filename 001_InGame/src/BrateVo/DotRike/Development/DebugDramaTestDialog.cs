@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using UniRx;
 using System.Linq;
+using GeneratedCommon.Tasks;
 using WelneLio;
 using WelneLio.UI.Controls;
 using BrateVo.DotRike.Dialog;

@@ -2,7 +2,6 @@ using GeneratedCommon;
 using GeneratedCommon.Tasks;
 using WelneLio;
 using WelneLio.UI.Controls;
-using WelneLio.UI.Controls.Fake;
 using BrateVo.DotRike.Dialog;
 using BrateVo.DotRike.Pages.Dungeon;
 using BrateVo.DotRike.UI;

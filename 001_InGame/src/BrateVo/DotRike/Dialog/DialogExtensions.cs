@@ -1,5 +1,4 @@
 using GeneratedCommon.Tasks;
-using WelneLio.Unity;
 using WelneLio.UI.Controls;
 using BrateVo.DotRike.Pages;
 using TaskNavigation.Behaviours;

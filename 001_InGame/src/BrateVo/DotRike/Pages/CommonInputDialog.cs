@@ -9,7 +9,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using BrateVo.DotRike.Game.Services;
 using System;
-using GeneratedCommon.Generated.Value;
 using SystemAsync;
 
 namespace BrateVo.DotRike.Pages

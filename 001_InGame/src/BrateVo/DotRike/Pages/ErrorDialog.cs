@@ -9,7 +9,6 @@ namespace BrateVo.DotRike.Pages
 	using GeneratedCommon.Data;
 	using WelneLio;
 	using WelneLio.UI.Controls;
-	using WelneLio.UI.Controls.BindingTarget;
 	using TaskNavigation.Navigatables.Dialogs;
 	using UnityEngine;
 	using UnityEngine.UI;

@@ -8,12 +8,10 @@ namespace BrateVo.DotRike.Pages
 	using DotRike.Data;
 	using GeneratedCommon;
 	using GeneratedCommon.Data;
-	using GeneratedCommon.MasterData;
 	using ModelMessaging;
 	using BrateVo.DotRike.ResourceModel;
 	using BrateVo.DotRike.SaveData;
 	using UniRx;
-	using TaskNavigation.Behaviours.ViewModelNavigator;
 	using BrateVo.DotRike.Development;
 	using BrateVo.DotRike.Dialog;
 	using BrateVo.DotRike.Pages.Dungeon;

@@ -14,7 +14,6 @@ using GeneratedCommon.Data;
 using GeneratedCommon.Tasks;
 using Stores;
 using BrateVo.DotRike.Dialog;
-using DialogButtonData = TaskNavigation.Navigatables.Dialogs.DialogButtonData;
 
 namespace BrateVo.DotRike.Pages
 {

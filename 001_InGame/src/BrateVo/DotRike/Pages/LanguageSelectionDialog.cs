@@ -11,7 +11,6 @@ using GeneratedCommon;
 using GeneratedCommon.Data;
 using GeneratedCommon.Tasks;
 using Stores;
-using DialogButtonData = TaskNavigation.Navigatables.Dialogs.DialogButtonData;
 
 namespace BrateVo.DotRike.Pages
 {

@@ -1,11 +1,9 @@
 using WelneLio;
 using WelneLio.UI.Controls;
-using OcRx.Navigatables;
 using BrateVo.DotRike.Dialog;
 using TaskNavigation;
 using TaskNavigation.Behaviours;
 using TaskNavigation.Navigatables.Dialogs;
-using TaskNavigation.Navigatables.Dialogs.Animators;
 using UnityEngine;
 
 namespace BrateVo.DotRike.Pages

@@ -1,6 +1,5 @@
 using WelneLio;
 using WelneLio.Common;
-using WelneLio.Diagnostics;
 using WelneLio.UI.Controls;
 using BrateVo.DotRike;
 using BrateVo.DotRike.Game;

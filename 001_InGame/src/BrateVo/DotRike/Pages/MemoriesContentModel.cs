@@ -1,6 +1,4 @@
 using WelneLio.Common;
-using WelneLio.Data;
-using WelneLio.Diagnostics;
 using GeneratedCommon.Data;
 using BrateVo.DotRike.Game;
 using BrateVo.DotRike.Pages;

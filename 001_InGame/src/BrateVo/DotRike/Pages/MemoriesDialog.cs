@@ -10,7 +10,6 @@ using TaskNavigation.Navigatables.Dialogs;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using WelneLio.Diagnostics;
 using BrateVo.DotRike.Game;
 using Stores;
 using BrateVo.DotRike.Extensions;

@@ -10,7 +10,6 @@ using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
 using BrateVo.DotRike.UI;
-using WelneLio.Enums;
 using GeneratedCommon;
 
 namespace BrateVo.DotRike.Pages

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GeneratedCommon;
+using GeneratedCommon.Tasks;
 using WelneLio;
 using WelneLio.UI.Controls;
 using BrateVo.DotRike.Dialog;
@@ -13,7 +14,6 @@ using UniRx;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
-using UnityEngine.Rendering;
 using System.Threading.Tasks;
 using System.Threading;
 

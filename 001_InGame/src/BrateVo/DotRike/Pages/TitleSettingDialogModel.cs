@@ -2,7 +2,6 @@ using BrateVo.DotRike.Game;
 using BrateVo.DotRike.Game.Children;
 using BrateVo.DotRike.ResourceModel;
 using WelneLio.ComponentModel;
-using GeneratedCommon.Generated.Value;
 
 namespace BrateVo.DotRike.Pages
 {

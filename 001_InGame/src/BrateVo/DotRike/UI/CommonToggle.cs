@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using WelneLio;
 using WelneLio.Audio;
-using WelneLio.Unity.UI;
 using WelneLio.UI.Controls;
 using BrateVo.DotRike.ResourceModel;
 using UniRx;

@@ -2,7 +2,6 @@ namespace BrateVo.DotRike.Views
 {
     using WelneLio;
     using WelneLio.UI.Controls;
-    using WelneLio.UI.Controls.BindingTarget;
     using System;
     using UniRx;
     using UnityEngine;

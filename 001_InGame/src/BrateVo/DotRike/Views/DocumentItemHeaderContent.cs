@@ -1,6 +1,5 @@
 using System;
 using WelneLio;
-using WelneLio.Unity.UI;
 using WelneLio.UI.Controls;
 using UnityEngine;
 using UnityEngine.UI;

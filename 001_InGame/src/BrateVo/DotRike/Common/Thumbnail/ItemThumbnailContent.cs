@@ -2,7 +2,6 @@ namespace BrateVo.DotRike.Common.Thumbnail
 {
     using WelneLio;
     using WelneLio.UI.Controls;
-    using WelneLio.UI.Controls.BindingTarget;
     using BrateVo.DotRike.UI;
     using System;
     using UniRx;

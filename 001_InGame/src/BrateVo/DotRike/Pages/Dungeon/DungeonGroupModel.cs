@@ -1,11 +1,8 @@
 using System;
-using GeneratedCommon.Channels;
 using GeneratedCommon.Serialization;
 using InGame;
 using WelneLio;
-using WelneLio.Serialization;
 using GeneratedCommon.Serialization.Json;
-using TaskNavigation.Tasks;
 using BrateVo.DotRike.DataModels.Json;
 using BrateVo.DotRike.Game;
 using BrateVo.DotRike.Game.Children;

@@ -2,7 +2,6 @@ using System;
 using GeneratedCommon.Data;
 using WelneLio;
 using WelneLio.UI.Controls;
-using BrateVo.Bcl;
 using BrateVo.DotRike.UI;
 using UnityEngine;
 using UnityEngine.UI;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using GeneratedCommon.Data;
 using GeneratedCommon.Tasks;
-using GeneratedCommon.Tasks.Extensions;
 using WelneLio;
 using WelneLio.UI.Controls;
 using BrateVo.DotRike.Dialog;

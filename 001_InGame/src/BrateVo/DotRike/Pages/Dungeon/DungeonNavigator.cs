@@ -4,7 +4,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using BrateVo.DotRike.ResourceModel;
 using TaskNavigation.Navigation;
-using TaskStateMachine;
 
 namespace BrateVo.DotRike.Pages.Dungeon
 {
@@ -31,7 +30,7 @@ namespace BrateVo.DotRike.Pages.Dungeon
         }
 
         protected override void Initialize() 
-						=> AddState(DungeonTestState.A, RunDungeon);
+						=> AddState(DungeonVisualState.Dungeon, RunDungeon);
 
         private Task<TransitionKey> RunDungeon(CancellationToken ct)
             => RunAsync<DungeonPage>(GroupModel.GetDungeon(), DungeonTransition, ct);

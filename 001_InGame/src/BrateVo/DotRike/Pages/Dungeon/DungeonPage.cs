@@ -20,7 +20,6 @@ using TaskNavigation.Navigatables.Dialogs;
 using UnityEngine;
 using WelneLio;
 using WelneLio.Audio;
-using WelneLio.Saving;
 using WelneLio.UI.Controls;
 using TaskNavigation.Navigation;
 

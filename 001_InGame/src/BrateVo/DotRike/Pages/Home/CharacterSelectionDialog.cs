@@ -1,6 +1,7 @@
 namespace BrateVo.DotRike.Pages.Home
 {
     using System;
+    using GeneratedCommon.Tasks;
     using cube;
     using global::BrateVo.DotRike.Dialog;
     using InGame;

@@ -11,7 +11,6 @@ namespace BrateVo.DotRike.Pages.Home
     using WelneLio.Inventories;
     using BrateVo.DotRike.Resource;
     using BrateVo.DotRike.Game.Children;
-    using TaskNavigation.Navigatables.Pages;
     using UniRx;
     using UnityUtils = BrateVo.DotRike.Game.Children.UnityUtils;
 

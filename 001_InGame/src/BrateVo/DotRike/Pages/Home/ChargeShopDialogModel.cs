@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using GeneratedCommon.ComponentModel;
 using WelneLio.ComponentModel;
 using WelneLio.Randoms;
 using BrateVo.DotRike.Game.Children;

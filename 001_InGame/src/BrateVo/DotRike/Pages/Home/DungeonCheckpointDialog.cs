@@ -1,6 +1,5 @@
 using System;
 using WelneLio;
-using WelneLio.LogWriters;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using BrateVo.DotRike.MasterData;
-using OcRx;
 using UniRx;
 using BrateVo.DotRike.Game.Children;
 using WelneLio;

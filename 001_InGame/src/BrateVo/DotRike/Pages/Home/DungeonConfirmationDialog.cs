@@ -3,7 +3,6 @@ using System.Collections;
 using System.Threading.Tasks;
 using GeneratedCommon.Tasks;
 using WelneLio;
-using WelneLio.LogWriters;
 using WelneLio.UI.Controls;
 using BrateVo.DotRike.Dialog;
 using BrateVo.DotRike.UI;
@@ -14,7 +13,6 @@ using TaskNavigation.Navigatables.Dialogs;
 using System.Collections.Generic;
 using System.Linq;
 using BrateVo.DotRike.Game.Children;
-using UniRx.Toolkit;
 using BrateVo.DotRike.ResourceModel;
 using GeneratedCommon;
 using ItemMaster = BrateVo.DotRike.Game.Children.ItemMaster;
@@ -212,7 +210,7 @@ namespace BrateVo.DotRike.Pages.Home
         private IEnumerator GoForwardIterator(DungeonConfirmationDialogModel value) {
             var startFromCheckpoint = value.TryStartFromCheckpoint(out var cp);
             if (startFromCheckpoint) {
-                var model = this.GetDataBagValue<BrateVo.DotRike.DataModels.DialogModelFactory>().CreateDungeonCheckpoint(value.DungeonMasterId, cp);
+                var model = this.GetDataBagValue<BrateVo.DotRike.Pages.DialogModelFactory>().CreateDungeonCheckpoint(value.DungeonMasterId, cp);
                 var t = this.GetDialogGroup().ShowAsync<bool?>(model);
                 yield return t;
 
@@ -247,7 +245,7 @@ namespace BrateVo.DotRike.Pages.Home
         private IEnumerator ShowItemOperationDialogIterator(DungeonConfirmationDialogModel model, DungeonConfirmationItemContentModel contentModel) {
             var item = contentModel.Item;
             var canEquip = contentModel.Item.ItemMaster.Type.CanEquip();
-            var itemOpModel = this.GetDataBagValue<BrateVo.DotRike.DataModels.DialogModelFactory>().CreateHomeItemOperation(item, canEquip, contentModel.IsEquiped);
+            var itemOpModel = this.GetDataBagValue<BrateVo.DotRike.Pages.DialogModelFactory>().CreateHomeItemOperation(item, canEquip, contentModel.IsEquiped);
             var t = this.GetDialogGroup().ShowAsync<HomeItemOperationResultType>(itemOpModel);
             yield return t;
 
@@ -284,7 +282,7 @@ namespace BrateVo.DotRike.Pages.Home
         /// Money sound plays before the sale; SellItem then rebuilds the list.
         /// </summary>
         private IEnumerator ConfirmSellIterator(DungeonConfirmationDialogModel value, Game.Children.Item item) {
-            var model = this.GetDataBagValue<BrateVo.DotRike.DataModels.DialogModelFactory>().CreateHomeItemSelling(item);
+            var model = this.GetDataBagValue<BrateVo.DotRike.Pages.DialogModelFactory>().CreateHomeItemSelling(item);
             var t = this.GetDialogGroup().ShowAsync<bool>(model);
             yield return t;
             if (t.Result) {

@@ -1,9 +1,7 @@
 using System.Linq;
 using BrateVo.DotRike.Game.Children;
-using GeneratedCommon.Game.Children;
 using BrateVo.DotRike.Common.Thumbnail;
 using BrateVo.DotRike.Models.Thumbnail;
-using GeneratedCommon.Game.UserData;
 using GeneratedCommon.Data;
 namespace BrateVo.DotRike.Pages.Home
 {

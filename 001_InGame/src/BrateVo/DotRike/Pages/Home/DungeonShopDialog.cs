@@ -3,6 +3,7 @@ namespace BrateVo.DotRike.Pages.Home
     using System;
     using System.Threading;
     using System.Threading.Tasks;
+    using GeneratedCommon.Tasks;
     using global::BrateVo.DotRike.Dialog;
     using WelneLio;
     using WelneLio.UI.Controls;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using WelneLio.ComponentModel;
-using OcRx;
 using BrateVo.DotRike.Game.Children;
 
 namespace BrateVo.DotRike.Pages.Home

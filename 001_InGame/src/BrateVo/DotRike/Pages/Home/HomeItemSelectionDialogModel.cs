@@ -5,7 +5,6 @@ using System.Linq;
 using System.Reactive.Linq;
 using WelneLio.Common;
 using WelneLio.ComponentModel;
-using WelneLio.Extensions.System.Linq;
 using BrateVo.DotRike.Game.Children;
 using UniRx;
 

@@ -3,7 +3,6 @@ using WelneLio.ComponentModel;
 using BrateVo.DotRike.Game.Children;
 using UnityEngine;
 using System.ComponentModel;
-using WelneLio.Extensions.System.Linq;
 
 namespace BrateVo.DotRike.Pages.Home
 {

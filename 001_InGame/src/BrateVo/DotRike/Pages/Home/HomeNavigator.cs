@@ -1,8 +1,6 @@
 namespace BrateVo.DotRike.Pages.Home
 {
-    using TaskStateMachine;
     using TaskNavigation.Navigation;
-    using TaskNavigation.Route;
     using UnityEngine;
     using UnityEngine.SceneManagement;
     using System.Threading;
@@ -11,7 +9,6 @@ namespace BrateVo.DotRike.Pages.Home
     using Dungeon;
     using DotRike.ResourceModel;
     using GeneratedCommon;
-    using TaskStateMachine.Channels;
     using DotRike.Dialog;
     using BrateVo.DotRike.Gacha;
     using TaskNavigation.Navigatables.Dialogs;
@@ -19,8 +16,6 @@ namespace BrateVo.DotRike.Pages.Home
     using BrateVo.DotRike.Gacha.ViewModels;
     using UniRx;
     using BrateVo.DotRike.ConstValues;
-    using UniRx.Async;
-    using UniRx.Async.Triggers;
     using BrateVo.DotRike.Messages;
     using BrateVo.DotRike.Game.Children.FriendsModel.Requests;
     using Drama.ViewModels;

@@ -1,6 +1,5 @@
 namespace BrateVo.DotRike.Pages.Home
 {
-    using OcRx.Linq;
     using WelneLio;
     using WelneLio.UI.Controls;
     using BrateVo.DotRike.Dialog;
@@ -273,7 +272,7 @@ namespace BrateVo.DotRike.Pages.Home
                         {
                             //レビューのご案内
                             var controls = new[] { TermDefinition.Common.Close, TermDefinition.HomeView.ToReview };
-                            var reviewDialogTask = this.GetDialogGroup().ShowAsync(TermDefinition.HomeView.ConfirmReviewRequest, CommonDialogMode.YesNo, controls: controls);
+                            var reviewDialogTask = this.GetDialogGroup().ShowAsync(TermDefinition.HomeView.ConfirmReviewRequest, CommonDialogMode.YesNo, buttons: controls);
                             yield return reviewDialogTask;
 
                             // Result is true only for the review choice; closing leaves the review

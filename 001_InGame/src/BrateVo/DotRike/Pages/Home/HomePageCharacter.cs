@@ -1,8 +1,6 @@
 using GeneratedCommon.Tasks;
 using WelneLio;
 using WelneLio.Audio;
-using WelneLio.Collections;
-using WelneLio.Linq;
 using WelneLio.Timeline;
 using WelneLio.Timeline.Unity;
 using WelneLio.UI.Controls;
@@ -15,7 +13,6 @@ using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using UniRx.InternalUtil;
 using UnityEngine;
 
 

@@ -7,8 +7,6 @@ using System.ComponentModel;
 using WelneLio;
 using WelneLio.Inventories;
 using System.Reactive.Linq;
-using WelneLio.Messages;
-using BrateVo.Bcl.Advertisements;
 using BrateVo.DotRike.Game;
 using BrateVo.DotRike.Game.Messages;
 using BrateVo.DotRike.Game.Messages.Args;

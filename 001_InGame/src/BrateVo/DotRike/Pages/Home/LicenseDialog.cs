@@ -2,7 +2,6 @@ using TaskNavigation.Navigatables.Dialogs;
 using BrateVo.DotRike.Dialog;
 using BrateVo.DotRike.UI;
 using WelneLio.UI.Controls;
-using WelneLio.UI.Controls.BindingTarget;
 using WelneLio;
 using System.ComponentModel;
 using BrateVo.DotRike.ResourceModel;

@@ -1,6 +1,5 @@
 using WelneLio;
 using WelneLio.UI.Controls;
-using WelneLio.UI.Controls.BindingTarget;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using BrateVo.DotRike.UI;
 using WelneLio;
 using WelneLio.UI.Controls;
-using WelneLio.UI.Controls.BindingTarget;
 using GeneratedCommon.Data;
 using BrateVo.DotRike.Game.Children;
 

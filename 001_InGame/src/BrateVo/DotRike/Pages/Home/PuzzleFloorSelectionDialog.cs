@@ -1,11 +1,9 @@
 using System;
 using System.Collections;
 using System.Threading.Tasks;
-using GeneratedCommon.Logging;
 using UnityEngine;
 using UnityEngine.UI;
 using WelneLio;
-using WelneLio.Logging;
 using GeneratedCommon.Tasks;
 using TaskNavigation.Navigatables.Dialogs;
 using BrateVo.DotRike.Dialog;

@@ -11,7 +11,6 @@ using BrateVo.DotRike.UI;
 using WelneLio;
 using WelneLio.ComponentModel;
 using WelneLio.UI.Controls;
-using TaskLibrary.AssignmentInformations;
 using TaskNavigation.Navigatables.Dialogs;
 using UniRx;
 using UnityEngine;

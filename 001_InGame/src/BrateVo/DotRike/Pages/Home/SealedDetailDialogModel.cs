@@ -2,7 +2,6 @@ using BrateVo.DotRike.Game.Children;
 using WelneLio;
 using WelneLio.ComponentModel;
 using WelneLio.UI.Controls;
-using WelneLio.UI.Controls.MVVM;
 
 namespace BrateVo.DotRike.Pages.Home
 {

@@ -4,7 +4,6 @@ using BrateVo.DotRike.Game.Children;
 using BrateVo.DotRike.ResourceModel;
 using WelneLio;
 using WelneLio.ComponentModel;
-using OcRx;
 using UniRx;
 using UnityEngine;
 

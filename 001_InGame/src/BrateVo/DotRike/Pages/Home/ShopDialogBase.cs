@@ -84,7 +84,7 @@ namespace BrateVo.DotRike.Pages.Home
                         if (!model.CanBuy)
                         {
                             var dialogTask = this.GetDialogGroup().ShowAsync(TermDefinition.ShopDialog.BaggageIsFull, CommonDialogMode.YesNo,
-                                                                             buttonLabels: new[]
+                                                                             buttons: new[]
                                                                              {
                                                                                  TermDefinition.Common.Close,
                                                                                  TermDefinition.ShopDialog.SortItems,

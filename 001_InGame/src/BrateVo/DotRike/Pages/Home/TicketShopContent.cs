@@ -4,8 +4,6 @@ namespace BrateVo.DotRike.Pages.Home
     using BrateVo.DotRike.Utility;
     using UnityEngine;
     using UnityEngine.UI;
-    using OcRx;
-    using OcRx.Linq;
     using WelneLio;
     using WelneLio.UI.Controls;
     using System;

@@ -7,7 +7,6 @@ namespace BrateVo.DotRike.Pages.Home
     using BrateVo.Object.Data;
     using BrateVo.DotRike.Game.Children;
     using BrateVo.DotRike.Infrastructures;
-    using WelneLio.MoreLinq;
     using TaskNavigation;
     using BrateVo.DotRike.Gacha.ViewModels;
     using TaskNavigation.Navigatables.Dialogs;

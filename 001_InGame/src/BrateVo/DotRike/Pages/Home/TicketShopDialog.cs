@@ -6,7 +6,6 @@ namespace BrateVo.DotRike.Pages.Home
     using BrateVo.DotRike.ResourceModel;
     using TaskNavigation.Behaviours;
     using UnityEngine.UI;
-    using TaskNavigation.Journals;
     using TaskNavigation.Navigatables.Dialogs;
     using System;
     using System.Threading.Tasks;
@@ -15,14 +14,11 @@ namespace BrateVo.DotRike.Pages.Home
     using BrateVo.WebAPI.Garnorex;
     using BrateVo.WebAPI.Server.Structures.Master;
     using System.Linq;
-    using WelneLio.MoreLinq;
     using UnityEngine.EventSystems;
     using BrateVo.DotRike.Infrastructures;
     using BrateVo.DotRike.Game.Children;
     using BrateVo.DotRike.Pages.Dungeon;
     using BrateVo.DotRike.Messages;
-    using OcRx;
-    using OcRx.Linq;
     using WelneLio;
     using WelneLio.UI.Controls;
     using GeneratedCommon.Tasks;

@@ -2,11 +2,10 @@ namespace BrateVo.DotRike.Pages.Home
 {
     using WelneLio.ComponentModel;
     using BrateVo.DotRike.Game.Children;
+    using System;
     using System.Linq;
     using BrateVo.WebAPI.Server.Structures.Master;
     using System.Collections.Generic;
-    using OcRx;
-    using OcRx.Linq;
     using BrateVo.DotRike.Game;
     using System.ComponentModel;
 

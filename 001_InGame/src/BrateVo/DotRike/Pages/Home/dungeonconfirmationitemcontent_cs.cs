@@ -5,9 +5,7 @@ using BrateVo.DotRike.Common.Thumbnail;
 using WelneLio;
 using WelneLio.ComponentModel;
 using WelneLio.UI.Controls;
-using TaskNavigation.Common;
 using BrateVo.DotRike.Models.Thumbnail;
-using GridLayoutGroup = WelneLio.UI.Controls.GridLayoutGroup<BrateVo.DotRike.Common.Thumbnail.ItemThumbnailContentModel, BrateVo.DotRike.Common.Thumbnail.ItemThumbnailContent>;
 namespace BrateVo.DotRike.Pages.Home
 {
     using UnityEngine.UI;

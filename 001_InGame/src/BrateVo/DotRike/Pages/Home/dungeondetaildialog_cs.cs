@@ -50,7 +50,7 @@ namespace BrateVo.DotRike.Pages.Home
             // dialog; the detail dialog runs fire-and-forget on top of it.
             gamePadController.ClickButtonDown(GamePadController.ButtonType.Y, _achivementButton, this.DataContextDisposables, () =>
             {
-                AchievementDetailDialogModel model = this.GetDataBagValue<BrateVo.DotRike.Dialog.DialogModelFactory>().CreateAchievementDetail(value.DungeonAchievement);
+                AchievementDetailDialogModel model = this.GetDataBagValue<BrateVo.DotRike.Pages.DialogModelFactory>().CreateAchievementDetail(value.DungeonAchievement);
                 this.GetDialogGroup().ShowAsync<AchievementDetailDialogModel>(model).FireAndForget();
             });
             // The seal button is shown only when a seal value exists, and X is bound only then, so
@@ -60,7 +60,7 @@ namespace BrateVo.DotRike.Pages.Home
             {
                 gamePadController.ClickButtonDown(GamePadController.ButtonType.X, _sealedDetailButton, this.DataContextDisposables, () =>
                 {
-                    SealedDetailDialogModel model = this.GetDataBagValue<BrateVo.DotRike.Dialog.DialogModelFactory>().CreateSealedDetail(value.Sealed.Value);
+                    SealedDetailDialogModel model = this.GetDataBagValue<BrateVo.DotRike.Pages.DialogModelFactory>().CreateSealedDetail(value.Sealed.Value);
                     this.GetDialogGroup().ShowAsync(model).FireAndForget();
                 });
             }

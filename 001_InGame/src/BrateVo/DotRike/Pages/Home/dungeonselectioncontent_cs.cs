@@ -5,7 +5,6 @@ using BrateVo.DotRike.UI;
 using WelneLio;
 using BrateVo.DotRike.ResourceModel;
 using WelneLio.UI.Controls;
-using TaskNavigation.Common;
 namespace BrateVo.DotRike.Pages.Home
 {
     using UnityEngine.UI;

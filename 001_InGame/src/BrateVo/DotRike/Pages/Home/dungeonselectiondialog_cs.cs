@@ -8,10 +8,8 @@ using UnityEngineExtensions;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using WelneLio.MasterDataExtension;
 using GeneratedCommon.Tasks;
 using System;
-using TaskNavigation.Common;
 using System.Threading.Tasks;
 namespace BrateVo.DotRike.Pages.Home
 {
@@ -141,7 +139,7 @@ namespace BrateVo.DotRike.Pages.Home
         /// </summary>
         private IEnumerator SelectDungeonIterator(DungeonSelectionContentModel data)
         {
-            DungeonDetailDialogModel model = this.GetDataBagValue<BrateVo.DotRike.Dialog.DialogModelFactory>().CreateDungeonDetail(data.Master);
+            DungeonDetailDialogModel model = this.GetDataBagValue<BrateVo.DotRike.Pages.DialogModelFactory>().CreateDungeonDetail(data.Master);
             Task<bool> dialog = this.GetDialogGroup().ShowAsync<bool>(model);
             yield return dialog;
             if (dialog.Result)

@@ -9,7 +9,6 @@ using WelneLio.UI.Controls;
 using UnityEngine;
 using UnityEngine.Analytics;
 using UnityEngine.Purchasing;
-using UnityEngine.Rendering;
 using UnityEngine.UI;
 using BrateVo.DotRike.Dialog;
 using BrateVo.DotRike.UI;

@@ -4,7 +4,6 @@ using TaskNavigation;
 using TaskNavigation.Behaviours;
 using System.Threading;
 using System.Threading.Tasks;
-using TaskStateMachine;
 using UnityEngine;
 using BrateVo.DotRike.Pages.Dungeon;
 using BrateVo.DotRike.Pages.Home;

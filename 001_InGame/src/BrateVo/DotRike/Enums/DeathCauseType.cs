@@ -1,0 +1,18 @@
+namespace BrateVo.DotRike
+{
+    public enum DeathCauseType
+    {
+        Battle = 0,
+        Button = 1,
+        DestructionInvolved = 2,
+        Enemy = 3,
+        ItemDirectAtTarget = 4,
+        OwnerDied = 5,
+        Player = 6,
+        Poison = 7,
+        PseudoBoss = 8,
+        SelfDestruction = 9,
+        SubPlayer = 10,
+        System = 11,
+    }
+}

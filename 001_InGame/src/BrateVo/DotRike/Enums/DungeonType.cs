@@ -1,0 +1,8 @@
+namespace BrateVo.DotRike
+{
+    public enum DungeonType
+    {
+        DungeonSpecial = 0,
+        Stage = 1,
+    }
+}

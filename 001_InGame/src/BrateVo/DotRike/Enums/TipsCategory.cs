@@ -1,0 +1,7 @@
+namespace BrateVo.DotRike
+{
+    public enum TipsCategory
+    {
+        DefaultHint = 0,
+    }
+}

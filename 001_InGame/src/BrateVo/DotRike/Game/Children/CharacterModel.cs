@@ -1,0 +1,96 @@
+using System.Linq;
+
+namespace BrateVo.DotRike.Game.Children
+{
+    /// <summary>
+    /// Which characters the player may play. A character with a paid unlock condition is
+    /// unlocked only by a confirmed purchase of its product.
+    /// </summary>
+    public class CharacterModel
+    {
+        readonly GameModel _game;
+
+        public InventoryItem<int[]> UnlockedCharacterIds { get; private set; }
+
+        internal CharacterModel(GameModel game)
+        {
+            _game = game;
+            UnlockedCharacterIds = new InventoryItem<int[]>(new int[0]);
+        }
+
+        public int? LatestSelectedCharacterId => _game.Data.LatestSelectedCharacterId;
+
+        public void SetLatestSelectedCharacterId(int characterMasterId)
+        {
+            _game.Data.LatestSelectedCharacterId = characterMasterId;
+            _game.Save();
+        }
+
+        public bool IsUnlocked(int characterMasterId)
+        {
+            return UnlockedCharacterIds.Item.Contains(characterMasterId);
+        }
+
+        /// <summary>
+        /// Unlocks a character without its dungeon or expedition condition (the debug menu's
+        /// way). A paid character stays locked until its purchase is confirmed.
+        /// </summary>
+        public void UnlockCharacter(int characterMasterId)
+        {
+            var character = _game.Masters.GetCharacter(characterMasterId);
+            if (character == null || character.GetUnlockConditionPaid() != null)
+            {
+                return;
+            }
+            if (!_game.Data.UnlockedCharacterIds.Contains(characterMasterId))
+            {
+                _game.Data.UnlockedCharacterIds.Add(characterMasterId);
+                _game.Save();
+            }
+            Refresh();
+        }
+
+        /// <summary>
+        /// Items the character can carry into a dungeon.
+        /// </summary>
+        public int GetBaggageCapacity(int characterMasterId)
+        {
+            var character = _game.Masters.GetCharacter(characterMasterId);
+            return character == null ? 0 : character.ItemMaxCount;
+        }
+
+        bool IsOpen(CharacterMaster character)
+        {
+            var condition = character.UnlockCondition;
+            var paid = condition as UnlockConditionPaid;
+            if (paid != null)
+            {
+                return _game.ProductModel.IsPurchased(paid.ProductMaster);
+            }
+            if (condition == null || _game.Data.UnlockedCharacterIds.Contains(character.Id))
+            {
+                return true;
+            }
+            var dungeon = condition as UnlockConditionDungeon;
+            if (dungeon != null)
+            {
+                return _game.DungeonModel.GetAchievedCount(dungeon.DungeonMaster.Id) >= dungeon.Count;
+            }
+            var expedition = condition as UnlockConditionExpedition;
+            if (expedition != null)
+            {
+                return _game.ExpeditionModel.GetFinishedCount(expedition.ExpeditionMaster.Id) >= expedition.Count;
+            }
+            return false;
+        }
+
+        internal void Refresh()
+        {
+            var ids = _game.Masters.Characters.Where(IsOpen).Select(x => x.Id).ToArray();
+            if (!ids.SequenceEqual(UnlockedCharacterIds.Item))
+            {
+                UnlockedCharacterIds.Set(ids);
+            }
+        }
+    }
+}

@@ -1,0 +1,106 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reactive.Linq;
+using System.Reactive.Subjects;
+using WelneLio.Inventories;
+
+namespace BrateVo.DotRike.Game
+{
+    /// <summary>
+    /// One saved value of the player (gold, medals, a flag, the expedition under way) that tells
+    /// when it changes.
+    /// </summary>
+    public class InventoryItem<T>
+    {
+        readonly Subject<IInventoryItemChangedArg<T>> _changed = new Subject<IInventoryItemChangedArg<T>>();
+
+        public T Item { get; private set; }
+
+        public IObservable<IInventoryItemChangedArg<T>> Changed => _changed;
+
+        public InventoryItem(T item)
+        {
+            Item = item;
+        }
+
+        /// <summary>
+        /// The new value after each change.
+        /// </summary>
+        public IObservable<T> ItemUpdated()
+        {
+            return _changed.Select(_ => Item);
+        }
+
+        internal void Set(T item)
+        {
+            if (EqualityComparer<T>.Default.Equals(Item, item))
+            {
+                return;
+            }
+            var old = Item;
+            Item = item;
+            _changed.OnNext(new InventoryItemChangedArg<T>(old, item));
+        }
+    }
+
+    /// <summary>
+    /// Things the player holds, that tell when they change.
+    /// </summary>
+    public class Inventory<T> : IInventory<T>
+    {
+        readonly Subject<IInventoryItemChangedArg<T>> _changed = new Subject<IInventoryItemChangedArg<T>>();
+        T[] _items;
+
+        public IEnumerable<T> Items => _items;
+
+        public IObservable<IInventoryItemChangedArg<T>> Changed => _changed;
+
+        public Inventory(IEnumerable<T> items)
+        {
+            _items = (items ?? Enumerable.Empty<T>()).ToArray();
+        }
+
+        internal void Set(IEnumerable<T> items)
+        {
+            _items = (items ?? Enumerable.Empty<T>()).ToArray();
+            _changed.OnNext(new InventoryItemChangedArg<T>(default(T), default(T)));
+        }
+    }
+
+    public class InventoryItemChangedArg<T> : IInventoryItemChangedArg<T>
+    {
+        public T OldItem { get; private set; }
+
+        public T NewItem { get; private set; }
+
+        public InventoryItemChangedArg(T oldItem, T newItem)
+        {
+            OldItem = oldItem;
+            NewItem = newItem;
+        }
+    }
+
+    /// <summary>
+    /// A stream of values with a plain Subscribe(Action) of its own.
+    /// </summary>
+    public class ValueChanges<T> : IObservable<T>
+    {
+        readonly Subject<T> _subject = new Subject<T>();
+
+        public IDisposable Subscribe(IObserver<T> observer)
+        {
+            return _subject.Subscribe(observer);
+        }
+
+        public IDisposable Subscribe(Action<T> onNext)
+        {
+            return _subject.Subscribe(onNext);
+        }
+
+        internal void OnNext(T value)
+        {
+            _subject.OnNext(value);
+        }
+    }
+}

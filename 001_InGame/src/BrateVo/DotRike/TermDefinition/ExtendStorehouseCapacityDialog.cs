@@ -1,0 +1,7 @@
+namespace BrateVo.DotRike.TermDefinition
+{
+    public static class ExtendStorehouseCapacityDialog
+    {
+        public static string StorehouseCapacityMaxErrorMessage => Terms.Get("ExtendStorehouseCapacityDialog.StorehouseCapacityMaxErrorMessage");
+    }
+}

@@ -1,0 +1,7 @@
+namespace BrateVo.DotRike.TermDefinition
+{
+    public static class HomeFeedItemSellingDialog
+    {
+        public static string CannotBeSoldItemAreIncluded => Terms.Get("HomeFeedItemSellingDialog.CannotBeSoldItemAreIncluded");
+    }
+}

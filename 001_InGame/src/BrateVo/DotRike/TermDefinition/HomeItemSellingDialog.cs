@@ -1,0 +1,7 @@
+namespace BrateVo.DotRike.TermDefinition
+{
+    public static class HomeItemSellingDialog
+    {
+        public static string Title => Terms.Get("HomeItemSellingDialog.Title");
+    }
+}

@@ -1,0 +1,7 @@
+namespace BrateVo.DotRike.TermDefinition
+{
+    public static class ImageDialog
+    {
+        public static string TitleTrophy => Terms.Get("ImageDialog.TitleTrophy");
+    }
+}

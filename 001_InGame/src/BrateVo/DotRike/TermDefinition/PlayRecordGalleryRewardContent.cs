@@ -1,0 +1,7 @@
+namespace BrateVo.DotRike.TermDefinition
+{
+    public static class PlayRecordGalleryRewardContent
+    {
+        public static string AchievementCountFormat => Terms.Get("PlayRecordGalleryRewardContent.AchievementCountFormat");
+    }
+}

@@ -1,0 +1,7 @@
+namespace BrateVo.DotRike.TermDefinition
+{
+    public static class PuzzleFloorSelectionContent
+    {
+        public static string FloorNumberFormat => Terms.Get("PuzzleFloorSelectionContent.FloorNumberFormat");
+    }
+}

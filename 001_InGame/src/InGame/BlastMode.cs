@@ -1,0 +1,12 @@
+namespace InGame
+{
+    /// <summary>
+    /// How a blasting enemy shows itself.
+    /// </summary>
+    public enum BlastMode
+    {
+        Silent,
+        Alert,
+        Active,
+    }
+}

@@ -1,0 +1,35 @@
+namespace InGame
+{
+    public enum PlayerActType : byte
+    {
+        None = 0,
+        Move = 1,
+        Attack = 2,
+        Swing = 3,
+        UseFootItem = 4,
+        ThrowFootItem = 5,
+        ThrowFootItem2 = 6,
+        TakeFootItem = 7,
+        Sleep = 8,
+        FireTrapByFootCommand = 9,
+        FireTrapViaFootCommand = 10,
+        FireTrapAsMove = 11,
+        Stepping = 12,
+        Stay = 13,
+        MoveButShadowbind = 14,
+        Continued = 15,
+        UseOwnItem = 16,
+        PutOwnItem = 17,
+        ThrowOwnItem = 18,
+        ThrowOwnItem2 = 19,
+        IdentifyOwnItemByFootItem = 20,
+        IdentifyOwnItemByOwnItem = 21,
+        IdentifyFootItemByOwnItem = 22,
+        EncounterMimic = 23,
+        SwapFootItem = 24,
+        ApplyOwnItemByFootItem = 25,
+        ApplyOwnItemByOwnItem = 26,
+        ShootArrow = 27,
+        Discard = 28,
+    }
+}

@@ -1,0 +1,8 @@
+namespace InGame
+{
+    public enum SkillExecuteType
+    {
+        Normal = 0,
+        TargetSelection = 1,
+    }
+}

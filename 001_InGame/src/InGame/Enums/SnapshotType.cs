@@ -1,0 +1,5 @@
+public enum SnapshotType
+{
+    FloorEventOccured = 0,
+    FloorMoved = 1,
+}

@@ -1,0 +1,127 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+namespace TaskNavigation.Navigatables.Dialogs
+{
+    /// <summary>
+    /// Shows dialogs for one page (or the scene): each dialog view is made from its prefab under
+    /// the upper panel, above the ones already open, while a background under the lower panel
+    /// covers what is behind. Every dialog of the group is closed when the group's token is
+    /// cancelled.
+    /// </summary>
+    public class DialogGroup
+    {
+        readonly DialogManager _manager;
+        readonly GameObject _upperParent;
+        readonly GameObject _lowerParent;
+        readonly CancellationToken _ct;
+        readonly List<DialogBase> _dialogs = new List<DialogBase>();
+        GameObject _background;
+
+        internal DialogGroup(DialogManager manager, GameObject upperParent, GameObject lowerParent, CancellationToken ct)
+        {
+            _manager = manager;
+            _upperParent = upperParent;
+            _lowerParent = lowerParent;
+            _ct = ct;
+        }
+
+        /// <summary>
+        /// Shows the dialog for the view model; true when it closed with true.
+        /// </summary>
+        public Task<bool> ShowAsync(object viewModel, CancellationToken? ct = null)
+        {
+            return ShowAsync<bool>(viewModel, ct ?? CancellationToken.None);
+        }
+
+        /// <summary>
+        /// Shows the dialog whose view is marked for the view model's type and completes with the
+        /// result it closes with: default when it closed without one or with a result of another
+        /// type. Cancelled when <paramref name="ct"/> or the group's token is.
+        /// </summary>
+        public async Task<T> ShowAsync<T>(object viewModel, CancellationToken ct = default(CancellationToken))
+        {
+            var dialog = Instantiate(viewModel);
+            using (var linked = CancellationTokenSource.CreateLinkedTokenSource(_ct, ct))
+            {
+                dialog.Open(linked.Token);
+                _dialogs.Add(dialog);
+                UpdateBackground();
+                try
+                {
+                    dialog.DataContext = viewModel;
+                    await dialog.StartDialogAsync();
+                    var result = await dialog.Closed;
+                    return result is T typed ? typed : default(T);
+                }
+                finally
+                {
+                    _dialogs.Remove(dialog);
+                    UpdateBackground();
+                }
+            }
+        }
+
+        /// <summary>
+        /// A message with an OK button.
+        /// </summary>
+        public Task<bool> ShowAsync(string message)
+        {
+            return ShowAsync(message, CommonDialogMode.Ok);
+        }
+
+        public Task<bool> ShowAsync(string message, CancellationToken ct)
+        {
+            return ShowAsync<bool>(new CommonDialogModel(message, CommonDialogMode.Ok, null, null, TextAlignment.Center), ct);
+        }
+
+        /// <summary>
+        /// A titled message with an OK button; with a null message the title is shown as the message.
+        /// </summary>
+        public Task<bool> ShowAsync(string title, string message)
+        {
+            if (message == null) return ShowAsync(title);
+            return ShowAsync(message, CommonDialogMode.Ok, title);
+        }
+
+        /// <summary>
+        /// A message with the buttons of <paramref name="mode"/>; <paramref name="buttons"/> replaces
+        /// their labels (negative first, then positive). True when the positive button closed it.
+        /// </summary>
+        public Task<bool> ShowAsync(string message, CommonDialogMode mode, string title = null, IList<string> buttons = null, TextAlignment alignment = TextAlignment.Center)
+        {
+            return ShowAsync<bool>(new CommonDialogModel(message, mode, title, buttons, alignment));
+        }
+
+        DialogBase Instantiate(object viewModel)
+        {
+            var viewType = _manager.FindViewType(viewModel.GetType());
+            if (viewType == null) throw new InvalidOperationException("No dialog view is marked for " + viewModel.GetType().FullName);
+
+            var prefab = Resources.Load<GameObject>(viewType.Name);
+            if (prefab == null) throw new InvalidOperationException("No prefab for the dialog view " + viewType.Name);
+
+            var instance = Object.Instantiate(prefab, _upperParent.transform, false);
+            instance.transform.SetAsLastSibling();
+            return (DialogBase)instance.GetComponent(viewType);
+        }
+
+        void UpdateBackground()
+        {
+            if (_lowerParent == null) return;
+
+            if (_background == null)
+            {
+                if (_dialogs.Count == 0) return;
+                _background = new GameObject("DialogBackground", typeof(RectTransform), typeof(CanvasGroup));
+                _background.transform.SetParent(_lowerParent.transform, false);
+                _background.GetComponent<CanvasGroup>().blocksRaycasts = true;
+            }
+            _background.SetActive(_dialogs.Count > 0);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace WelneLio.Inventories
+{
+    /// <summary>
+    /// Sent when a held thing of type T has changed.
+    /// </summary>
+    public interface IInventoryItemChangedArg<T>
+    {
+    }
+}

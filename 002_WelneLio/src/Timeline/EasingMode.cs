@@ -1,0 +1,9 @@
+namespace WelneLio.Timeline
+{
+    public enum EasingMode
+    {
+        EaseIn = 0,
+        EaseOut,
+        EaseInOut,
+    }
+}

@@ -1,0 +1,9 @@
+namespace WelneLio.Timeline
+{
+    public enum TimelineState
+    {
+        Stop = 0,
+        Playing,
+        Pause,
+    }
+}

@@ -1,0 +1,186 @@
+// Stand-in for the SpriteStudio 5 player (its root component Script_SpriteStudio_Root and the Library_SpriteStudio
+// helpers). There is no animation data here: nothing is drawn and nothing plays. A play request is accepted and the
+// animation is at once reported finished (AnimationCheckPlay is false, FrameNoNow stays at the requested start
+// frame). Animation and part names get indices in the order they are first asked for; hidden parts, swapped textures,
+// opacity and color blending are kept as set.
+using System.Collections.Generic;
+using Library_SpriteStudio;
+using UnityEngine;
+
+public class Script_SpriteStudio_Root : MonoBehaviour
+{
+    public enum PlayStyle
+    {
+        NO_CHANGE = -1,
+        NORMAL = 0,
+        PINGPONG = 1,
+    }
+
+    private readonly List<string> m_AnimationNames = new List<string>();
+    private readonly List<string> m_PartNames = new List<string>();
+    private readonly HashSet<int> m_HiddenParts = new HashSet<int>();
+    private readonly Dictionary<int, Texture> m_Textures = new Dictionary<int, Texture>();
+    private ColorBlendOverwrite m_ColorBlend;
+    private int m_AnimationNo;
+    private int m_FrameNo;
+    private int m_TimesPlay = 1;
+    private float m_RateSpeed = 1f;
+    private PlayStyle m_Style = PlayStyle.NORMAL;
+
+    public float RateOpacity { get; set; } = 1f;
+
+    public float RateSpeed => m_RateSpeed;
+
+    public int TimesPlay => m_TimesPlay;
+
+    public PlayStyle StylePlay => m_Style;
+
+    /// <summary>The animation last asked for.</summary>
+    public int IndexAnimation => m_AnimationNo;
+
+    public int FrameNoNow => m_FrameNo;
+
+    /// <summary>The index of the named animation (names get indices in the order asked for).</summary>
+    public int IndexGetAnimation(string name)
+    {
+        if (string.IsNullOrEmpty(name))
+        {
+            return -1;
+        }
+        var i = m_AnimationNames.IndexOf(name);
+        if (i < 0)
+        {
+            m_AnimationNames.Add(name);
+            i = m_AnimationNames.Count - 1;
+        }
+        return i;
+    }
+
+    /// <summary>Accepts the request (-1 keeps the current animation, times, start frame and speed); it finishes at once.</summary>
+    public bool AnimationPlay(int No = -1, int TimesPlay = -1, int FrameInitial = -1, float RateTime = 0f,
+        PlayStyle KindStylePlay = PlayStyle.NO_CHANGE, string LabelStart = "", int FrameOffsetStart = int.MinValue,
+        string LabelEnd = "", int FrameOffsetEnd = int.MaxValue)
+    {
+        if (No < -1)
+        {
+            return false;
+        }
+        if (No >= 0)
+        {
+            m_AnimationNo = No;
+        }
+        if (TimesPlay >= 0)
+        {
+            m_TimesPlay = TimesPlay;
+        }
+        if (RateTime != 0f)
+        {
+            m_RateSpeed = RateTime;
+        }
+        if (KindStylePlay != PlayStyle.NO_CHANGE)
+        {
+            m_Style = KindStylePlay;
+        }
+        m_FrameNo = FrameInitial >= 0 ? FrameInitial : 0;
+        return true;
+    }
+
+    public void AnimationStop()
+    {
+    }
+
+    public bool AnimationCheckPlay() => false;
+
+    /// <summary>The id of the named part (0 is the root; names get ids in the order asked for).</summary>
+    public int IDGetParts(string Name)
+    {
+        if (string.IsNullOrEmpty(Name))
+        {
+            return -1;
+        }
+        var i = m_PartNames.IndexOf(Name);
+        if (i < 0)
+        {
+            m_PartNames.Add(Name);
+            i = m_PartNames.Count - 1;
+        }
+        return i + 1;
+    }
+
+    public bool HideSetForce(int IDParts, bool FlagSwitch, bool FlagSetChild = false)
+    {
+        if (IDParts < 0)
+        {
+            return false;
+        }
+        if (FlagSwitch)
+        {
+            m_HiddenParts.Add(IDParts);
+        }
+        else
+        {
+            m_HiddenParts.Remove(IDParts);
+        }
+        return true;
+    }
+
+    public bool HideGet(int IDParts) => m_HiddenParts.Contains(IDParts);
+
+    public bool TextureChangeTableMaterial(int Index, Texture DataTexture)
+    {
+        if (Index < 0 || DataTexture == null)
+        {
+            return false;
+        }
+        m_Textures[Index] = DataTexture;
+        return true;
+    }
+
+    public Texture TextureGetTableMaterial(int Index) => m_Textures.TryGetValue(Index, out var t) ? t : null;
+
+    public ColorBlendOverwrite DataGetColorBlendOverwrite() => m_ColorBlend ?? (m_ColorBlend = new ColorBlendOverwrite());
+
+    public void DataReleaseColorBlendOverwrite() => m_ColorBlend = null;
+}
+
+namespace Library_SpriteStudio
+{
+    public enum KindColorOperation
+    {
+        NON = 0,
+        MIX,
+        ADD,
+        SUB,
+        MUL,
+    }
+
+    /// <summary>A color blended over every part.</summary>
+    public class ColorBlendOverwrite
+    {
+        public KindColorOperation Operation { get; private set; } = KindColorOperation.NON;
+
+        public Color Color { get; private set; } = Color.white;
+
+        public void SetOverall(KindColorOperation operation, ref Color color)
+        {
+            Operation = operation;
+            Color = color;
+        }
+    }
+}
+
+namespace Library_SpriteStudio.Utility
+{
+    public static class Parts
+    {
+        /// <summary>The SpriteStudio root on the object or below it (inactive ones too), or null.</summary>
+        public static Script_SpriteStudio_Root RootGetChild(GameObject GameObjectParent)
+        {
+            if (GameObjectParent == null)
+            {
+                return null;
+            }
+            return GameObjectParent.GetComponentInChildren<Script_SpriteStudio_Root>(true);
+        }
+    }
+}

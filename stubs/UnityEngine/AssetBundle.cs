@@ -1,0 +1,262 @@
+// Stand-in for the Unity engine: UnityEngine.AssetBundle and AssetBundleManifest. An asset bundle on disk is a
+// directory; its assets are the files in it (found by path or file name, with or without extension,
+// case-insensitive), read as Resources reads them (prefabs built by name, art a placeholder when absent).
+// A manifest bundle holds a file "AssetBundleManifest" in the engine's text manifest form
+// ("Name: <bundle>" lines, each followed by its "Dependency_N: <bundle>" lines).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class AssetBundleRequest : AsyncOperation
+    {
+        internal Object m_Asset;
+        internal Object[] m_AllAssets;
+
+        public Object asset => m_Asset;
+
+        public Object[] allAssets => m_AllAssets ?? (m_Asset == null ? new Object[0] : new[] { m_Asset });
+    }
+
+    public class AssetBundleCreateRequest : AsyncOperation
+    {
+        internal AssetBundle m_Bundle;
+
+        public AssetBundle assetBundle => m_Bundle;
+    }
+
+    public class AssetBundle : Object
+    {
+        private static readonly List<AssetBundle> s_Loaded = new List<AssetBundle>();
+        private readonly string m_Directory;
+        private readonly Dictionary<(string, Type), Object> m_Assets = new Dictionary<(string, Type), Object>();
+
+        static AssetBundle()
+        {
+            Engine.Resetting += s_Loaded.Clear;
+        }
+
+        private AssetBundle(string directory)
+        {
+            m_Directory = directory;
+            name = Path.GetFileName(directory.TrimEnd('/', '\\'));
+        }
+
+        public bool isStreamedSceneAssetBundle => false;
+
+        /// <summary>The bundle at that directory (a file:// address is accepted), or null when there is none.</summary>
+        public static AssetBundle LoadFromFile(string path)
+        {
+            if (string.IsNullOrEmpty(path))
+            {
+                return null;
+            }
+            if (path.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
+            {
+                path = Uri.UnescapeDataString(new Uri(path).LocalPath);
+            }
+            var full = Path.GetFullPath(path);
+            if (!Directory.Exists(full))
+            {
+                Debug.LogError("Unable to open archive file: " + path);
+                return null;
+            }
+            foreach (var b in s_Loaded)
+            {
+                if (b.m_Directory == full && !b.m_Destroyed)
+                {
+                    Debug.LogError("The AssetBundle '" + path + "' can't be loaded because another AssetBundle with the same files is already loaded.");
+                    return null;
+                }
+            }
+            var bundle = new AssetBundle(full);
+            s_Loaded.Add(bundle);
+            return bundle;
+        }
+
+        public static AssetBundleCreateRequest LoadFromFileAsync(string path)
+        {
+            var request = new AssetBundleCreateRequest { m_Bundle = LoadFromFile(path) };
+            request.Complete();
+            return request;
+        }
+
+        public static void UnloadAllAssetBundles(bool unloadAllObjects)
+        {
+            foreach (var b in s_Loaded.ToArray())
+            {
+                b.Unload(unloadAllObjects);
+            }
+        }
+
+        public static IEnumerable<AssetBundle> GetAllLoadedAssetBundles() => s_Loaded.Where(b => !b.m_Destroyed).ToArray();
+
+        public void Unload(bool unloadAllLoadedObjects)
+        {
+            s_Loaded.Remove(this);
+            m_Assets.Clear();
+            m_Destroyed = true;
+        }
+
+        private IEnumerable<string> Files() =>
+            Directory.GetFiles(m_Directory, "*", SearchOption.AllDirectories)
+                .Where(f => !f.EndsWith(".meta", StringComparison.OrdinalIgnoreCase))
+                .OrderBy(f => f, StringComparer.Ordinal);
+
+        private string Relative(string file) => Path.GetRelativePath(m_Directory, file).Replace('\\', '/');
+
+        /// <summary>The files' paths inside the bundle, lower case, as the engine lists asset names.</summary>
+        public string[] GetAllAssetNames() => Files().Select(f => Relative(f).ToLowerInvariant()).ToArray();
+
+        public bool Contains(string name) => FindFile(name) != null;
+
+        private string FindFile(string name)
+        {
+            if (string.IsNullOrEmpty(name))
+            {
+                return null;
+            }
+            var wanted = name.Replace('\\', '/').Trim('/');
+            foreach (var f in Files())
+            {
+                var rel = Relative(f);
+                var noExt = rel.Substring(0, rel.Length - Path.GetExtension(rel).Length);
+                var fn = Path.GetFileName(rel);
+                if (string.Equals(rel, wanted, StringComparison.OrdinalIgnoreCase) ||
+                    string.Equals(noExt, wanted, StringComparison.OrdinalIgnoreCase) ||
+                    string.Equals(fn, wanted, StringComparison.OrdinalIgnoreCase) ||
+                    string.Equals(Path.GetFileNameWithoutExtension(fn), wanted, StringComparison.OrdinalIgnoreCase) ||
+                    wanted.EndsWith("/" + rel, StringComparison.OrdinalIgnoreCase) ||
+                    wanted.EndsWith("/" + noExt, StringComparison.OrdinalIgnoreCase))
+                {
+                    return f;
+                }
+            }
+            return null;
+        }
+
+        public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
+
+        public T LoadAsset<T>(string name) where T : Object => (T)LoadAsset(name, typeof(T));
+
+        public Object LoadAsset(string name, Type type)
+        {
+            if (m_Destroyed || name == null)
+            {
+                return null;
+            }
+            var key = (name.ToLowerInvariant(), type);
+            if (m_Assets.TryGetValue(key, out var cached) && cached != null)
+            {
+                return cached;
+            }
+            var file = FindFile(name);
+            Object asset;
+            if (type == typeof(AssetBundleManifest))
+            {
+                asset = file == null ? null : AssetBundleManifest.Parse(File.ReadAllLines(file));
+            }
+            else
+            {
+                asset = AssetFiles.Read(file, name, type);
+            }
+            if (asset != null)
+            {
+                m_Assets[key] = asset;
+            }
+            return asset;
+        }
+
+        public AssetBundleRequest LoadAssetAsync(string name) => LoadAssetAsync(name, typeof(Object));
+
+        public AssetBundleRequest LoadAssetAsync<T>(string name) => LoadAssetAsync(name, typeof(T));
+
+        public AssetBundleRequest LoadAssetAsync(string name, Type type)
+        {
+            var request = new AssetBundleRequest { m_Asset = LoadAsset(name, type) };
+            request.Complete();
+            return request;
+        }
+
+        /// <summary>The asset and its sub-assets: here the asset alone (one file holds one asset).</summary>
+        public Object[] LoadAssetWithSubAssets(string name, Type type)
+        {
+            var asset = LoadAsset(name, type);
+            return asset == null ? new Object[0] : new[] { asset };
+        }
+
+        public T[] LoadAssetWithSubAssets<T>(string name) where T : Object => LoadAssetWithSubAssets(name, typeof(T)).Cast<T>().ToArray();
+
+        public AssetBundleRequest LoadAssetWithSubAssetsAsync(string name, Type type)
+        {
+            var all = LoadAssetWithSubAssets(name, type);
+            var request = new AssetBundleRequest { m_Asset = all.FirstOrDefault(), m_AllAssets = all };
+            request.Complete();
+            return request;
+        }
+
+        public Object[] LoadAllAssets(Type type) =>
+            Files().Select(f => LoadAsset(Relative(f), type)).Where(a => a != null).ToArray();
+
+        public Object[] LoadAllAssets() => LoadAllAssets(typeof(Object));
+
+        public T[] LoadAllAssets<T>() where T : Object => LoadAllAssets(typeof(T)).Cast<T>().ToArray();
+    }
+
+    public class AssetBundleManifest : Object
+    {
+        private readonly Dictionary<string, List<string>> m_Dependencies = new Dictionary<string, List<string>>();
+
+        private AssetBundleManifest()
+        {
+        }
+
+        internal static AssetBundleManifest Parse(string[] lines)
+        {
+            var manifest = new AssetBundleManifest { name = "AssetBundleManifest" };
+            List<string> current = null;
+            foreach (var raw in lines)
+            {
+                var line = raw.Trim();
+                if (line.StartsWith("Name:", StringComparison.Ordinal))
+                {
+                    current = new List<string>();
+                    manifest.m_Dependencies[line.Substring(5).Trim()] = current;
+                }
+                else if (line.StartsWith("Dependency_", StringComparison.Ordinal) && current != null)
+                {
+                    current.Add(line.Substring(line.IndexOf(':') + 1).Trim());
+                }
+            }
+            return manifest;
+        }
+
+        public string[] GetAllAssetBundles() => m_Dependencies.Keys.OrderBy(k => k, StringComparer.Ordinal).ToArray();
+
+        /// <summary>Direct and indirect dependencies, each once.</summary>
+        public string[] GetAllDependencies(string assetBundleName)
+        {
+            var result = new List<string>();
+            var stack = new Stack<string>(GetDirectDependencies(assetBundleName).Reverse());
+            while (stack.Count > 0)
+            {
+                var d = stack.Pop();
+                if (d == assetBundleName || result.Contains(d))
+                {
+                    continue;
+                }
+                result.Add(d);
+                foreach (var dd in GetDirectDependencies(d).Reverse())
+                {
+                    stack.Push(dd);
+                }
+            }
+            return result.ToArray();
+        }
+
+        public string[] GetDirectDependencies(string assetBundleName) =>
+            m_Dependencies.TryGetValue(assetBundleName, out var list) ? list.ToArray() : new string[0];
+    }
+}

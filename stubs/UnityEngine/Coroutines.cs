@@ -1,0 +1,159 @@
+// Stand-in for the Unity engine: coroutines and the instructions they yield
+// (YieldInstruction, WaitForSeconds, WaitForEndOfFrame, WaitUntil/WaitWhile, Coroutine, CustomYieldInstruction, AsyncOperation).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class YieldInstruction
+    {
+    }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float m_Seconds;
+
+        public WaitForSeconds(float seconds)
+        {
+            m_Seconds = seconds;
+        }
+    }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction
+    {
+    }
+
+    public sealed class WaitForFixedUpdate : YieldInstruction
+    {
+    }
+
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+
+        public object Current => null;
+
+        public bool MoveNext() => keepWaiting;
+
+        public virtual void Reset()
+        {
+        }
+    }
+
+    public sealed class WaitUntil : CustomYieldInstruction
+    {
+        private readonly Func<bool> m_Predicate;
+
+        public WaitUntil(Func<bool> predicate)
+        {
+            m_Predicate = predicate;
+        }
+
+        public override bool keepWaiting => !m_Predicate();
+    }
+
+    public sealed class WaitWhile : CustomYieldInstruction
+    {
+        private readonly Func<bool> m_Predicate;
+
+        public WaitWhile(Func<bool> predicate)
+        {
+            m_Predicate = predicate;
+        }
+
+        public override bool keepWaiting => m_Predicate();
+    }
+
+    public class WaitForSecondsRealtime : CustomYieldInstruction
+    {
+        private float m_WaitUntilTime = -1f;
+
+        public WaitForSecondsRealtime(float time)
+        {
+            waitTime = time;
+        }
+
+        public float waitTime { get; set; }
+
+        public override bool keepWaiting
+        {
+            get
+            {
+                if (m_WaitUntilTime < 0f)
+                {
+                    m_WaitUntilTime = Time.realtimeSinceStartup + waitTime;
+                }
+                var wait = Time.realtimeSinceStartup < m_WaitUntilTime - 1e-5f;
+                if (!wait)
+                {
+                    m_WaitUntilTime = -1f;
+                }
+                return wait;
+            }
+        }
+    }
+
+    /// <summary>A running coroutine: a stack of enumerators (nested IEnumerators run inside it).</summary>
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal readonly MonoBehaviour m_Owner;
+        internal readonly IEnumerator m_Routine;
+        internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
+        internal object m_Waiting;
+        internal int m_WaitFrame;
+        internal int m_WaitPhase;
+        internal double m_WaitUntilTime;
+        internal bool m_Done;
+
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
+        {
+            m_Owner = owner;
+            m_Routine = routine;
+            m_Stack.Push(routine);
+        }
+    }
+
+    /// <summary>An operation that completes later (scene loads, asset requests, web requests).</summary>
+    public class AsyncOperation : YieldInstruction
+    {
+        private Action<AsyncOperation> m_Completed;
+        private bool m_IsDone;
+
+        public bool isDone => m_IsDone;
+
+        public float progress => m_IsDone ? 1f : 0f;
+
+        public int priority { get; set; }
+
+        public bool allowSceneActivation { get; set; } = true;
+
+        public event Action<AsyncOperation> completed
+        {
+            add
+            {
+                if (m_IsDone)
+                {
+                    value(this);
+                }
+                else
+                {
+                    m_Completed += value;
+                }
+            }
+            remove => m_Completed -= value;
+        }
+
+        internal void Complete()
+        {
+            if (m_IsDone)
+            {
+                return;
+            }
+            m_IsDone = true;
+            var c = m_Completed;
+            m_Completed = null;
+            c?.Invoke(this);
+        }
+    }
+}

@@ -1,0 +1,327 @@
+// Stand-in for the Unity engine: UnityEngine.GameObject (components, activation, finding by name).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> m_Components = new List<Component>();
+        internal bool m_ActiveSelf = true;
+        // Part of an asset (a prefab read or built by Resources/AssetBundle): not in the scene, gets no messages.
+        internal bool m_IsAsset;
+        internal long m_CreationOrder;
+        internal Transform m_Transform;
+        private string m_Tag = "Untagged";
+
+        public GameObject() : this("New Game Object")
+        {
+        }
+
+        public GameObject(string name) : this(name, Type.EmptyTypes)
+        {
+        }
+
+        public GameObject(string name, params Type[] components)
+        {
+            this.name = name;
+            var rect = false;
+            foreach (var t in components)
+            {
+                rect |= typeof(RectTransform).IsAssignableFrom(t);
+            }
+            Engine.RegisterGameObject(this, rect);
+            foreach (var t in components)
+            {
+                if (!typeof(Transform).IsAssignableFrom(t))
+                {
+                    AddComponent(t);
+                }
+            }
+        }
+
+        public GameObject gameObject => this;
+
+        public Transform transform => m_Transform;
+
+        public int layer { get; set; }
+
+        public string tag
+        {
+            get => m_Tag;
+            set => m_Tag = value;
+        }
+
+        public bool CompareTag(string tag) => m_Tag == tag;
+
+        public bool isStatic { get; set; }
+
+        public bool activeSelf => m_ActiveSelf;
+
+        public bool activeInHierarchy
+        {
+            get
+            {
+                if (m_Destroyed || m_IsAsset || !m_ActiveSelf)
+                {
+                    return false;
+                }
+                var parent = m_Transform.m_Parent;
+                return (object)parent == null || parent.m_GameObject.activeInHierarchy;
+            }
+        }
+
+        public void SetActive(bool value)
+        {
+            if (m_Destroyed || m_ActiveSelf == value)
+            {
+                return;
+            }
+            m_ActiveSelf = value;
+            Engine.UpdateActiveState(this);
+        }
+
+        // ---- components ----
+
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+
+        public Component AddComponent(Type componentType) => Engine.AddComponent(this, componentType, true);
+
+        public T GetComponent<T>()
+        {
+            foreach (var c in m_Components)
+            {
+                if (!c.m_Destroyed && c is T t)
+                {
+                    return t;
+                }
+            }
+            return default;
+        }
+
+        public Component GetComponent(Type type)
+        {
+            foreach (var c in m_Components)
+            {
+                if (!c.m_Destroyed && type.IsInstanceOfType(c))
+                {
+                    return c;
+                }
+            }
+            return null;
+        }
+
+        public Component GetComponent(string type)
+        {
+            foreach (var c in m_Components)
+            {
+                if (!c.m_Destroyed && c.GetType().Name == type)
+                {
+                    return c;
+                }
+            }
+            return null;
+        }
+
+        public bool TryGetComponent<T>(out T component)
+        {
+            component = GetComponent<T>();
+            return component != null;
+        }
+
+        public T[] GetComponents<T>()
+        {
+            var list = new List<T>();
+            GetComponents(list);
+            return list.ToArray();
+        }
+
+        public void GetComponents<T>(List<T> results)
+        {
+            results.Clear();
+            foreach (var c in m_Components)
+            {
+                if (!c.m_Destroyed && c is T t)
+                {
+                    results.Add(t);
+                }
+            }
+        }
+
+        public Component[] GetComponents(Type type)
+        {
+            var list = new List<Component>();
+            foreach (var c in m_Components)
+            {
+                if (!c.m_Destroyed && type.IsInstanceOfType(c))
+                {
+                    list.Add(c);
+                }
+            }
+            return list.ToArray();
+        }
+
+        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
+
+        public T GetComponentInChildren<T>(bool includeInactive)
+        {
+            var list = new List<T>();
+            CollectInChildren(m_Transform, includeInactive, list, true);
+            return list.Count > 0 ? list[0] : default;
+        }
+
+        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
+
+        public Component GetComponentInChildren(Type type, bool includeInactive)
+        {
+            foreach (var c in GetComponentsInChildren<Component>(includeInactive))
+            {
+                if (type.IsInstanceOfType(c))
+                {
+                    return c;
+                }
+            }
+            return null;
+        }
+
+        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        {
+            var list = new List<T>();
+            CollectInChildren(m_Transform, includeInactive, list, false);
+            return list.ToArray();
+        }
+
+        public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
+
+        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
+        {
+            results.Clear();
+            CollectInChildren(m_Transform, includeInactive, results, false);
+        }
+
+        private static bool CollectInChildren<T>(Transform t, bool includeInactive, List<T> list, bool firstOnly)
+        {
+            var go = t.m_GameObject;
+            if (!includeInactive && !go.activeInHierarchy && !(go.m_IsAsset && go.m_ActiveSelf))
+            {
+                return false;
+            }
+            foreach (var c in go.m_Components)
+            {
+                if (!c.m_Destroyed && c is T x)
+                {
+                    list.Add(x);
+                    if (firstOnly)
+                    {
+                        return true;
+                    }
+                }
+            }
+            foreach (var child in t.m_Children.ToArray())
+            {
+                if (CollectInChildren(child, includeInactive, list, firstOnly))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
+
+        public T GetComponentInParent<T>(bool includeInactive)
+        {
+            for (var t = m_Transform; (object)t != null; t = t.m_Parent)
+            {
+                var go = t.m_GameObject;
+                if (!includeInactive && !go.activeInHierarchy && !go.m_IsAsset)
+                {
+                    continue;
+                }
+                var c = go.GetComponent<T>();
+                if (c != null)
+                {
+                    return c;
+                }
+            }
+            return default;
+        }
+
+        public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
+
+        public T[] GetComponentsInParent<T>(bool includeInactive)
+        {
+            var list = new List<T>();
+            for (var t = m_Transform; (object)t != null; t = t.m_Parent)
+            {
+                var go = t.m_GameObject;
+                if (!includeInactive && !go.activeInHierarchy && !go.m_IsAsset)
+                {
+                    continue;
+                }
+                list.AddRange(go.GetComponents<T>());
+            }
+            return list.ToArray();
+        }
+
+        // ---- messages ----
+
+        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
+
+        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
+
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        {
+            foreach (var c in m_Components.ToArray())
+            {
+                if (c is MonoBehaviour mb && !mb.m_Destroyed)
+                {
+                    Engine.InvokeMessage(mb, methodName, value);
+                }
+            }
+        }
+
+        public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null);
+
+        public void BroadcastMessage(string methodName, object parameter)
+        {
+            foreach (var mb in GetComponentsInChildren<MonoBehaviour>())
+            {
+                Engine.InvokeMessage(mb, methodName, parameter);
+            }
+        }
+
+        // ---- finding ----
+
+        public static GameObject Find(string name) => Engine.FindActive(name);
+
+        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
+
+        public static GameObject FindGameObjectWithTag(string tag)
+        {
+            var all = FindGameObjectsWithTag(tag);
+            return all.Length > 0 ? all[0] : null;
+        }
+
+        public static GameObject[] FindGameObjectsWithTag(string tag)
+        {
+            var list = new List<GameObject>();
+            foreach (var go in Engine.AllGameObjects())
+            {
+                if (go.activeInHierarchy && go.m_Tag == tag)
+                {
+                    list.Add(go);
+                }
+            }
+            return list.ToArray();
+        }
+    }
+
+    public enum SendMessageOptions
+    {
+        RequireReceiver,
+        DontRequireReceiver,
+    }
+}

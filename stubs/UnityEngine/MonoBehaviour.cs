@@ -1,0 +1,45 @@
+// Stand-in for the Unity engine: UnityEngine.MonoBehaviour (messages called by the frame loop, coroutines).
+using System.Collections;
+
+namespace UnityEngine
+{
+    public class MonoBehaviour : Behaviour
+    {
+        internal bool m_Awoken;
+        internal bool m_EnableDelivered;
+        internal bool m_Started;
+        internal long m_Order;
+
+        public bool useGUILayout { get; set; } = true;
+
+        public Coroutine StartCoroutine(IEnumerator routine)
+        {
+            if (routine == null)
+            {
+                throw new System.NullReferenceException("routine is null");
+            }
+            if ((object)m_GameObject == null || !m_GameObject.activeInHierarchy)
+            {
+                Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+                return null;
+            }
+            return Engine.StartCoroutine(this, routine);
+        }
+
+        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
+
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            var routine = Engine.InvokeMessage(this, methodName, value) as IEnumerator;
+            return routine == null ? null : StartCoroutine(routine);
+        }
+
+        public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutine(this, routine);
+
+        public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(this, routine);
+
+        public void StopAllCoroutines() => Engine.StopAllCoroutines(this);
+
+        public static void print(object message) => Debug.Log(message);
+    }
+}

@@ -1,0 +1,265 @@
+// Stand-in for the Unity engine: UnityEngine.RectTransform (anchored layout inside the parent's rect).
+using System;
+
+namespace UnityEngine
+{
+    public sealed class RectTransform : Transform
+    {
+        public enum Edge
+        {
+            Left,
+            Right,
+            Top,
+            Bottom,
+        }
+
+        public enum Axis
+        {
+            Horizontal,
+            Vertical,
+        }
+
+        internal Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
+        internal Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
+        internal Vector2 m_AnchoredPosition;
+        internal Vector2 m_SizeDelta = new Vector2(100f, 100f);
+        internal Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
+
+        public Vector2 anchorMin
+        {
+            get => m_AnchorMin;
+            set => Change(() => m_AnchorMin = value);
+        }
+
+        public Vector2 anchorMax
+        {
+            get => m_AnchorMax;
+            set => Change(() => m_AnchorMax = value);
+        }
+
+        public Vector2 anchoredPosition
+        {
+            get => m_AnchoredPosition;
+            set
+            {
+                m_AnchoredPosition = value;
+                hasChanged = true;
+            }
+        }
+
+        public Vector3 anchoredPosition3D
+        {
+            get => new Vector3(m_AnchoredPosition.x, m_AnchoredPosition.y, m_LocalPosition.z);
+            set
+            {
+                m_AnchoredPosition = value;
+                m_LocalPosition.z = value.z;
+                hasChanged = true;
+            }
+        }
+
+        public Vector2 sizeDelta
+        {
+            get => m_SizeDelta;
+            set => Change(() => m_SizeDelta = value);
+        }
+
+        public Vector2 pivot
+        {
+            get => m_Pivot;
+            set => Change(() => m_Pivot = value);
+        }
+
+        public Vector2 offsetMin
+        {
+            get => m_AnchoredPosition - Vector2.Scale(m_SizeDelta, m_Pivot);
+            set
+            {
+                var offset = value - (m_AnchoredPosition - Vector2.Scale(m_SizeDelta, m_Pivot));
+                Change(() =>
+                {
+                    m_SizeDelta -= offset;
+                    m_AnchoredPosition += Vector2.Scale(offset, Vector2.one - m_Pivot);
+                });
+            }
+        }
+
+        public Vector2 offsetMax
+        {
+            get => m_AnchoredPosition + Vector2.Scale(m_SizeDelta, Vector2.one - m_Pivot);
+            set
+            {
+                var offset = value - (m_AnchoredPosition + Vector2.Scale(m_SizeDelta, Vector2.one - m_Pivot));
+                Change(() =>
+                {
+                    m_SizeDelta += offset;
+                    m_AnchoredPosition += Vector2.Scale(offset, m_Pivot);
+                });
+            }
+        }
+
+        /// <summary>The rect in local space: size from the anchors within the parent's rect plus sizeDelta.</summary>
+        public Rect rect
+        {
+            get
+            {
+                var size = GetSize();
+                return new Rect(-m_Pivot.x * size.x, -m_Pivot.y * size.y, size.x, size.y);
+            }
+        }
+
+        private Rect? ParentRect()
+        {
+            return m_Parent is RectTransform p ? p.rect : (Rect?)null;
+        }
+
+        private Vector2 GetSize()
+        {
+            var parentRect = ParentRect();
+            if (parentRect == null)
+            {
+                var screen = Canvas.RootCanvasSize(this);
+                if (screen.HasValue)
+                {
+                    return screen.Value;
+                }
+                return m_SizeDelta;
+            }
+            var pr = parentRect.Value;
+            return new Vector2(
+                pr.width * (m_AnchorMax.x - m_AnchorMin.x) + m_SizeDelta.x,
+                pr.height * (m_AnchorMax.y - m_AnchorMin.y) + m_SizeDelta.y);
+        }
+
+        private Vector2 AnchorReference()
+        {
+            var parentRect = ParentRect();
+            if (parentRect == null)
+            {
+                return Vector2.zero;
+            }
+            var pr = parentRect.Value;
+            return new Vector2(
+                pr.x + pr.width * Mathf.LerpUnclamped(m_AnchorMin.x, m_AnchorMax.x, m_Pivot.x),
+                pr.y + pr.height * Mathf.LerpUnclamped(m_AnchorMin.y, m_AnchorMax.y, m_Pivot.y));
+        }
+
+        internal override Vector3 GetLocalPosition()
+        {
+            if ((object)m_Parent == null && Canvas.RootCanvasSize(this) is Vector2 screen)
+            {
+                // A screen-space root canvas covers the screen, its lower left corner at the origin.
+                return new Vector3(screen.x * m_Pivot.x, screen.y * m_Pivot.y, m_LocalPosition.z);
+            }
+            var reference = AnchorReference();
+            return new Vector3(reference.x + m_AnchoredPosition.x, reference.y + m_AnchoredPosition.y, m_LocalPosition.z);
+        }
+
+        internal override void SetLocalPosition(Vector3 value)
+        {
+            var reference = AnchorReference();
+            m_AnchoredPosition = new Vector2(value.x - reference.x, value.y - reference.y);
+            m_LocalPosition.z = value.z;
+        }
+
+        public void SetSizeWithCurrentAnchors(Axis axis, float size)
+        {
+            var i = (int)axis;
+            var parentRect = ParentRect();
+            var parentSize = parentRect.HasValue ? parentRect.Value.size[i] : 0f;
+            var delta = m_SizeDelta;
+            delta[i] = size - parentSize * (m_AnchorMax[i] - m_AnchorMin[i]);
+            sizeDelta = delta;
+        }
+
+        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
+        {
+            var axis = edge == Edge.Top || edge == Edge.Bottom ? 1 : 0;
+            var end = edge == Edge.Top || edge == Edge.Right;
+            var anchorValue = end ? 1f : 0f;
+            Change(() =>
+            {
+                m_AnchorMin[axis] = anchorValue;
+                m_AnchorMax[axis] = anchorValue;
+                m_SizeDelta[axis] = size;
+                m_AnchoredPosition[axis] = end ? -inset - size * (1f - m_Pivot[axis]) : inset + size * m_Pivot[axis];
+            });
+        }
+
+        public void GetLocalCorners(Vector3[] fourCornersArray)
+        {
+            var r = rect;
+            fourCornersArray[0] = new Vector3(r.xMin, r.yMin, 0f);
+            fourCornersArray[1] = new Vector3(r.xMin, r.yMax, 0f);
+            fourCornersArray[2] = new Vector3(r.xMax, r.yMax, 0f);
+            fourCornersArray[3] = new Vector3(r.xMax, r.yMin, 0f);
+        }
+
+        public void GetWorldCorners(Vector3[] fourCornersArray)
+        {
+            GetLocalCorners(fourCornersArray);
+            var m = localToWorldMatrix;
+            for (var i = 0; i < 4; i++)
+            {
+                fourCornersArray[i] = m.MultiplyPoint3x4(fourCornersArray[i]);
+            }
+        }
+
+        public void ForceUpdateRectTransforms()
+        {
+        }
+
+        private void Change(Action change)
+        {
+            var before = rect;
+            change();
+            hasChanged = true;
+            if (before != rect)
+            {
+                Engine.OnRectTransformDimensionsChange(this);
+            }
+        }
+    }
+
+    [Flags]
+    public enum DrivenTransformProperties
+    {
+        None = 0,
+        All = -1,
+        AnchoredPositionX = 2,
+        AnchoredPositionY = 4,
+        AnchoredPositionZ = 8,
+        Rotation = 16,
+        ScaleX = 32,
+        ScaleY = 64,
+        ScaleZ = 128,
+        AnchorMinX = 256,
+        AnchorMinY = 512,
+        AnchorMaxX = 1024,
+        AnchorMaxY = 2048,
+        SizeDeltaX = 4096,
+        SizeDeltaY = 8192,
+        PivotX = 16384,
+        PivotY = 32768,
+        AnchoredPosition = AnchoredPositionX | AnchoredPositionY,
+        AnchoredPosition3D = AnchoredPosition | AnchoredPositionZ,
+        Scale = ScaleX | ScaleY | ScaleZ,
+        AnchorMin = AnchorMinX | AnchorMinY,
+        AnchorMax = AnchorMaxX | AnchorMaxY,
+        Anchors = AnchorMin | AnchorMax,
+        SizeDelta = SizeDeltaX | SizeDeltaY,
+        Pivot = PivotX | PivotY,
+    }
+
+    /// <summary>Records which properties a layout component drives; nothing else here.</summary>
+    public struct DrivenRectTransformTracker
+    {
+        public void Add(Object driver, RectTransform rectTransform, DrivenTransformProperties drivenProperties)
+        {
+        }
+
+        public void Clear()
+        {
+        }
+    }
+}

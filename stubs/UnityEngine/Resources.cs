@@ -1,0 +1,206 @@
+// Stand-in for the Unity engine: UnityEngine.Resources, reading files under <dataPath>/Resources/<path>.<any extension>
+// (text and data as TextAsset, PNG images as Texture2D/Sprite with their size). A GameObject (or a component of one)
+// that no file holds is built from the Component type named by the path's last segment (see Prefabs.cs); art that
+// no file holds is a blank placeholder. Loaded assets are kept, so the same path gives the same object.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class ResourceRequest : AsyncOperation
+    {
+        internal Object m_Asset;
+
+        public Object asset => m_Asset;
+    }
+
+    public static class Resources
+    {
+        private static readonly Dictionary<(string, Type), Object> s_Loaded = new Dictionary<(string, Type), Object>();
+
+        static Resources()
+        {
+            Engine.Resetting += s_Loaded.Clear;
+        }
+
+        public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
+
+        public static Object Load(string path) => Load(path, typeof(Object));
+
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            if (path == null)
+            {
+                return null;
+            }
+            var key = (path.Replace('\\', '/').ToLowerInvariant(), systemTypeInstance);
+            if (s_Loaded.TryGetValue(key, out var cached) && cached != null)
+            {
+                return cached;
+            }
+            var file = FindFile(Path.Combine(Application.dataPath, "Resources"), path);
+            var asset = AssetFiles.Read(file, path, systemTypeInstance);
+            if (asset != null)
+            {
+                s_Loaded[key] = asset;
+            }
+            return asset;
+        }
+
+        public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
+
+        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
+
+        public static Object[] LoadAll(string path, Type systemTypeInstance)
+        {
+            var dir = Path.Combine(Application.dataPath, "Resources", path ?? "");
+            var list = new List<Object>();
+            if (Directory.Exists(dir))
+            {
+                foreach (var file in Directory.GetFiles(dir).Where(f => !f.EndsWith(".meta", StringComparison.OrdinalIgnoreCase)).OrderBy(f => f, StringComparer.Ordinal))
+                {
+                    var rel = (path ?? "").TrimEnd('/') + "/" + Path.GetFileNameWithoutExtension(file);
+                    var asset = Load(rel.TrimStart('/'), systemTypeInstance);
+                    if (asset != null)
+                    {
+                        list.Add(asset);
+                    }
+                }
+            }
+            else
+            {
+                var single = Load(path, systemTypeInstance);
+                if (single != null)
+                {
+                    list.Add(single);
+                }
+            }
+            return list.ToArray();
+        }
+
+        public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
+
+        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
+
+        public static ResourceRequest LoadAsync(string path, Type type)
+        {
+            var request = new ResourceRequest { m_Asset = Load(path, type) };
+            request.Complete();
+            return request;
+        }
+
+        public static void UnloadAsset(Object assetToUnload)
+        {
+        }
+
+        public static AsyncOperation UnloadUnusedAssets()
+        {
+            var op = new AsyncOperation();
+            op.Complete();
+            return op;
+        }
+
+        /// <summary>The file under root whose path without extension is the given path (case-insensitive), or null.</summary>
+        internal static string FindFile(string root, string path)
+        {
+            path = path.Replace('\\', '/').Trim('/');
+            var full = Path.Combine(root, path);
+            if (File.Exists(full))
+            {
+                return full;
+            }
+            var dir = Path.GetDirectoryName(full);
+            if (!Directory.Exists(dir))
+            {
+                return null;
+            }
+            var name = Path.GetFileName(full);
+            foreach (var f in Directory.GetFiles(dir).OrderBy(f => f, StringComparer.Ordinal))
+            {
+                if (f.EndsWith(".meta", StringComparison.OrdinalIgnoreCase))
+                {
+                    continue;
+                }
+                var fn = Path.GetFileName(f);
+                if (string.Equals(Path.GetFileNameWithoutExtension(fn), name, StringComparison.OrdinalIgnoreCase) ||
+                    string.Equals(fn, name, StringComparison.OrdinalIgnoreCase))
+                {
+                    return f;
+                }
+            }
+            return null;
+        }
+    }
+
+    /// <summary>Turns a file (or its absence) into the asset of the type asked for.</summary>
+    internal static class AssetFiles
+    {
+        private static readonly string[] s_Images = { ".png", ".jpg", ".jpeg", ".tga", ".psd", ".bmp" };
+        private static readonly string[] s_Sounds = { ".wav", ".mp3", ".ogg", ".aif", ".aiff" };
+
+        internal static Object Read(string file, string assetPath, Type type)
+        {
+            var name = Path.GetFileNameWithoutExtension(assetPath.Replace('\\', '/').TrimEnd('/'));
+            if (typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject))
+            {
+                var prefab = PrefabBuilder.Build(assetPath);
+                if ((object)prefab == null)
+                {
+                    return null;
+                }
+                return type == typeof(GameObject) ? prefab : prefab.GetComponent(type);
+            }
+            if (file == null)
+            {
+                if (type == typeof(Object))
+                {
+                    return PrefabBuilder.Build(assetPath);
+                }
+                if (IsArt(type))
+                {
+                    return PrefabBuilder.Placeholder(type, name);
+                }
+                return null;
+            }
+            var ext = Path.GetExtension(file).ToLowerInvariant();
+            var isImage = s_Images.Contains(ext);
+            if (type == typeof(Sprite) || type == typeof(Object) && isImage)
+            {
+                var tex = Texture2D.FromFile(file, name);
+                var sprite = Sprite.Create(tex, new Rect(0f, 0f, tex.width, tex.height), new Vector2(0.5f, 0.5f));
+                sprite.name = name;
+                return type == typeof(Sprite) ? (Object)sprite : tex;
+            }
+            if (type == typeof(Texture) || type == typeof(Texture2D))
+            {
+                return Texture2D.FromFile(file, name);
+            }
+            if (type == typeof(AudioClip) || type == typeof(Object) && s_Sounds.Contains(ext))
+            {
+                return new AudioClip { name = name };
+            }
+            if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract)
+            {
+                var so = ScriptableObject.CreateInstance(type);
+                so.name = name;
+                JsonUtility.FromJsonOverwrite(File.ReadAllText(file), so);
+                return so;
+            }
+            if (type == typeof(TextAsset) || type == typeof(Object))
+            {
+                return new TextAsset(File.ReadAllBytes(file), name);
+            }
+            if (IsArt(type))
+            {
+                return PrefabBuilder.Placeholder(type, name);
+            }
+            return null;
+        }
+
+        private static bool IsArt(Type type) =>
+            typeof(Texture).IsAssignableFrom(type) || type == typeof(Sprite) || type == typeof(AudioClip) || type == typeof(Material) ||
+            type == typeof(Font) || type == typeof(AnimationClip) || typeof(RuntimeAnimatorController).IsAssignableFrom(type) || type == typeof(Shader);
+    }
+}

@@ -1,0 +1,588 @@
+// Stand-in for the Unity engine: UnityEngine.UI Graphic, MaskableGraphic, the mesh pipeline (VertexHelper, UIVertex,
+// IMeshModifier, BaseMeshEffect) and the canvas update types. Nothing is drawn: a Graphic's geometry is built (its
+// rect as a quad, then each mesh modifier on the object) when Rebuild is called, and kept on its CanvasRenderer.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public enum CanvasUpdate
+    {
+        Prelayout = 0,
+        Layout = 1,
+        PostLayout = 2,
+        PreRender = 3,
+        LatePreRender = 4,
+        MaxUpdateValue = 5,
+    }
+
+    public interface ICanvasElement
+    {
+        Transform transform { get; }
+
+        void Rebuild(CanvasUpdate executing);
+
+        void LayoutComplete();
+
+        void GraphicUpdateComplete();
+
+        bool IsDestroyed();
+    }
+
+    public interface IMeshModifier
+    {
+        void ModifyMesh(Mesh mesh);
+
+        void ModifyMesh(VertexHelper verts);
+    }
+
+    public interface IMaterialModifier
+    {
+        Material GetModifiedMaterial(Material baseMaterial);
+    }
+
+    public interface IClippable
+    {
+        GameObject gameObject { get; }
+
+        RectTransform rectTransform { get; }
+
+        void RecalculateClipping();
+
+        void Cull(Rect clipRect, bool validRect);
+
+        void SetClipRect(Rect value, bool validRect);
+    }
+
+    public interface IMaskable
+    {
+        void RecalculateMasking();
+    }
+
+    /// <summary>Vertices and triangle indices being built for a Graphic.</summary>
+    public class VertexHelper : IDisposable
+    {
+        private readonly List<Vector3> m_Positions = new List<Vector3>();
+        private readonly List<Color32> m_Colors = new List<Color32>();
+        private readonly List<Vector4> m_Uv0S = new List<Vector4>();
+        private readonly List<Vector4> m_Uv1S = new List<Vector4>();
+        private readonly List<Vector4> m_Uv2S = new List<Vector4>();
+        private readonly List<Vector4> m_Uv3S = new List<Vector4>();
+        private readonly List<Vector3> m_Normals = new List<Vector3>();
+        private readonly List<Vector4> m_Tangents = new List<Vector4>();
+        private readonly List<int> m_Indices = new List<int>();
+
+        public VertexHelper()
+        {
+        }
+
+        /// <summary>Starts from the mesh's vertices and triangles.</summary>
+        public VertexHelper(Mesh m)
+        {
+            var positions = m.vertices;
+            var colors = m.colors32;
+            var uv = m.uv;
+            var uv2 = m.uv2;
+            var normals = m.normals;
+            var tangents = m.tangents;
+            for (var i = 0; i < positions.Length; i++)
+            {
+                m_Positions.Add(positions[i]);
+                m_Colors.Add(i < colors.Length ? colors[i] : new Color32(255, 255, 255, 255));
+                m_Uv0S.Add(i < uv.Length ? (Vector4)uv[i] : Vector4.zero);
+                m_Uv1S.Add(i < uv2.Length ? (Vector4)uv2[i] : Vector4.zero);
+                m_Uv2S.Add(Vector4.zero);
+                m_Uv3S.Add(Vector4.zero);
+                m_Normals.Add(i < normals.Length ? normals[i] : Vector3.back);
+                m_Tangents.Add(i < tangents.Length ? tangents[i] : new Vector4(1f, 0f, 0f, -1f));
+            }
+            m_Indices.AddRange(m.GetIndices(0));
+        }
+
+        public int currentVertCount => m_Positions.Count;
+
+        public int currentIndexCount => m_Indices.Count;
+
+        public void Clear()
+        {
+            m_Positions.Clear();
+            m_Colors.Clear();
+            m_Uv0S.Clear();
+            m_Uv1S.Clear();
+            m_Uv2S.Clear();
+            m_Uv3S.Clear();
+            m_Normals.Clear();
+            m_Tangents.Clear();
+            m_Indices.Clear();
+        }
+
+        public void Dispose() => Clear();
+
+        public void PopulateUIVertex(ref UIVertex vertex, int i)
+        {
+            vertex.position = m_Positions[i];
+            vertex.color = m_Colors[i];
+            vertex.uv0 = m_Uv0S[i];
+            vertex.uv1 = m_Uv1S[i];
+            vertex.uv2 = m_Uv2S[i];
+            vertex.uv3 = m_Uv3S[i];
+            vertex.normal = m_Normals[i];
+            vertex.tangent = m_Tangents[i];
+        }
+
+        public void SetUIVertex(UIVertex vertex, int i)
+        {
+            m_Positions[i] = vertex.position;
+            m_Colors[i] = vertex.color;
+            m_Uv0S[i] = vertex.uv0;
+            m_Uv1S[i] = vertex.uv1;
+            m_Uv2S[i] = vertex.uv2;
+            m_Uv3S[i] = vertex.uv3;
+            m_Normals[i] = vertex.normal;
+            m_Tangents[i] = vertex.tangent;
+        }
+
+        public void FillMesh(Mesh mesh)
+        {
+            mesh.Clear();
+            if (m_Positions.Count >= 65000)
+            {
+                throw new ArgumentException("Mesh can not have more than 65000 vertices");
+            }
+            mesh.SetVertices(m_Positions);
+            mesh.SetColors(m_Colors);
+            mesh.SetUVs(0, m_Uv0S);
+            mesh.SetUVs(1, m_Uv1S);
+            mesh.SetNormals(m_Normals);
+            mesh.SetTangents(m_Tangents);
+            mesh.SetTriangles(m_Indices, 0);
+            mesh.RecalculateBounds();
+        }
+
+        public void AddVert(Vector3 position, Color32 color, Vector4 uv0, Vector4 uv1, Vector4 uv2, Vector4 uv3, Vector3 normal, Vector4 tangent)
+        {
+            m_Positions.Add(position);
+            m_Colors.Add(color);
+            m_Uv0S.Add(uv0);
+            m_Uv1S.Add(uv1);
+            m_Uv2S.Add(uv2);
+            m_Uv3S.Add(uv3);
+            m_Normals.Add(normal);
+            m_Tangents.Add(tangent);
+        }
+
+        public void AddVert(Vector3 position, Color32 color, Vector4 uv0, Vector4 uv1, Vector3 normal, Vector4 tangent) =>
+            AddVert(position, color, uv0, uv1, Vector4.zero, Vector4.zero, normal, tangent);
+
+        public void AddVert(Vector3 position, Color32 color, Vector4 uv0) =>
+            AddVert(position, color, uv0, Vector4.zero, Vector3.back, new Vector4(1f, 0f, 0f, -1f));
+
+        public void AddVert(UIVertex v) => AddVert(v.position, v.color, v.uv0, v.uv1, v.uv2, v.uv3, v.normal, v.tangent);
+
+        public void AddTriangle(int idx0, int idx1, int idx2)
+        {
+            m_Indices.Add(idx0);
+            m_Indices.Add(idx1);
+            m_Indices.Add(idx2);
+        }
+
+        public void AddUIVertexQuad(UIVertex[] verts)
+        {
+            var start = currentVertCount;
+            for (var i = 0; i < 4; i++)
+            {
+                AddVert(verts[i]);
+            }
+            AddTriangle(start, start + 1, start + 2);
+            AddTriangle(start + 2, start + 3, start);
+        }
+
+        public void AddUIVertexStream(List<UIVertex> verts, List<int> indices)
+        {
+            var start = currentVertCount;
+            foreach (var v in verts)
+            {
+                AddVert(v);
+            }
+            if (indices != null)
+            {
+                foreach (var i in indices)
+                {
+                    m_Indices.Add(start + i);
+                }
+            }
+        }
+
+        /// <summary>Each three vertices of the stream make a triangle.</summary>
+        public void AddUIVertexTriangleStream(List<UIVertex> verts)
+        {
+            if (verts == null)
+            {
+                return;
+            }
+            var start = currentVertCount;
+            for (var i = 0; i < verts.Count; i++)
+            {
+                AddVert(verts[i]);
+                m_Indices.Add(start + i);
+            }
+        }
+
+        /// <summary>The triangles as a stream: one vertex per index.</summary>
+        public void GetUIVertexStream(List<UIVertex> stream)
+        {
+            if (stream == null)
+            {
+                return;
+            }
+            stream.Clear();
+            foreach (var i in m_Indices)
+            {
+                var v = new UIVertex();
+                PopulateUIVertex(ref v, i);
+                stream.Add(v);
+            }
+        }
+    }
+
+    [ExecuteInEditMode]
+    [DisallowMultipleComponent]
+    [RequireComponent(typeof(RectTransform))]
+    [RequireComponent(typeof(CanvasRenderer))]
+    public abstract class Graphic : UIBehaviour, ICanvasElement
+    {
+        protected static Material s_DefaultUI;
+        protected static Texture2D s_WhiteTexture;
+
+        [SerializeField] protected Material m_Material;
+        [SerializeField] private Color m_Color = Color.white;
+        [SerializeField] private bool m_RaycastTarget = true;
+        [NonSerialized] private bool m_VertsDirty = true;
+        [NonSerialized] private Mesh m_Mesh;
+
+        public static Material defaultGraphicMaterial => s_DefaultUI ?? (s_DefaultUI = new Material(Shader.Find("UI/Default")) { name = "Default UI Material" });
+
+        public virtual Color color
+        {
+            get => m_Color;
+            set
+            {
+                if (m_Color != value)
+                {
+                    m_Color = value;
+                    SetVerticesDirty();
+                }
+            }
+        }
+
+        public virtual bool raycastTarget
+        {
+            get => m_RaycastTarget;
+            set => m_RaycastTarget = value;
+        }
+
+        public int depth => -1;
+
+        public RectTransform rectTransform => transform as RectTransform;
+
+        public Canvas canvas => GetComponentInParent<Canvas>();
+
+        public CanvasRenderer canvasRenderer => GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>();
+
+        public virtual Material defaultMaterial => defaultGraphicMaterial;
+
+        public virtual Material material
+        {
+            get => (object)m_Material != null ? m_Material : defaultMaterial;
+            set
+            {
+                if (!ReferenceEquals(m_Material, value))
+                {
+                    m_Material = value;
+                    SetMaterialDirty();
+                }
+            }
+        }
+
+        public virtual Material materialForRendering
+        {
+            get
+            {
+                var m = material;
+                foreach (var c in GetComponents<IMaterialModifier>())
+                {
+                    m = c.GetModifiedMaterial(m);
+                }
+                return m;
+            }
+        }
+
+        public virtual Texture mainTexture => s_WhiteTexture ?? (s_WhiteTexture = Texture2D.whiteTexture);
+
+        public virtual void SetAllDirty()
+        {
+            SetLayoutDirty();
+            SetVerticesDirty();
+            SetMaterialDirty();
+        }
+
+        public virtual void SetLayoutDirty()
+        {
+        }
+
+        public virtual void SetVerticesDirty() => m_VertsDirty = true;
+
+        public virtual void SetMaterialDirty()
+        {
+        }
+
+        /// <summary>Builds the geometry when it is out of date: OnPopulateMesh, then every IMeshModifier on the object.</summary>
+        public virtual void Rebuild(CanvasUpdate update)
+        {
+            if (update == CanvasUpdate.PreRender && m_VertsDirty)
+            {
+                UpdateGeometry();
+                m_VertsDirty = false;
+            }
+        }
+
+        protected virtual void UpdateGeometry()
+        {
+            if (m_Mesh == null)
+            {
+                m_Mesh = new Mesh { name = "Shared UI Mesh" };
+            }
+            using (var vh = new VertexHelper())
+            {
+                if (rectTransform != null && rectTransform.rect.width >= 0f && rectTransform.rect.height >= 0f)
+                {
+                    OnPopulateMesh(vh);
+                }
+                else
+                {
+                    vh.Clear();
+                }
+                foreach (var modifier in GetComponents<IMeshModifier>())
+                {
+                    if (!(modifier is Behaviour b) || b.isActiveAndEnabled)
+                    {
+                        modifier.ModifyMesh(vh);
+                    }
+                }
+                vh.FillMesh(m_Mesh);
+            }
+            canvasRenderer.SetMesh(m_Mesh);
+        }
+
+        public virtual void LayoutComplete()
+        {
+        }
+
+        public virtual void GraphicUpdateComplete()
+        {
+        }
+
+        /// <summary>The rect as one quad in the graphic's color.</summary>
+        protected virtual void OnPopulateMesh(VertexHelper vh)
+        {
+            var r = GetPixelAdjustedRect();
+            var v = new Vector4(r.x, r.y, r.x + r.width, r.y + r.height);
+            Color32 color32 = color;
+            vh.Clear();
+            vh.AddVert(new Vector3(v.x, v.y), color32, new Vector2(0f, 0f));
+            vh.AddVert(new Vector3(v.x, v.w), color32, new Vector2(0f, 1f));
+            vh.AddVert(new Vector3(v.z, v.w), color32, new Vector2(1f, 1f));
+            vh.AddVert(new Vector3(v.z, v.y), color32, new Vector2(1f, 0f));
+            vh.AddTriangle(0, 1, 2);
+            vh.AddTriangle(2, 3, 0);
+        }
+
+        public Rect GetPixelAdjustedRect() => rectTransform == null ? Rect.zero : rectTransform.rect;
+
+        public Vector2 PixelAdjustPoint(Vector2 point) => point;
+
+        public virtual void SetNativeSize()
+        {
+        }
+
+        public virtual bool Raycast(Vector2 sp, Camera eventCamera) => isActiveAndEnabled;
+
+        public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) =>
+            CrossFadeColor(targetColor, duration, ignoreTimeScale, useAlpha, true);
+
+        /// <summary>Fades the renderer's color (not the graphic's) over the duration, frame by frame.</summary>
+        public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha, bool useRGB)
+        {
+            if (!useRGB && !useAlpha)
+            {
+                return;
+            }
+            var renderer = canvasRenderer;
+            var from = renderer.GetColor();
+            var to = new Color(useRGB ? targetColor.r : from.r, useRGB ? targetColor.g : from.g, useRGB ? targetColor.b : from.b,
+                useAlpha ? targetColor.a : from.a);
+            StartTween(renderer, from, to, duration, ignoreTimeScale);
+        }
+
+        public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
+        {
+            var renderer = canvasRenderer;
+            var from = renderer.GetColor();
+            StartTween(renderer, from, new Color(from.r, from.g, from.b, alpha), duration, ignoreTimeScale);
+        }
+
+        [NonSerialized] private Coroutine m_Tween;
+
+        private void StartTween(CanvasRenderer renderer, Color from, Color to, float duration, bool ignoreTimeScale)
+        {
+            if (m_Tween != null)
+            {
+                StopCoroutine(m_Tween);
+                m_Tween = null;
+            }
+            if (duration <= 0f || !isActiveAndEnabled)
+            {
+                renderer.SetColor(to);
+                return;
+            }
+            m_Tween = StartCoroutine(Tween(renderer, from, to, duration, ignoreTimeScale));
+        }
+
+        private static IEnumerator Tween(CanvasRenderer renderer, Color from, Color to, float duration, bool ignoreTimeScale)
+        {
+            var elapsed = 0f;
+            while (elapsed < duration)
+            {
+                elapsed += ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
+                renderer.SetColor(Color.Lerp(from, to, Mathf.Clamp01(elapsed / duration)));
+                yield return null;
+            }
+            renderer.SetColor(to);
+        }
+
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            SetAllDirty();
+        }
+
+        protected override void OnRectTransformDimensionsChange() => SetVerticesDirty();
+
+        protected override void OnTransformParentChanged() => SetAllDirty();
+
+        protected override void OnDidApplyAnimationProperties() => SetAllDirty();
+    }
+
+    public abstract class MaskableGraphic : Graphic, IClippable, IMaskable, IMaterialModifier
+    {
+        [Serializable]
+        public class CullStateChangedEvent : Events.UnityEvent<bool>
+        {
+        }
+
+        [SerializeField] private bool m_Maskable = true;
+        [SerializeField] private CullStateChangedEvent m_OnCullStateChanged = new CullStateChangedEvent();
+
+        public CullStateChangedEvent onCullStateChanged
+        {
+            get => m_OnCullStateChanged;
+            set => m_OnCullStateChanged = value;
+        }
+
+        public bool maskable
+        {
+            get => m_Maskable;
+            set => m_Maskable = value;
+        }
+
+        public virtual Material GetModifiedMaterial(Material baseMaterial) => baseMaterial;
+
+        public virtual void RecalculateClipping()
+        {
+        }
+
+        public virtual void RecalculateMasking()
+        {
+        }
+
+        public virtual void Cull(Rect clipRect, bool validRect)
+        {
+        }
+
+        public virtual void SetClipRect(Rect clipRect, bool validRect)
+        {
+        }
+    }
+
+    [ExecuteInEditMode]
+    public abstract class BaseMeshEffect : UIBehaviour, IMeshModifier
+    {
+        [NonSerialized] private Graphic m_Graphic;
+
+        protected Graphic graphic => m_Graphic ?? (m_Graphic = GetComponent<Graphic>());
+
+        protected override void OnEnable()
+        {
+            if (graphic != null)
+            {
+                graphic.SetVerticesDirty();
+            }
+        }
+
+        protected override void OnDisable()
+        {
+            if (graphic != null)
+            {
+                graphic.SetVerticesDirty();
+            }
+        }
+
+        protected override void OnDidApplyAnimationProperties()
+        {
+            if (graphic != null)
+            {
+                graphic.SetVerticesDirty();
+            }
+        }
+
+        public virtual void ModifyMesh(Mesh mesh)
+        {
+            using (var vh = new VertexHelper(mesh))
+            {
+                ModifyMesh(vh);
+                vh.FillMesh(mesh);
+            }
+        }
+
+        public abstract void ModifyMesh(VertexHelper vh);
+    }
+}
+
+namespace UnityEngine
+{
+    public struct UIVertex
+    {
+        public Vector3 position;
+        public Vector3 normal;
+        public Vector4 tangent;
+        public Color32 color;
+        public Vector4 uv0;
+        public Vector4 uv1;
+        public Vector4 uv2;
+        public Vector4 uv3;
+
+        public static UIVertex simpleVert = new UIVertex
+        {
+            position = Vector3.zero,
+            normal = Vector3.back,
+            tangent = new Vector4(1f, 0f, 0f, -1f),
+            color = new Color32(255, 255, 255, 255),
+            uv0 = Vector4.zero,
+            uv1 = Vector4.zero,
+            uv2 = Vector4.zero,
+            uv3 = Vector4.zero,
+        };
+    }
+}
