@@ -14,6 +14,7 @@ namespace WelneLio
     public sealed class DataContextTypeAttribute : Attribute
     {
         private static readonly Dictionary<Type, Type> ViewTypes = new Dictionary<Type, Type>();
+        private static readonly HashSet<Assembly> ScannedAssemblies = new HashSet<Assembly>();
 
         public Type DataContextType { get; }
 
@@ -40,15 +41,22 @@ namespace WelneLio
         {
             lock (ViewTypes)
             {
-                if (ViewTypes.TryGetValue(dataContextType, out var found)) return found;
-
-                // Assemblies can be loaded later, so a miss is not remembered.
-                var viewType = AppDomain.CurrentDomain.GetAssemblies()
-                    .Where(a => !a.IsDynamic)
-                    .SelectMany(GetLoadableTypes)
-                    .FirstOrDefault(t => t.GetCustomAttributes<DataContextTypeAttribute>(false).Any(x => x.DataContextType == dataContextType));
-                if (viewType != null) ViewTypes[dataContextType] = viewType;
-                return viewType;
+                if (!ViewTypes.ContainsKey(dataContextType))
+                {
+                    // Assemblies can be loaded later, so each miss looks through the ones not seen yet.
+                    foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+                    {
+                        if (assembly.IsDynamic || !ScannedAssemblies.Add(assembly)) continue;
+                        foreach (var type in GetLoadableTypes(assembly))
+                        {
+                            foreach (var attribute in type.GetCustomAttributes<DataContextTypeAttribute>(false))
+                            {
+                                ViewTypes.TryAdd(attribute.DataContextType, type);
+                            }
+                        }
+                    }
+                }
+                return ViewTypes.TryGetValue(dataContextType, out var viewType) ? viewType : null;
             }
         }
 

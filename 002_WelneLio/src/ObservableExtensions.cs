@@ -13,14 +13,5 @@ namespace WelneLio
             if (onNext == null) throw new ArgumentNullException(nameof(onNext));
             return source.Subscribe(Observer.Create<T>(_ => onNext()));
         }
-
-        /// <summary>
-        /// Subscribes to an untyped stream with a typed handler; each value is cast to T.
-        /// </summary>
-        public static IDisposable Subscribe<T>(this IObservable<object> source, Action<T> onNext)
-        {
-            if (onNext == null) throw new ArgumentNullException(nameof(onNext));
-            return source.Subscribe(Observer.Create<object>(x => onNext((T)x)));
-        }
     }
 }

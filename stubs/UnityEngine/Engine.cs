@@ -146,7 +146,10 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Runs frames until the condition holds (checked before each frame); false if maxFrames ran out first.</summary>
+        /// <summary>
+        /// Runs frames until the condition holds (checked before each frame); false if maxFrames ran out first.
+        /// While a coroutine waits on a task (which may be a clock delay), the frames keep to real time.
+        /// </summary>
         public static bool RunUntil(Func<bool> condition, int maxFrames)
         {
             for (var i = 0; i < maxFrames; i++)
@@ -156,6 +159,10 @@ namespace UnityEngine
                     return true;
                 }
                 Frame();
+                if (s_Coroutines.Exists(c => !c.m_Done && c.m_Waiting is System.Threading.Tasks.Task t && !t.IsCompleted))
+                {
+                    Thread.Sleep((int)(Time.FrameSeconds * 1000f));
+                }
             }
             return condition();
         }

@@ -142,7 +142,8 @@ namespace UnityEngine
 
         internal static Object Read(string file, string assetPath, Type type)
         {
-            var name = Path.GetFileNameWithoutExtension(assetPath.Replace('\\', '/').TrimEnd('/'));
+            // An asset is named after its file (as the file's name is written), else after the path asked for.
+            var name = Path.GetFileNameWithoutExtension(file ?? assetPath.Replace('\\', '/').TrimEnd('/'));
             if (typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject))
             {
                 var prefab = PrefabBuilder.Build(assetPath);

@@ -29,7 +29,7 @@ namespace InGame
             sys.StartCoroutine(EffectAnim.PopupDamageValue(Player, _damage, false, sys));
             sys.Play(SoundEffects.EffectPersistentPoisonDamage);
             sys.Msg.PersistentPoison(Player, _damage);
-            var cc = new DamageCause(CauseType.Poison); 
+            var cc = new DamageCause(CauseType.Poison, 0); 
             Player.DamageHp(_damage, cc, sys.Random);
             yield break;
         }

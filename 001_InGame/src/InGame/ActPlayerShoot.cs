@@ -41,7 +41,7 @@ namespace InGame
                 // free-position矢は手前に落ちる.
                 var fallLoc = _shootResult.FallLoc;
                 // With no target, the arrow is dropped at FallLoc rather than at DestinationLoc.
-                var content = FieldItemFactory.CreateWithDiscovered(_arrowItem, fallLoc, Player.IsBlindness, isThroughStep: false);
+                var content = FieldItemFactory.CreateWithDiscovered(_arrowItem, fallLoc, Player.IsBlindness, isChecked: false);
                 sys.DropItemToFloor(fallLoc, content);
             }
             else if (_arrowItem.HasAbility(AbilityType.PlayerSureAttack) || sys.IsFire(sys.DungeonSettingMaster.PlayerArrowHitProbability))
@@ -56,7 +56,7 @@ namespace InGame
             else
             {
                 // On a miss the arrow lands at the target's location.
-                var content = FieldItemFactory.CreateWithDiscovered(_arrowItem, targetLoc, Player.IsBlindness, isThroughStep: false);
+                var content = FieldItemFactory.CreateWithDiscovered(_arrowItem, targetLoc, Player.IsBlindness, isChecked: false);
                 sys.DropItemToFloor(targetLoc, content);                
                 sys.Play(SoundEffects.PlayerArrowMiss);
                 yield return EffectAnim.PopupMiss(target);

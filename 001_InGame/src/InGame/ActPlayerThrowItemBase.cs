@@ -109,7 +109,7 @@ namespace InGame {
             yield return Anim_Throw();
 
             // 投げたアイテムを目の前の床から作成
-            var fitem = FieldItemFactory.CreateWithDiscovered(Item, Loc.Zero, Player.IsBlindness, takeEntryCopy: false);
+            var fitem = FieldItemFactory.CreateWithDiscovered(Item, Loc.Zero, Player.IsBlindness, isChecked: false);
             fitem.BringToFront();
             sys.AddFieldItem(fitem);
 

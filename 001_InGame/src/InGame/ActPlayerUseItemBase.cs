@@ -14,7 +14,7 @@ namespace InGame {
             : base(player) {
         }
 
-        protected IEnumerator Anim_UseItem(DungeonItem item, bool isForceTurnAroundFront) {
+        protected IEnumerator Anim_UseItem(DungeonItem item, bool isForceTurnAroundFront = false) {
             // When forced, the player faces Front whatever the current facing.
             Dir dir = isForceTurnAroundFront ? Dir.Front : Player.Dir;
 

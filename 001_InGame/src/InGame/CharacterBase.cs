@@ -403,7 +403,7 @@ namespace InGame
             return false;
         }
 
-        public int GetAbilitySumValueOrDefault(AbilityType abilityType, int defaultValue)
+        public int GetAbilitySumValueOrDefault(AbilityType abilityType, int defaultValue = 0)
         {
             var value = GetAbilitySumValue(abilityType);
             return value != null ? value.GetValueOrDefault() : defaultValue;
@@ -482,7 +482,7 @@ namespace InGame
             _status.RemoveAll();
         }
 
-        public void RemoveStatusAll(StatusType[] exclusions)
+        public void RemoveStatusAll(params StatusType[] exclusions)
         {
             _status.RemoveAll(exclusions);
         }
@@ -809,7 +809,7 @@ namespace InGame
             return View.WaitAnimation(frameCount);
         }
         
-        public IEnumerator RestoreWalkAnimation(int toWaitFrameNo)
+        public IEnumerator RestoreWalkAnimation(int toWaitFrameNo = -1)
         {
             yield return WaitAnimation(toWaitFrameNo);
             PlayWalk();

@@ -3,8 +3,6 @@ using System.Linq;
 using System.Threading;
 using BrateVo.DotRike;
 using BrateVo.DotRike.ResourceModel;
-using BrateVo.Drama.Models;
-using BrateVo.Drama.Models.Profiles;
 using UnityEngine;
 
 namespace InGame

@@ -455,7 +455,7 @@ namespace InGame
 			return upSuccess;
 		}
 
-		public ItemInterruptionData ToInterruptionData(int row, int col, bool isDiscovered)
+		public ItemInterruptionData ToInterruptionData(int row = 0, int col = 0, bool isDiscovered = false)
 		{
 			var loc = new Loc(row, col);
 			return new ItemInterruptionData(ToItem(), loc.ToInterruptionData(), isDiscovered, _mimicEnemyId, IdentificationState, TemporaryAbility);

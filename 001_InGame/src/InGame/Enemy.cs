@@ -986,7 +986,7 @@ namespace InGame
         /// <summary>
         /// 特定行動の攻撃アクションを作る
         /// </summary>
-        public Act CreateActSkillAttack(CharacterBase target, Loc? targetLoc)
+        public Act CreateActSkillAttack(CharacterBase target, Loc? targetLoc = null)
         {
             return new ActEnemySkillAttack(this, target, targetLoc);
         }

@@ -17,7 +17,7 @@ namespace InGame {
 		/// <param name="index">取得するindex</param>
 		/// <param name="defaultValue">indexが範囲外の場合に返す値</param>
 		/// <returns>指定したindexの値、又はdefaultValue</returns>
-		public static T SafeGet<T>(this T[] ary, int index, T defaultValue) {
+		public static T SafeGet<T>(this T[] ary, int index, T defaultValue = default(T)) {
 			if (ary == null) {
 				return defaultValue;
 			}

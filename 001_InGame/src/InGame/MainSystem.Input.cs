@@ -102,7 +102,7 @@ namespace InGame
         }
 
         /// <summary>
-        /// The engine's keys: arrows and the number pad walk, Z or Space attacks, Period steps in place, X opens
+        /// The engine's keys: arrows and the number pad walk, Z or Space attacks, C steps in place, X opens
         /// the items, Escape the menu. With Shift held an arrow only turns the player.
         /// </summary>
         void ReadKeys()
@@ -127,7 +127,7 @@ namespace InGame
             {
                 RequestAttack();
             }
-            if (Input.GetKeyDown(KeyCode.Period))
+            if (Input.GetKeyDown(KeyCode.C))
             {
                 RequestAct(new PlayerActRecord(PlayerActType.Stepping, Player.Dir));
             }
@@ -224,7 +224,7 @@ namespace InGame
         /// </summary>
         Act CreateTrapAct(FieldTrap trap, bool fromFootCommand)
         {
-            var isDisabled = Player.IsStatus(StatusType.LevitationSr) || Player.HasAbility(AbilityType.NoEffectTrap);
+            var isDisabled = Player.IsStatus(StatusType.LevitationSr) || Player.HasAbility(AbilityType.DisableTrap);
             if (!fromFootCommand && (isDisabled || !IsFire(trap.Trap.FireProbability)))
             {
                 return new ActPlayerMissFireTrap(Player, trap);
@@ -336,7 +336,7 @@ namespace InGame
 
         Act CreateUseItemAct(DungeonItem item)
         {
-            if (item.IsEquipment)
+            if (item.IsWeapon || item.IsShield || item.IsAccessory || item.IsArrow)
             {
                 return new ActPlayerEquipItem(Player, item);
             }

@@ -450,7 +450,7 @@ namespace InGame
                 yield break;
             }
             HideUi();
-            yield return DungeonEvent.EncounterBoss(boss, dramaId => PlayDrama(DramaCategory.General, dramaId, _ct), this);
+            yield return DungeonEvent.EncounterBoss(boss, dramaId => WaitTask(PlayDrama(DramaCategory.General, dramaId, _ct)), this);
         }
 
         // ---- turns ----

@@ -549,7 +549,7 @@ namespace InGame
             }
             if (!isHeal)
             {
-                clone.UpdateHp(src.Hp);
+                clone.SwapHp(src.Hp);
             }
             yield return SSEffect.Smoke(loc);
         }
@@ -560,17 +560,17 @@ namespace InGame
         }
 
         /// <summary>
-        /// Enemies to summon: the non-boss enemies of the given summon group, or the floor's enemies when the
-        /// group has none.
+        /// Enemies to summon: the enemy the summoning skill names, or the floor's own enemies when it names
+        /// none.
         /// </summary>
         public int[] PickUpSummonEnemyIds(int count, int summonGroup)
         {
-            var candidates = MasterGetter.FilterEnemyMaster(e => e.SummonGroup == summonGroup && !e.IsBoss && !e.IsQuad);
-            if (candidates.Length == 0)
+            var master = MasterGetter.FindEnemyMaster(summonGroup);
+            if (master == null)
             {
                 return _popupEnemyManager.PickUpPopupEnemyIds(count, Random);
             }
-            return Enumerable.Range(0, count).Select(_ => candidates.Choose(Random).Id).ToArray();
+            return Enumerable.Repeat(master.Id, count).ToArray();
         }
 
         /// <summary>
@@ -849,8 +849,8 @@ namespace InGame
         /// </summary>
         public bool DropCrystalFromProbability(EnemyMaster enemyMaster, Loc loc, bool promised)
         {
-            var crystal = enemyMaster.CrystalItemMaster;
-            if (crystal == null || !(promised || IsFirePermyriad(enemyMaster.CrystalDropProbability)))
+            var crystal = enemyMaster.DropCrystal?.ItemMaster;
+            if (crystal == null || !(promised || IsFirePermyriad(enemyMaster.DropCrystal.Probability)))
             {
                 return false;
             }
@@ -864,11 +864,13 @@ namespace InGame
         }
 
         /// <summary>
-        /// A fallen enemy leaves an item from its table by its chance with the bonus, or surely when promised.
+        /// A fallen enemy leaves an item from its table, by the table's chances with the bonus added, or surely
+        /// when promised.
         /// </summary>
         public bool DropItemFromProbability(EnemyMaster enemyMaster, Loc loc, int bonus, bool promised)
         {
-            if (!(promised || IsFirePermyriad(enemyMaster.ItemDropProbability + bonus)))
+            var chance = MasterGetter.CollectEnemyDropItemMasters(enemyMaster.Id).Sum(e => e.Probability) + bonus;
+            if (!(promised || IsFirePermyriad(chance)))
             {
                 return false;
             }

@@ -13,6 +13,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using WelneLio.Graphs;
 using WelneLio.Randoms;
+using UniRx;
 
 namespace InGame
 {
@@ -63,7 +64,7 @@ namespace InGame
         FloorTransition _floorTransition;
         ReplayRecords _replayRecords;
 
-        readonly UniRx.ReactiveProperty<TimeSpan> _elapsedTime = new UniRx.ReactiveProperty<TimeSpan>(TimeSpan.Zero);
+        readonly ReactiveProperty<TimeSpan> _elapsedTime = new ReactiveProperty<TimeSpan>(TimeSpan.Zero);
 
         /// <summary>Set when the floor's enemies or items are shown on the whole floor until the next floor.</summary>
         bool _isFloorEnemyRevealed;
@@ -218,7 +219,7 @@ namespace InGame
             _replayRecords = null;
 
             Masters = model.Masters;
-            MasterGetter = new MasterGetter(Masters, new WelneLio.Logger());
+            MasterGetter = new MasterGetter(Masters, new Logger());
             Msg = new MessageManager(this, _messageView);
 
             _actUpdater = new ActUpdater();

@@ -205,7 +205,7 @@ namespace InGame
             }
         }
 
-        public void Damage(CharacterBase from, CharacterBase to, int damage, bool isCritical)
+        public void Damage(CharacterBase from, CharacterBase to, int damage, bool isCritical = false)
         {
             // Critical is checked before the attacker type, so a critical hit always uses the
             // critical wording whatever the target. Only a Player is expected to land one.

@@ -1097,7 +1097,7 @@ namespace InGame
 
             yield return sys.Parallel(
                 EffectEscapeSub(),
-                SSEffect.Exit(Root.transform.position, delay: 0.01f));
+                SSEffect.Exit(Root.transform.position, z: 0.01f));
         }
 
         public IEnumerator EffectEscapeSub()

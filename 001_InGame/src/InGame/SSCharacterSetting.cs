@@ -34,11 +34,12 @@ namespace InGame {
 		/// コンストラクタ
 		/// </summary>
 		/// <param name="shadowScale">影オブジェクトの拡大倍率</param>
-		/// <param name="standPositionOffset">停止時の位置のオフセット</param>
+		/// <param name="statusPositionOffset">停止時の位置のオフセット (null は 0)</param>
 		/// <param name="isQuad">撃破時アニメーションのタイプ</param>
 		/// <param name="shadowPositionOffset">影オブジェクトの位置のオフセット</param>
 		/// <param name="shadowZ">影オブジェクトのZ軸位置</param>
-		public SSCharacterSetting(float shadowScale, Vector3 standPositionOffset, bool isQuad, Vector3? shadowPositionOffset = null, float shadowZ = 0.9999f) {
+		public SSCharacterSetting(float shadowScale, Vector3? statusPositionOffset, bool isQuad, Vector3? shadowPositionOffset = null, float shadowZ = 0.9999f) {
+			var standPositionOffset = statusPositionOffset ?? Vector3.zero;
 			ShadowScale = shadowScale;
 			// With no explicit shadow offset the shadow follows the stand offset, so a character
 			// only needs its own shadow offset when the shadow should sit elsewhere.

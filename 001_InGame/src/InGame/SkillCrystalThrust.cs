@@ -54,7 +54,7 @@ namespace InGame
             if (target != null && player.IsReachAttack(player.Dir, sys.Floor))
             {
                 // Puzzle dungeons always hit; elsewhere the normal player hit chance is drawn.
-                if (sys.IsPuzzleDungeon || player.DrawAttackHitProbability(sys.DungeonSettingMaster.PlayerAttackHitProbability, sys.Random))
+                if (sys.IsPuzzleDungeon || ProcPlayerDirectAttack.DrawAttackHitProbability(player, sys.DungeonSettingMaster.PlayerAttackHitProbability, sys.Random))
                 {
                     sys.Play(SoundEffects.PlayerWeaponSwing);
                     yield return CharacterUtils.DirectAttackAnimation(player, sys);
@@ -163,7 +163,7 @@ namespace InGame
                 target.PlayWalk();
             }
 
-            yield return sys.Parallel(DamageRange(player, target, Extensions.CollectNotNull(findResult.Target as Enemy), sys));
+            yield return sys.Parallel(DamageRange(player, target, new[] { findResult.Target as Enemy }.CollectNotNull(), sys));
             // A survivor landing on water is warped away.
             if (target.Hp > 0 && sys.Floor.IsWaterCell(target.Loc))
             {

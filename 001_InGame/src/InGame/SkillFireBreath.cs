@@ -183,7 +183,7 @@ namespace InGame
             // 当たった
             var dam = RandomRangeDamage(Value1, Value2, sys.Random);
             // Damage and the fade run together. The walk animation returns only after both finish.
-            yield return sys.Parallel( DamageFixed(target, dam, enemy, sys, uniqueEffect: true), Anim_GoOutFire(fires) );
+            yield return sys.Parallel( DamageFixed(target, dam, enemy, sys), Anim_GoOutFire(fires) );
             enemy.PlayWalk();
         }
 

@@ -17,7 +17,7 @@ namespace InGame
         {
             return aTarget => {
                 var dam = RandomRangeDamage(Value1, Value2, sys.Random);
-                return DamageFixed(aTarget, dam, sender, sys, uniqueEffect:true);
+                return DamageFixed(aTarget, dam, sender, sys);
             };
         }
 

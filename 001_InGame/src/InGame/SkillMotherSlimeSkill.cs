@@ -22,7 +22,7 @@ namespace InGame
             sys.Play( SoundEffects.EffectLightning );
             yield return SSEffect.Lightning2( target.ActualPosition );
             var damage = RandomRangeDamage( Value1, Value2, sys.Random );
-            yield return DamageFixed( target, damage, sender, sys, forceDown: true );
+            yield return DamageFixed( target, damage, sender, sys );
         }
 
         /// <summary>

@@ -33,7 +33,7 @@ namespace InGame
                     sender.PlaybackWalkIfNot());
 
                 var damage = RandomRangeDamage( Value1, Value2, sys.Random );
-                yield return DamageFixed( target, damage, sender, sys, forceDown: true );
+                yield return DamageFixed( target, damage, sender, sys );
             }
         }
     }

@@ -31,7 +31,7 @@ namespace InGame
 				yield break;
 			}
 
-			using ( var effect1 = new SwapEffect( sender ), effect2 = new SwapEffect( target ) )
+			using ( SwapEffect effect1 = new SwapEffect( sender ), effect2 = new SwapEffect( target ) )
 			{
 				effect1.Play();
 				effect2.Play();

@@ -51,14 +51,14 @@ namespace InGame
             sender.SetAlpha(0);
             // The target is removed before PlaceEnemy so that its cell is free for the fused
             // enemy.
-            target.OnDied(DeathCauseType.System, isShowLog: false, sys); // 消えたのを見せるためにここで消す
+            target.OnDied(DeathCauseType.System, isItemDropPromised: false, sys); // 消えたのを見せるためにここで消す
             var setEnemy = sys.PlaceEnemy(fusionAfterEnemyMasterId, loc, dir, isEvent: false);
             if (setEnemy != null)
                 sys.Message(string.Format(TermDefinition.DungeonPage.SkillSwordSlimeFusionFormat, senderName, setEnemy.Name));
             yield return new WaitForSeconds(0.5f);
             // The sender is removed only after the fused enemy has shown, so the fade and the
             // result stay on screen together. Its name is saved first for the message.
-            sender.OnDied(DeathCauseType.System, isShowLog: false, sys);
+            sender.OnDied(DeathCauseType.System, isItemDropPromised: false, sys);
         }
     }
 }

@@ -53,7 +53,7 @@ namespace InGame
             return Dir.Up;
         }
         
-        public static Dir ToDir(Loc delta)
+        public static Dir ToDir(this Loc delta)
         {
             // Sign reduces any distance to one step, so (-5, 3) maps to RightUp.
             return ToDirInternal(Math.Sign(delta.Row), Math.Sign(delta.Col));
@@ -625,7 +625,7 @@ namespace InGame
             }
         }
 
-        public static bool IsMetalBody(CharacterBase character)
+        public static bool IsMetalBody(this CharacterBase character)
         {
             return character is Enemy e && (e.IsMetalKingSlime || e.IsMetalSlime);
         }

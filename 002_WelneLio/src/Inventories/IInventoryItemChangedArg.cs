@@ -5,5 +5,9 @@ namespace WelneLio.Inventories
     /// </summary>
     public interface IInventoryItemChangedArg<T>
     {
+        /// <summary>
+        /// The thing as the change left it.
+        /// </summary>
+        T Item { get; }
     }
 }

@@ -56,19 +56,13 @@ public static class AssetBundleAssetLoader
                 var bundle = AssetBundle.LoadFromFile(Path.Combine(BundleFolder, name));
                 if (bundle == null) throw new FileNotFoundException($"Asset bundle {name} is not in {BundleFolder}.");
                 Bundles[name] = bundle;
-            }
 
-            // The index is made again from the open bundles, so a bundle that was unloaded and
-            // opened again is not served from its old object. The first bundle opened wins a name.
-            Assets.Clear();
-            foreach (var bundle in Bundles.Values)
-            {
-                if (bundle == null) continue;
+                // A name already served by a bundle opened earlier stays with that bundle.
                 foreach (var assetName in bundle.GetAllAssetNames())
                 {
                     foreach (var key in KeysOf(assetName))
                     {
-                        if (!Assets.ContainsKey(key)) Assets.Add(key, (bundle, assetName));
+                        if (!Assets.TryGetValue(key, out var served) || served.Bundle == null) Assets[key] = (bundle, assetName);
                     }
                 }
             }
@@ -82,11 +76,11 @@ public static class AssetBundleAssetLoader
 
     public static bool IsContains(string path)
     {
-        return Assets.ContainsKey(Normalize(path));
+        return Assets.TryGetValue(Normalize(path), out var found) && found.Bundle != null;
     }
 
     /// <summary>
-    /// The asset as a T, or null when no open bundle has it.
+    /// The asset as a T, or null when no open bundle has it or can make it.
     /// </summary>
     public static T Load<T>(string path) where T : Object
     {
@@ -95,8 +89,12 @@ public static class AssetBundleAssetLoader
 
     public static Object Load(string path, Type type)
     {
-        if (!Assets.TryGetValue(Normalize(path), out var found)) return null;
-        return found.Bundle.LoadAsset(found.AssetName, type);
+        if (Assets.TryGetValue(Normalize(path), out var found) && found.Bundle != null) return found.Bundle.LoadAsset(found.AssetName, type);
+
+        // No bundle has a file of that name, but the engine may still make the asset (a prefab is
+        // made from the view class of its name), so the first open bundle is asked.
+        var bundle = Bundles.Values.FirstOrDefault(x => x != null);
+        return bundle == null ? null : bundle.LoadAsset(path, type);
     }
 
     /// <summary>
@@ -105,7 +103,7 @@ public static class AssetBundleAssetLoader
     /// </summary>
     public static T[] LoadAll<T>(string path)
     {
-        if (!Assets.TryGetValue(Normalize(path), out var found)) return new T[0];
+        if (!Assets.TryGetValue(Normalize(path), out var found) || found.Bundle == null) return new T[0];
         var type = typeof(Object).IsAssignableFrom(typeof(T)) ? typeof(T) : typeof(Object);
         return found.Bundle.LoadAssetWithSubAssets(found.AssetName, type).OfType<T>().ToArray();
     }

@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using WelneLio.Audio;
+using WelneLio.UI.Controls;
 using Xunit;
 
 namespace DotRike.Tests.WelneLioTests
@@ -54,6 +56,44 @@ namespace DotRike.Tests.WelneLioTests
             var list = new PlayList(AudioCategories.SoundEffect) { Name = path };
             list.Tracks.Add(new Track(path, 0.8f, TimeSpan.Zero));
             return list;
+        }
+
+        [Fact]
+        public void AViewPlaysMusicThroughAnAudioSource()
+        {
+            var assets = Path.Combine(Path.GetTempPath(), "welnelio-sound-" + Guid.NewGuid().ToString("N"));
+            var previous = Environment.GetEnvironmentVariable("DOTRIKE_ASSETS");
+            Environment.SetEnvironmentVariable("DOTRIKE_ASSETS", assets);
+            try
+            {
+                Engine.Reset();
+                var file = Path.Combine(assets, "StreamingAssets", "AssetBundles", "Standalone", "welneliosound", "Sounds", "WelneLioTest", "TestBgm.ogg");
+                Directory.CreateDirectory(Path.GetDirectoryName(file));
+                File.WriteAllBytes(file, new byte[16]);
+                AssetBundleAssetLoader.InitializeAsync("welneliosound").Wait();
+                var view = new GameObject("View").AddComponent<CommonView>();
+                var bgm = Bgm("WelneLioTest/TestBgm");
+
+                view.Play(bgm);
+                var source = GameObject.Find("AudioPlayer").GetComponentInChildren<AudioSource>();
+                Assert.True(source.isPlaying);
+                Assert.True(source.loop);
+                Assert.Equal(0.4f, source.volume, 3);
+                Assert.Equal("TestBgm", source.clip.name, ignoreCase: true);
+                Assert.Same(bgm, view.GetCurrentBgm());
+
+                var fade = view.FadeOut(AudioCategories.Bgm);
+                Engine.Frames(62);
+                Assert.True(fade.IsCompletedSuccessfully);
+                Assert.True(source == null);
+                Assert.Null(view.GetCurrentBgm());
+            }
+            finally
+            {
+                AssetBundle.UnloadAllAssetBundles(true);
+                Environment.SetEnvironmentVariable("DOTRIKE_ASSETS", previous);
+                Directory.Delete(assets, true);
+            }
         }
 
         [Fact]

@@ -52,7 +52,13 @@ namespace DotRike.Tests.WelneLioTests
             scheduler.Add(timeline);
             scheduler.Add(timer);
 
-            await RunUntil(scheduler, () => delay.IsCompleted && timeline.IsCompleted && !scheduler.Updatables.Any(x => x.IsDisposed));
+            // Two more frames after both ended, so that the scheduler has dropped them.
+            var ticksAtEnd = -1;
+            await RunUntil(scheduler, () =>
+            {
+                if (ticksAtEnd < 0 && delay.IsCompleted && timeline.IsCompleted) ticksAtEnd = Volatile.Read(ref ticks);
+                return ticksAtEnd >= 0 && Volatile.Read(ref ticks) >= ticksAtEnd + 2;
+            });
 
             Assert.True(delay.IsCompleted && !delay.IsCanceled);
             Assert.True(timeline.IsCompleted && !timeline.IsCanceled);

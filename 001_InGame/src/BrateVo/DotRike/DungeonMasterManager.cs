@@ -187,7 +187,7 @@ namespace BrateVo.DotRike
         /// <summary>
         /// 色付きのアイテム名を取得
         /// </summary>
-        public static string GetDisplayNameWithColor(this Game.Children.Item item)
+        public static string GetDisplayNameWithColor(this Item item)
         {
             // Colour priority follows GetFontColor: cursed first, then bonus ability, then
             // default.
@@ -205,7 +205,7 @@ namespace BrateVo.DotRike
         /// <summary>
         /// アイテム名を取得
         /// </summary>
-        public static string GetDisplayName(this Game.Children.Item item)
+        public static string GetDisplayName(this Item item)
         {
             return item.ItemMaster.GetDisplayName(item.Value);
         }
@@ -221,7 +221,7 @@ namespace BrateVo.DotRike
         /// <summary>
         /// アイテム名の表示色を取得
         /// </summary>
-        public static string GetFontColor(this Game.Children.Item item)
+        public static string GetFontColor(this Item item)
         {
             // Curse outranks a bonus ability, so a cursed item with a bonus still shows the curse
             // colour.
@@ -234,7 +234,7 @@ namespace BrateVo.DotRike
             return ColorConstants.DefaultColor;
         }
         
-        public static string GetEffectiveText(this ItemMaster itemMaster, Game.Children.Item item = null, Ability temporaryAbility = null, bool includeAdditionalAbility = true)
+        public static string GetEffectiveText(this ItemMaster itemMaster, Item item = null, Ability temporaryAbility = null, bool includeAdditionalAbility = true)
         {
             var stringBuilder = new System.Text.StringBuilder();
 
@@ -272,13 +272,13 @@ namespace BrateVo.DotRike
         ///     アイテムの効果について返却します。
         ///     装備している武器・盾と比較して、アイテムが武器・盾ならば、比較も返却します。
         /// </summary>
-        public static string GetComparisonText(this BrateVo.DotRike.Game.Children.Item item, Game.Children.ItemModel model)
+        public static string GetComparisonText(this BrateVo.DotRike.Item item, Game.Children.ItemModel model)
         {
             // 武器・盾の場合は比較対象に装備していたものを追加する
             return GetComparisonText(item.Offense, item.Defense, item.ItemMaster, item, model);
         }
 
-        private static string GetComparisonText(int? offense, int? defense, ItemMaster master, Game.Children.Item item, Game.Children.ItemModel model)
+        private static string GetComparisonText(int? offense, int? defense, ItemMaster master, Item item, Game.Children.ItemModel model)
         {
             var stringBuilder = new System.Text.StringBuilder();
 

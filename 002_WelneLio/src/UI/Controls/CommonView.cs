@@ -14,9 +14,10 @@ namespace WelneLio.UI.Controls
     /// Base of the views. A view shows its DataContext (a view model): every change of it renews
     /// DataContextDisposables and is announced by DataContextChanged, and the model's
     /// PropertyChanged is passed on as SourcePropertyChangedEvent. Subclasses hook the life cycle
-    /// through the *Internal methods instead of the engine messages.
+    /// through the *Internal methods instead of the engine messages. Every view is a node of the
+    /// data-bag tree and may play sounds.
     /// </summary>
-    public class CommonView : MonoBehaviour, IComposite
+    public class CommonView : MonoBehaviour, IComposite, IAudioConsumer
     {
         private object _dataContext;
         private readonly Subject<object> _dataContextChanged = new Subject<object>();
@@ -25,9 +26,17 @@ namespace WelneLio.UI.Controls
         private TaskCompletionSource<object> _started;
         private bool _isStarted;
 
+        public CommonView()
+        {
+            DataContextChanged = new ObservableEvent<object>(_dataContextChanged);
+            SourcePropertyChangedEvent = new ObservableEvent<EventPattern<PropertyChangedEventArgs>>(_sourcePropertyChanged);
+        }
+
         protected Subject<object> _Click = new Subject<object>();
 
-        public IObservable<object> Click => _Click;
+        private ObservableEvent<object> _clickEvent;
+
+        public ObservableEvent<object> Click => _clickEvent ??= new ObservableEvent<object>(_Click);
 
         /// <summary>
         /// Disposed when the view is destroyed.
@@ -59,9 +68,9 @@ namespace WelneLio.UI.Controls
             }
         }
 
-        public IObservable<object> DataContextChanged => _dataContextChanged;
+        public ObservableEvent<object> DataContextChanged { get; }
 
-        public IObservable<EventPattern<PropertyChangedEventArgs>> SourcePropertyChangedEvent => _sourcePropertyChanged;
+        public ObservableEvent<EventPattern<PropertyChangedEventArgs>> SourcePropertyChangedEvent { get; }
 
         public bool IsVisible => this != null && gameObject.activeInHierarchy;
 

@@ -11,7 +11,7 @@ namespace WelneLio.UI.Controls
         /// <summary>
         /// The model of the clicked item. Typed dynamic, so handlers read its members directly.
         /// </summary>
-        public IObservable<dynamic> ItemClicked => ItemViewClicked.Select(x => x.DataContext);
+        public ObservableEvent<dynamic> ItemClicked => new ObservableEvent<dynamic>(ItemViewClicked.Select(x => x.DataContext));
 
         /// <summary>
         /// Calls the action with the result of each clicked item view that gives a T.

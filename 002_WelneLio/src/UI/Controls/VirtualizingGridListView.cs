@@ -13,8 +13,8 @@ namespace WelneLio.UI.Controls
     {
         private readonly Dictionary<Type, Stack<CommonView>> _pool = new Dictionary<Type, Stack<CommonView>>();
 
-        public IObservable<EventPattern<ItemClickEventArgs>> ItemClicked =>
-            ItemViewClicked.Select(x => new EventPattern<ItemClickEventArgs>(this, new ItemClickEventArgs(x.DataContext)));
+        public ObservableEvent<EventPattern<ItemClickEventArgs>> ItemClicked =>
+            new ObservableEvent<EventPattern<ItemClickEventArgs>>(ItemViewClicked.Select(x => new EventPattern<ItemClickEventArgs>(this, new ItemClickEventArgs(x.DataContext))));
 
         protected override CommonView CreateItemView(Type viewType)
         {

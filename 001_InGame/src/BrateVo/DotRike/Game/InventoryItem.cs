@@ -72,12 +72,12 @@ namespace BrateVo.DotRike.Game
     {
         public T OldItem { get; private set; }
 
-        public T NewItem { get; private set; }
+        public T Item { get; private set; }
 
-        public InventoryItemChangedArg(T oldItem, T newItem)
+        public InventoryItemChangedArg(T oldItem, T item)
         {
             OldItem = oldItem;
-            NewItem = newItem;
+            Item = item;
         }
     }
 

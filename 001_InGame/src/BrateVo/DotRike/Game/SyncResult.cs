@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using BrateVo.DotRike.Game.Children;
 
 namespace BrateVo.DotRike.Game
 {

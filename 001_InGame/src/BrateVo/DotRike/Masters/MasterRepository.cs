@@ -27,6 +27,11 @@ namespace BrateVo.DotRike
         public const string TermsPath = "terms";
 
         /// <summary>
+        /// The data file holding the dramas, if any.
+        /// </summary>
+        public const string DramasPath = "dramas";
+
+        /// <summary>
         /// The version the data file states.
         /// </summary>
         public string Version { get; private set; }
@@ -128,7 +133,8 @@ namespace BrateVo.DotRike
             ct.ThrowIfCancellationRequested();
             masters.Terms = serializer.DeserializeFromString<TermDefinitionMaster[]>(await LoadTextAsync(provider, TermsPath));
             ct.ThrowIfCancellationRequested();
-            masters.LoadDramas(provider, serializer);
+            var dramasTask = provider.LoadAsync<string>(DramasPath);
+            masters.ReadDramas(dramasTask == null ? null : await dramasTask, serializer);
             masters.Join();
             TermDefinition.Terms.Masters = masters;
             return masters;
@@ -145,7 +151,10 @@ namespace BrateVo.DotRike
             return text;
         }
 
-        partial void LoadDramas(IResourceProvider provider, ISerializerFactory serializer);
+        /// <summary>
+        /// Reads the drama table from its data file (null when the data has none).
+        /// </summary>
+        partial void ReadDramas(string json, ISerializerFactory serializer);
 
         static Dictionary<int, T> ById<T>(IEnumerable<T> rows, Func<T, int> getId)
         {

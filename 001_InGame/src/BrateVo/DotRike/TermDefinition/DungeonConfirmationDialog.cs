@@ -2,6 +2,7 @@ namespace BrateVo.DotRike.TermDefinition
 {
     public static class DungeonConfirmationDialog
     {
+        public static string HoldingItemsInventoryFormat => Terms.Get("DungeonConfirmationDialog.HoldingItemsInventoryFormat");
         public static string OpenStoreHouse => Terms.Get("DungeonConfirmationDialog.OpenStoreHouse");
         public static string OwnItemsOverCapacityErrorMessage => Terms.Get("DungeonConfirmationDialog.OwnItemsOverCapacityErrorMessage");
         public static string SelectedCharacter => Terms.Get("DungeonConfirmationDialog.SelectedCharacter");

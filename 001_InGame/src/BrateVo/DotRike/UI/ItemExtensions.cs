@@ -2,9 +2,9 @@ namespace BrateVo.DotRike.UI
 {
 	using UnityEngine;
 	using UnityEngine.UI;
-	using ItemCategoryType = Game.ItemCategoryType;
-	using Item = Game.Item;
-	using ItemMaster = Game.ItemMaster;
+	using ItemCategoryType = BrateVo.DotRike.ItemCategoryType;
+	using Item = BrateVo.DotRike.Item;
+	using ItemMaster = BrateVo.DotRike.ItemMaster;
 	using InGame;
 	using BrateVo.DotRike.Game;
 	

@@ -163,7 +163,7 @@ namespace BrateVo.DotRike.Pages.Dungeon
             GroupModel.GalleryModel.AddGalleryAchievements(result.GalleryAchievements);
             GroupModel.GalleryModel.AddTotalDungeonPlayTimeSeconds(result.DungeonPlayTimeSeconds);
             // Every result type other than Success is reported as a game over.
-            if(result.ResultType == InGame.DungeonResultType.Success)
+            if(result.ResultType == DungeonResultType.Success)
             {
                 // The event name carries the dungeon id, so each dungeon appears as its own event,
                 // e.g. "FinishDungeon 12".

@@ -1,4 +1,3 @@
-using BrateVo.DotRike.MasterData;
 using UniRx;
 using BrateVo.DotRike.Game.Children;
 using WelneLio;

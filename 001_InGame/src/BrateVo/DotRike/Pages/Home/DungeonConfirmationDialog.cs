@@ -15,7 +15,7 @@ using System.Linq;
 using BrateVo.DotRike.Game.Children;
 using BrateVo.DotRike.ResourceModel;
 using GeneratedCommon;
-using ItemMaster = BrateVo.DotRike.Game.Children.ItemMaster;
+using ItemMaster = BrateVo.DotRike.ItemMaster;
 
 namespace BrateVo.DotRike.Pages.Home
 {
@@ -281,7 +281,7 @@ namespace BrateVo.DotRike.Pages.Home
         /// <summary>
         /// Money sound plays before the sale; SellItem then rebuilds the list.
         /// </summary>
-        private IEnumerator ConfirmSellIterator(DungeonConfirmationDialogModel value, Game.Children.Item item) {
+        private IEnumerator ConfirmSellIterator(DungeonConfirmationDialogModel value, Item item) {
             var model = this.GetDataBagValue<BrateVo.DotRike.Pages.DialogModelFactory>().CreateHomeItemSelling(item);
             var t = this.GetDialogGroup().ShowAsync<bool>(model);
             yield return t;

@@ -57,10 +57,10 @@ namespace BrateVo.DotRike.Pages.Home
         public RenderCharacterViewModel RenderCharacter { get; private set; }
 
         private BrateVo.DotRike.Game.Children.DungeonModel _dungeonModel;
-        private BrateVo.DotRike.MasterData.DungeonMaster _dungeonMaster;
-        private BrateVo.DotRike.MasterData.CharacterMaster _characterMaster;
+        private BrateVo.DotRike.DungeonMaster _dungeonMaster;
+        private BrateVo.DotRike.CharacterMaster _characterMaster;
 
-        public DungeonConfirmationDialogModel(int dungeonMasterId, int characterMasterId, BrateVo.DotRike.MasterData.MasterRepository masters,
+        public DungeonConfirmationDialogModel(int dungeonMasterId, int characterMasterId, BrateVo.DotRike.MasterRepository masters,
                                               BrateVo.DotRike.Game.Children.ItemModel itemModel, BrateVo.DotRike.Game.Children.DungeonModel dungeonModel) {
             ItemModel = itemModel;
             _dungeonModel = dungeonModel;
@@ -81,7 +81,7 @@ namespace BrateVo.DotRike.Pages.Home
             // ContentModels is assigned just above, so the count reflects the fresh list, e.g. "3"
             // of max "5".
             BringingItemCountText = string.Format(
-                BrateVo.DotRike.Resources.TermDefinition.DungeonConfirmationDialog.HoldingItemsInventoryFormat,
+                BrateVo.DotRike.TermDefinition.DungeonConfirmationDialog.HoldingItemsInventoryFormat,
                             ContentModels.Count(),
                             BringingItemMaxCount);
 
@@ -114,7 +114,7 @@ namespace BrateVo.DotRike.Pages.Home
             return true;
         }
 
-        public void Equip(BrateVo.DotRike.Game.Children.Item item) {
+        public void Equip(BrateVo.DotRike.Item item) {
             ItemModel.Equip(item);
             Invalidate();
         }

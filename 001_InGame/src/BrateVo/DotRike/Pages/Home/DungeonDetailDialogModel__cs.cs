@@ -13,7 +13,7 @@ namespace BrateVo.DotRike.Pages.Home
         /// The name, type, description, floor count and record-group flag read through this master
         /// each time, while the counts and seal are captured once in the constructor.
         /// </summary>
-        private BrateVo.DotRike.Game.Children.DungeonMaster _dungeonMaster;
+        private BrateVo.DotRike.DungeonMaster _dungeonMaster;
 
         public string DungeonName
         {
@@ -23,7 +23,7 @@ namespace BrateVo.DotRike.Pages.Home
             }
         }
 
-        public BrateVo.DotRike.ResourceModel.DungeonType DungeonType
+        public BrateVo.DotRike.DungeonType DungeonType
         {
             get
             {
@@ -69,7 +69,7 @@ namespace BrateVo.DotRike.Pages.Home
         public DungeonDetailDialogModel
         (
         BrateVo.DotRike.Game.Children.DungeonModel dungeonModel,
-        BrateVo.DotRike.Game.Children.DungeonMaster dungeonMaster) : base()
+        BrateVo.DotRike.DungeonMaster dungeonMaster) : base()
         {
             _dungeonMaster = dungeonMaster;
             // Counts come from the player's dungeon data by master id and are fixed for the life

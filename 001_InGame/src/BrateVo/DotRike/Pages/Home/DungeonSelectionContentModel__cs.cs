@@ -9,9 +9,9 @@ namespace BrateVo.DotRike.Pages.Home
 
     public partial class DungeonSelectionContentModel : WelneLio.ComponentModel.DisposeOnDetachingBindableBase
     {
-        private BrateVo.DotRike.Game.Children.DungeonMaster _master;
+        private BrateVo.DotRike.DungeonMaster _master;
 
-        public BrateVo.DotRike.Game.Children.DungeonMaster Master
+        public BrateVo.DotRike.DungeonMaster Master
         {
             get
             {
@@ -45,7 +45,7 @@ namespace BrateVo.DotRike.Pages.Home
             }
         }
 
-        public BrateVo.DotRike.ResourceModel.DungeonType DungeonType
+        public BrateVo.DotRike.DungeonType DungeonType
         {
             get
             {
@@ -58,7 +58,7 @@ namespace BrateVo.DotRike.Pages.Home
         public DungeonSelectionContentModel
         (
         BrateVo.DotRike.Game.Children.DungeonModel dungeonModel,
-        BrateVo.DotRike.Game.Children.DungeonMaster master, bool isRanking) : base()
+        BrateVo.DotRike.DungeonMaster master, bool isRanking) : base()
         {
             _master = master;
             // For ranking lists Achievement and Sealed stay null, and the row then skips clear

@@ -75,7 +75,7 @@ namespace BrateVo.DotRike.Pages.Home
 
         }
 
-        private void SetDungeonType(BrateVo.DotRike.ResourceModel.DungeonType value)
+        private void SetDungeonType(BrateVo.DotRike.DungeonType value)
         {
             _dungeonTypeImage.SetDungeonTypeImage(value);
 
@@ -170,7 +170,7 @@ namespace BrateVo.DotRike.Pages.Home
                 // Inside this handler the ViewModel was already checked for null, so the null
                 // branches of these ternaries never apply here.
                 this.SetDungeonName(this.ViewModel == null ? default(string) : this.ViewModel.DungeonName);
-                this.SetDungeonType(this.ViewModel == null ? default(BrateVo.DotRike.ResourceModel.DungeonType) : this.ViewModel.DungeonType);
+                this.SetDungeonType(this.ViewModel == null ? default(BrateVo.DotRike.DungeonType) : this.ViewModel.DungeonType);
                 this.SetDungeonDescription(this.ViewModel == null ? default(string) : this.ViewModel.DungeonDescription);
                 this.SetDungeonFloorCount(this.ViewModel == null ? (int)0 : this.ViewModel.DungeonFloorCount);
                 this.SetDungeonClearCount(this.ViewModel == null ? (int)0 : this.ViewModel.DungeonClearCount);
@@ -187,7 +187,7 @@ namespace BrateVo.DotRike.Pages.Home
                         this.SetDungeonName(this.ViewModel == null ? default(string) : this.ViewModel.DungeonName);
                         break;
                     case nameof(DungeonDetailDialogModel.DungeonType):
-                        this.SetDungeonType(this.ViewModel == null ? default(BrateVo.DotRike.ResourceModel.DungeonType) : this.ViewModel.DungeonType);
+                        this.SetDungeonType(this.ViewModel == null ? default(BrateVo.DotRike.DungeonType) : this.ViewModel.DungeonType);
                         break;
                     case nameof(DungeonDetailDialogModel.DungeonDescription):
                         this.SetDungeonDescription(this.ViewModel == null ? default(string) : this.ViewModel.DungeonDescription);
@@ -220,7 +220,7 @@ namespace BrateVo.DotRike.Pages.Home
             {
                 this.SetBindingThis(this.ViewModel);
                 this.SetDungeonName(this.ViewModel == null ? default(string) : this.ViewModel.DungeonName);
-                this.SetDungeonType(this.ViewModel == null ? default(BrateVo.DotRike.ResourceModel.DungeonType) : this.ViewModel.DungeonType);
+                this.SetDungeonType(this.ViewModel == null ? default(BrateVo.DotRike.DungeonType) : this.ViewModel.DungeonType);
                 this.SetDungeonDescription(this.ViewModel == null ? default(string) : this.ViewModel.DungeonDescription);
                 this.SetDungeonFloorCount(this.ViewModel == null ? (int)0 : this.ViewModel.DungeonFloorCount);
                 this.SetDungeonClearCount(this.ViewModel == null ? (int)0 : this.ViewModel.DungeonClearCount);
@@ -258,7 +258,7 @@ namespace BrateVo.DotRike.Pages.Home
             _decideButton.Sound = SoundEffects.SystemOk;
             _backButton.Sound = SoundEffects.SystemCancel;
         }
-        private void SetClearedIcon(System.Collections.Generic.Dictionary<DungeonAchievementType, bool> value, BrateVo.DotRike.Game.Children.SealType? sealType)
+        private void SetClearedIcon(System.Collections.Generic.Dictionary<DungeonAchievementType, bool> value, BrateVo.DotRike.SealType? sealType)
         {
             // The rainbow sprite is used only when every achievement is true and the seal is
             // exactly None; a null seal gives gold even when everything is cleared.

@@ -55,7 +55,7 @@ namespace BrateVo.DotRike.Pages.Home
 
         }
 
-        private void SetDungeonType(BrateVo.DotRike.ResourceModel.DungeonType value)
+        private void SetDungeonType(BrateVo.DotRike.DungeonType value)
         {
             _dungeonTypeImage.SetDungeonTypeImage(value);
 
@@ -72,7 +72,7 @@ namespace BrateVo.DotRike.Pages.Home
 
                 this.SetBindingThis(this.ViewModel);
                 this.SetIsNew(this.ViewModel == null ? default(bool) : this.ViewModel.IsNew);
-                this.SetDungeonType(this.ViewModel == null ? default(BrateVo.DotRike.ResourceModel.DungeonType) : this.ViewModel.DungeonType);
+                this.SetDungeonType(this.ViewModel == null ? default(BrateVo.DotRike.DungeonType) : this.ViewModel.DungeonType);
             });
 
             this.SourcePropertyChangedEvent.Subscribe(value =>
@@ -91,7 +91,7 @@ namespace BrateVo.DotRike.Pages.Home
                         this.SetIsNew(this.ViewModel == null ? default(bool) : this.ViewModel.IsNew);
                         break;
                     case nameof(DungeonSelectionContentModel.DungeonType):
-                        this.SetDungeonType(this.ViewModel == null ? default(BrateVo.DotRike.ResourceModel.DungeonType) : this.ViewModel.DungeonType);
+                        this.SetDungeonType(this.ViewModel == null ? default(BrateVo.DotRike.DungeonType) : this.ViewModel.DungeonType);
                         break;
                 }
             });
@@ -102,7 +102,7 @@ namespace BrateVo.DotRike.Pages.Home
             {
                 this.SetBindingThis(this.ViewModel);
                 this.SetIsNew(this.ViewModel == null ? default(bool) : this.ViewModel.IsNew);
-                this.SetDungeonType(this.ViewModel == null ? default(BrateVo.DotRike.ResourceModel.DungeonType) : this.ViewModel.DungeonType);
+                this.SetDungeonType(this.ViewModel == null ? default(BrateVo.DotRike.DungeonType) : this.ViewModel.DungeonType);
             }
         }
         private Sprite GoldIconSprite

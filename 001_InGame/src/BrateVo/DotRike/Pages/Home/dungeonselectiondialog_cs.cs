@@ -17,7 +17,7 @@ namespace BrateVo.DotRike.Pages.Home
     using UnityEngine;
 
     [DataContextType(typeof(DungeonSelectionDialogModel))]
-    public partial class DungeonSelectionDialog : TaskNavigation.Navigatables.Dialogs.ResultDialogBase<BrateVo.DotRike.Game.Children.DungeonMaster>, WelneLio.IDataContextType, BrateVo.DotRike.Dialog.IDialogUser, WelneLio.UI.Controls.IComposite, global::IAudioConsumer, global::IDramaConsumer
+    public partial class DungeonSelectionDialog : TaskNavigation.Navigatables.Dialogs.ResultDialogBase<BrateVo.DotRike.DungeonMaster>, WelneLio.IDataContextType, BrateVo.DotRike.Dialog.IDialogUser, WelneLio.UI.Controls.IComposite, global::IAudioConsumer, global::IDramaConsumer
     {
         #pragma warning disable 0108, 0693, 0162
         System.Type WelneLio.IDataContextType.DataContextType

@@ -132,7 +132,7 @@ namespace BrateVo.DotRike.Pages.Startup
             {
                 // A finished run takes priority over interrupted data. When both exist, both are
                 // removed after the result is handled.
-                if (value.DungeonResultManager.Validate() == DungeonResultManager.ValidateResultType.OK)
+                if (value.DungeonResultManager.Validate() == InGame.ValidateResultType.OK)
                 {
                     // 終了演出を見せる
                     navigationType = NavigationType.Dungeon;

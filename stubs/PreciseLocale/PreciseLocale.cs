@@ -1,0 +1,38 @@
+// Stand-in for the PreciseLocale plug-in: the locale of this machine (its current culture).
+using System.Globalization;
+
+public static class PreciseLocale
+{
+    private static RegionInfo Region
+    {
+        get
+        {
+            try
+            {
+                var name = CultureInfo.CurrentCulture.Name;
+                return string.IsNullOrEmpty(name) ? null : new RegionInfo(name);
+            }
+            catch (System.ArgumentException)
+            {
+                return null;
+            }
+        }
+    }
+
+    /// <summary>The two-letter region code, e.g. "JP"; empty when the culture names no region.</summary>
+    public static string GetRegion() => Region?.TwoLetterISORegionName ?? "";
+
+    /// <summary>The two-letter language code, e.g. "ja".</summary>
+    public static string GetLanguage() => CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
+
+    /// <summary>Language and region, e.g. "ja_JP".</summary>
+    public static string GetLanguageID()
+    {
+        var region = GetRegion();
+        return region.Length == 0 ? GetLanguage() : GetLanguage() + "_" + region;
+    }
+
+    public static string GetCurrencyCode() => Region?.ISOCurrencySymbol ?? "";
+
+    public static string GetCurrencySymbol() => Region?.CurrencySymbol ?? CultureInfo.CurrentCulture.NumberFormat.CurrencySymbol;
+}
