@@ -146,13 +146,25 @@ namespace UnityEngine
 
         internal override Vector3 GetLocalPosition()
         {
-            if ((object)m_Parent == null && Canvas.RootCanvasSize(this) is Vector2 screen)
+            if ((object)m_Parent == null && Canvas.RootCanvasSize(this) != null)
             {
-                // A screen-space root canvas covers the screen, its lower left corner at the origin.
-                return new Vector3(screen.x * m_Pivot.x, screen.y * m_Pivot.y, m_LocalPosition.z);
+                // A screen-space root canvas covers the screen, its lower left corner at the origin: world units are
+                // screen pixels.
+                return new Vector3(Screen.width * m_Pivot.x, Screen.height * m_Pivot.y, m_LocalPosition.z);
             }
             var reference = AnchorReference();
             return new Vector3(reference.x + m_AnchoredPosition.x, reference.y + m_AnchoredPosition.y, m_LocalPosition.z);
+        }
+
+        /// <summary>A screen-space root canvas is scaled by its scale factor.</summary>
+        internal override Vector3 GetLocalScale()
+        {
+            if ((object)m_Parent == null && Canvas.RootCanvasSize(this) != null)
+            {
+                var s = m_GameObject.GetComponent<Canvas>().scaleFactor;
+                return new Vector3(s, s, s);
+            }
+            return m_LocalScale;
         }
 
         internal override void SetLocalPosition(Vector3 value)

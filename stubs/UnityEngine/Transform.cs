@@ -41,6 +41,8 @@ namespace UnityEngine
 
         internal virtual void SetLocalPosition(Vector3 value) => m_LocalPosition = value;
 
+        internal virtual Vector3 GetLocalScale() => m_LocalScale;
+
         public Quaternion localRotation
         {
             get => m_LocalRotation;
@@ -59,7 +61,7 @@ namespace UnityEngine
 
         public Vector3 localScale
         {
-            get => m_LocalScale;
+            get => GetLocalScale();
             set
             {
                 m_LocalScale = value;
@@ -73,7 +75,7 @@ namespace UnityEngine
         {
             get
             {
-                var local = Matrix4x4.TRS(GetLocalPosition(), m_LocalRotation, m_LocalScale);
+                var local = Matrix4x4.TRS(GetLocalPosition(), m_LocalRotation, GetLocalScale());
                 return (object)m_Parent == null ? local : m_Parent.localToWorldMatrix * local;
             }
         }
@@ -98,7 +100,7 @@ namespace UnityEngine
             set => rotation = Quaternion.Euler(value);
         }
 
-        public Vector3 lossyScale => (object)m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
+        public Vector3 lossyScale => (object)m_Parent == null ? GetLocalScale() : Vector3.Scale(m_Parent.lossyScale, GetLocalScale());
 
         public Vector3 right => rotation * Vector3.right;
         public Vector3 up => rotation * Vector3.up;

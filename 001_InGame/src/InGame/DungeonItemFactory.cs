@@ -98,7 +98,7 @@ namespace InGame
 			var items = new List<DungeonItem>();
 			foreach (var i in data.Items)
 			{
-				var itemId = i.Item.ItemMasterId;
+				var itemId = i.Item.MasterId;
 				// Saved items whose master id is no longer found are dropped silently, so the
 				// returned array can be shorter than data.Items.
 				var itemMaster = itemMasters.FirstOrDefault(x => x.Id == itemId);

@@ -5,6 +5,7 @@ using System.Linq;
 using GeneratedCommon.Tasks;
 using WelneLio.Randoms;
 using BrateVo.DotRike;
+using ResourceModel = BrateVo.DotRike.ResourceModel;
 
 namespace InGame
 {

@@ -9,6 +9,7 @@ using BrateVo.DotRike.Dialog;
 using BrateVo.DotRike.Pages;
 using BrateVo.DotRike.ResourceModel;
 using UnityEngine;
+using WelneLio.UI.Controls;
 using WelneLio.Audio;
 
 namespace InGame

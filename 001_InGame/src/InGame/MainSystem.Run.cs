@@ -317,7 +317,7 @@ namespace InGame
                 if (enemyData.StolenItem != null)
                 {
                     stolenItem = DungeonItemFactory.CreateFromInterruptionData(enemyData.StolenItem,
-                        MasterGetter.FindItemMaster(enemyData.StolenItem.Item.ItemMasterId));
+                        MasterGetter.FindItemMaster(enemyData.StolenItem.Item.MasterId));
                 }
                 var enemy = EnemyFactory.Create(enemyData, stolenItem, master, DungeonSettingMaster);
                 AddEnemyInternal(enemy);
@@ -326,7 +326,7 @@ namespace InGame
 
             foreach (var itemData in data.ItemInterruptionDataArray ?? Array.Empty<ItemInterruptionData>())
             {
-                var master = MasterGetter.FindItemMaster(itemData.Item.ItemMasterId);
+                var master = MasterGetter.FindItemMaster(itemData.Item.MasterId);
                 if (master == null)
                 {
                     continue;

@@ -10,6 +10,7 @@ using BrateVo.DotRike.Game;
 using BrateVo.DotRike.Game.Children;
 using BrateVo.DotRike.Pages.Dungeon;
 using UnityEngine;
+using WelneLio.UI.Controls;
 using UnityEngine.UI;
 using WelneLio.Graphs;
 using WelneLio.Randoms;
@@ -246,11 +247,18 @@ namespace InGame
         }
 
         /// <summary>
-        /// The drawing layers and the sprite view the dungeon's objects are put under; the page's prefab gives
-        /// none of them.
+        /// The camera, the drawing layers and the sprite view the dungeon's objects are put under, where the
+        /// scene gives none of them.
         /// </summary>
         void SetupLayers()
         {
+            if (Camera.main == null)
+            {
+                var camera = CreateChild("Main Camera");
+                camera.tag = "MainCamera";
+                camera.AddComponent<Camera>().orthographic = true;
+            }
+
             if (Global.SpriteStudioView == null)
             {
                 var spriteStudioView = this.GetDataBagValue<Transform>("SpriteStudioCameraView");

@@ -3,6 +3,7 @@ using System.Collections;
 using WelneLio.Audio;
 using BrateVo.DotRike;
 using UnityEngine;
+using ResourceModel = BrateVo.DotRike.ResourceModel;
 
 
 namespace InGame

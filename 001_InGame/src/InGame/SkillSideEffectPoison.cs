@@ -3,6 +3,7 @@ using System.Collections;
 using WelneLio.Audio;
 using WelneLio.Randoms;
 using BrateVo.DotRike;
+using ResourceModel = BrateVo.DotRike.ResourceModel;
 
 
 namespace InGame

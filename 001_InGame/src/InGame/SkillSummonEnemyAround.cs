@@ -8,6 +8,7 @@ using WelneLio.Audio;
 using BrateVo.DotRike;
 
 using Random = System.Random;
+using ResourceModel = BrateVo.DotRike.ResourceModel;
 
 
 namespace InGame

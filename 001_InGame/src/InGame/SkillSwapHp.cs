@@ -4,6 +4,7 @@ using System.Collections;
 using WelneLio.Audio;
 using BrateVo.DotRike;
 using UnityEngine;
+using ResourceModel = BrateVo.DotRike.ResourceModel;
 
 namespace InGame
 {

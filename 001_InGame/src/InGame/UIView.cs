@@ -5,6 +5,7 @@ using UnityEngine.UI;
 using WelneLio.UI.Controls;
 using BrateVo.DotRike;
 using BrateVo.DotRike.UI;
+using BrateVo.DotRike.ResourceModel;
 
 namespace InGame
 {

@@ -340,12 +340,12 @@ namespace BrateVo.DotRike
             return ButtonDownInternal(btnNo, () => btn, onNext);
         }
 
-        public IDisposable ButtonDown(ButtonType btnNo, Func<Selectable> getBtn, Action onNext)
+        public IDisposable ButtonDown(ButtonType btnNo, Func<UnityEngine.UI.Selectable> getBtn, Action onNext)
         {
             return ButtonDownInternal(btnNo, getBtn, onNext);
         }
 
-        private IDisposable ButtonDownInternal(ButtonType btnNo, Func<Selectable> getBtn, Action onNext)
+        private IDisposable ButtonDownInternal(ButtonType btnNo, Func<UnityEngine.UI.Selectable> getBtn, Action onNext)
         {
             var act = new Action(() =>
             {
@@ -492,7 +492,7 @@ namespace BrateVo.DotRike
         /// </summary>
         /// <param name="btn"></param>
         /// <returns></returns>
-        private static bool IsButtonClickable(Selectable btn)
+        private static bool IsButtonClickable(UnityEngine.UI.Selectable btn)
         {
             // Null counts as clickable, so handlers with no button fire unconditionally.
             if (btn == null)

@@ -23,8 +23,15 @@ namespace BrateVo.DotRike
                     case OptionMenuType.HowToPlay: return typeof(OptionMenuHowToPlay);
                     case OptionMenuType.Release: return typeof(OptionMenuOpenUrl);
                 }
-                return typeof(OptionMenu);
+                return typeof(Plain);
             }
+        }
+
+        /// <summary>
+        /// A row that opens nothing of its own.
+        /// </summary>
+        sealed class Plain : OptionMenu
+        {
         }
     }
 
@@ -65,8 +72,15 @@ namespace BrateVo.DotRike
                     case DocumentItemType.Header: return typeof(DocumentItemHeader);
                     case DocumentItemType.Text: return typeof(DocumentItemText);
                 }
-                return typeof(DocumentItem);
+                return typeof(Plain);
             }
+        }
+
+        /// <summary>
+        /// A paragraph with nothing of its own (an illustration).
+        /// </summary>
+        sealed class Plain : DocumentItem
+        {
         }
     }
 

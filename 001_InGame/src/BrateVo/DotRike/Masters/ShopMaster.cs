@@ -98,8 +98,15 @@ namespace BrateVo.DotRike
         {
             protected override Type GetConcreteType(ChargeShopProductType discriminator)
             {
-                return discriminator == ChargeShopProductType.HeadgearPack ? typeof(ChargeShopProductHeadgearPack) : typeof(ChargeShopProduct);
+                return discriminator == ChargeShopProductType.HeadgearPack ? typeof(ChargeShopProductHeadgearPack) : typeof(Plain);
             }
+        }
+
+        /// <summary>
+        /// A product with nothing of its own kind.
+        /// </summary>
+        sealed class Plain : ChargeShopProduct
+        {
         }
     }
 

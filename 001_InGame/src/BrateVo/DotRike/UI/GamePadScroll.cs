@@ -108,7 +108,7 @@ namespace BrateVo.DotRike.UI
                     initialized = true;
                     // The button is looked up again on every press, so it follows whichever item
                     // the cursor is on at that moment.
-                    _disposables.Add(gamePad.ButtonDown(GamePadController.ButtonType.BUTTON_01, () =>
+                    _disposables.Add(gamePad.ButtonDown(GamePadController.ButtonType.A, () =>
                     {
                         var button = Item.gameObject.GetComponent<Button>();
                         if (button == null)
