@@ -18,6 +18,7 @@ using UniRx;
 using UniRx.Triggers;
 using UnityEngine;
 using ObservableExtensions = WelneLio.ObservableExtensions;
+using ResourceModel = BrateVo.DotRike.ResourceModel;
 
 namespace InGame
 {
@@ -77,7 +78,7 @@ namespace InGame
 		{
 			var scene = new Scene();
 			var stateManager = new ElementStateManager(_sceneView);
-			var player = new DramaPlayer(scene, audioPlayer, stateManager);
+			var player = new BrateVo.Drama.Player.DramaPlayer(scene, audioPlayer, stateManager);
 			_elementViewSource.ResourceProvider = rp;
 			_sceneView.ResourceProvider = rp;
 			_sceneView.Scene = player.Scene;

@@ -34,7 +34,6 @@ namespace InGame
         [SerializeField] private DungeonMessageView _messageView;
         [SerializeField] private UIView _uiView;
         [SerializeField] private KeyPad _keyPad;
-        [SerializeField] private DungeonMiniMapView _miniMapView;
         [SerializeField] private Image _sceneTransitionMask;
 
         DungeonPageModel _model;

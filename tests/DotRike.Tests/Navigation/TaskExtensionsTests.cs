@@ -54,6 +54,34 @@ namespace DotRike.Tests.Navigation
         }
 
         [Fact]
+        public async Task OnError_HandsTheFaultOver_AndTheFaultIsHandled()
+        {
+            Exception seen = null;
+
+            await Task.FromException(new InvalidOperationException("lost")).OnError(e => seen = e);
+
+            Assert.Equal("lost", seen.Message);
+        }
+
+        [Fact]
+        public void ACallbackTiedToADestroyedObjectIsSkipped()
+        {
+            Engine.Reset();
+            var owner = new GameObject("Owner");
+            var live = new GameObject("Live");
+            var ran = new List<string>();
+            UnityEngine.Object.Destroy(owner);
+            Engine.Frame();
+
+            Task.CompletedTask.OnSuccess(() => ran.Add("owner"), owner).FireAndForget();
+            Task.CompletedTask.Then(_ => ran.Add("owner"), owner).FireAndForget();
+            Task.CompletedTask.OnSuccess(() => ran.Add("live"), live).FireAndForget();
+            Engine.Frame();
+
+            Assert.Equal(new[] { "live" }, ran);
+        }
+
+        [Fact]
         public void FireAndForget_LogsAFault_ButNotACancellation()
         {
             var logged = new List<string>();

@@ -7,8 +7,8 @@ using TaskNavigation.Navigatables.Dialogs;
 using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
-using Loader;
 using WelneLio;
+using WelneLio.UI.Controls;
 
 namespace BrateVo.DotRike
 {

@@ -7,7 +7,7 @@ using BrateVo.DotRike;
 using UniRx;
 using TaskNavigation;
 using TaskNavigation.Navigatables;
-using Loader;
+using WelneLio.UI.Controls;
 
 namespace BrateVo.DotRike
 {

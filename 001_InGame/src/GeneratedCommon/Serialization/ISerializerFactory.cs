@@ -1,5 +1,3 @@
-using System;
-
 namespace GeneratedCommon.Serialization
 {
     /// <summary>
@@ -8,8 +6,6 @@ namespace GeneratedCommon.Serialization
     public interface ISerializerFactory
     {
         T DeserializeFromString<T>(string text);
-
-        object DeserializeFromString(string text, Type type);
 
         string SerializeToString<T>(T value);
     }

@@ -35,6 +35,17 @@ namespace GeneratedCommon.Tasks
             action();
         }
 
+        /// <summary>
+        /// As <see cref="OnSuccess(Task, Action)"/>, tied to <paramref name="context"/>: when the context
+        /// is a Unity object destroyed by then, the action is skipped.
+        /// </summary>
+        public static async Task OnSuccess(this Task task, Action action, object context)
+        {
+            await task;
+            if (context is UnityEngine.Object o && o == null) return;
+            action();
+        }
+
         public static async Task<TResult> OnSuccess<TResult>(this Task task, Func<TResult> func)
         {
             await task;
@@ -115,6 +126,18 @@ namespace GeneratedCommon.Tasks
         #endregion
 
         /// <summary>
+        /// Hands the exception of a faulted task to <paramref name="action"/>; the task returned
+        /// then completes, the fault handled. A cancellation passes on.
+        /// </summary>
+        public static async Task OnError(this Task task, Action<Exception> action)
+        {
+            await task.ConfigureAwait(Suppress);
+            if (task.IsCanceled) await task;
+            if (task.Exception == null) return;
+            action(task.Exception.InnerExceptions.Count == 1 ? task.Exception.InnerException : task.Exception);
+        }
+
+        /// <summary>
         /// Throws the exception of a faulted task; a cancelled or finished task passes.
         /// </summary>
         public static void ThrowIfException(this Task task)
@@ -167,6 +190,14 @@ namespace GeneratedCommon.Tasks
             public void OnError(Exception error) => _tcs.TrySetException(error);
 
             public void OnCompleted() => _tcs.TrySetCanceled();
+        }
+
+        /// <summary>
+        /// Cancels the completion source when the token is cancelled.
+        /// </summary>
+        public static CancellationTokenRegistration Register<T>(this CancellationToken token, TaskCompletionSource<T> tcs)
+        {
+            return token.Register(() => tcs.TrySetCanceled(token));
         }
 
         /// <summary>

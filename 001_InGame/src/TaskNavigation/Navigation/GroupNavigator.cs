@@ -23,7 +23,7 @@ namespace TaskNavigation.Navigation
 
         internal PageCache Pages { get; }
 
-        public StateMachinePageNavigatorBase CurrentNavigator { get; private set; }
+        StateMachinePageNavigatorBase CurrentNavigator { get; set; }
 
         /// <summary>
         /// The page shown now; null between pages.

@@ -24,7 +24,7 @@ namespace TaskNavigation.Navigation
         /// <summary>
         /// The page shown now; null between pages.
         /// </summary>
-        public PageViewBase CurrentPage { get; private set; }
+        internal PageViewBase CurrentPage { get; private set; }
 
         /// <summary>
         /// Registers the states with <see cref="AddState"/>.
@@ -100,25 +100,20 @@ namespace TaskNavigation.Navigation
         static async Task<TransitionKey> FirstAsync(IEnumerable<Transition.TransitionItem> items, CancellationToken ct)
         {
             var pending = items.Select(x => x.RunAsync(ct)).ToList();
-            var cancelled = Task.Delay(Timeout.Infinite, ct);
-            while (true)
+            var cancelled = new TaskCompletionSource<bool>();
+            using (ct.Register(() => cancelled.TrySetResult(true)))
             {
-                if (pending.Count == 0)
+                while (true)
                 {
-                    await cancelled;
-                }
-
-                var done = await Task.WhenAny(pending.Cast<Task>().Append(cancelled));
-                if (done == cancelled)
-                {
+                    var done = await Task.WhenAny(pending.Cast<Task>().Append(cancelled.Task));
                     ct.ThrowIfCancellationRequested();
+                    if (done.IsCanceled)
+                    {
+                        pending.Remove((Task<TransitionKey>)done);
+                        continue;
+                    }
+                    return await (Task<TransitionKey>)done;
                 }
-                if (done.IsCanceled && !ct.IsCancellationRequested)
-                {
-                    pending.Remove((Task<TransitionKey>)done);
-                    continue;
-                }
-                return await (Task<TransitionKey>)done;
             }
         }
     }

@@ -20,7 +20,5 @@ namespace TaskNavigation.Navigation
             Name = name;
             GroupModel = groupModel;
         }
-
-        public override string ToString() => Name;
     }
 }

@@ -8,6 +8,7 @@ using WelneLio.UI.Controls;
 using BrateVo.DotRike.Dialog;
 using BrateVo.DotRike.UI;
 using BrateVo.Drama.Views.Unity;
+using TaskNavigation.Navigatables.Dialogs;
 
 namespace BrateVo.DotRike.Development
 {

@@ -50,6 +50,11 @@ namespace BrateVo.DotRike
 
         public bool IsDisableSale { get; private set; }
 
+        /// <summary>
+        /// Whether the item is never taken from the player (by thieves, traps or a fall).
+        /// </summary>
+        public bool CannotLose { get; private set; }
+
         public string GetDisplayName()
         {
             return Name;

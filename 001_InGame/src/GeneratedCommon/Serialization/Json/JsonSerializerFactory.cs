@@ -26,11 +26,6 @@ namespace GeneratedCommon.Serialization.Json
             return JsonSerializer.Deserialize<T>(text, Options);
         }
 
-        public object DeserializeFromString(string text, Type type)
-        {
-            return JsonSerializer.Deserialize(text, type, Options);
-        }
-
         public string SerializeToString<T>(T value)
         {
             return JsonSerializer.Serialize(value, Options);
@@ -107,14 +102,6 @@ namespace GeneratedCommon.Serialization.Json
                 if (field != null) return field;
             }
             return null;
-        }
-    }
-
-    public static class JsonSerializerExtensions
-    {
-        public static string ToJson<T>(this T value)
-        {
-            return JsonSerializerFactory.Instance.SerializeToString(value);
         }
     }
 }

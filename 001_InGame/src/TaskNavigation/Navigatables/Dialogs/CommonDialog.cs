@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using BrateVo.DotRike.UI;
 using UnityEngine;
 using UnityEngine.UI;
+using WelneLio;
 using WelneLio.UI.Controls;
 
 namespace TaskNavigation.Navigatables.Dialogs
@@ -10,8 +11,10 @@ namespace TaskNavigation.Navigatables.Dialogs
     /// <summary>
     /// The message dialog behind DialogGroup.ShowAsync(message, ...): it shows a
     /// <see cref="CommonDialogModel"/> and closes with true from the positive button, false from the
-    /// negative or close button. The derived class gives the default button labels.
+    /// negative or close button. The derived class gives the default button labels; its prefab
+    /// carries this class's name, so the view found for the model is made from it.
     /// </summary>
+    [DataContextType(typeof(CommonDialogModel))]
     public abstract class CommonDialog : ResultDialogBase<bool>
     {
         [SerializeField]

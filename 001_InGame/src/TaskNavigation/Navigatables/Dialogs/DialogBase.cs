@@ -26,6 +26,7 @@ namespace TaskNavigation.Navigatables.Dialogs
         readonly TaskCompletionSource<object> _closed = new TaskCompletionSource<object>();
         CancellationTokenSource _navigation = new CancellationTokenSource();
         CancellationTokenRegistration _cancelRegistration;
+        DialogGroup _group;
         bool _isClosed;
 
         public Animator Animator => _animator;
@@ -46,6 +47,14 @@ namespace TaskNavigation.Navigatables.Dialogs
         /// Cancelled when the dialog closes or the navigation that showed it is cancelled.
         /// </summary>
         public CancellationToken NavigationToken => _navigation.Token;
+
+        /// <summary>
+        /// The group that shows this dialog; the dialogs it shows go in the same group.
+        /// </summary>
+        public DialogGroup GetDialogGroup()
+        {
+            return _group;
+        }
 
         /// <summary>
         /// Work done when the dialog opens (after its view model is set), such as a help shown
@@ -75,8 +84,9 @@ namespace TaskNavigation.Navigatables.Dialogs
         /// Ties the dialog to the navigation that shows it: when <paramref name="ct"/> is cancelled
         /// the dialog is destroyed and <see cref="Closed"/> is cancelled.
         /// </summary>
-        internal void Open(CancellationToken ct)
+        internal void Open(DialogGroup group, CancellationToken ct)
         {
+            _group = group;
             _navigation = CancellationTokenSource.CreateLinkedTokenSource(ct);
             this.SetDataBagValue(_navigation.Token);
             _cancelRegistration = ct.Register(() => End(null, true, true));

@@ -3,28 +3,29 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using UnityEngine;
+using UnityEngine.UI;
+using WelneLio;
 using Object = UnityEngine.Object;
 
 namespace TaskNavigation.Navigatables.Dialogs
 {
     /// <summary>
-    /// Shows dialogs for one page (or the scene): each dialog view is made from its prefab under
+    /// Shows dialogs for one page (or the scene). The view of a view model is the class marked with
+    /// [DataContextType] for the model's type; it is made from the prefab of the class's name under
     /// the upper panel, above the ones already open, while a background under the lower panel
     /// covers what is behind. Every dialog of the group is closed when the group's token is
     /// cancelled.
     /// </summary>
     public class DialogGroup
     {
-        readonly DialogManager _manager;
         readonly GameObject _upperParent;
         readonly GameObject _lowerParent;
         readonly CancellationToken _ct;
         readonly List<DialogBase> _dialogs = new List<DialogBase>();
         GameObject _background;
 
-        internal DialogGroup(DialogManager manager, GameObject upperParent, GameObject lowerParent, CancellationToken ct)
+        internal DialogGroup(GameObject upperParent, GameObject lowerParent, CancellationToken ct)
         {
-            _manager = manager;
             _upperParent = upperParent;
             _lowerParent = lowerParent;
             _ct = ct;
@@ -48,7 +49,7 @@ namespace TaskNavigation.Navigatables.Dialogs
             var dialog = Instantiate(viewModel);
             using (var linked = CancellationTokenSource.CreateLinkedTokenSource(_ct, ct))
             {
-                dialog.Open(linked.Token);
+                dialog.Open(this, linked.Token);
                 _dialogs.Add(dialog);
                 UpdateBackground();
                 try
@@ -99,7 +100,7 @@ namespace TaskNavigation.Navigatables.Dialogs
 
         DialogBase Instantiate(object viewModel)
         {
-            var viewType = _manager.FindViewType(viewModel.GetType());
+            var viewType = DataContextTypeAttribute.FindViewType(viewModel.GetType());
             if (viewType == null) throw new InvalidOperationException("No dialog view is marked for " + viewModel.GetType().FullName);
 
             var prefab = Resources.Load<GameObject>(viewType.Name);
@@ -117,9 +118,9 @@ namespace TaskNavigation.Navigatables.Dialogs
             if (_background == null)
             {
                 if (_dialogs.Count == 0) return;
-                _background = new GameObject("DialogBackground", typeof(RectTransform), typeof(CanvasGroup));
+                _background = new GameObject("DialogBackground", typeof(RectTransform), typeof(Image));
                 _background.transform.SetParent(_lowerParent.transform, false);
-                _background.GetComponent<CanvasGroup>().blocksRaycasts = true;
+                _background.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0.5f);
             }
             _background.SetActive(_dialogs.Count > 0);
         }

@@ -1,4 +1,3 @@
-using GeneratedCommon.Master;
 using InGame;
 using WelneLio;
 using WelneLio.UI.Controls;

@@ -1,5 +1,6 @@
 using System;
 using WelneLio;
+using WelneLio.UI.Controls;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

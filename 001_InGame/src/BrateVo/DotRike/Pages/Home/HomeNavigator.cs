@@ -10,16 +10,9 @@ namespace BrateVo.DotRike.Pages.Home
     using DotRike.ResourceModel;
     using GeneratedCommon;
     using DotRike.Dialog;
-    using BrateVo.DotRike.Gacha;
     using TaskNavigation.Navigatables.Dialogs;
-    using Anime;
-    using BrateVo.DotRike.Gacha.ViewModels;
     using UniRx;
-    using BrateVo.DotRike.ConstValues;
-    using BrateVo.DotRike.Messages;
-    using BrateVo.DotRike.Game.Children.FriendsModel.Requests;
     using Drama.ViewModels;
-    using Behaviour;
 
     /// <summary>
     /// Integer state ids for the navigator's state machine; only Home is registered.

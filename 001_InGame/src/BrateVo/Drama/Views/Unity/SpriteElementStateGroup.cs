@@ -49,7 +49,7 @@ namespace BrateVo.Drama.Views.Unity
         /// </summary>
         public void SetFaceType(FaceType faceType)
         {
-            OnStateChanged(ToElementStateName(faceType));
+            OnStateChanged(faceType.ToElementStateName());
         }
 
         protected override void OnStateChanged(string state)
