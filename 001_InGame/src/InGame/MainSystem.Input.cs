@@ -19,6 +19,9 @@ namespace InGame
         /// <summary>Whether the player has been turned toward a neighbouring enemy in this wait for input.</summary>
         bool _isFacingChecked;
 
+        /// <summary>A throw, recorded once it is over: whether a thrown feed hit is known only then.</summary>
+        Act _actRecordedWhenFinished;
+
         static readonly Dictionary<KeyCode, Dir> DirectionKeys = new Dictionary<KeyCode, Dir>
         {
             { KeyCode.UpArrow, Dir.North },
@@ -195,13 +198,13 @@ namespace InGame
         void AddPlayerAct(Act act, PlayerActRecord record)
         {
             _isFacingChecked = false;
-            if (_replayManager.IsRecording && record.Type != PlayerActType.Discard)
+            if (act is ActPlayerThrowItemBase)
             {
-                if (_replayManager.ItemSorted)
-                {
-                    record.SetItemSorted(true);
-                }
-                _replayManager.AddPlayerActRecord(record);
+                _actRecordedWhenFinished = act;
+            }
+            else
+            {
+                RecordPlayerAct(record);
             }
 
             _actUpdater.Add(act);
@@ -215,6 +218,18 @@ namespace InGame
                 }
                 var enemyActs = _strategy.Decide(_enemies, _fieldItems, Player, move.NextLoc, _floor, Random);
                 _actUpdater.AddRange(enemyActs.ToArray());
+            }
+        }
+
+        void RecordPlayerAct(PlayerActRecord record)
+        {
+            if (_replayManager.IsRecording && record.Type != PlayerActType.Discard)
+            {
+                if (_replayManager.ItemSorted)
+                {
+                    record.SetItemSorted(true);
+                }
+                _replayManager.AddPlayerActRecord(record);
             }
         }
 
@@ -285,6 +300,30 @@ namespace InGame
                 {
                     var fieldItem = FindFieldItem(Player.Loc);
                     return fieldItem == null ? null : new ActPlayerUseFootItem(Player, fieldItem, null);
+                }
+                case PlayerActType.ThrowFootItem:
+                case PlayerActType.ThrowFootItem2:
+                {
+                    var fieldItem = FindFieldItem(Player.Loc);
+                    Player.UpdateDir(record.Dir);
+                    return fieldItem == null ? null : new ActPlayerThrowFootItem(Player, fieldItem, FindFrontCharacter(Player.Loc, Player.Dir, int.MaxValue), record.Arg1 != 0);
+                }
+                case PlayerActType.SwapFootItem:
+                {
+                    var fieldItem = FindFieldItem(Player.Loc);
+                    return fieldItem == null || FindOwnItem(record.Arg1) == null ? null : new ActPlayerSwapFootItem(Player, record.Arg1, fieldItem);
+                }
+                case PlayerActType.IdentifyOwnItemByOwnItem:
+                {
+                    var item = FindOwnItem(record.Arg1);
+                    var target = FindOwnItem(record.Arg2);
+                    return item == null || target == null ? null : new ActPlayerIdentifyItem(Player, item, target, null);
+                }
+                case PlayerActType.ApplyOwnItemByOwnItem:
+                {
+                    var item = FindOwnItem(record.Arg1);
+                    var target = FindOwnItem(record.Arg2);
+                    return item == null || target == null ? null : new ActPlayerUseItem(Player, item, target);
                 }
             }
             return null;

@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using BrateVo.DotRike;
 using BrateVo.DotRike.Dialog;
 using BrateVo.DotRike.Pages;
+using BrateVo.DotRike.Pages.Dungeon;
 using BrateVo.DotRike.ResourceModel;
 using UnityEngine;
 using WelneLio.UI.Controls;
@@ -145,22 +146,173 @@ namespace InGame
 
         DialogModelFactory DialogModelFactory => this.GetDataBagValue<DialogModelFactory>();
 
+        /// <summary>Where the bag was left: its tab and its scroll position.</summary>
+        bool _isCrystalTab;
+        float _itemScrollPosition = 1f;
+
         /// <summary>
-        /// The bag: the chosen item is used on the player's next turn.
+        /// The bag: an item chosen from it, or the item underfoot, is handled on the player's next turn.
         /// </summary>
         IEnumerator ItemMenuIterator()
         {
-            var model = DialogModelFactory.CreateDungeonItemSelection(Player, false, 0f, CanCaptureEnemyDungeon);
-            yield return this.GetDialogGroup().ShowAsync(model);
+            var model = DialogModelFactory.CreateDungeonItemSelection(Player, _isCrystalTab, _itemScrollPosition, CanCaptureEnemyDungeon);
+            var selection = this.GetDialogGroup().ShowAsync<DungeonItemSelectionDialogResult>(model);
+            yield return WaitTask(selection);
+            var result = selection.Result;
+            _isCrystalTab = result.SelectedCrystalTab;
+            _itemScrollPosition = result.ScrollPosition;
+            switch (result.Type)
+            {
+                case DungeonItemSelectionDialogResult.ResultType.SelectItem:
+                    yield return OwnItemOperationIterator(result.SelectedItem);
+                    break;
+                case DungeonItemSelectionDialogResult.ResultType.ShowFoot:
+                    yield return FootMenuIterator();
+                    break;
+            }
         }
 
         /// <summary>
-        /// The dungeon menu.
+        /// What to do with an item of the bag: use (or equip) it, throw it, put it down or swap it with the item
+        /// underfoot.
+        /// </summary>
+        IEnumerator OwnItemOperationIterator(DungeonItem item)
+        {
+            var model = DialogModelFactory.CreateDungeonItemOperation(Player, item, true, () => FindFieldItem(Player.Loc));
+            var operation = this.GetDialogGroup().ShowAsync<DungeonItemOperationResultType>(model);
+            yield return WaitTask(operation);
+            switch (operation.Result)
+            {
+                case DungeonItemOperationResultType.Use:
+                    yield return UseOwnItemIterator(item);
+                    break;
+                case DungeonItemOperationResultType.Throw:
+                    RequestThrowItem(item);
+                    break;
+                case DungeonItemOperationResultType.Put:
+                    RequestPutItem(item);
+                    break;
+                case DungeonItemOperationResultType.Swap:
+                    RequestAct(new PlayerActRecord(PlayerActType.SwapFootItem, Player.Dir, item.Id));
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// An item that works on another item asks for its target first.
+        /// </summary>
+        IEnumerator UseOwnItemIterator(DungeonItem item)
+        {
+            if (item.SkillExecuteType != SkillExecuteType.TargetSelection)
+            {
+                RequestUseItem(item);
+                yield break;
+            }
+            var mode = ToOperationMode(item.SkillId);
+            var candidates = Player.Items.Where(e => e != item && (mode != DungeonItemOperationMode.IdentifyItem || e.IsUnidentified)).ToArray();
+            var choice = this.GetDialogGroup().ShowAsync<DungeonItem>(DialogModelFactory.CreateDungeonTargetItemSelection(mode, candidates));
+            yield return WaitTask(choice);
+            var target = choice.Result;
+            if (target == null)
+            {
+                yield break;
+            }
+            var type = mode == DungeonItemOperationMode.IdentifyItem ? PlayerActType.IdentifyOwnItemByOwnItem : PlayerActType.ApplyOwnItemByOwnItem;
+            RequestAct(new PlayerActRecord(type, Player.Dir, item.Id, target.Id));
+        }
+
+        static DungeonItemOperationMode ToOperationMode(SkillType skillType)
+        {
+            switch (skillType)
+            {
+                case SkillType.IdentifyItem:
+                    return DungeonItemOperationMode.IdentifyItem;
+                case SkillType.RemoveCurse:
+                    return DungeonItemOperationMode.RemoveCurse;
+                case SkillType.RepairEquipment:
+                    return DungeonItemOperationMode.RepairEquipment;
+                case SkillType.CrystalRedrawBonusAbility:
+                    return DungeonItemOperationMode.RedrawBonusAbility;
+                case SkillType.CrystalIncreaseUsageCountForWand:
+                    return DungeonItemOperationMode.IncreaseUsageCountForWand;
+                default:
+                    return DungeonItemOperationMode.Normal;
+            }
+        }
+
+        /// <summary>
+        /// Underfoot: the item there is used, thrown or picked up; a trap found there can be stepped on.
+        /// </summary>
+        IEnumerator FootMenuIterator()
+        {
+            var fieldItem = FindFieldItem(Player.Loc);
+            if (fieldItem != null)
+            {
+                var model = DialogModelFactory.CreateDungeonItemOperation(Player, fieldItem.Item, false, () => FindFieldItem(Player.Loc));
+                var operation = this.GetDialogGroup().ShowAsync<DungeonItemOperationResultType>(model);
+                yield return WaitTask(operation);
+                switch (operation.Result)
+                {
+                    case DungeonItemOperationResultType.Use:
+                        RequestAct(new PlayerActRecord(PlayerActType.UseFootItem, Player.Dir));
+                        break;
+                    case DungeonItemOperationResultType.Throw:
+                        RequestAct(new PlayerActRecord(PlayerActType.ThrowFootItem2, Player.Dir, 0));
+                        break;
+                    case DungeonItemOperationResultType.Take:
+                        RequestTakeFootItem();
+                        break;
+                }
+                yield break;
+            }
+
+            var trap = FindFieldTrap(Player.Loc);
+            if (trap != null && trap.IsDiscovered)
+            {
+                var choice = this.GetDialogGroup().ShowAsync<TrapActionType>(DialogModelFactory.CreateDungeonTrapOperation(trap.Trap));
+                yield return WaitTask(choice);
+                if (choice.Result == TrapActionType.Fire)
+                {
+                    RequestFireFootTrap();
+                }
+            }
+        }
+
+        /// <summary>
+        /// The dungeon menu: the bag, underfoot, the character's status, the messages so far, the settings, or
+        /// leaving the run to continue it later.
         /// </summary>
         IEnumerator MenuIterator()
         {
-            var model = DialogModelFactory.CreateDungeonMenu(IsTutorialDungeon);
-            yield return this.GetDialogGroup().ShowAsync(model);
+            var group = this.GetDialogGroup();
+            var menu = group.ShowAsync<DungeonMenuDialogResult>(DialogModelFactory.CreateDungeonMenu(IsTutorialDungeon));
+            yield return WaitTask(menu);
+            switch (menu.Result)
+            {
+                case DungeonMenuDialogResult.Item:
+                    yield return ItemMenuIterator();
+                    break;
+                case DungeonMenuDialogResult.Foot:
+                    yield return FootMenuIterator();
+                    break;
+                case DungeonMenuDialogResult.CharacterStatus:
+                {
+                    var table = MasterGetter.PlayerExpTable;
+                    var nextExp = Player.LevelValue < table.PlayerMaxLevel ? table.GetExpRequipedToLevel(Player.LevelValue + 1) - Player.Exp : 0;
+                    yield return WaitTask(group.ShowAsync(DialogModelFactory.CreateDungeonCharacterStatus(Player, _dungeon.DungeonTurnCount, nextExp, _playTimer, null)));
+                    break;
+                }
+                case DungeonMenuDialogResult.MessageHistory:
+                    yield return WaitTask(group.ShowAsync(DialogModelFactory.CreateDungeonMessageHistory(Msg.Messages)));
+                    break;
+                case DungeonMenuDialogResult.Setting:
+                    yield return WaitTask(group.ShowAsync(DialogModelFactory.CreateDungeonSetting()));
+                    break;
+                case DungeonMenuDialogResult.Suspend:
+                    SaveSnapshot();
+                    _runEnd = RunEnd.QuitToTitle;
+                    break;
+            }
         }
 
         /// <summary>

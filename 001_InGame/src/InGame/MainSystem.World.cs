@@ -81,10 +81,16 @@ namespace InGame
         }
 
         /// <summary>
-        /// After each act of the player: what can be seen and the minimap follow the player.
+        /// After each act of the player: a throw goes on the record, and what can be seen and the minimap follow
+        /// the player.
         /// </summary>
         public void OnPlayerActFinished()
         {
+            if (_actRecordedWhenFinished != null && _actRecordedWhenFinished.IsFinished)
+            {
+                RecordPlayerAct(_actRecordedWhenFinished.ToPlayerActRecord());
+                _actRecordedWhenFinished = null;
+            }
             UpdateEnemyVisible();
             UpdateFieldItemVisible();
             UpdateMinimap();

@@ -28,7 +28,7 @@ namespace InGame
             // Durability at 100 is the temporary ability added.
             var receivedAbility = new Ability(AbilityType.Durability, 100);
             shield.SetTemporaryAbility(receivedAbility);
-            sys.Message(string.Format(TermDefinition.SkillCrystal.NoEffectDowngradeEquippedShieldFormat, shield.DisplayNameWithColor, receivedAbility.GetAbilityText().ToRichText(ColorConstants.BonusAbilityColor)));
+            sys.Message(string.Format(TermDefinition.SkillCrystal.NoEffectDowngradeEquippedShieldFormat, shield.DisplayNameWithColor, receivedAbility.GetAbilityText(false).ToRichText(ColorConstants.BonusAbilityColor)));
             sys.Play(SoundEffects.EffectStatusRise);
             yield return SSEffect.Rise(p);
         }

@@ -25,7 +25,7 @@ namespace InGame
             // Value1 feeds the reroll; the result says whether it was a great success.
             var greatSuccess = targetItem.RedrawBonusAbility(sys.Masters, Value1, sys.Random);
             // On a normal result the great-success text is an empty string.
-            sys.Message(string.Format(TermDefinition.SkillCrystal.RedrawBonusAbilityFormat, greatSuccess ? TermDefinition.SkillCrystal.RedrawBonusAbility_GreatSuccess : "", targetItem.DisplayNameWithColor, targetItem.BonusAbility.Ability.GetAbilityText().ToRichText(ColorConstants.BonusAbilityColor)));
+            sys.Message(string.Format(TermDefinition.SkillCrystal.RedrawBonusAbilityFormat, greatSuccess ? TermDefinition.SkillCrystal.RedrawBonusAbility_GreatSuccess : "", targetItem.DisplayNameWithColor, targetItem.BonusAbility.Ability.GetAbilityText(false).ToRichText(ColorConstants.BonusAbilityColor)));
             yield return player.PlayOneShotJoy0();
             yield return new WaitForSeconds(1.0f);
             player.PlayWalk();

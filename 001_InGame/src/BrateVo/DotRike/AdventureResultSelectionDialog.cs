@@ -187,7 +187,7 @@ namespace BrateVo.DotRike
         private IEnumerator SelectAdventureResultIterator(AdventureResultSelectionContentModel data)
         {
             // This opens the detail dialog with a replay button and waits for it to close.
-            var dialog = this.GetDataBagValue<DialogModelFactory>().CreateAdventureResultDetail(data.AdventureResult, showReplayButton: true);
+            var dialog = this.GetDataBagValue<DialogModelFactory>().CreateAdventureResultDetail(data.AdventureResult, protectButtonEnabled: true);
             var task = this.GetDialogGroup().ShowAsync<AdventureResultDetailDialogResult>(dialog);
 
             yield return task;

@@ -32,6 +32,22 @@ namespace BrateVo.DotRike
         }
 
         /// <summary>
+        /// The prefab path of an actor's portrait, as shown outside a drama.
+        /// </summary>
+        public string GetActorPortraitPath(string actor)
+        {
+            return $"Drama/{DramaActorDisplayExtensions.GetPortraitPath(actor, _getMasters().DramaSettingMaster)}";
+        }
+
+        /// <summary>
+        /// The animator trigger of the face an actor's portrait shows outside a drama.
+        /// </summary>
+        public string GetActorFacialPath(string actor)
+        {
+            return DramaActorExtensions.FaceType.Normal.ToString();
+        }
+
+        /// <summary>
         /// Plays a drama, which the reader may skip; ends at once when the masters have no such drama.
         /// </summary>
         public Task Play(DramaCategory category, int dramaId, int? characterMasterId, CancellationToken ct)

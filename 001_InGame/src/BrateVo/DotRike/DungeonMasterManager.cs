@@ -292,12 +292,12 @@ namespace BrateVo.DotRike
             {
                 // With nothing equipped the comparison baseline is 0.
                 var equippedWeaponOffense = model.EquippedWeapon != null ? model.EquippedWeapon.Offense : 0;
-                stringBuilder.AppendLine(TermDefinition.Common.Attack.FormatComparisonText(equippedWeaponOffense, offense.Value));
+                stringBuilder.AppendLine(TermExtensions.FormatComparisonText(TermDefinition.Common.Attack, equippedWeaponOffense, offense.Value, false));
             }
             else if (defense != null)
             {
                 var equippedShieldDefense = model.EquippedShield != null ? model.EquippedShield.Defense : 0;
-                stringBuilder.AppendLine(TermDefinition.Common.Defence.FormatComparisonText(equippedShieldDefense, defense.Value));
+                stringBuilder.AppendLine(TermExtensions.FormatComparisonText(TermDefinition.Common.Defence, equippedShieldDefense, defense.Value, false));
             }
 
             return stringBuilder.ToString().Trim('\r', '\n');

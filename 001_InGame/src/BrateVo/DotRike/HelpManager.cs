@@ -52,7 +52,7 @@ namespace BrateVo.DotRike
             {
                 // A help scene plays when forced, when it is set to repeat, or when it is unread
                 // for this character.
-                if (isForced || master.IsRepeat || _readDramaModel.IsUnread(DramaCategory.Help, drama.Value, characterMasterId))
+                if (isForced || master.IsRepeat || _readDramaModel.IsUnread(DramaCategory.Help, drama.Value, characterMasterId ?? 0))
                 {
                     yield return _dramaManager.Play(DramaCategory.Help, drama.Value, characterMasterId, CancellationToken.None);
                     // The scene is marked as read only after it finishes, with character 0 when

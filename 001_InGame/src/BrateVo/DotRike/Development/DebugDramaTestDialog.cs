@@ -82,7 +82,7 @@ namespace BrateVo.DotRike.Development
                                                                                // The stored category id is cast to DramaCategory
                                                                                // together with the clicked scene id and the current
                                                                                // character id.
-                                                                               this.PlayDrama((DramaCategory) categoryId, x.Id, characterId, NavigationToken)
+                                                                               this.PlayDrama((DramaCategory) categoryId, (int) x.Id, characterId, NavigationToken)
                                                                                    .Then(_ =>
                                                                                          {
                                                                                              anim.enabled = true;

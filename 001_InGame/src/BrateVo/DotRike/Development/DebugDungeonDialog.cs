@@ -7,7 +7,6 @@ using WelneLio;
 using WelneLio.UI.Controls;
 using BrateVo.DotRike.Dialog;
 using BrateVo.DotRike.UI;
-using BrateVo.Unity.UI;
 using TaskNavigation.Navigatables.Dialogs;
 using UniRx;
 using UnityEngine;
@@ -437,7 +436,7 @@ namespace BrateVo.DotRike.Development
             var mimicItemMaster = _sys.Masters.Items.FirstOrDefault();
             if (mimicItemMaster != null)
             {
-                foreach (var enemyMaster in _sys.Masters.Enemys.Where(e => e.SkillId == SkillId.Briar))
+                foreach (var enemyMaster in _sys.Masters.Enemys.Where(e => e.SkillId == SkillType.Briar))
                 {
                     // Copied into a local so each closure keeps its own enemy master.
                     var master = enemyMaster;
@@ -672,7 +671,7 @@ namespace BrateVo.DotRike.Development
                         // The enemy is placed on the first neighbouring tile that can take a
                         // character, in the order Neighbors returns them. If none is free, only a
                         // failure message is shown.
-                        foreach (var loc in _player.Loc.Neighbors())
+                        foreach (var loc in InGame.LocExtensions.Neighbors(_player.Loc))
                         {
                             if (!_sys.CanPlaceCharacter(loc, true)) continue;
 

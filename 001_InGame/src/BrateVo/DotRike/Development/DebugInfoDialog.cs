@@ -6,7 +6,6 @@ using BrateVo.DotRike.Dialog;
 using BrateVo.DotRike.Pages;
 using BrateVo.DotRike.ResourceModel;
 using BrateVo.DotRike.UI;
-using BrateVo.DotRike.UI.Components;
 using TaskNavigation.Navigatables.Dialogs;
 using UnityEngine;
 using UnityEngine.SceneManagement;

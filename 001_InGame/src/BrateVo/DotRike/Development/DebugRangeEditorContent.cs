@@ -2,7 +2,6 @@ using GeneratedCommon;
 using GeneratedCommon.Tasks;
 using WelneLio;
 using WelneLio.UI.Controls;
-using BrateVo.DotRike.Localization;
 using BrateVo.DotRike.UI;
 using System;
 using UnityEngine;

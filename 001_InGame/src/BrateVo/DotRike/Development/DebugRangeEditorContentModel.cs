@@ -12,13 +12,13 @@ namespace BrateVo.DotRike.Development
 		public int MinValue { get; private set; }
 		public int MaxValue { get; private set; }
 		public Action<int> ValueChangedCallback { get; private set; }
-		public RangedValue(string label, int value, int minValue, int maxValue, Action<int> valueChangedCallback)
+		public RangedValue(string label, int value, int minValue, int maxValue, Action<int> valueChanged)
 		{
 			Label = label;
 			Value = value;
 			MinValue = minValue;
 			MaxValue = maxValue;
-			ValueChangedCallback = valueChangedCallback;
+			ValueChangedCallback = valueChanged;
 		}
 	}
 

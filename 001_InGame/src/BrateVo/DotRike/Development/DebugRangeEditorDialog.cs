@@ -1,6 +1,5 @@
 using WelneLio;
 using WelneLio.UI.Controls;
-using BrateVo.DotRike.Localization;
 using BrateVo.DotRike.UI;
 using System;
 using TaskNavigation.Navigatables.Dialogs;

@@ -11,7 +11,7 @@ namespace BrateVo.DotRike.Development
 		/// <summary>
 		/// The first value is always shown. The second one is added only when it is supplied.
 		/// </summary>
-		public DebugRangeEditorDialogModel(string title, string description, RangedValue val1, RangedValue? val2)
+		public DebugRangeEditorDialogModel(string title, string description, RangedValue val1, RangedValue? val2 = null)
 		{
 			Title = title;
 			Description = description;

@@ -167,5 +167,6 @@ namespace BrateVo.DotRike
         UpgradeEquippedShield = 162,
         UpgradeEquippedWeapon = 163,
         Warp = 164,
+        Briar = 165,
     }
 }

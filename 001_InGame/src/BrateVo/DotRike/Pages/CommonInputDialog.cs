@@ -7,7 +7,6 @@ using WelneLio.UI.Controls;
 using TaskNavigation.Navigatables.Dialogs;
 using UnityEngine;
 using UnityEngine.UI;
-using BrateVo.DotRike.Game.Services;
 using System;
 using SystemAsync;
 

@@ -5,12 +5,9 @@ namespace BrateVo.DotRike.Pages
 	変更すると動作しなくなるか、変更が失われる可能性があります。
 	*/
 	using System.ComponentModel;
-	using DotRike.Data;
 	using GeneratedCommon;
 	using GeneratedCommon.Data;
-	using ModelMessaging;
 	using BrateVo.DotRike.ResourceModel;
-	using BrateVo.DotRike.SaveData;
 	using UniRx;
 	using BrateVo.DotRike.Development;
 	using BrateVo.DotRike.Dialog;

@@ -12,7 +12,6 @@ using TaskNavigation.Navigatables.Dialogs;
 using GeneratedCommon;
 using GeneratedCommon.Data;
 using GeneratedCommon.Tasks;
-using Stores;
 using BrateVo.DotRike.Dialog;
 
 namespace BrateVo.DotRike.Pages

@@ -10,7 +10,6 @@ using TaskNavigation.Navigatables.Dialogs;
 using GeneratedCommon;
 using GeneratedCommon.Data;
 using GeneratedCommon.Tasks;
-using Stores;
 
 namespace BrateVo.DotRike.Pages
 {

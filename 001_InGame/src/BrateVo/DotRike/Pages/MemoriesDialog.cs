@@ -11,8 +11,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BrateVo.DotRike.Game;
-using Stores;
-using BrateVo.DotRike.Extensions;
 using BrateVo.DotRike.Pages;
 using UnityEngine;
 using UnityEngine.UI;

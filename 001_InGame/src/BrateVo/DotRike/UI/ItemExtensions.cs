@@ -35,6 +35,14 @@ namespace BrateVo.DotRike.UI
 			}
 		}
 
+		/// <summary>
+		/// The generic icon of an item category, as an unidentified item of that category shows.
+		/// </summary>
+		public static void SetItemIcon(this Image image, ItemCategoryType itemType)
+		{
+			image.SetSprite(ResourceLoader.LoadItemIconSprite(itemType));
+		}
+
 		public static void SetItemIcon(this Image image, DungeonItem itemModel)
 		{
 			// Unidentified items show the generic icon for their type instead of their own image.

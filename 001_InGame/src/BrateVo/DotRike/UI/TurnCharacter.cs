@@ -32,7 +32,7 @@ namespace BrateVo.DotRike.UI
                 _character.DeactivateStatusIcon();
                 // Whole 50px steps, e.g. +120px gives 2 steps clockwise and -60px gives -1.
                 SetDir(startDir, (int)(d.position.x - d.pressPosition.x) / DragThreshold);
-            });
+            }, null);
         }
 
         public void ResetDir()

@@ -1,8 +1,7 @@
 namespace BrateVo.DotRike.Common.Thumbnail
 {
     using GeneratedCommon.Data;
-    using BrateVo.DotRike.Drama.Managers;
-    using BrateVo.DotRike.InGame;
+    using InGame;
     using System;
 
     /// <summary>
@@ -38,7 +37,7 @@ namespace BrateVo.DotRike.Common.Thumbnail
         /// <summary>
         /// アイテムリスト用
         /// </summary>
-        public ItemThumbnailContentModel(Item item, bool isEquipped)
+        public ItemThumbnailContentModel(Item item, bool isEquipped = false)
         {
             // IsUnidentified stays false for this source.
             this.ItemType = item.ItemMaster.Type;
@@ -64,7 +63,7 @@ namespace BrateVo.DotRike.Common.Thumbnail
         /// <summary>
         /// 画像を直接設定する
         /// </summary>
-        public ItemThumbnailContentModel(ItemCategoryType itemCategoryType, int imageId, bool cursedIconVisible, bool isEquipped = false)
+        public ItemThumbnailContentModel(ItemCategoryType itemCategoryType, int imageId, bool cursedIconVisible = false, bool isEquipped = false)
         {
             // IsUnidentified stays false here.
             ItemType = itemCategoryType;

@@ -18,7 +18,10 @@ namespace BrateVo.DotRike.Game.Children
             UnlockedCharacterIds = new InventoryItem<int[]>(new int[0]);
         }
 
-        public int? LatestSelectedCharacterId => _game.Data.LatestSelectedCharacterId;
+        /// <summary>
+        /// The character last chosen; the first character of the masters until one is chosen.
+        /// </summary>
+        public int LatestSelectedCharacterId => _game.Data.LatestSelectedCharacterId ?? _game.Masters.Characters.First().Id;
 
         public void SetLatestSelectedCharacterId(int characterMasterId)
         {

@@ -25,10 +25,10 @@ namespace BrateVo.DotRike.Game.Children
         public InventoryItem<CurrentExpedition> CurrentExpedition { get; private set; }
 
         /// <summary>
-        /// The time the expedition check trusts; by default this machine's clock. Null when it
+        /// The time the expedition check trusts; by default the time server's. Null when it
         /// cannot be read.
         /// </summary>
-        public Func<DateTimeOffset?> ServerTime { get; set; } = () => DateTimeOffset.UtcNow;
+        public Func<DateTimeOffset?> ServerTime { get; set; } = TimeServer.TimeServerClient.GetTime;
 
         internal ExpeditionModel(GameModel game)
         {

@@ -3,7 +3,6 @@ using GeneratedCommon.Serialization;
 using InGame;
 using WelneLio;
 using GeneratedCommon.Serialization.Json;
-using BrateVo.DotRike.DataModels.Json;
 using BrateVo.DotRike.Game;
 using BrateVo.DotRike.Game.Children;
 using BrateVo.DotRike.Pages.Home;

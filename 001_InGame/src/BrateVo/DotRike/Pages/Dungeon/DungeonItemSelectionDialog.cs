@@ -17,6 +17,7 @@ using UnityEngine.UI;
 namespace BrateVo.DotRike.Pages.Dungeon
 {
 
+#if false // the older view of DungeonItemSelectionDialogModel; DungeonItemSelectionDialog.2.cs is the one in use
     [DataContextType(typeof(DungeonItemSelectionDialogModel))]
     public class DungeonItemSelectionAndOperationDialog : ResultDialogBase<DungeonItemSelectionDialogResult>,
         IAudioConsumer
@@ -118,6 +119,7 @@ namespace BrateVo.DotRike.Pages.Dungeon
                 }));
         }
     }
+#endif
 
     [DataContextType(typeof(DungeonCrystalSelectionContentModel))]
     public class DungeonCrystalSelectionContent : CommonButton, IViewResult<DungeonItem>

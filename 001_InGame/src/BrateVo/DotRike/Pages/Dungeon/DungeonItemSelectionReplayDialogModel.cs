@@ -34,6 +34,13 @@ namespace BrateVo.DotRike.Pages.Dungeon
 			_footItem = footItem;
 		}
 
+		public InGame.DungeonItem FootItem => _footItem;
+
+		/// <summary>
+		/// Where the used item stands in the shown list; -1 when nothing of the list was used.
+		/// </summary>
+		public int SelectedItemIndex => (UseCrystal ? _player.Crystals : _player.Items).ToList().FindIndex(IsSelectedItem);
+
 		/// <summary>
 		/// Matches by Id, so a different instance that has the same Id also counts as selected.
 		/// </summary>

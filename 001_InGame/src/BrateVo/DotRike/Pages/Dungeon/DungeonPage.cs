@@ -10,10 +10,7 @@ using GeneratedCommon.Tasks;
 using InGame;
 using BrateVo.DotRike.Dialog;
 using BrateVo.DotRike.Game.Children;
-using BrateVo.DotRike.Master.Term;
 using BrateVo.DotRike.Pages.Home;
-using BrateVo.DotRike.Pages.Inn.Dismissal;
-using BrateVo.DotRike.Pages.Workbench;
 using BrateVo.DotRike.ResourceModel;
 using TaskNavigation.Behaviours;
 using TaskNavigation.Navigatables.Dialogs;
@@ -87,7 +84,7 @@ namespace BrateVo.DotRike.Pages.Dungeon
 
             switch (model.Mode)
             {
-                case DungeonGroupModel.ExecMode.DungeonNormal:
+                case DungeonGroupModel.ExecMode.Dungeon:
                 {
                     var dungeonResultManager = new DungeonResultManager(
                         model.DungeonModel.DungeonResultStorage,
@@ -151,6 +148,16 @@ namespace BrateVo.DotRike.Pages.Dungeon
                     yield return ExecuteReplayIterator(model.AdventureResult, interruptionManager, model);
 					_return.OnNext(new HomeGroupModelParameter(NavigationType.Home));
                     break; 
+                }
+
+                // A replay handed over as json has no stored result, so only the play back runs.
+                case DungeonGroupModel.ExecMode.DungeonReplayFromJson:
+                {
+                    var replayTurns = model.Masters.DungeonSettingMaster.FloorReplayTurns;
+                    var replayManager = new ReplayManager(replayTurns, ReplayBuffer.From(model.DungeonReplayData), null, null, false, false);
+                    yield return _mainSystem.ReplayDungeonAsync(model, interruptionManager, replayManager, NavigationToken);
+                    _return.OnNext(new HomeGroupModelParameter(NavigationType.Home));
+                    break;
                 }
 
                 case DungeonGroupModel.ExecMode.Expedition:

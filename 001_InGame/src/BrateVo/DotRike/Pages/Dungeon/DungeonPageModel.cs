@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using WelneLio;
 using WelneLio.Inventories;
-using BrateVo.DotRike.DataModels.Json;
 using BrateVo.DotRike.Game;
 using BrateVo.DotRike.Game.Children;
 using BrateVo.DotRike.Pages.Home;

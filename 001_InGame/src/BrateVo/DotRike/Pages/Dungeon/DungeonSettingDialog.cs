@@ -5,7 +5,6 @@ using WelneLio.UI.Controls.Extensions;
 using BrateVo.DotRike.Dialog;
 using BrateVo.DotRike.Game.Children;
 using BrateVo.DotRike.ResourceModel;
-using BrateVo.DotRike.Sound;
 using BrateVo.DotRike.UI;
 using System;
 using System.Collections;

@@ -3,7 +3,6 @@ using WelneLio;
 using WelneLio.UI.Controls;
 using WelneLio.UI.Controls.Extensions;
 using BrateVo.DotRike.ResourceModel;
-using BrateVo.DotRike.Sound;
 using BrateVo.DotRike.UI;
 using System;
 using TaskNavigation.Navigatables.Dialogs;

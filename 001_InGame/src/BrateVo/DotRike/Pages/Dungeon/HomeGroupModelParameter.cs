@@ -1,6 +1,4 @@
 using BrateVo.DotRike.Game;
-using BrateVo.DotRike.DataModels.Json;
-using BrateVo.Mobile.Dungeon.Models.System;
 
 namespace BrateVo.DotRike.Pages.Dungeon
 {

@@ -2,7 +2,6 @@ namespace BrateVo.DotRike.Pages.Home
 {
     using System;
     using GeneratedCommon.Tasks;
-    using cube;
     using global::BrateVo.DotRike.Dialog;
     using InGame;
     using WelneLio;
@@ -174,7 +173,7 @@ namespace BrateVo.DotRike.Pages.Home
 
             Ability ability = selectedContent.Ability;
             // Only the first ability is shown; None is shown when the character has none.
-            _abilityText.text = string.Format(TermDefinition.CharacterSelectionDialog.AbilityFormat, ability != null ? ItemExtensions.GetAbilityText(ability, true) : TermDefinition.Common.None);
+            _abilityText.text = string.Format(TermDefinition.CharacterSelectionDialog.AbilityFormat, ability != null ? global::BrateVo.DotRike.ItemExtensions.GetAbilityText(ability, true) : TermDefinition.Common.None);
         }
 
         /// <summary>

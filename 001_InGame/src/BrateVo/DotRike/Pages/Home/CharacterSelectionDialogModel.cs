@@ -9,10 +9,8 @@ namespace BrateVo.DotRike.Pages.Home
     using WelneLio;
     using WelneLio.ComponentModel;
     using WelneLio.Inventories;
-    using BrateVo.DotRike.Resource;
     using BrateVo.DotRike.Game.Children;
     using UniRx;
-    using UnityUtils = BrateVo.DotRike.Game.Children.UnityUtils;
 
     /// <summary>
     /// One entry per selectable character; Index is its position in the filtered list, not in the
@@ -99,7 +97,7 @@ namespace BrateVo.DotRike.Pages.Home
         {
             // A dungeon id, when given, restricts the list to its approved characters; without it
             // every character is listed.
-            _dungeonMaster = dungeonMasterId.HasValue ? masters.GetDungeon(dungeonMasterId) : null;
+            _dungeonMaster = dungeonMasterId.HasValue ? masters.GetDungeon(dungeonMasterId.Value) : null;
             _itemModel = itemModel;
             this.ContentModels = this.ToContentModels(masters.Characters, characterModel, masters.DramaSettingMaster).ToArray();
 

@@ -7,7 +7,6 @@ using WelneLio.UI.Controls;
 using BrateVo.DotRike.Dialog;
 using BrateVo.DotRike.ResourceModel;
 using BrateVo.DotRike.UI;
-using BrateVo.DotRike.Windows.Cloud;
 using TaskNavigation.Navigatables.Dialogs;
 using UnityEngine;
 using UnityEngine.UI;
@@ -129,7 +128,7 @@ namespace BrateVo.DotRike.Pages.Home
 			this._shopTypeToggles[2].Label = TermDefinition.ChargeShopDialog.TabOther;
 
 			this.GetDataBagValue<GamePadController>()
-				.ClickButtonDown(GamePadController.ButtonType.B, this._closeButton, this.Disposables, () => { this.Close(); }, isBack: true);
+				.ClickButtonDown(GamePadController.ButtonType.B, this._closeButton, this.Disposables, () => { this.Close(); });
 		}
 
 		/// <summary>

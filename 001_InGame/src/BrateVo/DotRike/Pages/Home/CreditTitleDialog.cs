@@ -81,7 +81,7 @@ namespace BrateVo.DotRike.Pages.Home
 			this._closeButton.gameObject.SetActive(false);
 
 			this.GetDataBagValue<GamePadController>()
-				.ClickButtonDown(GamePadController.ButtonType.B, this._closeButton, this.Disposables, () => this.Close(), isBack: true);
+				.ClickButtonDown(GamePadController.ButtonType.B, this._closeButton, this.Disposables, () => this.Close());
 		}
 
 		IEnumerator ScrollListIterator(System.Threading.CancellationToken ct, bool isAutomaticOnly)

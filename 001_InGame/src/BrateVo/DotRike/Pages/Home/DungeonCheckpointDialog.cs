@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using BrateVo.DotRike.Dialog;
 using BrateVo.DotRike.UI;
+using BrateVo.DotRike.ResourceModel;
 using TaskNavigation.Navigatables.Dialogs;
 using System.Threading.Tasks;
 using GeneratedCommon.Tasks;
@@ -102,12 +103,12 @@ namespace BrateVo.DotRike.Pages.Home {
         }
 
         /// <summary>
-        /// Tip 7200 is forced to show before confirming; the dialog closes only when the tip
+        /// Tip 7200, while unread, is shown (cancellable) before confirming; the dialog closes only when the tip
         /// reports true, otherwise it stays open.
         /// </summary>
         private Task ConfirmAsync() {
             return this.GetDataBagValue<HelpManager>()
-                  .PlaySuppressibleTipsAsync(7200, force: true)
+                  .PlaySuppressibleTipsAsync(7200, isCancellable: true)
                   .OnSuccess(r => {
                       if (r) {
                           Close(true);

@@ -245,7 +245,7 @@ namespace BrateVo.DotRike.Pages.Home
         private IEnumerator ShowItemOperationDialogIterator(DungeonConfirmationDialogModel model, DungeonConfirmationItemContentModel contentModel) {
             var item = contentModel.Item;
             var canEquip = contentModel.Item.ItemMaster.Type.CanEquip();
-            var itemOpModel = this.GetDataBagValue<BrateVo.DotRike.Pages.DialogModelFactory>().CreateHomeItemOperation(item, canEquip, contentModel.IsEquiped);
+            var itemOpModel = this.GetDataBagValue<BrateVo.DotRike.Pages.DialogModelFactory>().CreateHomeItemOperation(item, canEquip, contentModel.IsEquiped, ItemStorageType.Baggage);
             var t = this.GetDialogGroup().ShowAsync<HomeItemOperationResultType>(itemOpModel);
             yield return t;
 
@@ -282,7 +282,7 @@ namespace BrateVo.DotRike.Pages.Home
         /// Money sound plays before the sale; SellItem then rebuilds the list.
         /// </summary>
         private IEnumerator ConfirmSellIterator(DungeonConfirmationDialogModel value, Item item) {
-            var model = this.GetDataBagValue<BrateVo.DotRike.Pages.DialogModelFactory>().CreateHomeItemSelling(item);
+            var model = this.GetDataBagValue<BrateVo.DotRike.Pages.DialogModelFactory>().CreateHomeItemSelling(new[] { item });
             var t = this.GetDialogGroup().ShowAsync<bool>(model);
             yield return t;
             if (t.Result) {

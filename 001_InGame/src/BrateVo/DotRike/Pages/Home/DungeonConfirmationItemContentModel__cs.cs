@@ -1,7 +1,6 @@
 using System.Linq;
 using BrateVo.DotRike.Game.Children;
 using BrateVo.DotRike.Common.Thumbnail;
-using BrateVo.DotRike.Models.Thumbnail;
 using GeneratedCommon.Data;
 namespace BrateVo.DotRike.Pages.Home
 {

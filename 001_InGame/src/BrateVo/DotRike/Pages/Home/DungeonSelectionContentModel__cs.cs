@@ -2,7 +2,6 @@ using BrateVo.DotRike.Pages;
 using System.Collections.Generic;
 using BrateVo.DotRike.Game.Children;
 using WelneLio.ComponentModel;
-using BrateVo.DotRike.DataModels.Pages.Home;
 
 namespace BrateVo.DotRike.Pages.Home
 {

@@ -1,6 +1,5 @@
 using System.Linq;
 using GeneratedCommon.Data;
-using InGame.Actions;
 using BrateVo.DotRike.Game.Children;
 
 

@@ -41,7 +41,7 @@ namespace BrateVo.DotRike.Pages.Home
                 }
             foreach (var reward in _master.Rewards.OrderBy(x => x, new ItemLotteryItemComparer()))
             {
-                yield return new RewardItemContentModel(reward);
+                yield return new RewardItemContentModel(reward, null);
             }
         }
 

@@ -1,4 +1,3 @@
-using Mpp;
 using GeneratedCommon.Data;
 using BrateVo.DotRike.Common.Thumbnail;
 
@@ -58,7 +57,7 @@ namespace BrateVo.DotRike.Pages.Home
             switch (itemMaster.Type)
             {
                 case ItemCategoryType.Headgear:
-                    RenderCharacter = new RenderCharacterViewModel(conversionMaster: characterMaster.ImageId, state: state, head: itemMaster);
+                    RenderCharacter = new RenderCharacterViewModel(characterMaster.ImageId, null, null, itemMaster, state);
                     break;
             }
 

@@ -1,4 +1,3 @@
-using Mpp;
 using BrateVo.DotRike.Game.Children;
 
 namespace BrateVo.DotRike.Pages.Home

@@ -1,5 +1,4 @@
 using GeneratedCommon.Data;
-using Mpp;
 using System;
 using System.Reactive.Subjects;
 

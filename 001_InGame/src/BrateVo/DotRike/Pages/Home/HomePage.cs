@@ -4,8 +4,6 @@ namespace BrateVo.DotRike.Pages.Home
     using WelneLio.UI.Controls;
     using BrateVo.DotRike.Dialog;
     using BrateVo.DotRike.Game.Children;
-    using BrateVo.DotRike.Infrastructures;
-    using BrateVo.DotRike.NewRanch_Scripts;
     using BrateVo.DotRike.Pages.Dungeon;
     using System.Collections;
     using System.Linq;
@@ -17,12 +15,8 @@ namespace BrateVo.DotRike.Pages.Home
     using System.Threading.Tasks;
     using System.Threading;
     using TaskNavigation.Navigation;
-    using BrateVo.DotRike.DotRike_UI;
-    using BrateVo.DotRike.Messages;
     using BrateVo.DotRike.Game;
-    using BrateVo.DotRike.Game.Children.FriendsModel.Requests;
     using Drama.ViewModels;
-    using BrateVo.DotRike.Pages.Ranch;
 
 
 
@@ -38,7 +32,7 @@ namespace BrateVo.DotRike.Pages.Home
         [SerializeField]
         CanvasGroup _foreground;
 
-        [SerializeField] HomeViewBase _view;
+        [SerializeField] HomeView _view;
 
         Type IDataContextType.DataContextType => typeof(HomePageModel);
 

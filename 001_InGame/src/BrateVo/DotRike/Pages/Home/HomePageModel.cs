@@ -8,12 +8,6 @@ using WelneLio;
 using WelneLio.Inventories;
 using System.Reactive.Linq;
 using BrateVo.DotRike.Game;
-using BrateVo.DotRike.Game.Messages;
-using BrateVo.DotRike.Game.Messages.Args;
-using BrateVo.DotRike.Masters.Masters;
-using BrateVo.DotRike.Models.Components.Stores;
-using BrateVo.DotRike.Pages.Home.Dummies.PageModels;
-using BrateVo.DotRike.Pages.MyRoom;
 using UnityEngine;
 
 namespace BrateVo.DotRike.Pages.Home

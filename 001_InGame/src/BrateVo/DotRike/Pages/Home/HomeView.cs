@@ -161,7 +161,7 @@ namespace BrateVo.DotRike.Pages.Home
 
             DataContextDisposables.Add(_chargeShopButton.Click.Subscribe(_ =>
             {
-                var model = this.GetDataBagValue<DialogModelFactory>().CreateChargeShop();
+                var model = this.GetDataBagValue<DialogModelFactory>().CreateChargeShop(ChargeShopProductType.Character);
                 this.GetDialogGroup().ShowAsync<string>(model).FireAndForget();
             }));
 

@@ -683,7 +683,7 @@ namespace BrateVo.DotRike.Pages.Home
 							default: throw new InvalidOperationException();
 						}
 
-						var dm0 = dmf.CreateGallerySelection(type);
+						var dm0 = dmf.CreateGallerySelection(type, null);
 						yield return dg.ShowAsync(dm0, ct);
 						break;
 					}
@@ -743,7 +743,7 @@ namespace BrateVo.DotRike.Pages.Home
 					break;
 				}
 
-				var dm2 = dmf.CreateAdventureResultSelection(t1.Result.Value);
+				var dm2 = dmf.CreateAdventureResultSelection(t1.Result.Value, null);
 
 				var t2 = TaskHelper.StartCoroutine<bool>(c => ShowRankingSelectionDialogIterator(c, dm2, model, ct));
 				yield return t2;

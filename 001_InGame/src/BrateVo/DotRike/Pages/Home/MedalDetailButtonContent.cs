@@ -3,6 +3,7 @@ using WelneLio.UI.Controls;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
+using BrateVo.DotRike.UI;
 
 namespace BrateVo.DotRike.Pages.Home
 {

@@ -5,7 +5,6 @@ using GeneratedCommon;
 using GeneratedCommon.Data;
 using BrateVo.DotRike.Game.Children;
 using BrateVo.DotRike.ResourceModel;
-using BrateVo.DotRike.Services;
 using BrateVo.DotRike.UI;
 using WelneLio;
 using WelneLio.Inventories;

@@ -1,4 +1,3 @@
-using ResourceModel;
 using WelneLio;
 using WelneLio.UI.Controls;
 using BrateVo.DotRike.Common.Thumbnail;

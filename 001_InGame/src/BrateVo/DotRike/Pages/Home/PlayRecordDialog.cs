@@ -1,4 +1,3 @@
-using MasterExtension;
 using BrateVo.DotRike.Dialog;
 using BrateVo.DotRike.ResourceModel;
 using InGame;

@@ -12,6 +12,7 @@ using BrateVo.DotRike.UI;
 using TaskNavigation.Navigatables.Dialogs;
 using BrateVo.DotRike.Dialog;
 using UnityEngine.Analytics;
+using UnityEngine.Purchasing;
 using BrateVo.DotRike.ResourceModel;
 
 namespace BrateVo.DotRike.Pages.Home

@@ -5,7 +5,6 @@ using GeneratedCommon.Data;
 using BrateVo.DotRike.Game;
 using BrateVo.DotRike.Game.Children;
 using BrateVo.DotRike.ResourceModel;
-using BrateVo.DotRike.Services;
 using BrateVo.DotRike.UI;
 using WelneLio;
 using WelneLio.ComponentModel;

@@ -1,7 +1,6 @@
 namespace BrateVo.DotRike.Pages.Home
 {
     using BrateVo.DotRike.UI;
-    using BrateVo.DotRike.Utility;
     using UnityEngine;
     using UnityEngine.UI;
     using WelneLio;
@@ -55,7 +54,7 @@ namespace BrateVo.DotRike.Pages.Home
             var iapManager = this.GetDataBagValue<IAPManager>();
             _priceText.text = iapManager.GetLocalizedPriceString(value.Master.ProductMaster.Id);
 
-            _thumbnaiImage.SetItemIcon(Drama.ItemCategoryType.Ticket);
+            _thumbnaiImage.SetItemIcon(ItemCategoryType.Ticket);
         }
 
         #endregion

@@ -2,13 +2,9 @@ namespace BrateVo.DotRike.Pages.Home
 {
     using GeneratedCommon.Data;
     using GeneratedCommon.Tasks;
-    using BrateVo.DotRike.Utility;
     using BrateVo.DotRike.Game;
-    using BrateVo.Object.Data;
     using BrateVo.DotRike.Game.Children;
-    using BrateVo.DotRike.Infrastructures;
     using TaskNavigation;
-    using BrateVo.DotRike.Gacha.ViewModels;
     using TaskNavigation.Navigatables.Dialogs;
     using BrateVo.Drama.ViewModels;
     using BrateVo.DotRike.Dialog;

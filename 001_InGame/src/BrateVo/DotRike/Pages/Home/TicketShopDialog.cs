@@ -2,7 +2,6 @@ namespace BrateVo.DotRike.Pages.Home
 {
     using BrateVo.DotRike.Dialog;
     using BrateVo.DotRike.UI;
-    using BrateVo.DotRike.Utility;
     using BrateVo.DotRike.ResourceModel;
     using TaskNavigation.Behaviours;
     using UnityEngine.UI;
@@ -11,14 +10,10 @@ namespace BrateVo.DotRike.Pages.Home
     using System.Threading.Tasks;
     using TaskNavigation;
     using UnityEngine;
-    using BrateVo.WebAPI.Garnorex;
-    using BrateVo.WebAPI.Server.Structures.Master;
     using System.Linq;
     using UnityEngine.EventSystems;
-    using BrateVo.DotRike.Infrastructures;
     using BrateVo.DotRike.Game.Children;
     using BrateVo.DotRike.Pages.Dungeon;
-    using BrateVo.DotRike.Messages;
     using WelneLio;
     using WelneLio.UI.Controls;
     using GeneratedCommon.Tasks;

@@ -4,7 +4,6 @@ namespace BrateVo.DotRike.Pages.Home
     using BrateVo.DotRike.Game.Children;
     using System;
     using System.Linq;
-    using BrateVo.WebAPI.Server.Structures.Master;
     using System.Collections.Generic;
     using BrateVo.DotRike.Game;
     using System.ComponentModel;

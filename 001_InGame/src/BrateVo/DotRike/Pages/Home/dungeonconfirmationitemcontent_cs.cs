@@ -5,7 +5,6 @@ using BrateVo.DotRike.Common.Thumbnail;
 using WelneLio;
 using WelneLio.ComponentModel;
 using WelneLio.UI.Controls;
-using BrateVo.DotRike.Models.Thumbnail;
 namespace BrateVo.DotRike.Pages.Home
 {
     using UnityEngine.UI;

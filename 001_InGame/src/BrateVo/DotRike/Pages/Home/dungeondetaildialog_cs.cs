@@ -37,7 +37,7 @@ namespace BrateVo.DotRike.Pages.Home
         {
             // Every shortcut is registered into DataContextDisposables, so each rebind on a new
             // context releases the previous context's shortcuts rather than stacking them.
-            GamePadController gamePadController = this.GetDataBagValue<BrateVo.DotRike.UI.GamePadController>();
+            GamePadController gamePadController = this.GetDataBagValue<BrateVo.DotRike.GamePadController>();
             gamePadController.ClickButtonDown(GamePadController.ButtonType.A, _decideButton, this.DataContextDisposables, () =>
             {
                 this.Close(true);

@@ -4,7 +4,6 @@ using WelneLio;
 using TaskNavigation.Navigatables.Dialogs;
 using BrateVo.DotRike.UI;
 using BrateVo.DotRike.ResourceModel;
-using UnityEngineExtensions;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -39,7 +38,7 @@ namespace BrateVo.DotRike.Pages.Home
         private void SetBindingThis(BrateVo.DotRike.Pages.Home.DungeonSelectionDialogModel value)
         {
             // The help request runs fire-and-forget, so it is issued again on every rebind.
-            this.GetDataBagValue<BrateVo.DotRike.UI.HelpManager>().PlayHelpAsync(2001).FireAndForget();
+            this.GetDataBagValue<BrateVo.DotRike.HelpManager>().PlayHelpAsync(2001).FireAndForget();
         }
 
         private void SetContentModels(BrateVo.DotRike.Pages.Home.DungeonSelectionContentModel[] value)

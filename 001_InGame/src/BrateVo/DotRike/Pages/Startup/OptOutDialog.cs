@@ -35,14 +35,14 @@ namespace BrateVo.DotRike.Pages.Startup
             // After the privacy page is opened, the status is fetched again so the description
             // text reflects any change made there.
             gamePad.ClickButtonDown(GamePadController.ButtonType.A, _optOutButton, DataContextDisposables,
-                () => OpenDataURLAsync(NavigationToken).OnSuccessWithTask(() => GetOptOutStatusAsync(NavigationToken)).FireAndForget(), isDispose: true);
+                () => OpenDataURLAsync(NavigationToken).OnSuccessWithTask(() => GetOptOutStatusAsync(NavigationToken)).FireAndForget());
             // The privacy policy button is bound only when a policy is supplied; otherwise Y has
             // no handler here.
             if (value.PrivacyPolicy != null)
             {
                 _privacyPolicyButton.Label = value.PrivacyPolicy.Title;
                 gamePad.ClickButtonDown(GamePadController.ButtonType.Y, _privacyPolicyButton, DataContextDisposables,
-                    () => Application.OpenURL(value.PrivacyPolicy.Url), isDispose: true);
+                    () => Application.OpenURL(value.PrivacyPolicy.Url));
             }
         }
 
@@ -89,7 +89,7 @@ namespace BrateVo.DotRike.Pages.Startup
             // The close binding goes into Disposables rather than DataContextDisposables, because
             // it does not depend on the data context.
             gamePad.ClickButtonDown(GamePadController.ButtonType.B, _closeButton, Disposables,
-                 () => Close(), isDispose: true);
+                 () => Close());
         }
 
         /// <summary>

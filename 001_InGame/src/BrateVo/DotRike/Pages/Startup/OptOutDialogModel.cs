@@ -1,5 +1,4 @@
 using GeneratedCommon.Data;
-using BrateVo.DotRike.Pages.BattleSelect;
 
 namespace BrateVo.DotRike.Pages.Startup
 {

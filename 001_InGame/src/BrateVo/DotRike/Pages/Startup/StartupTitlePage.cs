@@ -42,9 +42,9 @@ namespace BrateVo.DotRike.Pages.Startup
 
             // Start game
             gamePad.ClickButtonDown(GamePadController.ButtonType.A, this._startButton, DataContextDisposables,
-                       () => GameStart(value, GameServer.None, CancellationToken.None), isDispose: false);
+                       () => GameStart(value, GameServer.None, CancellationToken.None));
             gamePad.ButtonDown(GamePadController.ButtonType.Start, this._startButton, DataContextDisposables,
-                       () => GameStart(value, GameServer.None, CancellationToken.None), isDispose: false);
+                       () => GameStart(value, GameServer.None, CancellationToken.None));
 
             // The delete button is enabled only while interruption data exists, and is hidden
             // again after deletion.
@@ -52,13 +52,13 @@ namespace BrateVo.DotRike.Pages.Startup
             {
                 _deleteButton.Label = TermDefinition.Common.DeleteDungeonInterruptionDataAndLogout;
                 gamePad.ClickButtonDown(GamePadController.ButtonType.LB, this._deleteButton, DataContextDisposables,
-                           () => TaskHelper.StartCoroutine(DeleteDungeonInterruptionDataIterator(value), null).FireAndForget(), isDispose: true);
+                           () => TaskHelper.StartCoroutine(DeleteDungeonInterruptionDataIterator(value), null).FireAndForget());
                 this._deleteButton.gameObject.SetActive(true);
             }
             gamePad.ClickButtonDown(GamePadController.ButtonType.RB, this._optionButton, DataContextDisposables,
-                           () => this.ShowTitleSettingDialogAsync(value.IsDungeonSuspended, false).FireAndForget(), isDispose: true);
+                           () => this.ShowTitleSettingDialogAsync(value.IsDungeonSuspended, false).FireAndForget());
             gamePad.ClickButtonDown(GamePadController.ButtonType.RS, this._cloudMenuButton, DataContextDisposables,
-                           () => this.ShowTitleSettingDialogAsync(value.IsDungeonSuspended, true).FireAndForget(), isDispose: true);
+                           () => this.ShowTitleSettingDialogAsync(value.IsDungeonSuspended, true).FireAndForget());
         }
 
         void OnStart()
@@ -132,7 +132,7 @@ namespace BrateVo.DotRike.Pages.Startup
             {
                 // A finished run takes priority over interrupted data. When both exist, both are
                 // removed after the result is handled.
-                if (value.DungeonResultManager.Validate() == InGame.ValidateResultType.OK)
+                if (value.DungeonResultManager.Validate() == InGame.ValidateResultType.Success)
                 {
                     // 終了演出を見せる
                     navigationType = NavigationType.Dungeon;
@@ -149,7 +149,7 @@ namespace BrateVo.DotRike.Pages.Startup
             else if (value.InterruptionManager.Exists())
             {
                 var validateResultType = value.InterruptionManager.Validate();
-                if (validateResultType == InGame.ValidateResultType.OK)
+                if (validateResultType == InGame.ValidateResultType.Success)
                 {
                     // ユーザーにゲーム再開させるかを確認
                     var dialog = this.GetDialogGroup().ShowAsync(TermDefinition.StartupTitlePage.ConfirmContinueMessage, CommonDialogMode.DoYouWantTo);
