@@ -1,9 +1,7 @@
 using System;
-using System.Collections.Generic;
-using System.Text;
+using System.Globalization;
 using BrateVo.DotRike.Pages;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace DotRike.Host
 {
@@ -14,6 +12,7 @@ namespace DotRike.Host
     ///   tap NAME[#N]      touch the active object of that name (or Parent/Child path; #N: the N-th shown)
     ///   key KEYCODE       press a key for one frame (a UnityEngine.KeyCode name, e.g. UpArrow)
     ///   text NAME VALUE   type VALUE into the input field NAME
+    ///   slide NAME VALUE  drag the slider NAME to VALUE (e.g. 0.5)
     ///   screen            print the page and the dialogs: objects with texts and buttons
     ///   frames N          run N frames
     ///   quit              quit the application
@@ -63,7 +62,7 @@ namespace DotRike.Host
             switch (command)
             {
                 case "tap" when argument != null:
-                    if (!Tap(line.Substring(4).Trim()))
+                    if (!HostScreen.Tap(_scene, line.Substring(4).Trim()))
                     {
                         Console.Out.WriteLine("nothing to tap: " + line.Substring(4).Trim());
                     }
@@ -85,7 +84,13 @@ namespace DotRike.Host
                     }
                     return true;
                 case "screen":
-                    Console.Out.Write(Screen(_scene));
+                    Console.Out.Write(HostScreen.Describe(_scene));
+                    return true;
+                case "slide" when parts.Length == 3 && float.TryParse(parts[2], NumberStyles.Float, CultureInfo.InvariantCulture, out var value):
+                    if (!HostScreen.Slide(_scene, argument, value))
+                    {
+                        Console.Out.WriteLine("no slider: " + argument);
+                    }
                     return true;
                 case "frames" when int.TryParse(argument, out var n):
                     Engine.Frames(n);
@@ -109,138 +114,6 @@ namespace DotRike.Host
                 last = now;
                 return stable >= StableFrames || Engine.QuitRequested;
             }, MaxFrames);
-        }
-
-        /// <summary>
-        /// Taps the object; "NAME#N" taps the N-th active object of that name in the order the
-        /// screen lists them (as a touch on one row of a list picks that row).
-        /// </summary>
-        static bool Tap(string name)
-        {
-            var hash = name.LastIndexOf('#');
-            if (hash < 0 || !int.TryParse(name.Substring(hash + 1), out var n))
-            {
-                return Engine.Tap(name);
-            }
-            var matches = Shown(_scene).FindAll(x => x.name == name.Substring(0, hash));
-            if (n < 1 || n > matches.Count)
-            {
-                return false;
-            }
-            var target = matches[n - 1];
-            var original = target.name;
-            target.name = "#tap#";
-            try
-            {
-                return Engine.Tap(target.name);
-            }
-            finally
-            {
-                target.name = original;
-            }
-        }
-
-        /// <summary>
-        /// The active objects of the page shown and of the dialogs open over it (each child of the
-        /// upper panel), in hierarchy order.
-        /// </summary>
-        static List<Transform> Shown(MainScene scene)
-        {
-            var list = new List<Transform>();
-            void Add(Transform t)
-            {
-                if (!t.gameObject.activeInHierarchy)
-                {
-                    return;
-                }
-                list.Add(t);
-                foreach (Transform child in t)
-                {
-                    Add(child);
-                }
-            }
-            var page = scene.GroupNavigator?.CurrentPage;
-            if (page != null)
-            {
-                Add(page.transform);
-            }
-            foreach (Transform child in scene.UpperPanel)
-            {
-                Add(child);
-            }
-            return list;
-        }
-
-        /// <summary>
-        /// The page and each dialog, then one line per object under them that has a text, a
-        /// button, a toggle or an input field; a name shown more than once gets "#N".
-        /// </summary>
-        public static string Screen(MainScene scene)
-        {
-            var sb = new StringBuilder();
-            var shown = Shown(scene);
-            var page = scene.GroupNavigator?.CurrentPage;
-            if (page == null)
-            {
-                sb.Append("page (none)\n");
-            }
-            var counts = new Dictionary<string, int>();
-            foreach (var t in shown)
-            {
-                counts[t.name] = counts.TryGetValue(t.name, out var c) ? c + 1 : 1;
-            }
-            var seen = new Dictionary<string, int>();
-            foreach (var t in shown)
-            {
-                seen[t.name] = seen.TryGetValue(t.name, out var k) ? k + 1 : 1;
-                if (page != null && t == page.transform)
-                {
-                    sb.Append("page ").Append(page.GetType().Name).Append('\n');
-                    continue;
-                }
-                if (t.parent == scene.UpperPanel)
-                {
-                    sb.Append("dialog ").Append(t.name.Replace("(Clone)", "")).Append('\n');
-                    continue;
-                }
-                var info = Describe(t);
-                if (info.Length > 0)
-                {
-                    sb.Append("  ").Append(t.name);
-                    if (counts[t.name] > 1)
-                    {
-                        sb.Append('#').Append(seen[t.name]);
-                    }
-                    sb.Append(info).Append('\n');
-                }
-            }
-            return sb.ToString();
-        }
-
-        static string Describe(Transform t)
-        {
-            var info = new StringBuilder();
-            var text = t.GetComponent<Text>();
-            if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
-            {
-                info.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append('"');
-            }
-            var button = t.GetComponent<Button>();
-            if (button != null && button.enabled)
-            {
-                info.Append(button.IsInteractable() ? " [button]" : " [button, not interactable]");
-            }
-            var toggle = t.GetComponent<Toggle>();
-            if (toggle != null && toggle.enabled)
-            {
-                info.Append(toggle.isOn ? " [toggle on]" : " [toggle off]");
-            }
-            var input = t.GetComponent<InputField>();
-            if (input != null && input.enabled)
-            {
-                info.Append(" [input \"").Append(input.text).Append("\"]");
-            }
-            return info.ToString();
         }
     }
 }

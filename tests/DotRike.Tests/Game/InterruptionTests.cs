@@ -71,15 +71,17 @@ namespace DotRike.Tests.GameTests
         {
             using (var world = new GameTestWorld())
             {
-                var storage = world.StartGame().DungeonModel.DungeonInterruptionStorage;
+                var dungeon = world.StartGame().DungeonModel;
+                var storage = dungeon.DungeonInterruptionStorage;
+                var manager = new InGame.InterruptionManager(storage, dungeon.DungeonReplayInterruptionStorage);
 
                 storage.Save(SuspendedRun(DungeonInterruptionStorage.DataVersion - 1));
-                Assert.Throws<InvalidDataException>(() => storage.Read());
+                Assert.Equal(InGame.ValidateResultType.VersionDifference, manager.Validate());
 
                 var withoutPlayer = SuspendedRun(DungeonInterruptionStorage.DataVersion);
                 withoutPlayer.PlayerInterruptionData = null;
                 storage.Save(withoutPlayer);
-                Assert.Throws<InvalidDataException>(() => storage.Read());
+                Assert.Equal(InGame.ValidateResultType.Error, manager.Validate());
 
                 Assert.ThrowsAny<Exception>(() => storage.Deserialize("{ \"Version\": 18, \"FloorNumber\": "));
                 Assert.ThrowsAny<Exception>(() => storage.Deserialize("null"));

@@ -8,8 +8,9 @@ using WelneLio.Storage;
 namespace BrateVo.DotRike.Game
 {
     /// <summary>
-    /// The suspended run. A record whose version differs from the one this build writes, or
-    /// that does not hold a whole run, is refused.
+    /// The suspended run. A record of another version, or one that does not hold a whole run, is
+    /// read as it is: InterruptionManager.Validate tells those apart, so the title can rescue the
+    /// items of an older version or discard a broken run.
     /// </summary>
     public partial class DungeonInterruptionStorage
     {
@@ -45,13 +46,15 @@ namespace BrateVo.DotRike.Game
         }
 
         /// <summary>
-        /// Reads a suspended run from its JSON; throws when the JSON is not a whole run of this
-        /// version.
+        /// Reads a suspended run from its JSON; throws when the JSON holds no run at all.
         /// </summary>
         public DungeonInterruptionData Deserialize(string json)
         {
             var data = _file.Deserialize(json);
-            Validate(data);
+            if (data == null)
+            {
+                throw new InvalidDataException("The suspended run is empty.");
+            }
             return data;
         }
 

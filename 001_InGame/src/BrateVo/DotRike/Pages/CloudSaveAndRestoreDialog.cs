@@ -62,11 +62,11 @@ namespace BrateVo.DotRike.Pages
                 _descriptionText.text = TermDefinition.CloudSaveAndRestoreDialog.RestoreDescription;
             }
 
-            // Without a readable copy in the cloud its play time reads "None" and its date is left
-            // empty.
+            // Without a readable copy in the cloud its play time reads "None" and no date is shown
+            // (the empty slot's own time tells nothing).
             var playTimeLabel = TermDefinition.PlayRecordDialog.TotalPlayTimeLabel;
             _cloudPlayTimeText.text = playTimeLabel + " " + (value.CloudPlayTime.HasValue ? value.CloudPlayTime.Value.FormatDigital() : TermDefinition.Common.None);
-            _cloudSavedTimeText.text = value.CloudModifiedTime.HasValue
+            _cloudSavedTimeText.text = value.CloudPlayTime.HasValue && value.CloudModifiedTime.HasValue
                 ? TermDefinition.CloudSaveAndRestoreDialog.LastSavedLabel + " " + value.CloudModifiedTime.Value.Format()
                 : "";
             _localPlayTimeText.text = playTimeLabel + " " + value.LocalPlayTime.FormatDigital();

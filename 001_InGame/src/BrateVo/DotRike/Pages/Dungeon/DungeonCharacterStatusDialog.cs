@@ -35,7 +35,7 @@ namespace BrateVo.DotRike.Pages.Dungeon
 
         Type IDataContextType.DataContextType => typeof(DungeonCharacterStatusDialogModel);
 
-        public new DungeonCharacterStatusDialogModel ViewModel => (DungeonCharacterStatusDialogModel)DataContext;
+        public DungeonCharacterStatusDialogModel ViewModel => (DungeonCharacterStatusDialogModel)DataContext;
 
         private void SetBindingThis(DungeonCharacterStatusDialogModel value)
         {

@@ -28,7 +28,7 @@ namespace BrateVo.DotRike.Pages.Dungeon
 
         Type IDataContextType.DataContextType => typeof(DungeonItemOperationDialogModel);
 
-        public new DungeonItemOperationDialogModel ViewModel => (DungeonItemOperationDialogModel)DataContext;
+        public DungeonItemOperationDialogModel ViewModel => (DungeonItemOperationDialogModel)DataContext;
 
         /// <summary>
         /// The Normal mode offers the handling buttons that fit the item and where it lies; the

@@ -25,7 +25,7 @@ namespace BrateVo.DotRike.Pages.Dungeon
 
         Type IDataContextType.DataContextType => typeof(DungeonMenuDialogModel);
 
-        public new DungeonMenuDialogModel ViewModel => (DungeonMenuDialogModel)DataContext;
+        public DungeonMenuDialogModel ViewModel => (DungeonMenuDialogModel)DataContext;
 
         private void SetBindingThis(DungeonMenuDialogModel value)
         {

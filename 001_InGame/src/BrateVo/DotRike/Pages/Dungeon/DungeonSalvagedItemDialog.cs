@@ -21,7 +21,7 @@ namespace BrateVo.DotRike.Pages.Dungeon
 
         Type IDataContextType.DataContextType => typeof(DungeonSalvagedItemDialogModel);
 
-        public new DungeonSalvagedItemDialogModel ViewModel => (DungeonSalvagedItemDialogModel)DataContext;
+        public DungeonSalvagedItemDialogModel ViewModel => (DungeonSalvagedItemDialogModel)DataContext;
 
         private void SetBindingThis(DungeonSalvagedItemDialogModel value)
         {

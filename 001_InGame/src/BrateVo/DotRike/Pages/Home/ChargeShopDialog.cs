@@ -35,7 +35,7 @@ namespace BrateVo.DotRike.Pages.Home
 		{
 			DataContextDisposables.Add(_contentListView.ItemClicked.Subscribe(x =>
 			{
-				TaskHelper.StartCoroutine(this.BuyIterator(value, x.Item)).FireAndForget();
+				TaskHelper.StartCoroutine(this.BuyIterator(value, (ShopMasterCharge)x.Item)).FireAndForget();
 			}));
 			DataContextDisposables.Add(
 				new GamePadScroll(

@@ -62,7 +62,7 @@ namespace BrateVo.DotRike.Pages.Home
                     {
                         // The coroutine is not awaited; a second click while a detail dialog is
                         // open starts another independent selection flow.
-                        SelectExpeditionIterator(x).StartCoroutine().FireAndForget();
+                        SelectExpeditionIterator((ExpeditionSelectionContentModel)x).StartCoroutine().FireAndForget();
                     })
             );
         }

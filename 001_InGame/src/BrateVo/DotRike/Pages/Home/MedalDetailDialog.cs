@@ -54,7 +54,7 @@ namespace BrateVo.DotRike.Pages.Home
 		{
 			DataContextDisposables.Add(_contentListView.ItemClicked.Subscribe(x =>
 			{
-				PlayMovieRewardAsync(x.Index, value).FireAndForget();
+				PlayMovieRewardAsync((int)x.Index, value).FireAndForget();
 			}));
 		}
 

@@ -53,7 +53,7 @@ namespace BrateVo.DotRike.Pages.Home
             // duplicate purchase handlers.
             DataContextDisposables.Add(_contentListView.ItemClicked.Subscribe(x =>
             {
-                BuyAsync(value, x.Master).FireAndForget();
+                BuyAsync(value, (ExpeditionTicketMaster)x.Master).FireAndForget();
             }));
 
             // Gamepad selection buys through the same path as a click; the index is cast straight

@@ -49,7 +49,7 @@ namespace BrateVo.DotRike.Pages.Home
 
 
             this.DataContextDisposables.Add(_contentListView.ItemClicked.Subscribe(
-                        x => TaskHelper.StartCoroutine(this.SelectDungeonIterator(x), null).FireAndForget()));
+                        x => TaskHelper.StartCoroutine(this.SelectDungeonIterator((DungeonSelectionContentModel)x), null).FireAndForget()));
 
             // Help for new dungeons plays one entry after another, each awaited before the next,
             // and dungeons without a new-addition help entry are skipped.

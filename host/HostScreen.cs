@@ -1,0 +1,183 @@
+using System.Collections.Generic;
+using System.Text;
+using BrateVo.DotRike.Pages;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace DotRike.Host
+{
+    /// <summary>
+    /// What the player sees and touches: the page shown and the dialogs over it.
+    /// </summary>
+    public static class HostScreen
+    {
+        /// <summary>
+        /// Drags the slider of that name (or NAME#N) to the value, as a touch on it does.
+        /// </summary>
+        public static bool Slide(MainScene scene, string name, float value)
+        {
+            var hash = name.LastIndexOf('#');
+            var n = 1;
+            if (hash >= 0 && int.TryParse(name.Substring(hash + 1), out n))
+            {
+                name = name.Substring(0, hash);
+            }
+            var matches = Shown(scene).FindAll(x => x.name == name && x.GetComponent<Slider>() != null);
+            if (n < 1 || n > matches.Count)
+            {
+                return false;
+            }
+            var slider = matches[n - 1].GetComponent<Slider>();
+            if (!slider.IsInteractable())
+            {
+                return false;
+            }
+            slider.value = value;
+            return true;
+        }
+
+        /// <summary>
+        /// Taps the object; "NAME#N" taps the N-th active object of that name in the order the
+        /// screen lists them (as a touch on one row of a list picks that row).
+        /// </summary>
+        public static bool Tap(MainScene scene, string name)
+        {
+            var hash = name.LastIndexOf('#');
+            if (hash < 0 || !int.TryParse(name.Substring(hash + 1), out var n))
+            {
+                return Engine.Tap(name);
+            }
+            var matches = Shown(scene).FindAll(x => x.name == name.Substring(0, hash));
+            if (n < 1 || n > matches.Count)
+            {
+                return false;
+            }
+            return Tap(matches[n - 1]);
+        }
+
+        /// <summary>
+        /// Taps that very object, even where others share its name.
+        /// </summary>
+        public static bool Tap(Transform target)
+        {
+            var original = target.name;
+            target.name = "#tap#";
+            try
+            {
+                return Engine.Tap(target.name);
+            }
+            finally
+            {
+                target.name = original;
+            }
+        }
+
+        /// <summary>
+        /// The active objects of the page shown and of the dialogs open over it (each child of the
+        /// upper panel), in hierarchy order.
+        /// </summary>
+        static List<Transform> Shown(MainScene scene)
+        {
+            var list = new List<Transform>();
+            void Add(Transform t)
+            {
+                if (!t.gameObject.activeInHierarchy)
+                {
+                    return;
+                }
+                list.Add(t);
+                foreach (Transform child in t)
+                {
+                    Add(child);
+                }
+            }
+            var page = scene.GroupNavigator?.CurrentPage;
+            if (page != null)
+            {
+                Add(page.transform);
+            }
+            foreach (Transform child in scene.UpperPanel)
+            {
+                Add(child);
+            }
+            return list;
+        }
+
+        /// <summary>
+        /// The page and each dialog, then one line per object under them that has a text, a
+        /// button, a toggle, a slider or an input field; a name shown more than once gets "#N".
+        /// </summary>
+        public static string Describe(MainScene scene)
+        {
+            var sb = new StringBuilder();
+            var shown = Shown(scene);
+            var page = scene.GroupNavigator?.CurrentPage;
+            if (page == null)
+            {
+                sb.Append("page (none)\n");
+            }
+            var counts = new Dictionary<string, int>();
+            foreach (var t in shown)
+            {
+                counts[t.name] = counts.TryGetValue(t.name, out var c) ? c + 1 : 1;
+            }
+            var seen = new Dictionary<string, int>();
+            foreach (var t in shown)
+            {
+                seen[t.name] = seen.TryGetValue(t.name, out var k) ? k + 1 : 1;
+                if (page != null && t == page.transform)
+                {
+                    sb.Append("page ").Append(page.GetType().Name).Append('\n');
+                    continue;
+                }
+                if (t.parent == scene.UpperPanel)
+                {
+                    sb.Append("dialog ").Append(t.name.Replace("(Clone)", "")).Append('\n');
+                    continue;
+                }
+                var info = Describe(t);
+                if (info.Length > 0)
+                {
+                    sb.Append("  ").Append(t.name);
+                    if (counts[t.name] > 1)
+                    {
+                        sb.Append('#').Append(seen[t.name]);
+                    }
+                    sb.Append(info).Append('\n');
+                }
+            }
+            return sb.ToString();
+        }
+
+        static string Describe(Transform t)
+        {
+            var info = new StringBuilder();
+            var text = t.GetComponent<Text>();
+            if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
+            {
+                info.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append('"');
+            }
+            var button = t.GetComponent<Button>();
+            if (button != null && button.enabled)
+            {
+                info.Append(button.IsInteractable() ? " [button]" : " [button, not interactable]");
+            }
+            var toggle = t.GetComponent<Toggle>();
+            if (toggle != null && toggle.enabled)
+            {
+                info.Append(toggle.isOn ? " [toggle on]" : " [toggle off]");
+            }
+            var slider = t.GetComponent<Slider>();
+            if (slider != null && slider.enabled)
+            {
+                info.Append(" [slider ").Append(slider.value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)).Append(']');
+            }
+            var input = t.GetComponent<InputField>();
+            if (input != null && input.enabled)
+            {
+                info.Append(" [input \"").Append(input.text).Append("\"]");
+            }
+            return info.ToString();
+        }
+    }
+}

@@ -1,0 +1,120 @@
+using System.Linq;
+using BrateVo.DotRike.Pages;
+using BrateVo.DotRike.Pages.Home;
+using BrateVo.DotRike.Pages.Startup;
+using UnityEngine;
+using Xunit;
+using TermDefinition = BrateVo.DotRike.TermDefinition;
+
+namespace DotRike.Tests.Start
+{
+    /// <summary>
+    /// The GDPR consent and opt-out (J5) and the option menu of home (J18).
+    /// </summary>
+    public class PrivacyAndOptionTests
+    {
+        [Fact]
+        public void InTheEeaConsentIsAskedUntilGiven_AndOnlyOnce()
+        {
+            using (var world = new StartWorld("fr-FR"))
+            {
+                world.Write("clientconfig.json", "{\"LanguageCode\":\"English\"}");
+                world.Boot();
+                world.WaitForDialog<GdprConsentRequestDialog>();
+                Assert.Null(world.Scene.GroupNavigator);
+
+                world.Tap("_closeButton");
+                Assert.Equal(TermDefinition.GdprController.Retry, world.Message());
+                world.Tap("_positiveButton");
+                world.WaitForDialog<GdprConsentRequestDialog>();
+                world.Tap("_agreeButton");
+                world.WaitForPage<StartupTitlePage>();
+                Assert.Contains("\"IsGdprAgreed\":true", world.Read("clientconfig.json"));
+
+                world.Boot();
+                world.WaitForPage<StartupTitlePage>();
+                Assert.Empty(world.Dialogs());
+            }
+        }
+
+        [Fact]
+        public void OutsideTheEeaNoConsentIsAsked()
+        {
+            using (var world = new StartWorld("en-US"))
+            {
+                world.Write("clientconfig.json", "{\"LanguageCode\":\"English\"}");
+                world.Boot();
+                world.WaitForPage<StartupTitlePage>();
+                Assert.Empty(world.Dialogs());
+            }
+        }
+
+        [Theory]
+        [InlineData("de-DE", true)]
+        [InlineData("en-US", false)]
+        public void ThePrivacyRowOffersTheOptOutInTheEea_ElseOpensThePolicy(string culture, bool isEea)
+        {
+            using (var world = new StartWorld(culture).Returning().Boot())
+            {
+                world.WaitForPage<StartupTitlePage>();
+                world.Tap("_startButton");
+                world.WaitForHome();
+                world.Tap("_optionButton");
+                world.WaitForDialog<OptionMenuDialog>();
+                world.TapRow("Privacy policy");
+                if (isEea)
+                {
+                    world.WaitForDialog<OptOutDialog>();
+                }
+                else
+                {
+                    Assert.Contains("about:blank", Engine.OpenedUrls);
+                }
+            }
+        }
+
+        [Fact]
+        public void RemovingTheAdsIsRefusedWhileBillingAnswersUnpaid()
+        {
+            using (var world = new StartWorld().Returning().Boot())
+            {
+                world.WaitForPage<StartupTitlePage>();
+                world.Tap("_startButton");
+                world.WaitForHome();
+                world.Tap("_optionButton");
+                world.WaitForDialog<OptionMenuDialog>();
+                world.TapRow("Store");
+                world.WaitForDialog<PurchaseDialog>();
+                world.Tap("_buyIAPButton");
+                world.Message();
+                Assert.False(world.Scene.Game.HomeModel.HideAdBanner.Item);
+                Assert.DoesNotContain("HideAdBanner", world.Read("syncresult.json") ?? "");
+            }
+        }
+
+        [Fact]
+        public void TheGuideAndLicenceRowsOpenTheirDialogs()
+        {
+            using (var world = new StartWorld().Returning().Boot())
+            {
+                world.WaitForPage<StartupTitlePage>();
+                world.Tap("_startButton");
+                world.WaitForHome();
+
+                world.Tap("_optionButton");
+                world.WaitForDialog<OptionMenuDialog>();
+                world.TapRow(TermDefinition.OptionMenuDialog.HowToPlay);
+                world.WaitForDialog<GameGuideDialog>();
+                world.Tap("_closeButton");
+                world.WaitUntilNoDialog();
+
+                world.Tap("_optionButton");
+                world.WaitForDialog<OptionMenuDialog>();
+                world.TapRow("Licences");
+                world.WaitForDialog<LicenseDialog>();
+                world.Tap("_closeButton");
+                world.WaitUntilNoDialog();
+            }
+        }
+    }
+}

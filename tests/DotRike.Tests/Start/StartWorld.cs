@@ -1,0 +1,231 @@
+using System;
+using System.Diagnostics;
+using System.Globalization;
+using System.Threading;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using BrateVo.DotRike;
+using BrateVo.DotRike.Pages;
+using BrateVo.DotRike.Pages.Home;
+using DotRike.Host;
+using TaskNavigation.Navigatables.Dialogs;
+using UnityEngine;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+using WelneLio.UI.Controls;
+using Xunit;
+
+namespace DotRike.Tests.Start
+{
+    /// <summary>
+    /// The program as the host starts it, on an empty persistent folder of its own, with this
+    /// machine's culture set to the one given (the region decides GDPR, the language the first
+    /// guess of the display language).
+    /// </summary>
+    public sealed class StartWorld : IDisposable
+    {
+        readonly string _previousPersistent = Environment.GetEnvironmentVariable("DOTRIKE_PERSISTENT");
+        readonly string _previousAssets = Environment.GetEnvironmentVariable("DOTRIKE_ASSETS");
+        readonly CultureInfo _previousCulture = CultureInfo.CurrentCulture;
+        readonly CultureInfo _previousUICulture = CultureInfo.CurrentUICulture;
+
+        public string PersistentPath { get; } = Path.Combine(Path.GetTempPath(), "dotrike-start-" + Guid.NewGuid().ToString("N"));
+
+        public MainScene Scene { get; private set; }
+
+        public StartWorld(string culture = "en-US")
+        {
+            Directory.CreateDirectory(PersistentPath);
+            Environment.SetEnvironmentVariable("DOTRIKE_PERSISTENT", PersistentPath);
+            Environment.SetEnvironmentVariable("DOTRIKE_ASSETS", ShippedAssetsPath());
+            CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo(culture);
+        }
+
+        /// <summary>
+        /// A player who chose English and agreed to the privacy policy; with a save when given.
+        /// </summary>
+        public StartWorld Returning(string saveJson = "{\"IsTutorialCleared\":true,\"IsOpeningRead\":true}")
+        {
+            Write("clientconfig.json", "{\"LanguageCode\":\"English\",\"IsGdprAgreed\":true}");
+            if (saveJson != null)
+            {
+                Write("syncresult.json", saveJson);
+            }
+            return this;
+        }
+
+        public void Write(string path, string text)
+        {
+            var full = Path.Combine(PersistentPath, path);
+            Directory.CreateDirectory(Path.GetDirectoryName(full));
+            File.WriteAllText(full, text);
+        }
+
+        public string Read(string path)
+        {
+            var full = Path.Combine(PersistentPath, path);
+            return File.Exists(full) ? File.ReadAllText(full) : null;
+        }
+
+        /// <summary>
+        /// Starts (or restarts) the program as the host does, and runs it until the first page
+        /// or dialog is up.
+        /// </summary>
+        public StartWorld Boot()
+        {
+            Engine.Reset();
+            AssetBundle.UnloadAllAssetBundles(true);
+            // Each boot stands for a new process: the store connection the game keeps for the
+            // process's life starts empty.
+            foreach (var field in typeof(IAPManager).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+            {
+                field.SetValue(null, null);
+            }
+            Scene = HostScene.Load();
+            Assert.True(Until(() => Scene.GroupNavigator?.CurrentPage != null || Dialogs().Any()), "nothing was shown");
+            return this;
+        }
+
+        /// <summary>
+        /// Runs frames until the condition holds: at least 600 frames and 10 seconds, so that work
+        /// waiting on this machine's clock (or on another thread) gets its time too.
+        /// </summary>
+        public static bool Until(Func<bool> condition)
+        {
+            var watch = Stopwatch.StartNew();
+            for (var frames = 0; frames < 600 || watch.Elapsed < TimeSpan.FromSeconds(10); frames++)
+            {
+                if (Engine.RunUntil(condition, 1))
+                {
+                    return true;
+                }
+                if (frames >= 60)
+                {
+                    Thread.Sleep(1);
+                }
+            }
+            return condition();
+        }
+
+        public DialogBase[] Dialogs()
+        {
+            return Scene.UpperPanel.GetComponentsInChildren<DialogBase>().ToArray();
+        }
+
+        public T WaitForPage<T>()
+            where T : Component
+        {
+            Assert.True(Until(() => Scene.GroupNavigator?.CurrentPage is T), "no " + typeof(T).Name + " page");
+            var page = (T)(Component)Scene.GroupNavigator.CurrentPage;
+            // The page starts (and binds its buttons) in the frames after it is shown.
+            Engine.Frames(2);
+            return page;
+        }
+
+        /// <summary>
+        /// The page of type T once the navigation has shown it, whether it is still shown or was
+        /// left again (a reusable page is kept, hidden).
+        /// </summary>
+        public T WaitForVisit<T>()
+            where T : Component
+        {
+            Assert.True(Until(() => Object.FindObjectsOfType<T>(true).Any()), "no " + typeof(T).Name + " page was shown");
+            return Object.FindObjectsOfType<T>(true).First();
+        }
+
+        /// <summary>
+        /// The topmost open dialog, which must be a T.
+        /// </summary>
+        public T WaitForDialog<T>()
+            where T : DialogBase
+        {
+            Assert.True(Until(() => Dialogs().LastOrDefault() is T), "no " + typeof(T).Name + " on top: " + string.Join(",", Dialogs().Select(x => x.GetType().FullName)));
+            Engine.Frame();
+            return (T)Dialogs().Last();
+        }
+
+        public void WaitUntilNoDialog()
+        {
+            Assert.True(Until(() => !Dialogs().Any()), "a dialog stayed open");
+        }
+
+        /// <summary>
+        /// Taps as the player does (the host's "tap").
+        /// </summary>
+        public void Tap(string name)
+        {
+            Assert.True(Engine.Tap(name), "nothing to tap: " + name);
+        }
+
+        /// <summary>
+        /// Runs frames until the screen stays the same for half a second.
+        /// </summary>
+        public void Settle()
+        {
+            string last = null;
+            var stable = 0;
+            Engine.RunUntil(() =>
+            {
+                var now = Engine.Dump();
+                stable = now == last ? stable + 1 : 0;
+                last = now;
+                return stable >= 30;
+            }, 1200);
+        }
+
+        /// <summary>
+        /// Home, once the dialogs it opens on arrival (gifts and the like) are closed.
+        /// </summary>
+        public HomePage WaitForHome()
+        {
+            var home = WaitForPage<HomePage>();
+            for (Settle(); Dialogs().Any(); Settle())
+            {
+                var close = Dialogs().Last().GetComponentsInChildren<Transform>().First(x => x.name == "_closeButton");
+                Assert.True(HostScreen.Tap(close));
+            }
+            return home;
+        }
+
+        /// <summary>
+        /// Taps the row of the topmost dialog whose model carries that label.
+        /// </summary>
+        public void TapRow(string label)
+        {
+            var row = Dialogs().Last().GetComponentsInChildren<CommonView>()
+                .FirstOrDefault(x => x.DataContext != null && Equals(x.DataContext.GetType().GetProperty("Label")?.GetValue(x.DataContext), label));
+            Assert.True(row != null, "no row " + label);
+            Assert.True(HostScreen.Tap(row.transform), "the row " + label + " takes no tap");
+        }
+
+        /// <summary>
+        /// The message of the topmost common dialog.
+        /// </summary>
+        public string Message()
+        {
+            var dialog = WaitForDialog<TaskNavigation.Navigatables.Dialogs.CommonDialog>();
+            return dialog.GetComponentsInChildren<Text>().First(x => x.name == "_messageText").text;
+        }
+
+        public void Dispose()
+        {
+            Engine.Reset();
+            AssetBundle.UnloadAllAssetBundles(true);
+            Environment.SetEnvironmentVariable("DOTRIKE_PERSISTENT", _previousPersistent);
+            Environment.SetEnvironmentVariable("DOTRIKE_ASSETS", _previousAssets);
+            CultureInfo.CurrentCulture = _previousCulture;
+            CultureInfo.CurrentUICulture = _previousUICulture;
+            if (Directory.Exists(PersistentPath))
+            {
+                Directory.Delete(PersistentPath, true);
+            }
+        }
+
+        static string ShippedAssetsPath([CallerFilePath] string sourceFile = null)
+        {
+            return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(sourceFile), "..", "..", "..", "001_InGame", "src", "Assets"));
+        }
+    }
+}
