@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using BrateVo.DotRike.Pages;
 using UnityEngine;
@@ -18,9 +19,10 @@ namespace DotRike.Host
         {
             var hash = name.LastIndexOf('#');
             var n = 1;
-            if (hash >= 0 && int.TryParse(name.Substring(hash + 1), out n))
+            if (hash >= 0 && int.TryParse(name.Substring(hash + 1), out var index))
             {
                 name = name.Substring(0, hash);
+                n = index;
             }
             var matches = Shown(scene).FindAll(x => x.name == name && x.GetComponent<Slider>() != null);
             if (n < 1 || n > matches.Count)
@@ -122,6 +124,7 @@ namespace DotRike.Host
                 counts[t.name] = counts.TryGetValue(t.name, out var c) ? c + 1 : 1;
             }
             var seen = new Dictionary<string, int>();
+            var labels = new HashSet<Transform>();
             foreach (var t in shown)
             {
                 seen[t.name] = seen.TryGetValue(t.name, out var k) ? k + 1 : 1;
@@ -135,7 +138,11 @@ namespace DotRike.Host
                     sb.Append("dialog ").Append(t.name.Replace("(Clone)", "")).Append('\n');
                     continue;
                 }
-                var info = Describe(t);
+                if (labels.Contains(t))
+                {
+                    continue;
+                }
+                var info = Describe(t, labels);
                 if (info.Length > 0)
                 {
                     sb.Append("  ").Append(t.name);
@@ -149,15 +156,27 @@ namespace DotRike.Host
             return sb.ToString();
         }
 
-        static string Describe(Transform t)
+        /// <summary>
+        /// The object's text and controls; a button shows its label (its first text below it),
+        /// which is then not listed on its own.
+        /// </summary>
+        static string Describe(Transform t, HashSet<Transform> labels)
         {
             var info = new StringBuilder();
             var text = t.GetComponent<Text>();
+            var button = t.GetComponent<Button>();
+            if (text == null && button != null)
+            {
+                text = t.GetComponentsInChildren<Text>().FirstOrDefault(x => x.GetComponent<Button>() == null);
+                if (text != null)
+                {
+                    labels.Add(text.transform);
+                }
+            }
             if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
             {
                 info.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append('"');
             }
-            var button = t.GetComponent<Button>();
             if (button != null && button.enabled)
             {
                 info.Append(button.IsInteractable() ? " [button]" : " [button, not interactable]");

@@ -75,8 +75,9 @@ namespace DotRike.Tests.Start
         /// </summary>
         public StartWorld Boot()
         {
-            Engine.Reset();
+            // The bundles go first: Engine.Reset forgets them without closing them.
             AssetBundle.UnloadAllAssetBundles(true);
+            Engine.Reset();
             // Each boot stands for a new process: the store connection the game keeps for the
             // process's life starts empty.
             foreach (var field in typeof(IAPManager).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
@@ -211,8 +212,8 @@ namespace DotRike.Tests.Start
 
         public void Dispose()
         {
-            Engine.Reset();
             AssetBundle.UnloadAllAssetBundles(true);
+            Engine.Reset();
             Environment.SetEnvironmentVariable("DOTRIKE_PERSISTENT", _previousPersistent);
             Environment.SetEnvironmentVariable("DOTRIKE_ASSETS", _previousAssets);
             CultureInfo.CurrentCulture = _previousCulture;

@@ -233,6 +233,8 @@ namespace BrateVo.DotRike.Pages
 
             await GdprController.GdprConsentRequestAsync(dialogGroup, game, ct);
 
+            // A key's group model is the one the leaving page chose; without one the route starts
+            // afresh. Home's ranch button leads to "Ranch", for which there is no page: no route.
             GroupNavigator = new GroupNavigator(this, Page);
             GroupNavigator.AddRoute("StartupTitle", _ => new StartupNavigator(new StartupGroupModel(game)));
             GroupNavigator.AddRoute("Home", groupModel => new HomeNavigator(groupModel as HomeGroupModel ?? new HomeGroupModel(game)));

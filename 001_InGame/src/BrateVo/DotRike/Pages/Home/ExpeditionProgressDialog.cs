@@ -92,6 +92,10 @@ namespace BrateVo.DotRike.Pages.Home
         protected override void StartInternal()
         {
             base.StartInternal();
+            // The character is placed under this view transform, so the lookup must come before
+            // any character is created here; a character left from before is hidden and disposed.
+            _spriteStudioView = this.GetDataBagValue<Transform>("SpriteStudioRenderTextureCameraView");
+            HideCharacter();
             OnStart();
 
             _descriptionText.text = TermDefinition.ExpeditionProgressDialog.Description;
@@ -102,13 +106,6 @@ namespace BrateVo.DotRike.Pages.Home
             _closeButton.Label = TermDefinition.Common.Close;
             _closeButton.Sound = SoundEffects.SystemCancel;
             gamePadController.ClickButtonDown(GamePadController.ButtonType.B, _closeButton, Disposables, () => Close());
-
-            // The character is placed under this view transform, so the lookup must come before
-            // any character is created here.
-            _spriteStudioView = this.GetDataBagValue<Transform>("SpriteStudioRenderTextureCameraView");
-            // Runs after OnStart, which may already have created a character, so that one is
-            // hidden and disposed here.
-            HideCharacter();
         }
         /// <summary>
         /// The raw image stays off until one frame after creation, so the character is not seen
