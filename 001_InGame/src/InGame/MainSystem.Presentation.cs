@@ -338,7 +338,7 @@ namespace InGame
 
         public bool NeedsPlayHelp(int helpId)
         {
-            return !IsReplaying && _helpManager != null && _helpManager.ExistsHelp(helpId);
+            return !IsReplaying && Masters.GetHelp(helpId) != null && Help.ExistsHelp(helpId);
         }
 
         /// <summary>
@@ -350,7 +350,7 @@ namespace InGame
             {
                 yield break;
             }
-            yield return WaitTask(_helpManager.PlayHelpAsync(helpId, characterMasterId));
+            yield return WaitTask(Help.PlayHelpAsync(helpId, characterMasterId));
         }
 
         public IEnumerator PlayOpeningDrama(int dramaId, CancellationToken ct)

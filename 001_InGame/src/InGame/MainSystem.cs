@@ -61,6 +61,23 @@ namespace InGame
         EnemyCrystalDropCountdownManager _enemyCrystalDropCountdownManager;
         HelpQueue _helpQueue;
         HelpManager _helpManager;
+
+        /// <summary>
+        /// The scene's help player, or one of the dungeon's own on the page's dialog group, made when a help is
+        /// first asked about.
+        /// </summary>
+        HelpManager Help
+        {
+            get
+            {
+                if (_helpManager == null)
+                {
+                    _helpManager = this.GetDataBagValue<HelpManager>() ?? new HelpManager(this.GetDataBagValue<DramaManager>(),
+                        this.GetDialogGroup(), () => Masters, _model.ReadDramaModel, _model.ReadTipsModel);
+                }
+                return _helpManager;
+            }
+        }
         FloorTransition _floorTransition;
         ReplayRecords _replayRecords;
 
@@ -229,12 +246,7 @@ namespace InGame
             _helpQueue = new HelpQueue();
             _jobs.Clear();
 
-            _helpManager = this.GetDataBagValue<HelpManager>();
-            if (_helpManager == null)
-            {
-                _helpManager = new HelpManager(this.GetDataBagValue<DramaManager>(), this.GetDialogGroup(), () => Masters,
-                    model.ReadDramaModel, model.ReadTipsModel);
-            }
+            _helpManager = null;
 
             var screenSetting = this.GetDataBagValue<ScreenSetting>();
             if (screenSetting != null)

@@ -225,6 +225,13 @@ namespace BrateVo.DotRike.Pages
         protected override void StartInternal()
         {
             base.StartInternal();
+            // The render-texture view is shared, so leftover children from earlier dialogs are
+            // destroyed before a new sprite is placed.
+            _spriteStudioView = this.GetDataBagValue<Transform>("SpriteStudioRenderTextureCameraView");
+            foreach (var item in _spriteStudioView)
+            {
+                Destroy(((Transform)item).gameObject);
+            }
             OnStart();
 
             this.Play(ResourceModel.SoundEffects.SystemOpenDialog);
@@ -238,14 +245,6 @@ namespace BrateVo.DotRike.Pages
             _nudgeButton.Sound = ResourceModel.SoundEffects.EnemyDamage;
 
             this.GetDataBagValue<GamePadController>().ClickButtonDown(GamePadController.ButtonType.B, _closeButton, Disposables, () => Close());
-
-            // The render-texture view is shared, so leftover children from earlier dialogs are
-            // destroyed before a new sprite is placed.
-            _spriteStudioView = this.GetDataBagValue<Transform>("SpriteStudioRenderTextureCameraView");
-            foreach (var item in _spriteStudioView)
-            {
-                Destroy(((Transform)item).gameObject);
-            }
         }
 
         private void CreateSSCharacter(EnemyMaster master)

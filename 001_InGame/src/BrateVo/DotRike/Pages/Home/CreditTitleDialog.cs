@@ -72,13 +72,13 @@ namespace BrateVo.DotRike.Pages.Home
 		protected override void StartInternal()
 		{
 			base.StartInternal();
+			// Hidden until binding decides; SetBindingThis shows it only when the dialog is not
+			// automatic-only.
+			this._closeButton.gameObject.SetActive(false);
 			this.OnStart();
 
 			this._closeButton.Label = "Close";
 			this._closeButton.Sound = SoundEffects.SystemCancel;
-			// Hidden until binding decides; SetBindingThis shows it only when the dialog is not
-			// automatic-only.
-			this._closeButton.gameObject.SetActive(false);
 
 			this.GetDataBagValue<GamePadController>()
 				.ClickButtonDown(GamePadController.ButtonType.B, this._closeButton, this.Disposables, () => this.Close());

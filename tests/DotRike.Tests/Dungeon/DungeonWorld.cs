@@ -1,0 +1,130 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using BrateVo.DotRike;
+using BrateVo.DotRike.Pages.Dungeon;
+using BrateVo.DotRike.Pages.Startup;
+using DotRike.Host;
+using DotRike.Tests.Start;
+using InGame;
+using UnityEngine;
+using Xunit;
+using Assert = Xunit.Assert;
+using Loc = BrateVo.DotRike.Vector2<int>;
+
+namespace DotRike.Tests.Dungeon
+{
+    /// <summary>
+    /// The program as the host runs it, taken by the player from home into a dungeon, with the
+    /// player's keys.
+    /// </summary>
+    public sealed class DungeonWorld : IDisposable
+    {
+        static readonly Dictionary<Dir, KeyCode> StepKeys = new Dictionary<Dir, KeyCode>
+        {
+            { Dir.North, KeyCode.Keypad8 }, { Dir.NorthEast, KeyCode.Keypad9 }, { Dir.East, KeyCode.Keypad6 },
+            { Dir.SouthEast, KeyCode.Keypad3 }, { Dir.South, KeyCode.Keypad2 }, { Dir.SouthWest, KeyCode.Keypad1 },
+            { Dir.West, KeyCode.Keypad4 }, { Dir.NorthWest, KeyCode.Keypad7 },
+        };
+
+        public StartWorld World { get; }
+
+        public DungeonWorld(string saveJson = "{\"IsTutorialCleared\":true,\"IsOpeningRead\":true}")
+        {
+            World = new StartWorld().Returning(saveJson).Boot();
+        }
+
+        public MainSystem System => World.WaitForVisit<DungeonPage>().GetComponentInChildren<MainSystem>(true);
+
+        /// <summary>
+        /// From the title through home's dungeon list (the row of that name), its detail and the
+        /// confirmation into the dungeon, until the player stands on the first floor.
+        /// </summary>
+        public DungeonPage EnterFromHome(string dungeonName)
+        {
+            World.WaitForPage<StartupTitlePage>();
+            World.Tap("_startButton");
+            World.WaitForHome();
+            World.Tap("_dungeonButton");
+            World.Settle();
+            var row = World.Dialogs().Last().GetComponentsInChildren<UnityEngine.UI.Text>()
+                .First(x => x.text == dungeonName).transform;
+            while (row.GetComponent<UnityEngine.UI.Button>() == null)
+            {
+                row = row.parent;
+            }
+            Assert.True(HostScreen.Tap(row));
+            World.Settle();
+            World.Tap("_decideButton");
+            World.Settle();
+            World.Tap("_okButton");
+            var page = World.WaitForPage<DungeonPage>();
+            Assert.True(StartWorld.Until(() => System.Player != null && System.Floor != null), "no player on a floor");
+            return page;
+        }
+
+        /// <summary>
+        /// Presses the key, again each frame the turn does not take it, until the condition holds.
+        /// </summary>
+        public bool Press(KeyCode key, Func<bool> done)
+        {
+            for (var i = 0; i < 600 && !done(); i++)
+            {
+                Engine.PressKey(key);
+                Engine.Frame();
+            }
+            return StartWorld.Until(done);
+        }
+
+        /// <summary>
+        /// Walks cell by cell on a shortest way to the cell (around walls, attacking what stands
+        /// in it) until the player stands there or the floor is left.
+        /// </summary>
+        public bool WalkTo(Func<Loc> target)
+        {
+            var floor = System.Floor;
+            for (var steps = 0; steps < 400 && System.Floor == floor; steps++)
+            {
+                var from = System.Player.Loc;
+                if (from == target())
+                {
+                    return true;
+                }
+                var dir = FirstStep(floor, from, target());
+                var turn = System.FloorTurnCount;
+                Press(StepKeys[dir], () => System.Floor != floor || System.Player.Loc != from || System.FloorTurnCount != turn);
+            }
+            return System.Floor != floor || System.Player.Loc == target();
+        }
+
+        static Dir FirstStep(Floor floor, Loc from, Loc to)
+        {
+            var first = new Dictionary<Loc, Dir> { { from, Dir.None } };
+            var queue = new Queue<Loc>();
+            queue.Enqueue(from);
+            while (queue.Count > 0)
+            {
+                var loc = queue.Dequeue();
+                if (loc == to)
+                {
+                    return first[loc];
+                }
+                foreach (var dir in StepKeys.Keys)
+                {
+                    var next = loc.Forward(dir);
+                    if (!first.ContainsKey(next) && floor.CanAdvance(loc, dir))
+                    {
+                        first[next] = first[loc] == Dir.None ? dir : first[loc];
+                        queue.Enqueue(next);
+                    }
+                }
+            }
+            throw new InvalidOperationException("no way from " + from + " to " + to);
+        }
+
+        public void Dispose()
+        {
+            World.Dispose();
+        }
+    }
+}

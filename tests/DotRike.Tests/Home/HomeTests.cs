@@ -1,0 +1,301 @@
+using System;
+using System.Linq;
+using System.Threading;
+using BrateVo.DotRike;
+using BrateVo.DotRike.Pages;
+using BrateVo.DotRike.Pages.Dungeon;
+using BrateVo.DotRike.Pages.Home;
+using BrateVo.DotRike.Pages.Startup;
+using DotRike.Host;
+using DotRike.Tests.Start;
+using TaskNavigation.Navigatables.Dialogs;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using CommonDialog = TaskNavigation.Navigatables.Dialogs.CommonDialog;
+using TermDefinition = BrateVo.DotRike.TermDefinition;
+
+namespace DotRike.Tests.Home
+{
+    /// <summary>
+    /// The home jobs (issue 10), played as the host plays them: taps on the screen's objects.
+    /// </summary>
+    public class HomeTests
+    {
+        const string Cleared = "\"IsTutorialCleared\":true,\"IsOpeningRead\":true";
+
+        /// <summary>
+        /// Boots a returning player who has had today's gifts, with the rest of the save, and goes
+        /// home, closing what opens there.
+        /// </summary>
+        static StartWorld AtHome(string save)
+        {
+            var gifts = ",\"OpenedOneTimeGiftIds\":[1],\"LastDailyGiftDate\":\"" + DateTimeOffset.UtcNow.ToString("o") + "\"";
+            var world = new StartWorld().Returning("{" + Cleared + gifts + save + "}").Boot();
+            world.WaitForPage<StartupTitlePage>();
+            world.Tap("_startButton");
+            world.WaitForHome();
+            return world;
+        }
+
+        static Transform Find(Component root, string name)
+        {
+            var found = root.GetComponentsInChildren<Transform>().FirstOrDefault(x => x.name == name);
+            Assert.True(found != null, "no " + name + " in " + root.name);
+            return found;
+        }
+
+        static string TextOf(Component root, string name)
+        {
+            return Find(root, name).GetComponent<Text>().text;
+        }
+
+        /// <summary>
+        /// Taps the object of that name in the dialog (a name that other dialogs share too).
+        /// </summary>
+        static void TapIn(StartWorld world, Component dialog, string name)
+        {
+            world.Settle();
+            Assert.True(HostScreen.Tap(Find(dialog, name)), "nothing to tap: " + name);
+            world.Settle();
+        }
+
+        static void TapRow(StartWorld world, string row)
+        {
+            world.Settle();
+            Assert.True(HostScreen.Tap(world.Scene, row), "nothing to tap: " + row);
+            world.Settle();
+        }
+
+        [Fact]
+        public void J6_TheHubShowsItsHelpAndGiftsOnce_AndTheGoldTheyBring()
+        {
+            using (var world = new StartWorld().Returning().Boot())
+            {
+                world.WaitForPage<StartupTitlePage>();
+                world.Tap("_startButton");
+                var home = world.WaitForPage<HomePage>();
+                TapIn(world, world.WaitForDialog<DungeonTipsDialog>(), "_closeButton");
+                var gift = world.WaitForDialog<OneTimeGiftItemDialog>();
+                Assert.Equal("Welcome Gift", TextOf(gift, "_titleText"));
+                TapIn(world, gift, "_closeButton");
+                var daily = world.WaitForDialog<OneTimeGiftItemDialog>();
+                Assert.Equal("Daily Bread", TextOf(daily, "_titleText"));
+                TapIn(world, daily, "_closeButton");
+                world.WaitUntilNoDialog();
+                Assert.Equal("500G", TextOf(home, "_goldValueText"));
+                Assert.Equal(new[] { 6, 8 }, world.Scene.Game.ItemModel.StorehouseItems.Items.Select(x => x.MasterId));
+
+                // The next start on the same day brings no gift again.
+                world.Boot();
+                world.WaitForPage<StartupTitlePage>();
+                world.Tap("_startButton");
+                home = world.WaitForPage<HomePage>();
+                world.Settle();
+                Assert.Empty(world.Dialogs());
+                Assert.Equal("500G", TextOf(home, "_goldValueText"));
+            }
+        }
+
+        [Fact]
+        public void J7_TheChosenCharacterAndItsHeadgearAreKept()
+        {
+            using (var world = AtHome(",\"UnlockedCharacterIds\":[1,3],\"HeadgearItemMasterIds\":[20]"))
+            {
+                var game = world.Scene.Game;
+                world.Tap("_characterChangeButton");
+                var dialog = world.WaitForDialog<CharacterSelectionDialog>();
+                // Mira, between Lena and Tess, is sold in the store and stays locked.
+                TapIn(world, dialog, "_nextButton");
+                Assert.Equal("Mira", TextOf(dialog, "_titleText"));
+                Assert.False(game.CharacterModel.IsUnlocked(2));
+                TapIn(world, dialog, "_nextButton");
+                Assert.Equal("Tess", TextOf(dialog, "_titleText"));
+                TapIn(world, dialog, "_changeButton");
+                world.WaitUntilNoDialog();
+                Assert.Equal(3, game.CharacterModel.LatestSelectedCharacterId);
+
+                world.Tap("_characterChangeButton");
+                TapIn(world, world.WaitForDialog<CharacterSelectionDialog>(), "_headgearButton");
+                world.WaitForDialog<HeadgearSelectionDialog>();
+                TapRow(world, "HeadgearSelectionContent(Clone)#1");
+                TapIn(world, world.WaitForDialog<HeadgearDetailDialog>(), "_equipButton");
+                Assert.Equal(20, game.ItemModel.GetEquippedHeadgear(3).Id);
+            }
+        }
+
+        [Fact]
+        public void J8_ADungeonChosenFromItsCheckpointGivesTheRunsParametersToTheDungeon()
+        {
+            const string forest = ",\"Dungeons\":[{\"DungeonMasterId\":2,\"IsUnlocked\":true,\"IsSeen\":true,\"CompletedFloorNumber\":3," +
+                                  "\"Checkpoint\":{\"FloorNumber\":3,\"StartPlayerLevel\":5}}]";
+            using (var world = AtHome(forest))
+            {
+                var chosen = ((HomePage)world.Scene.GroupNavigator.CurrentPage).AwaitClickDungeonButton(CancellationToken.None);
+                world.Tap("_dungeonButton");
+                world.WaitForDialog<DungeonSelectionDialog>();
+                TapRow(world, "DungeonSelectionContent(Clone)#2");
+                var detail = world.WaitForDialog<DungeonDetailDialog>();
+                Assert.Equal("Whispering Forest", TextOf(detail, "_titleText"));
+                TapIn(world, detail, "_decideButton");
+                TapIn(world, world.WaitForDialog<DungeonConfirmationDialog>(), "_okButton");
+                TapIn(world, world.WaitForDialog<DungeonCheckpointDialog>(), "_checkpointStartButton");
+
+                // What the home navigator builds the "Dungeon" route's model from.
+                Assert.True(StartWorld.Until(() => chosen.IsCompleted), "no run was asked for");
+                var run = chosen.Result;
+                Assert.Equal(DungeonGroupModel.ExecMode.Dungeon, run.ExecMode);
+                Assert.Equal(2, run.DungeonMasterId);
+                Assert.Equal(1, run.CharacterMasterId);
+                Assert.Equal(3, run.SelectedFloorNumber);
+                Assert.Equal(5, run.PlayerLevel);
+            }
+        }
+
+        [Fact]
+        public void J12_AnItemIsSoldForGold_AndAnotherMovedToTheBag()
+        {
+            using (var world = AtHome(",\"ItemIdCounter\":2,\"StorehouseItems\":[{\"Id\":1,\"MasterId\":6},{\"Id\":2,\"MasterId\":8}]"))
+            {
+                var items = world.Scene.Game.ItemModel;
+                world.Tap("_itemButton");
+                world.WaitForDialog<HomeItemSelectionDialog>();
+                TapRow(world, "HomeItemSelectionContent(Clone)#1");
+                TapIn(world, world.WaitForDialog<HomeItemOperationDialog>(), "_operationButtons");
+                var selling = world.WaitForDialog<HomeItemSellingDialog>();
+                Assert.Equal("50G", TextOf(selling, "_priceText"));
+                TapIn(world, selling, "_okButton");
+                Assert.Equal(50, items.Gold.Item);
+
+                world.WaitForDialog<HomeItemSelectionDialog>();
+                TapRow(world, "HomeItemSelectionContent(Clone)#1");
+                TapRow(world, "_operationButtons#2");
+                Assert.Empty(items.StorehouseItems.Items);
+                Assert.Equal(8, items.BaggageItems.Items.Single().MasterId);
+            }
+        }
+
+        [Fact]
+        public void J13_GoldBuysInTheShop_MedalsComeForAds_AndUnpaidStoreItemsStayLocked()
+        {
+            using (var world = AtHome(",\"Gold\":500"))
+            {
+                var game = world.Scene.Game;
+                world.Tap("_shopButton");
+                world.WaitForDialog<ShopDialog>();
+                TapRow(world, "ShopContent(Clone)#1");
+                TapIn(world, world.WaitForDialog<ShopPurchaseDialog>(), "_purchaseWithGoldButton");
+                Assert.Equal(string.Format(TermDefinition.ShopDialog.BuyMessageForJustOnceItemFormat, "Healing Potion"), world.Message());
+                Assert.Equal(400, game.ItemModel.Gold.Item);
+                TapIn(world, world.WaitForDialog<CommonDialog>(), "_positiveButton");
+                TapIn(world, world.WaitForDialog<ShopDialog>(), "_closeButton");
+
+                world.Tap("_medalButton");
+                var medals = world.WaitForDialog<MedalDetailDialog>();
+                TapRow(world, "_contentButton#1");
+                // No video can be shown here: the reward comes after the notice, as the game grants it then.
+                TapIn(world, world.WaitForDialog<CommonDialog>(), "_positiveButton");
+                Assert.Equal(2, game.ItemModel.Medal.Item);
+                TapIn(world, medals, "_closeButton");
+
+                world.Tap("_chargeShopButton");
+                world.WaitForDialog<ChargeShopDialog>();
+                TapRow(world, "_contentButton#1");
+                TapIn(world, world.WaitForDialog<PurchaseDialog>(), "_buyIAPButton");
+                Assert.Equal(TermDefinition.PurchaseDialog.PaymentDeclinedMessage, world.Message());
+                Assert.False(game.CharacterModel.IsUnlocked(2));
+            }
+        }
+
+        [Fact]
+        public void J14_AnExpeditionStartsOnATicket_AndFinishedEarlyGoesToItsRun()
+        {
+            using (var world = AtHome(",\"FreeExpeditionTicket\":3"))
+            {
+                var expeditions = world.Scene.Game.ExpeditionModel;
+                var finished = ((HomePage)world.Scene.GroupNavigator.CurrentPage).AwaitExpeditionFinished(CancellationToken.None);
+                world.Tap("_expeditionButton");
+                world.WaitForDialog<ExpeditionSelectionDialog>();
+                TapRow(world, "_contentButton#1");
+                TapIn(world, world.WaitForDialog<ExpeditionDetailDialog>(), "_decideButton");
+                var progress = world.WaitForDialog<ExpeditionProgressDialog>();
+                Assert.Equal(1, expeditions.CurrentExpedition.Item.ExpeditionMasterId);
+                Assert.Equal(2, expeditions.ExpeditionTicket);
+
+                TapIn(world, progress, "_completeButton");
+                TapIn(world, world.WaitForDialog<CommonDialog>(), "_positiveButton");
+                // What the home navigator builds the expedition run's "Dungeon" route from.
+                Assert.True(StartWorld.Until(() => finished.IsCompleted), "the expedition did not finish");
+                Assert.Equal(1, finished.Result.ExpeditionMaster.Id);
+                Assert.NotEmpty(finished.Result.Items);
+                Assert.Null(expeditions.CurrentExpedition.Item);
+            }
+        }
+
+        [Fact]
+        public void J14_NoExpeditionStartsWhileTheTimeServerCannotBeReached()
+        {
+            var setting = Environment.GetEnvironmentVariable(TimeServer.TimeServerClient.SettingName);
+            Environment.SetEnvironmentVariable(TimeServer.TimeServerClient.SettingName, "time-server.invalid");
+            try
+            {
+                using (var world = AtHome(",\"FreeExpeditionTicket\":3"))
+                {
+                    world.Tap("_expeditionButton");
+                    world.WaitForDialog<ExpeditionSelectionDialog>();
+                    TapRow(world, "_contentButton#1");
+                    TapIn(world, world.WaitForDialog<ExpeditionDetailDialog>(), "_decideButton");
+                    Assert.Equal(TermDefinition.HomePage.ConfirmServerTimeFailedMessage, world.Message());
+                    Assert.Null(world.Scene.Game.ExpeditionModel.CurrentExpedition.Item);
+                    Assert.Equal(3, world.Scene.Game.ExpeditionModel.ExpeditionTicket);
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable(TimeServer.TimeServerClient.SettingName, setting);
+            }
+        }
+
+        [Fact]
+        public void J15_TheFairyGivesBread_AndTheBoostIsTurnedOnForAnAd()
+        {
+            using (var world = AtHome(""))
+            {
+                var game = world.Scene.Game;
+                world.Tap("_fairyButton");
+                TapIn(world, world.WaitForDialog<GotBreadDialog>(), "_closeButton");
+                Assert.Equal(8, game.ItemModel.BaggageItems.Items.Single().MasterId);
+
+                world.Tap("_boostButton");
+                TapIn(world, world.WaitForDialog<ExpBoostDialog>(), "_freeButton");
+                TapIn(world, world.WaitForDialog<CommonDialog>(), "_positiveButton");
+                Assert.Equal(TermDefinition.HomeView.BoostStart, world.Message());
+                Assert.Equal(true, game.HomeModel.IsBoosting.Item);
+            }
+        }
+
+        [Fact]
+        public void J16_MemoriesShowTheGalleriesTheRecordAndTheGalleryRewards()
+        {
+            using (var world = AtHome(",\"ItemAchievements\":[{\"Discriminator\":\"Item\",\"GalleryMasterId\":101,\"ItemMasterId\":6,\"IsAcquired\":true}]"))
+            {
+                world.Tap("_rankingButton");
+                world.WaitForDialog<MemoriesDialog>();
+                TapRow(world, "_contentButton#3");
+                var gallery = world.WaitForDialog<GallerySelectionDialog>();
+                Assert.Equal("Item gallery", TextOf(gallery, "_titleText"));
+                Assert.Equal("1/4", TextOf(gallery, "_itemCountText"));
+                TapIn(world, gallery, "_closeButton");
+
+                world.Tap("_rankingButton");
+                world.WaitForDialog<MemoriesDialog>();
+                TapRow(world, "_contentButton#6");
+                var record = world.WaitForDialog<PlayRecordDialog>();
+                Assert.Equal("1/15", TextOf(record, "_galleryProgressValueText"));
+                TapIn(world, record, "_galleryRewardButton");
+                TapIn(world, world.WaitForDialog<GalleryRewardSelectionDialog>(), "_detailButton");
+                Assert.Equal("300 Gold", TextOf(world.WaitForDialog<GalleryRewardDetailDialog>(), "_nameText"));
+            }
+        }
+    }
+}
