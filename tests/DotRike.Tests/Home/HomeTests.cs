@@ -233,6 +233,21 @@ namespace DotRike.Tests.Home
         }
 
         [Fact]
+        public void J14_AnExpeditionThatIsBackIsCollectedFromTheHomeButton()
+        {
+            var ended = DateTimeOffset.UtcNow.AddMinutes(-5).ToString("o");
+            using (var world = AtHome(",\"CurrentExpedition\":{\"ExpeditionMasterId\":2,\"Character\":{\"CharacterMasterId\":1},\"EndTime\":\"" + ended + "\"}"))
+            {
+                var home = (HomePage)world.Scene.GroupNavigator.CurrentPage;
+                Assert.Equal(TermDefinition.HomePage.ExpeditionStatusFinished, TextOf(home, "_expeditionTimeText"));
+                var finished = home.AwaitExpeditionFinished(CancellationToken.None);
+                world.Tap("_expeditionButton");
+                Assert.True(StartWorld.Until(() => finished.IsCompleted), "the expedition was not collected");
+                Assert.Equal(2, finished.Result.ExpeditionMaster.Id);
+            }
+        }
+
+        [Fact]
         public void J14_NoExpeditionStartsWhileTheTimeServerCannotBeReached()
         {
             var setting = Environment.GetEnvironmentVariable(TimeServer.TimeServerClient.SettingName);

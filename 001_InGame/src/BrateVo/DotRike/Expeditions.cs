@@ -37,17 +37,10 @@ namespace BrateVo.DotRike
         public ExpeditionMaster ExpeditionMaster { get; internal set; }
 
         /// <summary>
-        /// Time left by this machine's clock; zero once the expedition is over.
+        /// Time left by this machine's clock; negative once the expedition is over.
         /// </summary>
         [JsonIgnore]
-        public TimeSpan RemainingTime
-        {
-            get
-            {
-                var remaining = EndTime - DateTimeOffset.UtcNow;
-                return remaining < TimeSpan.Zero ? TimeSpan.Zero : remaining;
-            }
-        }
+        public TimeSpan RemainingTime => EndTime - DateTimeOffset.UtcNow;
 
         public CurrentExpedition(int expeditionMasterId, ExpeditionCharacter character, DateTimeOffset endTime)
         {

@@ -1,0 +1,194 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using BrateVo.DotRike;
+using BrateVo.DotRike.Game;
+using BrateVo.DotRike.Pages.Dungeon;
+using InGame;
+using UnityEngine;
+using DotRike.Tests.GameTests;
+using Xunit;
+using Loc = BrateVo.DotRike.Vector2<int>;
+using Assert = Xunit.Assert;
+
+namespace DotRike.Tests.InGameTests
+{
+    /// <summary>
+    /// A run of the shipped "Whispering Forest" with the first character, started on the dungeon page's
+    /// MainSystem as DungeonPage starts it, on a fixed seed; the player is steered with the engine's keys.
+    /// </summary>
+    internal sealed class DungeonRun : IDisposable
+    {
+        public const int DungeonId = 2;
+        public const int CharacterId = 1;
+
+        static readonly Dictionary<Dir, KeyCode> Keys = new Dictionary<Dir, KeyCode>
+        {
+            { Dir.North, KeyCode.Keypad8 }, { Dir.NorthEast, KeyCode.Keypad9 }, { Dir.East, KeyCode.Keypad6 },
+            { Dir.SouthEast, KeyCode.Keypad3 }, { Dir.South, KeyCode.Keypad2 }, { Dir.SouthWest, KeyCode.Keypad1 },
+            { Dir.West, KeyCode.Keypad4 }, { Dir.NorthWest, KeyCode.Keypad7 },
+        };
+
+        readonly GameTestWorld _world = new GameTestWorld();
+
+        public GameModel Game { get; }
+        public DungeonPageModel Model { get; }
+        public MainSystem Sys { get; private set; }
+        public InterruptionManager Interruption { get; }
+        public DungeonResultManager Results { get; }
+        public ReplayManager Replay { get; private set; }
+        public Task Running { get; private set; }
+
+        public DungeonRun(int seed)
+        {
+            Game = _world.StartGame();
+            Model = new DungeonPageModel(new DungeonGroupModel(Game, DungeonId, CharacterId));
+            var dungeonModel = Game.DungeonModel;
+            Interruption = new InterruptionManager(dungeonModel.DungeonInterruptionStorage, dungeonModel.DungeonReplayInterruptionStorage);
+            Results = new DungeonResultManager(dungeonModel.DungeonResultStorage, Game.Masters);
+
+            Sys = NewMainSystem();
+            UnityEngine.Random.InitState(seed);
+            Replay = new ReplayManager();
+            Running = Sys.StartDungeonAsync(Model, Interruption, Replay, Results, CancellationToken.None);
+            // The floor's fade-in runs before the first turn.
+            Engine.Frames(240);
+            Idle();
+        }
+
+        /// <summary>
+        /// What the dungeon's views load that the engine stand-in does not build yet.
+        /// </summary>
+        public static string[] MissingViewParts()
+        {
+            var missing = new List<string>();
+            using (new GameTestWorld())
+            {
+                AssetBundleAssetLoader.InitializeAsync("dotrike").GetAwaiter().GetResult();
+                if (AssetBundleAssetLoader.Load<GameObject>("Prefabs/UI/FloorTransition")?.GetComponent<FloorTransitionView>() == null)
+                {
+                    missing.Add("the prefab Prefabs/UI/FloorTransition (its view is FloorTransitionView)");
+                }
+                var sliders = Resources.Load<GameObject>("MainSystem").GetComponentsInChildren<UnityEngine.UI.Slider>(true);
+                if (sliders.Any(x => x.fillRect == null || x.fillRect.GetComponent<UnityEngine.UI.Image>() == null))
+                {
+                    missing.Add("a Slider's fill (fillRect with its Image)");
+                }
+                if (AssetBundleAssetLoader.LoadAll<Sprite>(BundlePath.GetMapChipSet(0)).Length <= 98)
+                {
+                    missing.Add("the sprites of the map chip atlas " + BundlePath.GetMapChipSet(0));
+                }
+                if (AssetBundleAssetLoader.Load<GameObject>(BundlePath.GetMapChipPrefab())?.GetComponent<SpriteRenderer>() == null)
+                {
+                    missing.Add("art prefabs named after no script, such as " + BundlePath.GetMapChipPrefab() + " (a sprite object)");
+                }
+            }
+            Engine.Reset();
+            return missing.ToArray();
+        }
+
+        /// <summary>The MainSystem the dungeon page's prefab carries.</summary>
+        public MainSystem NewMainSystem()
+        {
+            return UnityEngine.Object.Instantiate(Resources.Load<GameObject>("MainSystem")).GetComponent<MainSystem>();
+        }
+
+        public Task StartReplay(ReplayManager replay)
+        {
+            Sys = NewMainSystem();
+            return Sys.ReplayDungeonAsync(Model, Interruption, replay, CancellationToken.None);
+        }
+
+        /// <summary>Lets the frames run until the turn's animations are over.</summary>
+        public void Idle()
+        {
+            Engine.Frames(60);
+            if (Running.IsFaulted)
+            {
+                Running.GetAwaiter().GetResult();
+            }
+        }
+
+        public void Press(Dir dir)
+        {
+            Engine.PressKey(Keys[dir]);
+            Idle();
+        }
+
+        public IEnumerable<Loc> Cells()
+        {
+            for (var row = 0; row < Sys.Floor.Rows; row++)
+            {
+                for (var col = 0; col < Sys.Floor.Cols; col++)
+                {
+                    yield return new Loc(row, col);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The first step of a shortest walk to the cell, or null when there is none.
+        /// </summary>
+        public Dir? StepToward(Loc target)
+        {
+            var floor = Sys.Floor;
+            var next = new Dictionary<Loc, Loc> { { target, target } };
+            var open = new Queue<Loc>();
+            open.Enqueue(target);
+            while (open.Count > 0)
+            {
+                var cell = open.Dequeue();
+                foreach (var dir in Dirs.All)
+                {
+                    var neighbor = cell.Forward(dir);
+                    if (next.ContainsKey(neighbor) || !floor.InFloor(neighbor) || !floor.CanAdvance(neighbor, cell, false))
+                    {
+                        continue;
+                    }
+                    next[neighbor] = cell;
+                    open.Enqueue(neighbor);
+                }
+            }
+            return next.TryGetValue(Sys.Player.Loc, out var step) ? Sys.Player.Loc.Toward(step) : (Dir?)null;
+        }
+
+        /// <summary>
+        /// Walks to the cell, fighting what stands in the way, until the player stands there or the floor changes.
+        /// </summary>
+        public void WalkTo(Loc target)
+        {
+            var floorNumber = Sys.FloorNumber;
+            for (var i = 0; i < 200 && Sys.Player.Loc != target && Sys.FloorNumber == floorNumber && !Running.IsCompleted; i++)
+            {
+                var dir = StepToward(target);
+                Assert.True(dir.HasValue, "no walk to " + target);
+                Press(dir.Value);
+            }
+        }
+
+        public void Dispose()
+        {
+            Engine.Reset();
+            _world.Dispose();
+        }
+    }
+
+    /// <summary>
+    /// A fact about a run in the dungeon. While the engine stand-in cannot yet build what the dungeon's views are made
+    /// of, it is skipped and says what is missing.
+    /// </summary>
+    public sealed class DungeonFactAttribute : FactAttribute
+    {
+        static readonly Lazy<string[]> Missing = new Lazy<string[]>(DungeonRun.MissingViewParts);
+
+        public DungeonFactAttribute()
+        {
+            if (Missing.Value.Length > 0)
+            {
+                Skip = "the engine stand-in does not build: " + string.Join("; ", Missing.Value);
+            }
+        }
+    }
+}

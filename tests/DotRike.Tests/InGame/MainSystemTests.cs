@@ -1,0 +1,188 @@
+using System;
+using System.Linq;
+using BrateVo.DotRike;
+using BrateVo.DotRike.Game;
+using BrateVo.DotRike.Pages.Dungeon;
+using InGame;
+using UnityEngine;
+using WelneLio.Randoms;
+using Xunit;
+using Loc = BrateVo.DotRike.Vector2<int>;
+using Assert = Xunit.Assert;
+
+namespace DotRike.Tests.InGameTests
+{
+    public class MainSystemTests
+    {
+        [DungeonFact]
+        public void AFloorIsBuiltWithThePlayerEnemiesAndItemsOnFloorCells()
+        {
+            using (var run = new DungeonRun(1))
+            {
+                var floor = run.Sys.Floor;
+                Assert.Equal(1, run.Sys.FloorNumber);
+                Assert.True(floor.IsRoomCellOrPassageCell(run.Sys.Player.Loc));
+                Assert.NotEmpty(run.Sys.GetEnemies());
+                Assert.All(run.Sys.GetEnemies(), e => Assert.True(floor.IsRoomCellOrPassageCell(e.Loc)));
+                var itemCells = run.Cells().Where(c => run.Sys.FindFieldItem(c) != null).ToArray();
+                Assert.NotEmpty(itemCells);
+                Assert.All(itemCells, c => Assert.True(floor.IsRoomCellOrPassageCell(c) && !floor.IsWaterCell(c)));
+                Assert.False(run.Running.IsCompleted);
+            }
+        }
+
+        [DungeonFact]
+        public void ThePlayerWalksAndAWallStopsHim()
+        {
+            using (var run = new DungeonRun(1))
+            {
+                var floor = run.Sys.Floor;
+                var start = run.Sys.Player.Loc;
+                var open = Dirs.All.First(d => floor.CanAdvance(start, d, false) && run.Sys.CanPlaceCharacter(start.Forward(d), true));
+                var turn = run.Sys.FloorTurnCount;
+                run.Press(open);
+                Assert.Equal(start.Forward(open), run.Sys.Player.Loc);
+                Assert.Equal(turn + 1, run.Sys.FloorTurnCount);
+
+                // Walk on until a wall is straight ahead, then walk into it.
+                var here = run.Sys.Player.Loc;
+                var wall = Dirs.All.First(d => floor.IsWallCell(here.Forward(d)));
+                turn = run.Sys.FloorTurnCount;
+                run.Press(wall);
+                Assert.Equal(here, run.Sys.Player.Loc);
+                Assert.Equal(wall, run.Sys.Player.Dir);
+                Assert.Equal(turn, run.Sys.FloorTurnCount);
+            }
+        }
+
+        [DungeonFact]
+        public void AnAttackLowersTheEnemysHpByTheCalculatedDamageAndItsDeathGivesExp()
+        {
+            using (var run = new DungeonRun(1))
+            {
+                var sys = run.Sys;
+                var target = sys.GetEnemies().OrderBy(e => e.Loc.ChebyshevDistance(sys.Player.Loc)).First();
+                for (var i = 0; i < 200 && !sys.Player.Loc.IsNeighbor(target.Loc); i++)
+                {
+                    run.Press(run.StepToward(target.Loc).Value);
+                }
+                var expBefore = sys.Player.Exp;
+                var targetExp = target.Exp;
+                var hits = 0;
+                for (var i = 0; i < 30 && target.Hp > 0; i++)
+                {
+                    Assert.True(sys.Player.Loc.IsNeighbor(target.Loc));
+                    var dir = sys.Player.Loc.Toward(target.Loc);
+
+                    // The blow's draws, made on a copy of the game-logic random as it stands before the blow.
+                    var state = new byte[sys.Random.StateLength];
+                    sys.Random.SaveState(state, 0);
+                    var copy = new XorshiftRandom();
+                    copy.LoadState(state, 0);
+                    var setting = sys.DungeonSettingMaster;
+                    var hit = ProcPlayerDirectAttack.DrawAttackHitProbability(sys.Player, setting.PlayerAttackHitProbability, copy);
+                    var expected = target.Hp;
+                    if (hit)
+                    {
+                        var critical = ProcPlayerDirectAttack.DrawCriticalHitProbability(sys.Player, setting.PlayerCriticalHitProbability, copy);
+                        var damage = DamageCalculator.CalcEnemyDamage(sys.Player, target, critical, setting.PlayerCriticalDamageCoefficient, 1f, copy);
+                        expected = Math.Max(0, target.Hp - damage);
+                        hits++;
+                    }
+
+                    run.Press(dir);
+                    Assert.Equal(expected, target.Hp);
+                }
+                Assert.True(hits > 0);
+                Assert.Equal(0, target.Hp);
+                Assert.DoesNotContain(target, sys.GetEnemies());
+                Assert.Equal(expBefore + targetExp, sys.Player.Exp);
+            }
+        }
+
+        [DungeonFact]
+        public void AnItemPickedUpGoesIntoTheBagAndAPotionUsedHeals()
+        {
+            using (var run = new DungeonRun(1))
+            {
+                var sys = run.Sys;
+                var itemCell = run.Cells().Where(c => sys.FindFieldItem(c) != null).OrderBy(c => c.ChebyshevDistance(sys.Player.Loc)).First();
+                var fieldItem = sys.FindFieldItem(itemCell);
+                var bag = sys.Player.Items.Count();
+                run.WalkTo(itemCell);
+                Assert.Null(sys.FindFieldItem(itemCell));
+                Assert.Contains(fieldItem.Item, fieldItem.Item.IsGold ? sys.Player.Items.Append(fieldItem.Item) : sys.Player.Items);
+
+                var potion = DungeonItemFactory.CreateWithValue(sys.Masters.GetItem(6), 0, null, ItemIdentificationType.All);
+                Assert.True(sys.AddPlayerItem(potion));
+                sys.Player.UpdateHp(1);
+                sys.RequestUseItem(potion);
+                run.Idle();
+                Assert.DoesNotContain(potion, sys.Player.Items);
+                Assert.Equal(Math.Min(sys.Player.MaxHp, 1 + 30), sys.Player.Hp);
+            }
+        }
+
+        [DungeonFact]
+        public void TakingTheStairsBuildsTheNextFloor()
+        {
+            using (var run = new DungeonRun(1))
+            {
+                var floor = run.Sys.Floor;
+                run.WalkTo(floor.StairsLoc);
+                run.Idle();
+                Assert.Equal(2, run.Sys.FloorNumber);
+                Assert.NotSame(floor, run.Sys.Floor);
+                Assert.True(run.Sys.Floor.IsRoomCellOrPassageCell(run.Sys.Player.Loc));
+                Assert.Equal(1, run.Sys.FloorTurnCount);
+            }
+        }
+
+        [DungeonFact]
+        public void TheLastFloorEndsTheRunWithAResult()
+        {
+            using (var run = new DungeonRun(1))
+            {
+                for (var i = 0; i < 10 && !run.Running.IsCompleted; i++)
+                {
+                    run.WalkTo(run.Sys.Floor.StairsLoc);
+                    run.Idle();
+                }
+                Assert.True(run.Running.IsCompletedSuccessfully);
+                Assert.False(run.Results.IsInterrupted);
+                Assert.Equal(DungeonResultType.Win, run.Results.ResultData.ResultType);
+                Assert.Equal(run.Game.Masters.GetDungeon(DungeonRun.DungeonId).FloorCount, run.Results.ResultData.FloorNumber);
+                Assert.False(run.Interruption.Exists());
+
+                var result = MainSystem.GetDungeonResult(run.Game.Masters, DungeonResultType.Win, run.Results,
+                    run.Game.Masters.GetDungeon(DungeonRun.DungeonId));
+                Assert.Equal(DungeonRun.DungeonId, result.AdventureResult.DungeonMasterId);
+                Assert.Equal(run.Sys.Player.Items.Count(), result.BaggageItems.Length);
+            }
+        }
+
+        [DungeonFact]
+        public void AReplayRecordedFromARunReplaysToTheSameEndState()
+        {
+            using (var run = new DungeonRun(3))
+            {
+                for (var i = 0; i < 10 && !run.Running.IsCompleted; i++)
+                {
+                    run.WalkTo(run.Sys.Floor.StairsLoc);
+                    run.Idle();
+                }
+                Assert.True(run.Running.IsCompletedSuccessfully);
+                var recorded = run.Sys;
+                var end = (recorded.Player.Loc, recorded.Player.Hp, recorded.Player.Exp, recorded.Player.Satiety, recorded.FloorTurnCount, recorded.FloorNumber);
+
+                var replay = run.Results.CreateReplayManager(run.Game.Masters.DungeonSettingMaster.FloorReplayTurns);
+                var replaying = run.StartReplay(replay);
+                Engine.RunUntil(() => replaying.IsCompleted, 20000);
+                Assert.True(replaying.IsCompletedSuccessfully);
+                var replayed = run.Sys;
+                Assert.NotSame(recorded, replayed);
+                Assert.Equal(end, (replayed.Player.Loc, replayed.Player.Hp, replayed.Player.Exp, replayed.Player.Satiety, replayed.FloorTurnCount, replayed.FloorNumber));
+            }
+        }
+    }
+}

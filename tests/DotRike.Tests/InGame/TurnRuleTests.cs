@@ -1,0 +1,73 @@
+using System;
+using System.Linq;
+using BrateVo.DotRike;
+using BrateVo.DotRike.Game;
+using BrateVo.DotRike.Pages.Dungeon;
+using InGame;
+using UnityEngine;
+using Xunit;
+using Loc = BrateVo.DotRike.Vector2<int>;
+using Assert = Xunit.Assert;
+
+namespace DotRike.Tests.InGameTests
+{
+    /// <summary>
+    /// What the turns rest on: statuses wear off, satiety goes down, traps fire.
+    /// </summary>
+    public class TurnRuleTests
+    {
+        [DungeonFact]
+        public void AStatusWearsOffAfterItsTurns()
+        {
+            using (var run = new DungeonRun(1))
+            {
+                var sys = run.Sys;
+                sys.Player.ForceApplyStatus(StatusType.Confusion, 2);
+                Assert.True(sys.Player.IsStatus(StatusType.Confusion));
+                for (var i = 0; i < 4 && sys.Player.IsStatus(StatusType.Confusion); i++)
+                {
+                    var turn = sys.FloorTurnCount;
+                    Engine.PressKey(KeyCode.C);
+                    run.Idle();
+                    Assert.Equal(turn + 1, sys.FloorTurnCount);
+                }
+                Assert.False(sys.Player.IsStatus(StatusType.Confusion));
+            }
+        }
+
+        [DungeonFact]
+        public void SatietyFallsOneEverySoManyTurns()
+        {
+            using (var run = new DungeonRun(1))
+            {
+                var sys = run.Sys;
+                var turns = sys.DungeonSettingMaster.PlayerSatietyDecTurns;
+                var satiety = sys.Player.Satiety;
+                for (var i = 0; i < turns; i++)
+                {
+                    Engine.PressKey(KeyCode.C);
+                    run.Idle();
+                }
+                Assert.Equal(satiety - 1, sys.Player.Satiety);
+            }
+        }
+
+        [DungeonFact]
+        public void StepingOnATrapFiresIt()
+        {
+            using (var run = new DungeonRun(1))
+            {
+                var sys = run.Sys;
+                var trapCell = run.Cells().Where(c => sys.FindFieldTrap(c) != null && sys.FindFieldTrap(c).Trap.MasterId == 3)
+                    .OrderBy(c => c.ChebyshevDistance(sys.Player.Loc)).FirstOrDefault();
+                Assert.NotEqual(Loc.Zero, trapCell);
+                var trap = sys.FindFieldTrap(trapCell);
+                Assert.False(trap.IsDiscovered);
+                var satiety = sys.Player.Satiety;
+                run.WalkTo(trapCell);
+                Assert.True(trap.IsDiscovered);
+                Assert.True(sys.Player.Satiety < satiety - 1);
+            }
+        }
+    }
+}
