@@ -1,6 +1,11 @@
 // Stand-in for the Unity engine: UnityEngine.AssetBundle and AssetBundleManifest. An asset bundle on disk is a
 // directory; its assets are the files in it (found by path or file name, with or without extension,
 // case-insensitive), read as Resources reads them (prefabs built by name, art a placeholder when absent).
+// Engine.Reset unloads every open bundle.
+// The sprites of a sheet that no file holds (LoadAssetWithSubAssets of Sprite) are blank placeholders named
+// "<sheet>_<i>" as the editor names the sprites cut from a sheet, 126 of them: the callers index a sheet by number or
+// find a sprite by the number in its name, and the highest they reach is 125 (the map chip sheets, whose water chips
+// run to 125; the item sheet is read up to its last item category, 21).
 // A manifest bundle holds a file "AssetBundleManifest" in the engine's text manifest form
 // ("Name: <bundle>" lines, each followed by its "Dependency_N: <bundle>" lines).
 using System;
@@ -35,7 +40,8 @@ namespace UnityEngine
 
         static AssetBundle()
         {
-            Engine.Resetting += s_Loaded.Clear;
+            // A reset destroys every object: the open bundles are unloaded, so no holder of one keeps reading it.
+            Engine.Resetting += () => UnloadAllAssetBundles(true);
         }
 
         private AssetBundle(string directory)
@@ -97,6 +103,7 @@ namespace UnityEngine
         {
             s_Loaded.Remove(this);
             m_Assets.Clear();
+            m_Sheets.Clear();
             m_Destroyed = true;
         }
 
@@ -180,11 +187,39 @@ namespace UnityEngine
             return request;
         }
 
-        /// <summary>The asset and its sub-assets: here the asset alone (one file holds one asset).</summary>
+        /// <summary>
+        /// The asset and its sub-assets: here the asset alone (one file holds one asset); the sprites of a sheet that no
+        /// file holds are blank placeholders.
+        /// </summary>
         public Object[] LoadAssetWithSubAssets(string name, Type type)
         {
+            if (!m_Destroyed && type == typeof(Sprite) && name != null && FindFile(name) == null)
+            {
+                return PlaceholderSheet(name);
+            }
             var asset = LoadAsset(name, type);
             return asset == null ? new Object[0] : new[] { asset };
+        }
+
+        /// <summary>How many sprites a sheet that no file holds is cut into (see the file's header).</summary>
+        private const int PlaceholderSheetLength = 126;
+
+        private readonly Dictionary<string, Object[]> m_Sheets = new Dictionary<string, Object[]>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>Blank sprites named as the editor names the sprites cut from a sheet: "&lt;sheet&gt;_&lt;i&gt;".</summary>
+        private Object[] PlaceholderSheet(string name)
+        {
+            if (!m_Sheets.TryGetValue(name, out var sheet))
+            {
+                var sheetName = Path.GetFileNameWithoutExtension(name.Replace('\\', '/').TrimEnd('/'));
+                sheet = new Object[PlaceholderSheetLength];
+                for (var i = 0; i < sheet.Length; i++)
+                {
+                    sheet[i] = Sprite.Placeholder(sheetName + "_" + i);
+                }
+                m_Sheets[name] = sheet;
+            }
+            return (Object[])sheet.Clone();
         }
 
         public T[] LoadAssetWithSubAssets<T>(string name) where T : Object => LoadAssetWithSubAssets(name, typeof(T)).Cast<T>().ToArray();

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: asset types (TextAsset, Texture, Texture2D, RenderTexture, Sprite, AudioClip,
 // Font, Material, Shader, AnimationClip, RuntimeAnimatorController, ScriptableObject). Art carries only its
-// name and size here: nothing is drawn or played.
+// name and size here: nothing is drawn or played. A controller lists its clips (a blank one holds one blank clip).
 using System;
 using System.IO;
 using System.Text;
@@ -357,7 +357,9 @@ namespace UnityEngine
 
     public class RuntimeAnimatorController : Object
     {
-        public AnimationClip[] animationClips => new AnimationClip[0];
+        internal AnimationClip[] m_Clips = new AnimationClip[0];
+
+        public AnimationClip[] animationClips => (AnimationClip[])m_Clips.Clone();
     }
 
     public class ScriptableObject : Object

@@ -1,7 +1,9 @@
 // Stand-in for the Unity engine: UnityEngine.Resources, reading files under <dataPath>/Resources/<path>.<any extension>
 // (text and data as TextAsset, PNG images as Texture2D/Sprite with their size). A GameObject (or a component of one)
-// that no file holds is built from the Component type named by the path's last segment (see Prefabs.cs); art that
-// no file holds is a blank placeholder. Loaded assets are kept, so the same path gives the same object.
+// that no file holds is built from the script its path names, else is a blank art object (see Prefabs.cs); art that
+// no file holds is a blank placeholder; an asset of no stated kind (a plain Object) that no file holds is a prefab
+// when its path names a script, else a placeholder of the kind the project casts such loads to (see Prefabs.cs).
+// Loaded assets are kept, so the same path gives the same object.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -146,7 +148,7 @@ namespace UnityEngine
             var name = Path.GetFileNameWithoutExtension(file ?? assetPath.Replace('\\', '/').TrimEnd('/'));
             if (typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject))
             {
-                var prefab = PrefabBuilder.Build(assetPath);
+                var prefab = PrefabBuilder.Build(assetPath, true);
                 if ((object)prefab == null)
                 {
                     return null;
@@ -157,7 +159,7 @@ namespace UnityEngine
             {
                 if (type == typeof(Object))
                 {
-                    return PrefabBuilder.Build(assetPath);
+                    return PrefabBuilder.Build(assetPath, false) ?? PrefabBuilder.PlainAssetPlaceholder(name);
                 }
                 if (IsArt(type))
                 {
@@ -200,7 +202,7 @@ namespace UnityEngine
             return null;
         }
 
-        private static bool IsArt(Type type) =>
+        internal static bool IsArt(Type type) =>
             typeof(Texture).IsAssignableFrom(type) || type == typeof(Sprite) || type == typeof(AudioClip) || type == typeof(Material) ||
             type == typeof(Font) || type == typeof(AnimationClip) || typeof(RuntimeAnimatorController).IsAssignableFrom(type) || type == typeof(Shader);
     }

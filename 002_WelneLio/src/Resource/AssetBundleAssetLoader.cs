@@ -99,12 +99,17 @@ public static class AssetBundleAssetLoader
 
     /// <summary>
     /// The asset and its sub-assets (the sprites of an atlas, for example) that are a T; empty when
-    /// no open bundle has the asset.
+    /// no open bundle has the asset or can make it.
     /// </summary>
     public static T[] LoadAll<T>(string path)
     {
-        if (!Assets.TryGetValue(Normalize(path), out var found) || found.Bundle == null) return new T[0];
         var type = typeof(Object).IsAssignableFrom(typeof(T)) ? typeof(T) : typeof(Object);
+        if (!Assets.TryGetValue(Normalize(path), out var found) || found.Bundle == null)
+        {
+            // As in Load, the engine may still make what no bundle has, so the first open bundle is asked.
+            var bundle = Bundles.Values.FirstOrDefault(x => x != null);
+            return bundle == null ? new T[0] : bundle.LoadAssetWithSubAssets(path, type).OfType<T>().ToArray();
+        }
         return found.Bundle.LoadAssetWithSubAssets(found.AssetName, type).OfType<T>().ToArray();
     }
 

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: UnityEngine.UI Selectable (interactable state and its color/animation transition),
 // ColorBlock, SpriteState, AnimationTriggers, Button (onClick fires when tapped), Toggle and ToggleGroup (a tap flips
-// isOn; the group keeps one on), Slider, Scrollbar and InputField.
+// isOn; the group keeps one on), Slider (a built slider has its fill and handle, each with an Image), Scrollbar and
+// InputField.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -802,8 +803,9 @@ namespace UnityEngine.UI
         {
         }
 
-        [SerializeField] private RectTransform m_FillRect;
-        [SerializeField] private RectTransform m_HandleRect;
+        // As the editor's slider is made: a fill and a handle, each with its Image.
+        [SerializeField] [BuildChild(typeof(Image))] private RectTransform m_FillRect;
+        [SerializeField] [BuildChild(typeof(Image))] private RectTransform m_HandleRect;
         [SerializeField] private Direction m_Direction = Direction.LeftToRight;
         [SerializeField] private float m_MinValue;
         [SerializeField] private float m_MaxValue = 1f;

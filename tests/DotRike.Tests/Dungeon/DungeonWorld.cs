@@ -64,14 +64,15 @@ namespace DotRike.Tests.Dungeon
         }
 
         /// <summary>
-        /// Presses the key, again each frame the turn does not take it, until the condition holds.
+        /// Presses the key, again when the turn did not take it within half a second, until the
+        /// condition holds.
         /// </summary>
         public bool Press(KeyCode key, Func<bool> done)
         {
-            for (var i = 0; i < 600 && !done(); i++)
+            for (var i = 0; i < 20 && !done(); i++)
             {
                 Engine.PressKey(key);
-                Engine.Frame();
+                Engine.RunUntil(done, 30);
             }
             return StartWorld.Until(done);
         }

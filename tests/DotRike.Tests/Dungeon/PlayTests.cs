@@ -30,7 +30,7 @@ namespace DotRike.Tests.Dungeon
 
                 Assert.True(dungeon.Press(KeyCode.Escape, () => world.Dialogs().LastOrDefault() is DungeonMenuDialog));
                 world.Tap("_closeButton");
-                world.WaitUntilNoDialog();
+                Assert.True(StartWorld.Until(() => !world.Dialogs().Any()), "DEBUG " + string.Join(",", world.Dialogs().Select(x => x.GetType().Name)) + "\n" + DotRike.Host.HostScreen.Describe(world.Scene));
 
                 // The potion is drunk from the bag.
                 Assert.True(dungeon.Press(KeyCode.X, () => world.Dialogs().LastOrDefault() is DungeonItemSelectionDialog));

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using BrateVo.DotRike;
@@ -56,37 +55,6 @@ namespace DotRike.Tests.InGameTests
             // The floor's fade-in runs before the first turn.
             Engine.Frames(240);
             Idle();
-        }
-
-        /// <summary>
-        /// What the dungeon's views load that the engine stand-in does not build yet.
-        /// </summary>
-        public static string[] MissingViewParts()
-        {
-            var missing = new List<string>();
-            using (new GameTestWorld())
-            {
-                AssetBundleAssetLoader.InitializeAsync("dotrike").GetAwaiter().GetResult();
-                if (AssetBundleAssetLoader.Load<GameObject>("Prefabs/UI/FloorTransition")?.GetComponent<FloorTransitionView>() == null)
-                {
-                    missing.Add("the prefab Prefabs/UI/FloorTransition (its view is FloorTransitionView)");
-                }
-                var sliders = Resources.Load<GameObject>("MainSystem").GetComponentsInChildren<UnityEngine.UI.Slider>(true);
-                if (sliders.Any(x => x.fillRect == null || x.fillRect.GetComponent<UnityEngine.UI.Image>() == null))
-                {
-                    missing.Add("a Slider's fill (fillRect with its Image)");
-                }
-                if (AssetBundleAssetLoader.LoadAll<Sprite>(BundlePath.GetMapChipSet(0)).Length <= 98)
-                {
-                    missing.Add("the sprites of the map chip atlas " + BundlePath.GetMapChipSet(0));
-                }
-                if (AssetBundleAssetLoader.Load<GameObject>(BundlePath.GetMapChipPrefab())?.GetComponent<SpriteRenderer>() == null)
-                {
-                    missing.Add("art prefabs named after no script, such as " + BundlePath.GetMapChipPrefab() + " (a sprite object)");
-                }
-            }
-            Engine.Reset();
-            return missing.ToArray();
         }
 
         /// <summary>The MainSystem the dungeon page's prefab carries.</summary>
@@ -172,23 +140,6 @@ namespace DotRike.Tests.InGameTests
         {
             Engine.Reset();
             _world.Dispose();
-        }
-    }
-
-    /// <summary>
-    /// A fact about a run in the dungeon. While the engine stand-in cannot yet build what the dungeon's views are made
-    /// of, it is skipped and says what is missing.
-    /// </summary>
-    public sealed class DungeonFactAttribute : FactAttribute
-    {
-        static readonly Lazy<string[]> Missing = new Lazy<string[]>(DungeonRun.MissingViewParts);
-
-        public DungeonFactAttribute()
-        {
-            if (Missing.Value.Length > 0)
-            {
-                Skip = "the engine stand-in does not build: " + string.Join("; ", Missing.Value);
-            }
         }
     }
 }

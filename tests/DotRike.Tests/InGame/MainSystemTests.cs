@@ -14,7 +14,7 @@ namespace DotRike.Tests.InGameTests
 {
     public class MainSystemTests
     {
-        [DungeonFact]
+        [Fact]
         public void AFloorIsBuiltWithThePlayerEnemiesAndItemsOnFloorCells()
         {
             using (var run = new DungeonRun(1))
@@ -31,7 +31,7 @@ namespace DotRike.Tests.InGameTests
             }
         }
 
-        [DungeonFact]
+        [Fact]
         public void ThePlayerWalksAndAWallStopsHim()
         {
             using (var run = new DungeonRun(1))
@@ -55,7 +55,7 @@ namespace DotRike.Tests.InGameTests
             }
         }
 
-        [DungeonFact]
+        [Fact]
         public void AnAttackLowersTheEnemysHpByTheCalculatedDamageAndItsDeathGivesExp()
         {
             using (var run = new DungeonRun(1))
@@ -100,7 +100,7 @@ namespace DotRike.Tests.InGameTests
             }
         }
 
-        [DungeonFact]
+        [Fact]
         public void AnItemPickedUpGoesIntoTheBagAndAPotionUsedHeals()
         {
             using (var run = new DungeonRun(1))
@@ -123,7 +123,7 @@ namespace DotRike.Tests.InGameTests
             }
         }
 
-        [DungeonFact]
+        [Fact]
         public void TakingTheStairsBuildsTheNextFloor()
         {
             using (var run = new DungeonRun(1))
@@ -138,7 +138,7 @@ namespace DotRike.Tests.InGameTests
             }
         }
 
-        [DungeonFact]
+        [Fact]
         public void TheLastFloorEndsTheRunWithAResult()
         {
             using (var run = new DungeonRun(1))
@@ -161,7 +161,7 @@ namespace DotRike.Tests.InGameTests
             }
         }
 
-        [DungeonFact]
+        [Fact]
         public void AReplayRecordedFromARunReplaysToTheSameEndState()
         {
             using (var run = new DungeonRun(3))

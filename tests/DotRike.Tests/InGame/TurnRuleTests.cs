@@ -16,7 +16,7 @@ namespace DotRike.Tests.InGameTests
     /// </summary>
     public class TurnRuleTests
     {
-        [DungeonFact]
+        [Fact]
         public void AStatusWearsOffAfterItsTurns()
         {
             using (var run = new DungeonRun(1))
@@ -35,7 +35,7 @@ namespace DotRike.Tests.InGameTests
             }
         }
 
-        [DungeonFact]
+        [Fact]
         public void SatietyFallsOneEverySoManyTurns()
         {
             using (var run = new DungeonRun(1))
@@ -52,7 +52,7 @@ namespace DotRike.Tests.InGameTests
             }
         }
 
-        [DungeonFact]
+        [Fact]
         public void StepingOnATrapFiresIt()
         {
             using (var run = new DungeonRun(1))

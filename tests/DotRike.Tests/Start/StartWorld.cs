@@ -75,7 +75,7 @@ namespace DotRike.Tests.Start
         /// </summary>
         public StartWorld Boot()
         {
-            // The bundles go first: Engine.Reset forgets them without closing them.
+            // The bundles go first (Engine.Reset closes them too).
             AssetBundle.UnloadAllAssetBundles(true);
             Engine.Reset();
             // Each boot stands for a new process: the store connection the game keeps for the

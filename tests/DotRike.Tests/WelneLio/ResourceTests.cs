@@ -68,7 +68,7 @@ namespace DotRike.Tests.WelneLioTests
             Assert.True(AssetBundleAssetLoader.IsContains("ui/TestWhite"));
             Assert.False(AssetBundleAssetLoader.IsContains("WelneLioTest/UI/TestBlack"));
             Assert.NotNull(AssetBundleAssetLoader.Load<TextAsset>("WelneLioTest/UI/TestWhite"));
-            Assert.Empty(AssetBundleAssetLoader.LoadAll<Sprite>("WelneLioTest/UI/TestBlack"));
+            Assert.Empty(AssetBundleAssetLoader.LoadAll<TextAsset>("WelneLioTest/UI/TestBlack"));
         }
 
         [Fact]

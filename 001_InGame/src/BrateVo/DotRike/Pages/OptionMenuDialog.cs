@@ -130,6 +130,8 @@ namespace BrateVo.DotRike.Pages
             var gamePadController = this.GetDataBagValue<GamePadController>();
             // Gamepad B acts as the close button.
             gamePadController.ClickButtonDown(GamePadController.ButtonType.B, _closeButton, Disposables, () => Close(), true);
+            // タイトルへ戻る
+            Disposables.Add(_backTitleButton.Click.Subscribe(() => Close(OptionMenuDialogResult.BackStartup)));
             Disposables.Add(new GamePadScroll(gamePadController, _scrollRect,
               (int index) =>
               {
