@@ -29,14 +29,16 @@ namespace DotRike.Tests.Dungeon
                 Assert.True(dungeon.Press(KeyCode.Z, () => sys.FloorTurnCount > turn), "the attack took no turn");
 
                 Assert.True(dungeon.Press(KeyCode.Escape, () => world.Dialogs().LastOrDefault() is DungeonMenuDialog));
+                world.Settle();
                 world.Tap("_closeButton");
-                Assert.True(StartWorld.Until(() => !world.Dialogs().Any()), "DEBUG " + string.Join(",", world.Dialogs().Select(x => x.GetType().Name)) + "\n" + DotRike.Host.HostScreen.Describe(world.Scene));
+                world.WaitUntilNoDialog();
 
                 // The potion is drunk from the bag.
                 Assert.True(dungeon.Press(KeyCode.X, () => world.Dialogs().LastOrDefault() is DungeonItemSelectionDialog));
                 world.Settle();
                 world.Tap("DungeonItemSelectionContent(Clone)");
                 world.WaitForDialog<DungeonItemOperationDialog>();
+                world.Settle();
                 world.Tap("_useButton");
                 Assert.True(StartWorld.Until(() => sys.Player.Items.Count() == 1), "the potion was not used");
 
@@ -45,6 +47,7 @@ namespace DotRike.Tests.Dungeon
                 world.Settle();
                 world.Tap("DungeonItemSelectionContent(Clone)");
                 world.WaitForDialog<DungeonItemOperationDialog>();
+                world.Settle();
                 world.Tap("_throwButton");
                 Assert.True(StartWorld.Until(() => !sys.Player.Items.Any()), "the bread was not thrown");
 
