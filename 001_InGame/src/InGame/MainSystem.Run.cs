@@ -661,11 +661,7 @@ namespace InGame
             _playTimer.Stop();
             if (!IsReplaying && _dungeonResultManager != null)
             {
-                if (resultType == DungeonResultType.Lose)
-                {
-                    Player.RemoveEquipmentForce();
-                }
-                else if (_runEnd == RunEnd.Escape)
+                if (_runEnd == RunEnd.Escape)
                 {
                     KeepItemsOnEscape();
                 }

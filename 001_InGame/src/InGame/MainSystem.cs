@@ -202,7 +202,9 @@ namespace InGame
             // A lost run keeps nothing: the baggage goes home only when the run was won, salvaged or left
             // through an escape.
             var keepsItems = resultType != DungeonResultType.Lose;
-            var baggage = keepsItems ? items : Array.Empty<Item>();
+            // A salvaged loss brings back only the worn weapon and shield and the over-cursed items.
+            var baggage = !keepsItems ? Array.Empty<Item>() : resultType != DungeonResultType.Save ? items : items.Where(e => e.ItemMaster.Type == ItemCategoryType.OverCurseItem ||
+                equippedIds.Contains(e.Id) && (e.ItemMaster.Type == ItemCategoryType.Weapon || e.ItemMaster.Type == ItemCategoryType.Shield)).ToArray();
             var score = ScoreCalculator.Calc(data.FloorNumber, playerData.Gold, baggage, 0, FloorReachingBonusScore);
 
             var adventureResult = new AdventureResult(DateTimeOffset.Now, dungeonMaster.Id, data.PlayerCharacterMasterId, resultType,

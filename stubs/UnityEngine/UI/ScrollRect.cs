@@ -42,7 +42,7 @@ namespace UnityEngine.UI
         [SerializeField] private float m_ScrollSensitivity = 1f;
         [SerializeField] [BuildChild] private RectTransform m_Viewport;
         [SerializeField] private Scrollbar m_HorizontalScrollbar;
-        [SerializeField] private Scrollbar m_VerticalScrollbar;
+        [SerializeField] [BuildChild] private Scrollbar m_VerticalScrollbar;
         [SerializeField] private ScrollbarVisibility m_HorizontalScrollbarVisibility;
         [SerializeField] private ScrollbarVisibility m_VerticalScrollbarVisibility;
         [SerializeField] private float m_HorizontalScrollbarSpacing;

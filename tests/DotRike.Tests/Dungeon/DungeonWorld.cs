@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using BrateVo.DotRike;
 using BrateVo.DotRike.Pages.Dungeon;
+using BrateVo.DotRike.Pages.Home;
 using BrateVo.DotRike.Pages.Startup;
 using DotRike.Host;
 using DotRike.Tests.Start;
@@ -34,7 +35,28 @@ namespace DotRike.Tests.Dungeon
             World = new StartWorld().Returning(saveJson).Boot();
         }
 
-        public MainSystem System => World.WaitForVisit<DungeonPage>().GetComponentInChildren<MainSystem>(true);
+        /// <summary>
+        /// The dungeon of the dungeon page shown.
+        /// </summary>
+        public MainSystem System => (World.Scene.GroupNavigator.CurrentPage as DungeonPage)?.GetComponentInChildren<MainSystem>(true);
+
+        /// <summary>
+        /// Whether the dungeon page plays a recording back in which the player stands at the start
+        /// and later at the end, and then shows the record of the run.
+        /// </summary>
+        public bool Replays(Loc start, Loc end)
+        {
+            var sawStart = false;
+            var sawEnd = false;
+            StartWorld.Until(() =>
+            {
+                var sys = System;
+                sawStart |= sys != null && sys.IsReplaying && sys.Player?.Loc == start;
+                sawEnd |= sawStart && sys != null && sys.IsReplaying && sys.Player?.Loc == end;
+                return World.Dialogs().LastOrDefault() is AdventureResultDetailReplayDialog;
+            });
+            return sawEnd;
+        }
 
         /// <summary>
         /// From the title through home's dungeon list (the row of that name), its detail and the
@@ -46,9 +68,14 @@ namespace DotRike.Tests.Dungeon
             World.Tap("_startButton");
             World.WaitForHome();
             World.Tap("_dungeonButton");
-            World.Settle();
+            // The helps the list opens with (a new dungeon's) are read and closed.
+            for (World.Settle(); !(World.Dialogs().Last() is DungeonSelectionDialog); World.Settle())
+            {
+                Assert.True(HostScreen.Tap(World.Dialogs().Last().GetComponentsInChildren<Transform>().First(x => x.name == "_closeButton")));
+            }
             var row = World.Dialogs().Last().GetComponentsInChildren<UnityEngine.UI.Text>()
-                .First(x => x.text == dungeonName).transform;
+                .FirstOrDefault(x => x.text == dungeonName)?.transform;
+            Assert.True(row != null, "no dungeon " + dungeonName + " in\n" + Screen);
             while (row.GetComponent<UnityEngine.UI.Button>() == null)
             {
                 row = row.parent;
@@ -79,24 +106,45 @@ namespace DotRike.Tests.Dungeon
 
         /// <summary>
         /// Walks cell by cell on a shortest way to the cell (around walls, attacking what stands
-        /// in it) until the player stands there or the floor is left.
+        /// in it, closing what opens on the way) until the player stands there or the floor is
+        /// left.
         /// </summary>
         public bool WalkTo(Func<Loc> target)
         {
             var floor = System.Floor;
-            for (var steps = 0; steps < 400 && System.Floor == floor; steps++)
+            for (var steps = 0; steps < 300 && System.Floor == floor && System.Player.Loc != target(); steps++)
             {
-                var from = System.Player.Loc;
-                if (from == target())
+                if (World.Dialogs().Any())
                 {
-                    return true;
+                    World.Settle();
+                    HostScreen.Tap(World.Scene, "_closeButton");
+                    World.Settle();
+                    continue;
                 }
+                var from = System.Player.Loc;
                 var dir = FirstStep(floor, from, target());
                 var turn = System.FloorTurnCount;
-                Press(StepKeys[dir], () => System.Floor != floor || System.Player.Loc != from || System.FloorTurnCount != turn);
+                Engine.PressKey(StepKeys[dir]);
+                Engine.RunUntil(() => System.Floor != floor || System.Player.Loc != from || System.FloorTurnCount != turn || World.Dialogs().Any(), 120);
             }
             return System.Floor != floor || System.Player.Loc == target();
         }
+
+        /// <summary>
+        /// The player falls at the end of the next turn (as the last blow would leave them).
+        /// </summary>
+        public void Fall()
+        {
+            var sys = System;
+            var turn = sys.FloorTurnCount;
+            sys.Player.UpdateHp(0);
+            Press(KeyCode.C, () => sys.FloorTurnCount != turn || World.Dialogs().Any());
+        }
+
+        /// <summary>
+        /// What the player sees, for a failing check.
+        /// </summary>
+        public string Screen => HostScreen.Describe(World.Scene);
 
         static Dir FirstStep(Floor floor, Loc from, Loc to)
         {

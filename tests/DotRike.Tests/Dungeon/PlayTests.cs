@@ -1,5 +1,8 @@
 using System.Linq;
 using BrateVo.DotRike.Pages.Dungeon;
+using BrateVo.DotRike.Pages.Home;
+using BrateVo.DotRike.Pages.Startup;
+using DotRike.Host;
 using DotRike.Tests.Start;
 using UnityEngine;
 using Xunit;
@@ -53,6 +56,60 @@ namespace DotRike.Tests.Dungeon
 
                 Assert.True(dungeon.WalkTo(() => sys.Floor.StairsLoc), "the stairs were not reached");
                 Assert.True(StartWorld.Until(() => sys.FloorNumber == 2), "the stairs did not lead down");
+            }
+        }
+
+        [Fact]
+        public void AFirstStartPlaysTheOpening_ThenTheTutorialsFloorsLeadHomeWithItCleared()
+        {
+            using (var dungeon = new DungeonWorld(null))
+            {
+                var world = dungeon.World;
+                world.WaitForPage<StartupTitlePage>();
+                world.Tap("_startButton");
+                Assert.True(StartWorld.Until(() => (world.Scene.GroupNavigator.CurrentPage as DungeonPage)?.ViewModel?.Mode == DungeonGroupModel.ExecMode.Opening));
+                Assert.True(StartWorld.Until(() => (world.Scene.GroupNavigator.CurrentPage as DungeonPage)?.ViewModel?.Mode == DungeonGroupModel.ExecMode.Dungeon &&
+                    dungeon.System?.Floor != null), "no tutorial after the opening");
+                Assert.True(dungeon.System.IsTutorialDungeon);
+
+                for (var floors = 0; floors < 4 && world.Scene.GroupNavigator.CurrentPage is DungeonPage; floors++)
+                {
+                    var sys = dungeon.System;
+                    if (sys?.Floor != null && sys.Player != null)
+                    {
+                        dungeon.WalkTo(() => sys.Floor.StairsLoc);
+                    }
+                    // The results of the tutorial are read and closed.
+                    for (world.Settle(); world.Dialogs().Any(); world.Settle())
+                    {
+                        HostScreen.Tap(world.Scene, "_closeButton");
+                    }
+                }
+                world.WaitForPage<HomePage>();
+                Assert.True(world.Scene.Game.DungeonModel.IsTutorialCleared);
+            }
+        }
+
+        [Fact]
+        public void AnExpeditionThatIsBackIsWalkedHomeWithItsFind()
+        {
+            var ended = System.DateTimeOffset.UtcNow.AddMinutes(-5).ToString("o");
+            using (var dungeon = new DungeonWorld("{\"IsTutorialCleared\":true,\"IsOpeningRead\":true," +
+                "\"CurrentExpedition\":{\"ExpeditionMasterId\":2,\"Character\":{\"CharacterMasterId\":1},\"EndTime\":\"" + ended + "\"}}"))
+            {
+                var world = dungeon.World;
+                world.WaitForPage<StartupTitlePage>();
+                world.Tap("_startButton");
+                world.WaitForHome();
+                world.Tap("_expeditionButton");
+                Assert.True(StartWorld.Until(() => (world.Scene.GroupNavigator.CurrentPage as DungeonPage)?.ViewModel?.Mode == DungeonGroupModel.ExecMode.Expedition));
+                var result = world.WaitForDialog<ExpeditionResultDialog>();
+                world.Settle();
+                // The find, put in the storehouse when the expedition was collected, is shown.
+                var stored = world.Scene.Game.ItemModel.StorehouseItems.Items.Select(x => x.ItemMaster.Name).ToArray();
+                Assert.Contains(result.GetComponentsInChildren<UnityEngine.UI.Text>(), x => stored.Any(name => x.text.Contains(name)));
+                world.Tap("_closeButton");
+                world.WaitForPage<HomePage>();
             }
         }
     }

@@ -1,0 +1,104 @@
+using System.Linq;
+using BrateVo.DotRike;
+using BrateVo.DotRike.Pages.Dungeon;
+using BrateVo.DotRike.Pages.Home;
+using DotRike.Tests.Start;
+using Xunit;
+
+namespace DotRike.Tests.Dungeon
+{
+    /// <summary>
+    /// The end of a run (J10): salvage, the salvaged items, the results and home.
+    /// </summary>
+    public class EndOfRunTests
+    {
+        /// <summary>A sword and a shield worn, and a potion.</summary>
+        const string ArmedBag = "{\"IsTutorialCleared\":true,\"IsOpeningRead\":true,\"ItemIdCounter\":4," +
+            "\"BaggageItems\":[{\"Id\":1,\"MasterId\":1,\"Value\":0},{\"Id\":2,\"MasterId\":3,\"Value\":0},{\"Id\":3,\"MasterId\":6,\"Value\":0}]," +
+            "\"EquippedItemIds\":[1,2]}";
+
+        [Fact]
+        public void AFallenPlayersArmsComeBackForAnAdNotForUnpaidMoney_AndTheResultGoesHome()
+        {
+            using (var dungeon = new DungeonWorld(ArmedBag))
+            {
+                dungeon.EnterFromHome("Whispering Forest");
+                var world = dungeon.World;
+                dungeon.Fall();
+
+                world.WaitForDialog<DungeonItemRetrievalDialog>();
+                world.Settle();
+                world.Tap("_buyButton");
+                world.WaitForDialog<PurchaseDialog>();
+                world.Settle();
+                world.Tap("_buyIAPButton");
+                // A purchase is final, the dialog warns; then the store answers that nothing was paid.
+                world.Message();
+                world.Tap("_positiveButton");
+                world.Settle();
+                world.WaitForDialog<PurchaseDialog>();
+                world.Tap("_closeButton");
+                world.WaitForDialog<DungeonItemRetrievalDialog>();
+                world.Settle();
+
+                // The video salvages the arms; none is ready here, which the game lets pass after
+                // saying so.
+                world.Tap("_freeButton");
+                world.Message();
+                world.Tap("_positiveButton");
+                Assert.True(StartWorld.Until(() => world.Dialogs().Any(x => x is DungeonSalvagedItemDialog)), dungeon.Screen);
+                world.Settle();
+                var salvaged = world.Dialogs().OfType<DungeonSalvagedItemDialog>().Single().ViewModel.ContentModels.Select(x => x.DisplayName).ToArray();
+                Assert.Equal(2, salvaged.Length);
+                Assert.Contains(salvaged, x => x.Contains("Bronze Sword"));
+                Assert.Contains(salvaged, x => x.Contains("Wooden Shield"));
+                world.Tap("_closeButton");
+
+                world.WaitForDialog<AdventureResultDetailDialog>();
+                world.Settle();
+                world.Tap("_closeButton");
+                world.WaitForDialog<AdventureResultSelectionDialog>();
+                world.Settle();
+                world.Tap("_closeButton");
+
+                world.WaitForHome();
+                var game = world.Scene.Game;
+                Assert.Equal(new[] { 1, 3 }, game.ItemModel.BaggageItems.Items.Select(x => x.MasterId).OrderBy(x => x));
+                Assert.Equal(DungeonResultType.Save, game.DungeonModel.RankingStorage.GetHistory().Single().ResultType);
+                Assert.Null(world.Read("Dungeon/result.json"));
+            }
+        }
+
+        [Fact]
+        public void ATimeAttackClearShowsItsLaps_AndGivesItsGiftWithinTheTargetTime()
+        {
+            var caveOpen = "{\"IsTutorialCleared\":true,\"IsOpeningRead\":true,\"Dungeons\":[{\"DungeonMasterId\":2,\"IsUnlocked\":true,\"ClearCount\":1}]}";
+            using (var dungeon = new DungeonWorld(caveOpen))
+            {
+                dungeon.EnterFromHome("Burning Cave");
+                var world = dungeon.World;
+                // The debug menu's instant clear.
+                dungeon.System.Debug_CompleteDungeon();
+
+                world.WaitForDialog<AdventureResultLapRecordDialog>();
+                world.Settle();
+                world.Tap("_closeButton");
+                world.WaitForDialog<AdventureResultDetailDialog>();
+                world.Settle();
+                world.Tap("_closeButton");
+                world.WaitForDialog<AdventureResultSelectionDialog>();
+                world.Settle();
+                world.Tap("_closeButton");
+                world.WaitForDialog<OneTimeGiftItemDialog>();
+                world.Settle();
+                world.Tap("_closeButton");
+
+                world.WaitForPage<HomePage>();
+                var game = world.Scene.Game;
+                Assert.True(game.DungeonModel.IsAchievedTimeAttack);
+                Assert.Equal(20, game.ItemModel.Medal.Item);
+                Assert.Equal(DungeonResultType.Win, game.DungeonModel.RankingStorage.GetHistory().Single().ResultType);
+            }
+        }
+    }
+}
