@@ -1,41 +1,16 @@
 // Stand-in for Google Mobile Ads (GoogleMobileAds.Api). No ad network is reached and nothing is drawn: every load
 // succeeds, a banner is shown or hidden as asked, an interstitial opens and closes when shown. The events come in the
-// next frame, as the SDK raises them on the main thread. Calls are recorded (MobileAdsStandIn.Calls).
+// next frame, as the SDK raises them on the main thread.
 using System;
 using System.Collections.Generic;
-using System.Threading;
 
 namespace GoogleMobileAds.Api
 {
-    /// <summary>The stand-in's record of the calls made.</summary>
-    public static class MobileAdsStandIn
-    {
-        internal static readonly List<string> s_Calls = new List<string>();
-
-        static MobileAdsStandIn()
-        {
-            UnityEngine.Engine.Resetting += s_Calls.Clear;
-        }
-
-        public static IReadOnlyList<string> Calls => s_Calls;
-
-        internal static void Later(Action action)
-        {
-            var context = SynchronizationContext.Current;
-            if (context == null)
-            {
-                action();
-            }
-            else
-            {
-                context.Post(_ => action(), null);
-            }
-        }
-    }
-
     public static class MobileAds
     {
-        public static void Initialize(string appId) => MobileAdsStandIn.s_Calls.Add("Initialize " + appId);
+        public static void Initialize(string appId)
+        {
+        }
     }
 
     public class AdRequest
@@ -64,9 +39,6 @@ namespace GoogleMobileAds.Api
     public class AdSize
     {
         public static readonly AdSize Banner = new AdSize(320, 50);
-        public static readonly AdSize MediumRectangle = new AdSize(300, 250);
-        public static readonly AdSize IABBanner = new AdSize(468, 60);
-        public static readonly AdSize Leaderboard = new AdSize(728, 90);
         public static readonly AdSize SmartBanner = new AdSize(0, 0, true);
 
         public AdSize(int width, int height) : this(width, height, false)
@@ -105,22 +77,13 @@ namespace GoogleMobileAds.Api
 
     public class BannerView
     {
-        private readonly string m_AdUnitId;
-
         public BannerView(string adUnitId, AdSize adSize, AdPosition position)
         {
-            m_AdUnitId = adUnitId;
             Size = adSize;
             Position = position;
         }
 
         public event EventHandler<EventArgs> OnAdLoaded;
-
-        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-
-        public event EventHandler<EventArgs> OnAdOpening;
-
-        public event EventHandler<EventArgs> OnAdClosed;
 
         public AdSize Size { get; }
 
@@ -133,9 +96,8 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request)
         {
-            MobileAdsStandIn.s_Calls.Add("BannerView.LoadAd " + m_AdUnitId);
             IsVisible = true;
-            MobileAdsStandIn.Later(() =>
+            UnityEngine.Engine.Later(() =>
             {
                 IsLoaded = true;
                 OnAdLoaded?.Invoke(this, EventArgs.Empty);
@@ -145,25 +107,15 @@ namespace GoogleMobileAds.Api
         public void Show() => IsVisible = true;
 
         public void Hide() => IsVisible = false;
-
-        public void Destroy()
-        {
-            IsVisible = false;
-            IsLoaded = false;
-        }
-
-        public string MediationAdapterClassName() => null;
     }
 
     public class InterstitialAd
     {
-        private readonly string m_AdUnitId;
         private bool m_Loaded;
         private bool m_Destroyed;
 
         public InterstitialAd(string adUnitId)
         {
-            m_AdUnitId = adUnitId;
         }
 
         public event EventHandler<EventArgs> OnAdLoaded;
@@ -174,12 +126,9 @@ namespace GoogleMobileAds.Api
 
         public event EventHandler<EventArgs> OnAdClosed;
 
-        public event EventHandler<EventArgs> OnAdLeavingApplication;
-
         public void LoadAd(AdRequest request)
         {
-            MobileAdsStandIn.s_Calls.Add("InterstitialAd.LoadAd " + m_AdUnitId);
-            MobileAdsStandIn.Later(() =>
+            UnityEngine.Engine.Later(() =>
             {
                 if (m_Destroyed)
                 {
@@ -199,9 +148,8 @@ namespace GoogleMobileAds.Api
             {
                 return;
             }
-            MobileAdsStandIn.s_Calls.Add("InterstitialAd.Show " + m_AdUnitId);
             m_Loaded = false;
-            MobileAdsStandIn.Later(() =>
+            UnityEngine.Engine.Later(() =>
             {
                 OnAdOpening?.Invoke(this, EventArgs.Empty);
                 OnAdClosed?.Invoke(this, EventArgs.Empty);

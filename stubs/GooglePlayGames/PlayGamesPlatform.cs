@@ -1,5 +1,5 @@
 // Stand-in for Google Play Games (GooglePlayGames, .BasicApi, .BasicApi.SavedGame, .BasicApi.Video). Sign-in succeeds
-// locally (the user of this machine); leaderboards and achievements are recorded as the local platform records them;
+// locally (the user of this machine); leaderboard and achievement reports go to the local platform;
 // saved games are files in the folder SavedGames under persistentDataPath (the data in <name>, its description,
 // played time and save time in <name>.meta.json); video capture is not available here. Callbacks come in the next
 // frame, as the plug-in calls back on the main thread.
@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
 using System.Text.RegularExpressions;
-using System.Threading;
 using GooglePlayGames.BasicApi;
 using GooglePlayGames.BasicApi.SavedGame;
 using GooglePlayGames.BasicApi.Video;
@@ -55,19 +54,6 @@ namespace GooglePlayGames
             return Instance;
         }
 
-        internal static void Later(Action action)
-        {
-            var context = SynchronizationContext.Current;
-            if (context == null)
-            {
-                action();
-            }
-            else
-            {
-                context.Post(_ => action(), null);
-            }
-        }
-
         /// <summary>Null unless the configuration enabled saved games.</summary>
         public ISavedGameClient SavedGame => s_Configuration.EnableSavedGames ? m_SavedGame : null;
 
@@ -77,8 +63,6 @@ namespace GooglePlayGames
 
         public bool IsAuthenticated() => m_Local.localUser.authenticated;
 
-        public void SignOut() => m_Local.SignOut();
-
         public void ReportScore(long score, string board, Action<bool> callback) => m_Local.ReportScore(score, board, callback);
 
         public void ReportProgress(string achievementID, double progress, Action<bool> callback) =>
@@ -87,26 +71,12 @@ namespace GooglePlayGames
         public void ShowAchievementsUI() => m_Local.ShowAchievementsUI();
 
         public void ShowLeaderboardUI() => m_Local.ShowLeaderboardUI();
-
-        public void Authenticate(ILocalUser user, Action<bool> callback) => user.Authenticate(callback);
-
-        public void Authenticate(ILocalUser user, Action<bool, string> callback) => user.Authenticate(callback);
-
-        public bool GetLoading(ILeaderboard board) => false;
-
-        /// <summary>The best score reported per leaderboard.</summary>
-        public IReadOnlyDictionary<string, long> ReportedScores => m_Local.ReportedScores;
-
-        /// <summary>The highest progress reported per achievement.</summary>
-        public IReadOnlyDictionary<string, double> ReportedProgress => m_Local.ReportedProgress;
     }
 
     internal sealed class LocalVideoClient : IVideoClient
     {
-        public bool IsCaptureSupported() => false;
-
         public void IsCaptureAvailable(VideoCaptureMode captureMode, Action<ResponseStatus, bool> callback) =>
-            PlayGamesPlatform.Later(() => callback(ResponseStatus.Success, false));
+            Engine.Later(() => callback(ResponseStatus.Success, false));
 
         public void ShowCaptureOverlay()
         {
@@ -152,16 +122,16 @@ namespace GooglePlayGames
         {
             if (!m_Platform.IsAuthenticated())
             {
-                PlayGamesPlatform.Later(() => completedCallback(SavedGameRequestStatus.AuthenticationError, null));
+                Engine.Later(() => completedCallback(SavedGameRequestStatus.AuthenticationError, null));
                 return;
             }
             if (filename == null || !s_ValidName.IsMatch(filename))
             {
-                PlayGamesPlatform.Later(() => completedCallback(SavedGameRequestStatus.BadInputError, null));
+                Engine.Later(() => completedCallback(SavedGameRequestStatus.BadInputError, null));
                 return;
             }
             var meta = ReadMetadata(filename, true);
-            PlayGamesPlatform.Later(() => completedCallback(SavedGameRequestStatus.Success, meta));
+            Engine.Later(() => completedCallback(SavedGameRequestStatus.Success, meta));
         }
 
         public void CommitUpdate(ISavedGameMetadata metadata, SavedGameMetadataUpdate updateForMetadata, byte[] updatedBinaryData,
@@ -169,7 +139,7 @@ namespace GooglePlayGames
         {
             if (!(metadata is LocalMetadata m) || !m.IsOpen || updatedBinaryData == null)
             {
-                PlayGamesPlatform.Later(() => callback(SavedGameRequestStatus.BadInputError, null));
+                Engine.Later(() => callback(SavedGameRequestStatus.BadInputError, null));
                 return;
             }
             var file = new MetaFile
@@ -181,7 +151,7 @@ namespace GooglePlayGames
             File.WriteAllBytes(Path.Combine(Folder, m.Filename), updatedBinaryData);
             File.WriteAllText(Path.Combine(Folder, m.Filename + ".meta.json"), JsonSerializer.Serialize(file));
             var saved = ReadMetadata(m.Filename, false);
-            PlayGamesPlatform.Later(() => callback(SavedGameRequestStatus.Success, saved));
+            Engine.Later(() => callback(SavedGameRequestStatus.Success, saved));
         }
 
         /// <summary>The saved data; a game never saved reads as empty.</summary>
@@ -189,12 +159,12 @@ namespace GooglePlayGames
         {
             if (!(metadata is LocalMetadata m) || !m.IsOpen)
             {
-                PlayGamesPlatform.Later(() => completedCallback(SavedGameRequestStatus.BadInputError, null));
+                Engine.Later(() => completedCallback(SavedGameRequestStatus.BadInputError, null));
                 return;
             }
             var path = Path.Combine(Folder, m.Filename);
             var data = File.Exists(path) ? File.ReadAllBytes(path) : new byte[0];
-            PlayGamesPlatform.Later(() => completedCallback(SavedGameRequestStatus.Success, data));
+            Engine.Later(() => completedCallback(SavedGameRequestStatus.Success, data));
         }
 
         public void Delete(ISavedGameMetadata metadata)
@@ -224,8 +194,6 @@ namespace GooglePlayGames
         public string Filename { get; }
 
         public string Description { get; }
-
-        public string CoverImageURL => null;
 
         public TimeSpan TotalTimePlayed { get; }
 
@@ -296,8 +264,6 @@ namespace GooglePlayGames.BasicApi.Video
 {
     public interface IVideoClient
     {
-        bool IsCaptureSupported();
-
         void IsCaptureAvailable(VideoCaptureMode captureMode, Action<ResponseStatus, bool> callback);
 
         void ShowCaptureOverlay();
@@ -327,13 +293,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
 
     public interface ISavedGameMetadata
     {
-        bool IsOpen { get; }
-
-        string Filename { get; }
-
         string Description { get; }
-
-        string CoverImageURL { get; }
 
         TimeSpan TotalTimePlayed { get; }
 

@@ -21,18 +21,4 @@ public static class PreciseLocale
 
     /// <summary>The two-letter region code, e.g. "JP"; empty when the culture names no region.</summary>
     public static string GetRegion() => Region?.TwoLetterISORegionName ?? "";
-
-    /// <summary>The two-letter language code, e.g. "ja".</summary>
-    public static string GetLanguage() => CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
-
-    /// <summary>Language and region, e.g. "ja_JP".</summary>
-    public static string GetLanguageID()
-    {
-        var region = GetRegion();
-        return region.Length == 0 ? GetLanguage() : GetLanguage() + "_" + region;
-    }
-
-    public static string GetCurrencyCode() => Region?.ISOCurrencySymbol ?? "";
-
-    public static string GetCurrencySymbol() => Region?.CurrencySymbol ?? CultureInfo.CurrentCulture.NumberFormat.CurrencySymbol;
 }

@@ -1,8 +1,8 @@
 // Stand-in for the SpriteStudio 5 player (its root component Script_SpriteStudio_Root and the Library_SpriteStudio
 // helpers). There is no animation data here: nothing is drawn and nothing plays. A play request is accepted and the
 // animation is at once reported finished (AnimationCheckPlay is false, FrameNoNow stays at the requested start
-// frame). Animation and part names get indices in the order they are first asked for; hidden parts, swapped textures,
-// opacity and color blending are kept as set.
+// frame). Animation and part names get indices in the order they are first asked for; hiding parts, swapping textures
+// and blending a color are accepted and show nothing.
 using System.Collections.Generic;
 using Library_SpriteStudio;
 using UnityEngine;
@@ -18,25 +18,10 @@ public class Script_SpriteStudio_Root : MonoBehaviour
 
     private readonly List<string> m_AnimationNames = new List<string>();
     private readonly List<string> m_PartNames = new List<string>();
-    private readonly HashSet<int> m_HiddenParts = new HashSet<int>();
-    private readonly Dictionary<int, Texture> m_Textures = new Dictionary<int, Texture>();
     private ColorBlendOverwrite m_ColorBlend;
-    private int m_AnimationNo;
     private int m_FrameNo;
-    private int m_TimesPlay = 1;
-    private float m_RateSpeed = 1f;
-    private PlayStyle m_Style = PlayStyle.NORMAL;
 
     public float RateOpacity { get; set; } = 1f;
-
-    public float RateSpeed => m_RateSpeed;
-
-    public int TimesPlay => m_TimesPlay;
-
-    public PlayStyle StylePlay => m_Style;
-
-    /// <summary>The animation last asked for.</summary>
-    public int IndexAnimation => m_AnimationNo;
 
     public int FrameNoNow => m_FrameNo;
 
@@ -56,7 +41,7 @@ public class Script_SpriteStudio_Root : MonoBehaviour
         return i;
     }
 
-    /// <summary>Accepts the request (-1 keeps the current animation, times, start frame and speed); it finishes at once.</summary>
+    /// <summary>Accepts the request; it finishes at once, at its start frame.</summary>
     public bool AnimationPlay(int No = -1, int TimesPlay = -1, int FrameInitial = -1, float RateTime = 0f,
         PlayStyle KindStylePlay = PlayStyle.NO_CHANGE, string LabelStart = "", int FrameOffsetStart = int.MinValue,
         string LabelEnd = "", int FrameOffsetEnd = int.MaxValue)
@@ -64,22 +49,6 @@ public class Script_SpriteStudio_Root : MonoBehaviour
         if (No < -1)
         {
             return false;
-        }
-        if (No >= 0)
-        {
-            m_AnimationNo = No;
-        }
-        if (TimesPlay >= 0)
-        {
-            m_TimesPlay = TimesPlay;
-        }
-        if (RateTime != 0f)
-        {
-            m_RateSpeed = RateTime;
-        }
-        if (KindStylePlay != PlayStyle.NO_CHANGE)
-        {
-            m_Style = KindStylePlay;
         }
         m_FrameNo = FrameInitial >= 0 ? FrameInitial : 0;
         return true;
@@ -107,36 +76,9 @@ public class Script_SpriteStudio_Root : MonoBehaviour
         return i + 1;
     }
 
-    public bool HideSetForce(int IDParts, bool FlagSwitch, bool FlagSetChild = false)
-    {
-        if (IDParts < 0)
-        {
-            return false;
-        }
-        if (FlagSwitch)
-        {
-            m_HiddenParts.Add(IDParts);
-        }
-        else
-        {
-            m_HiddenParts.Remove(IDParts);
-        }
-        return true;
-    }
+    public bool HideSetForce(int IDParts, bool FlagSwitch, bool FlagSetChild = false) => IDParts >= 0;
 
-    public bool HideGet(int IDParts) => m_HiddenParts.Contains(IDParts);
-
-    public bool TextureChangeTableMaterial(int Index, Texture DataTexture)
-    {
-        if (Index < 0 || DataTexture == null)
-        {
-            return false;
-        }
-        m_Textures[Index] = DataTexture;
-        return true;
-    }
-
-    public Texture TextureGetTableMaterial(int Index) => m_Textures.TryGetValue(Index, out var t) ? t : null;
+    public bool TextureChangeTableMaterial(int Index, Texture DataTexture) => Index >= 0 && DataTexture != null;
 
     public ColorBlendOverwrite DataGetColorBlendOverwrite() => m_ColorBlend ?? (m_ColorBlend = new ColorBlendOverwrite());
 
@@ -154,17 +96,11 @@ namespace Library_SpriteStudio
         MUL,
     }
 
-    /// <summary>A color blended over every part.</summary>
+    /// <summary>A color blended over every part (nothing is drawn here).</summary>
     public class ColorBlendOverwrite
     {
-        public KindColorOperation Operation { get; private set; } = KindColorOperation.NON;
-
-        public Color Color { get; private set; } = Color.white;
-
         public void SetOverall(KindColorOperation operation, ref Color color)
         {
-            Operation = operation;
-            Color = color;
         }
     }
 }

@@ -48,13 +48,6 @@ namespace UniRx
 
     public struct CollectionMoveEvent<T> : IEquatable<CollectionMoveEvent<T>>
     {
-        public CollectionMoveEvent(int oldIndex, int newIndex, T value)
-        {
-            OldIndex = oldIndex;
-            NewIndex = newIndex;
-            Value = value;
-        }
-
         public int OldIndex { get; }
 
         public int NewIndex { get; }

@@ -10,36 +10,8 @@ using System.Reactive.Subjects;
 
 namespace UniRx
 {
-    public interface IReadOnlyReactiveCollection<T> : IEnumerable<T>
-    {
-        int Count { get; }
-
-        T this[int index] { get; }
-
-        IObservable<CollectionAddEvent<T>> ObserveAdd();
-
-        IObservable<int> ObserveCountChanged(bool notifyCurrentCount = false);
-
-        IObservable<CollectionMoveEvent<T>> ObserveMove();
-
-        IObservable<CollectionRemoveEvent<T>> ObserveRemove();
-
-        IObservable<CollectionReplaceEvent<T>> ObserveReplace();
-
-        IObservable<Unit> ObserveReset();
-    }
-
-    public interface IReactiveCollection<T> : IList<T>, IReadOnlyReactiveCollection<T>
-    {
-        new int Count { get; }
-
-        new T this[int index] { get; set; }
-
-        void Move(int oldIndex, int newIndex);
-    }
-
     [Serializable]
-    public class ReactiveCollection<T> : Collection<T>, IReactiveCollection<T>, IDisposable
+    public class ReactiveCollection<T> : Collection<T>, IDisposable
     {
         [NonSerialized] private Subject<CollectionAddEvent<T>> m_Add;
         [NonSerialized] private Subject<CollectionRemoveEvent<T>> m_Remove;
@@ -50,18 +22,6 @@ namespace UniRx
         [NonSerialized] private bool m_Disposed;
 
         public ReactiveCollection()
-        {
-        }
-
-        public ReactiveCollection(IEnumerable<T> collection)
-        {
-            foreach (var item in collection)
-            {
-                Items.Add(item);
-            }
-        }
-
-        public ReactiveCollection(List<T> list) : base(list != null ? new List<T>(list) : null)
         {
         }
 
@@ -89,16 +49,6 @@ namespace UniRx
             base.InsertItem(index, item);
             m_Add?.OnNext(new CollectionAddEvent<T>(index, item));
             m_CountChanged?.OnNext(Count);
-        }
-
-        public void Move(int oldIndex, int newIndex) => MoveItem(oldIndex, newIndex);
-
-        protected virtual void MoveItem(int oldIndex, int newIndex)
-        {
-            var item = this[oldIndex];
-            base.RemoveItem(oldIndex);
-            base.InsertItem(newIndex, item);
-            m_Move?.OnNext(new CollectionMoveEvent<T>(oldIndex, newIndex, item));
         }
 
         protected override void RemoveItem(int index)
@@ -132,15 +82,7 @@ namespace UniRx
             return notifyCurrentCount ? Observable.Defer(() => changes.StartWith(Count)) : changes;
         }
 
-        public IObservable<Unit> ObserveReset() => Observe(ref m_Reset);
-
         public IObservable<CollectionAddEvent<T>> ObserveAdd() => Observe(ref m_Add);
-
-        public IObservable<CollectionMoveEvent<T>> ObserveMove() => Observe(ref m_Move);
-
-        public IObservable<CollectionRemoveEvent<T>> ObserveRemove() => Observe(ref m_Remove);
-
-        public IObservable<CollectionReplaceEvent<T>> ObserveReplace() => Observe(ref m_Replace);
 
         public void Dispose()
         {
@@ -158,33 +100,8 @@ namespace UniRx
         }
     }
 
-    public interface IReadOnlyReactiveDictionary<TKey, TValue> : IEnumerable<KeyValuePair<TKey, TValue>>
-    {
-        int Count { get; }
-
-        TValue this[TKey index] { get; }
-
-        bool ContainsKey(TKey key);
-
-        bool TryGetValue(TKey key, out TValue value);
-
-        IObservable<DictionaryAddEvent<TKey, TValue>> ObserveAdd();
-
-        IObservable<int> ObserveCountChanged(bool notifyCurrentCount = false);
-
-        IObservable<DictionaryRemoveEvent<TKey, TValue>> ObserveRemove();
-
-        IObservable<DictionaryReplaceEvent<TKey, TValue>> ObserveReplace();
-
-        IObservable<Unit> ObserveReset();
-    }
-
-    public interface IReactiveDictionary<TKey, TValue> : IReadOnlyReactiveDictionary<TKey, TValue>, IDictionary<TKey, TValue>
-    {
-    }
-
     [Serializable]
-    public class ReactiveDictionary<TKey, TValue> : IReactiveDictionary<TKey, TValue>, IDictionary, IDisposable
+    public class ReactiveDictionary<TKey, TValue> : IDictionary<TKey, TValue>, IDictionary, IDisposable
     {
         private readonly Dictionary<TKey, TValue> m_Inner;
         [NonSerialized] private Subject<DictionaryAddEvent<TKey, TValue>> m_Add;
@@ -194,19 +111,9 @@ namespace UniRx
         [NonSerialized] private Subject<int> m_CountChanged;
         [NonSerialized] private bool m_Disposed;
 
-        public ReactiveDictionary()
-        {
-            m_Inner = new Dictionary<TKey, TValue>();
-        }
-
         public ReactiveDictionary(IEqualityComparer<TKey> comparer)
         {
             m_Inner = new Dictionary<TKey, TValue>(comparer);
-        }
-
-        public ReactiveDictionary(Dictionary<TKey, TValue> innerDictionary)
-        {
-            m_Inner = innerDictionary;
         }
 
         public TValue this[TKey key]
@@ -278,19 +185,9 @@ namespace UniRx
             return subject ?? (subject = new Subject<TEvent>());
         }
 
-        public IObservable<int> ObserveCountChanged(bool notifyCurrentCount = false)
-        {
-            var changes = Observe(ref m_CountChanged);
-            return notifyCurrentCount ? Observable.Defer(() => changes.StartWith(Count)) : changes;
-        }
-
-        public IObservable<Unit> ObserveReset() => Observe(ref m_Reset);
-
         public IObservable<DictionaryAddEvent<TKey, TValue>> ObserveAdd() => Observe(ref m_Add);
 
         public IObservable<DictionaryRemoveEvent<TKey, TValue>> ObserveRemove() => Observe(ref m_Remove);
-
-        public IObservable<DictionaryReplaceEvent<TKey, TValue>> ObserveReplace() => Observe(ref m_Replace);
 
         public void Dispose()
         {

@@ -10,17 +10,10 @@ namespace UniRx
     public interface IReadOnlyReactiveProperty<T> : IObservable<T>
     {
         T Value { get; }
-
-        bool HasValue { get; }
-    }
-
-    public interface IReactiveProperty<T> : IReadOnlyReactiveProperty<T>
-    {
-        new T Value { get; set; }
     }
 
     [Serializable]
-    public class ReactiveProperty<T> : IReactiveProperty<T>, IDisposable
+    public class ReactiveProperty<T> : IReadOnlyReactiveProperty<T>, IDisposable
     {
         [NonSerialized] private readonly Subject<T> m_Changed = new Subject<T>();
         [NonSerialized] private bool m_Disposed;
@@ -36,8 +29,6 @@ namespace UniRx
         }
 
         protected virtual IEqualityComparer<T> EqualityComparer => EqualityComparer<T>.Default;
-
-        public bool HasValue => true;
 
         public T Value
         {
@@ -57,15 +48,6 @@ namespace UniRx
         }
 
         protected virtual void SetValue(T value) => m_Value = value;
-
-        public void SetValueAndForceNotify(T value)
-        {
-            SetValue(value);
-            if (!m_Disposed)
-            {
-                m_Changed.OnNext(value);
-            }
-        }
 
         public IDisposable Subscribe(IObserver<T> observer)
         {
@@ -93,93 +75,5 @@ namespace UniRx
         }
 
         public override string ToString() => m_Value == null ? "(null)" : m_Value.ToString();
-    }
-
-    /// <summary>Follows a source: its last value, pushed on to subscribers (the current one first).</summary>
-    public class ReadOnlyReactiveProperty<T> : IReadOnlyReactiveProperty<T>, IDisposable
-    {
-        private readonly Subject<T> m_Changed = new Subject<T>();
-        private readonly IDisposable m_SourceSubscription;
-        private readonly bool m_DistinctUntilChanged;
-        private T m_Value;
-        private bool m_HasValue;
-
-        public ReadOnlyReactiveProperty(IObservable<T> source) : this(source, true)
-        {
-        }
-
-        public ReadOnlyReactiveProperty(IObservable<T> source, bool distinctUntilChanged)
-        {
-            m_DistinctUntilChanged = distinctUntilChanged;
-            m_SourceSubscription = source.Subscribe(new SourceObserver(this));
-        }
-
-        public ReadOnlyReactiveProperty(IObservable<T> source, T initialValue) : this(source, initialValue, true)
-        {
-        }
-
-        public ReadOnlyReactiveProperty(IObservable<T> source, T initialValue, bool distinctUntilChanged)
-        {
-            m_Value = initialValue;
-            m_HasValue = true;
-            m_DistinctUntilChanged = distinctUntilChanged;
-            m_SourceSubscription = source.Subscribe(new SourceObserver(this));
-        }
-
-        public T Value => m_Value;
-
-        public bool HasValue => m_HasValue;
-
-        private void Push(T value)
-        {
-            if (m_HasValue && m_DistinctUntilChanged && EqualityComparer<T>.Default.Equals(m_Value, value))
-            {
-                return;
-            }
-            m_Value = value;
-            m_HasValue = true;
-            m_Changed.OnNext(value);
-        }
-
-        public IDisposable Subscribe(IObserver<T> observer)
-        {
-            if (m_HasValue)
-            {
-                observer.OnNext(m_Value);
-            }
-            return m_Changed.Subscribe(observer);
-        }
-
-        public void Dispose()
-        {
-            m_SourceSubscription?.Dispose();
-            m_Changed.OnCompleted();
-        }
-
-        public override string ToString() => m_Value == null ? "(null)" : m_Value.ToString();
-
-        private sealed class SourceObserver : IObserver<T>
-        {
-            private readonly ReadOnlyReactiveProperty<T> m_Parent;
-
-            public SourceObserver(ReadOnlyReactiveProperty<T> parent)
-            {
-                m_Parent = parent;
-            }
-
-            public void OnNext(T value) => m_Parent.Push(value);
-
-            public void OnError(Exception error) => m_Parent.m_Changed.OnError(error);
-
-            public void OnCompleted() => m_Parent.m_Changed.OnCompleted();
-        }
-    }
-
-    public static class ReactivePropertyExtensions
-    {
-        public static ReadOnlyReactiveProperty<T> ToReadOnlyReactiveProperty<T>(this IObservable<T> source) => new ReadOnlyReactiveProperty<T>(source);
-
-        public static ReadOnlyReactiveProperty<T> ToReadOnlyReactiveProperty<T>(this IObservable<T> source, T initialValue) =>
-            new ReadOnlyReactiveProperty<T>(source, initialValue);
     }
 }

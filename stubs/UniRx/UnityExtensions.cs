@@ -39,24 +39,14 @@ namespace UniRx
         public static IObservable<float> OnValueChangedAsObservable(this Slider slider) =>
             Observable.Defer(() => slider.onValueChanged.AsObservable().StartWith(slider.value));
 
-        public static IObservable<bool> OnValueChangedAsObservable(this Toggle toggle) =>
-            Observable.Defer(() => toggle.onValueChanged.AsObservable().StartWith(toggle.isOn));
-
         public static IObservable<string> OnEndEditAsObservable(this InputField inputField) => inputField.onEndEdit.AsObservable();
-
-        public static IObservable<string> OnValueChangedAsObservable(this InputField inputField) =>
-            Observable.Defer(() => inputField.onValueChanged.AsObservable().StartWith(inputField.text));
     }
 }
 
 namespace UniRx.Triggers
 {
-    public abstract class ObservableTriggerBase : MonoBehaviour
-    {
-    }
-
     [DisallowMultipleComponent]
-    public class ObservablePointerClickTrigger : ObservableTriggerBase, IPointerClickHandler
+    public class ObservableEventTrigger : MonoBehaviour, IPointerClickHandler
     {
         private readonly Subject<PointerEventData> m_OnPointerClick = new Subject<PointerEventData>();
 
@@ -65,33 +55,6 @@ namespace UniRx.Triggers
         public IObservable<PointerEventData> OnPointerClickAsObservable() => m_OnPointerClick;
 
         private void OnDestroy() => m_OnPointerClick.OnCompleted();
-    }
-
-    [DisallowMultipleComponent]
-    public class ObservableEventTrigger : ObservableTriggerBase, IPointerClickHandler, IPointerDownHandler, IPointerUpHandler
-    {
-        private readonly Subject<PointerEventData> m_OnPointerClick = new Subject<PointerEventData>();
-        private readonly Subject<PointerEventData> m_OnPointerDown = new Subject<PointerEventData>();
-        private readonly Subject<PointerEventData> m_OnPointerUp = new Subject<PointerEventData>();
-
-        void IPointerClickHandler.OnPointerClick(PointerEventData eventData) => m_OnPointerClick.OnNext(eventData);
-
-        void IPointerDownHandler.OnPointerDown(PointerEventData eventData) => m_OnPointerDown.OnNext(eventData);
-
-        void IPointerUpHandler.OnPointerUp(PointerEventData eventData) => m_OnPointerUp.OnNext(eventData);
-
-        public IObservable<PointerEventData> OnPointerClickAsObservable() => m_OnPointerClick;
-
-        public IObservable<PointerEventData> OnPointerDownAsObservable() => m_OnPointerDown;
-
-        public IObservable<PointerEventData> OnPointerUpAsObservable() => m_OnPointerUp;
-
-        private void OnDestroy()
-        {
-            m_OnPointerClick.OnCompleted();
-            m_OnPointerDown.OnCompleted();
-            m_OnPointerUp.OnCompleted();
-        }
     }
 
     public static class ObservableTriggerExtensions
@@ -106,7 +69,7 @@ namespace UniRx.Triggers
             {
                 return Observable.Empty<PointerEventData>();
             }
-            return GetOrAddComponent<ObservablePointerClickTrigger>(component.gameObject).OnPointerClickAsObservable();
+            return GetOrAddComponent<ObservableEventTrigger>(component.gameObject).OnPointerClickAsObservable();
         }
     }
 }

@@ -8,21 +8,6 @@ namespace UnityEngine
 {
     public struct AnimatorStateInfo
     {
-        public int fullPathHash { get; internal set; }
-
-        public int shortNameHash { get; internal set; }
-
-        public float normalizedTime { get; internal set; }
-
-        public float length { get; internal set; }
-
-        public float speed { get; internal set; }
-
-        public bool loop { get; internal set; }
-
-        public bool IsName(string name) => false;
-
-        public bool IsTag(string tag) => false;
     }
 
     public class AnimationClipPair
@@ -43,62 +28,17 @@ namespace UnityEngine
             set => m_Controller = value;
         }
 
-        public float speed { get; set; } = 1f;
-
-        public bool applyRootMotion { get; set; }
-
-        public bool isInitialized => (object)m_Controller != null;
-
-        public int layerCount => 1;
-
         public void SetTrigger(string name) => m_Triggers.Add(name);
-
-        public void SetTrigger(int id) => SetTrigger(id.ToString());
 
         public void ResetTrigger(string name) => m_Triggers.Remove(name);
 
-        public void ResetTrigger(int id) => ResetTrigger(id.ToString());
-
-        /// <summary>Whether the trigger is set and not reset (no state machine consumes it here).</summary>
-        internal bool IsTriggerSet(string name) => m_Triggers.Contains(name);
-
         public void SetFloat(string name, float value) => m_Parameters[name] = value;
 
-        public float GetFloat(string name) => m_Parameters.TryGetValue(name, out var v) && v is float f ? f : 0f;
-
         public void SetBool(string name, bool value) => m_Parameters[name] = value;
-
-        public bool GetBool(string name) => m_Parameters.TryGetValue(name, out var v) && v is bool b && b;
-
-        public void SetInteger(string name, int value) => m_Parameters[name] = value;
-
-        public int GetInteger(string name) => m_Parameters.TryGetValue(name, out var v) && v is int i ? i : 0;
-
-        public static int StringToHash(string name) => name.GetHashCode();
-
-        public void Play(string stateName)
-        {
-        }
-
-        public void Play(string stateName, int layer)
-        {
-        }
-
-        public void Play(string stateName, int layer, float normalizedTime)
-        {
-        }
-
-        public void Rebind()
-        {
-        }
 
         public void Update(float deltaTime)
         {
         }
-
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { normalizedTime = 1f };
-
-        public bool IsInTransition(int layerIndex) => false;
     }
 
     public class AnimatorOverrideController : RuntimeAnimatorController
@@ -108,11 +48,6 @@ namespace UnityEngine
 
         public AnimatorOverrideController()
         {
-        }
-
-        public AnimatorOverrideController(RuntimeAnimatorController controller)
-        {
-            runtimeAnimatorController = controller;
         }
 
         public RuntimeAnimatorController runtimeAnimatorController
@@ -131,33 +66,6 @@ namespace UnityEngine
             get => m_Clips;
             set => m_Clips = value ?? new AnimationClipPair[0];
         }
-
-        public AnimationClip this[string name]
-        {
-            get
-            {
-                foreach (var p in m_Clips)
-                {
-                    if ((object)p.originalClip != null && p.originalClip.name == name)
-                    {
-                        return p.overrideClip;
-                    }
-                }
-                return null;
-            }
-            set
-            {
-                foreach (var p in m_Clips)
-                {
-                    if ((object)p.originalClip != null && p.originalClip.name == name)
-                    {
-                        p.overrideClip = value;
-                    }
-                }
-            }
-        }
-
-        public int overridesCount => m_Clips.Length;
     }
 
     public abstract class StateMachineBehaviour : ScriptableObject
@@ -166,19 +74,7 @@ namespace UnityEngine
         {
         }
 
-        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
-        {
-        }
-
-        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
-        {
-        }
-
         public virtual void OnStateMachineEnter(Animator animator, int stateMachinePathHash)
-        {
-        }
-
-        public virtual void OnStateMachineExit(Animator animator, int stateMachinePathHash)
         {
         }
     }

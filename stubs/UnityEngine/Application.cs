@@ -105,16 +105,6 @@ namespace UnityEngine
             }
         }
 
-        public static string temporaryCachePath
-        {
-            get
-            {
-                var path = Path.Combine(persistentDataPath, "cache");
-                Directory.CreateDirectory(path);
-                return path;
-            }
-        }
-
         public static string dataPath
         {
             get
@@ -160,20 +150,6 @@ namespace UnityEngine
             }
         }
 
-        public static bool isMobilePlatform => false;
-
-        public static bool isEditor => false;
-
-        public static bool isPlaying => true;
-
-        public static bool isFocused => true;
-
-        public static bool runInBackground { get; set; }
-
-        public static int targetFrameRate { get; set; } = -1;
-
-        public static string unityVersion => "stand-in";
-
         private static Assembly ProgramAssembly => Assembly.GetEntryAssembly() ?? typeof(Application).Assembly;
 
         /// <summary>The running program's version.</summary>
@@ -189,9 +165,6 @@ namespace UnityEngine
         /// <summary>The running program's product name (its assembly's product, else its name).</summary>
         public static string productName =>
             ProgramAssembly.GetCustomAttribute<AssemblyProductAttribute>()?.Product ?? ProgramAssembly.GetName().Name;
-
-        public static string companyName =>
-            ProgramAssembly.GetCustomAttribute<AssemblyCompanyAttribute>()?.Company ?? "";
 
         public static string identifier => ProgramAssembly.GetName().Name;
 
@@ -252,7 +225,5 @@ namespace UnityEngine
                 quitting?.Invoke();
             }
         }
-
-        public static void Quit(int exitCode) => Quit();
     }
 }

@@ -18,18 +18,8 @@ namespace UnityEngine
     public class AssetBundleRequest : AsyncOperation
     {
         internal Object m_Asset;
-        internal Object[] m_AllAssets;
 
         public Object asset => m_Asset;
-
-        public Object[] allAssets => m_AllAssets ?? (m_Asset == null ? new Object[0] : new[] { m_Asset });
-    }
-
-    public class AssetBundleCreateRequest : AsyncOperation
-    {
-        internal AssetBundle m_Bundle;
-
-        public AssetBundle assetBundle => m_Bundle;
     }
 
     public class AssetBundle : Object
@@ -49,8 +39,6 @@ namespace UnityEngine
             m_Directory = directory;
             name = Path.GetFileName(directory.TrimEnd('/', '\\'));
         }
-
-        public bool isStreamedSceneAssetBundle => false;
 
         /// <summary>The bundle at that directory (a file:// address is accepted), or null when there is none.</summary>
         public static AssetBundle LoadFromFile(string path)
@@ -82,13 +70,6 @@ namespace UnityEngine
             return bundle;
         }
 
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path)
-        {
-            var request = new AssetBundleCreateRequest { m_Bundle = LoadFromFile(path) };
-            request.Complete();
-            return request;
-        }
-
         public static void UnloadAllAssetBundles(bool unloadAllObjects)
         {
             foreach (var b in s_Loaded.ToArray())
@@ -96,8 +77,6 @@ namespace UnityEngine
                 b.Unload(unloadAllObjects);
             }
         }
-
-        public static IEnumerable<AssetBundle> GetAllLoadedAssetBundles() => s_Loaded.Where(b => !b.m_Destroyed).ToArray();
 
         public void Unload(bool unloadAllLoadedObjects)
         {
@@ -116,8 +95,6 @@ namespace UnityEngine
 
         /// <summary>The files' paths inside the bundle, lower case, as the engine lists asset names.</summary>
         public string[] GetAllAssetNames() => Files().Select(f => Relative(f).ToLowerInvariant()).ToArray();
-
-        public bool Contains(string name) => FindFile(name) != null;
 
         private string FindFile(string name)
         {
@@ -143,10 +120,6 @@ namespace UnityEngine
             }
             return null;
         }
-
-        public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
-
-        public T LoadAsset<T>(string name) where T : Object => (T)LoadAsset(name, typeof(T));
 
         public Object LoadAsset(string name, Type type)
         {
@@ -175,10 +148,6 @@ namespace UnityEngine
             }
             return asset;
         }
-
-        public AssetBundleRequest LoadAssetAsync(string name) => LoadAssetAsync(name, typeof(Object));
-
-        public AssetBundleRequest LoadAssetAsync<T>(string name) => LoadAssetAsync(name, typeof(T));
 
         public AssetBundleRequest LoadAssetAsync(string name, Type type)
         {
@@ -221,23 +190,6 @@ namespace UnityEngine
             }
             return (Object[])sheet.Clone();
         }
-
-        public T[] LoadAssetWithSubAssets<T>(string name) where T : Object => LoadAssetWithSubAssets(name, typeof(T)).Cast<T>().ToArray();
-
-        public AssetBundleRequest LoadAssetWithSubAssetsAsync(string name, Type type)
-        {
-            var all = LoadAssetWithSubAssets(name, type);
-            var request = new AssetBundleRequest { m_Asset = all.FirstOrDefault(), m_AllAssets = all };
-            request.Complete();
-            return request;
-        }
-
-        public Object[] LoadAllAssets(Type type) =>
-            Files().Select(f => LoadAsset(Relative(f), type)).Where(a => a != null).ToArray();
-
-        public Object[] LoadAllAssets() => LoadAllAssets(typeof(Object));
-
-        public T[] LoadAllAssets<T>() where T : Object => LoadAllAssets(typeof(T)).Cast<T>().ToArray();
     }
 
     public class AssetBundleManifest : Object
@@ -267,8 +219,6 @@ namespace UnityEngine
             }
             return manifest;
         }
-
-        public string[] GetAllAssetBundles() => m_Dependencies.Keys.OrderBy(k => k, StringComparer.Ordinal).ToArray();
 
         /// <summary>Direct and indirect dependencies, each once.</summary>
         public string[] GetAllDependencies(string assetBundleName)

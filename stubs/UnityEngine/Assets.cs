@@ -11,15 +11,6 @@ namespace UnityEngine
     {
         private readonly byte[] m_Bytes;
 
-        public TextAsset() : this("")
-        {
-        }
-
-        public TextAsset(string text)
-        {
-            m_Bytes = Encoding.UTF8.GetBytes(text ?? "");
-        }
-
         internal TextAsset(byte[] bytes, string name)
         {
             m_Bytes = bytes;
@@ -42,32 +33,7 @@ namespace UnityEngine
 
         public byte[] bytes => m_Bytes;
 
-        public long dataSize => m_Bytes.Length;
-
         public override string ToString() => text;
-    }
-
-    public enum FilterMode
-    {
-        Point,
-        Bilinear,
-        Trilinear,
-    }
-
-    public enum TextureWrapMode
-    {
-        Repeat,
-        Clamp,
-        Mirror,
-        MirrorOnce,
-    }
-
-    public enum TextureFormat
-    {
-        Alpha8 = 1,
-        RGB24 = 3,
-        RGBA32 = 4,
-        ARGB32 = 5,
     }
 
     public class Texture : Object
@@ -86,12 +52,6 @@ namespace UnityEngine
             get => m_Height;
             set => m_Height = value;
         }
-
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-
-        public TextureWrapMode wrapMode { get; set; }
-
-        public Vector2 texelSize => new Vector2(m_Width == 0 ? 0f : 1f / m_Width, m_Height == 0 ? 0f : 1f / m_Height);
     }
 
     public sealed class Texture2D : Texture
@@ -102,13 +62,7 @@ namespace UnityEngine
             m_Height = height;
         }
 
-        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height)
-        {
-        }
-
         public static Texture2D whiteTexture => new Texture2D(4, 4) { name = "UnityWhite" };
-
-        public static Texture2D blackTexture => new Texture2D(4, 4) { name = "UnityBlack" };
 
         /// <summary>Reads the size from a PNG header; other data leave the size as it was.</summary>
         public bool LoadImage(byte[] data)
@@ -120,10 +74,6 @@ namespace UnityEngine
                 return true;
             }
             return false;
-        }
-
-        public void Apply()
-        {
         }
 
         internal static Texture2D FromFile(string path, string name)
@@ -144,16 +94,6 @@ namespace UnityEngine
         }
 
         public int depth { get; set; }
-
-        public static RenderTexture active { get; set; }
-
-        public bool Create() => true;
-
-        public void Release()
-        {
-        }
-
-        public bool IsCreated() => true;
     }
 
     public enum SpriteMeshType
@@ -175,9 +115,6 @@ namespace UnityEngine
         }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f, 0, SpriteMeshType.Tight, Vector4.zero);
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) =>
-            Create(texture, rect, pivot, pixelsPerUnit, 0, SpriteMeshType.Tight, Vector4.zero);
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType, Vector4 border)
         {
@@ -204,17 +141,7 @@ namespace UnityEngine
 
         public Rect rect => m_Rect;
 
-        public Rect textureRect => m_Rect;
-
-        public Vector2 pivot => m_Pivot;
-
         public Vector4 border => m_Border;
-
-        public float pixelsPerUnit => m_PixelsPerUnit;
-
-        public Bounds bounds => new Bounds(
-            new Vector3((m_Rect.width / 2f - m_Pivot.x) / m_PixelsPerUnit, (m_Rect.height / 2f - m_Pivot.y) / m_PixelsPerUnit, 0f),
-            new Vector3(m_Rect.width / m_PixelsPerUnit, m_Rect.height / m_PixelsPerUnit, 0f));
 
         /// <summary>Texture coordinates of the rect's corners (bottom-left, top-left, top-right, bottom-right... as a quad).</summary>
         public Vector2[] uv
@@ -238,30 +165,10 @@ namespace UnityEngine
     public sealed class AudioClip : Object
     {
         public float length { get; internal set; }
-
-        public int samples { get; internal set; }
-
-        public int channels { get; internal set; } = 1;
-
-        public int frequency { get; internal set; } = 44100;
-
-        public bool LoadAudioData() => true;
     }
 
     public class Font : Object
     {
-        public Font()
-        {
-        }
-
-        public Font(string name)
-        {
-            this.name = name;
-        }
-
-        public int fontSize => 14;
-
-        public bool dynamic => true;
     }
 
     public sealed class Shader : Object
@@ -272,8 +179,6 @@ namespace UnityEngine
 
         /// <summary>Any shader name is found; shaders carry only their names here.</summary>
         public static Shader Find(string name) => new Shader { name = name };
-
-        public static int PropertyToID(string name) => name.GetHashCode();
     }
 
     public class Material : Object
@@ -286,23 +191,7 @@ namespace UnityEngine
             name = (object)shader != null ? shader.name : "";
         }
 
-        public Material(Material source)
-        {
-            shader = source.shader;
-            name = source.name;
-            foreach (var kv in source.m_Properties)
-            {
-                m_Properties[kv.Key] = kv.Value;
-            }
-        }
-
         public Shader shader { get; set; }
-
-        public Color color
-        {
-            get => GetColor("_Color");
-            set => SetColor("_Color", value);
-        }
 
         public Texture mainTexture
         {
@@ -310,36 +199,11 @@ namespace UnityEngine
             set => SetTexture("_MainTex", value);
         }
 
-        public Vector2 mainTextureOffset
-        {
-            get => GetTextureOffset("_MainTex");
-            set => SetTextureOffset("_MainTex", value);
-        }
-
-        public int renderQueue { get; set; } = -1;
-
-        public bool HasProperty(string name) => m_Properties.ContainsKey(name);
-
         private T Get<T>(string name, T fallback) => m_Properties.TryGetValue(name, out var v) && v is T t ? t : fallback;
-
-        public void SetColor(string name, Color value) => m_Properties[name] = value;
-        public Color GetColor(string name) => Get(name, Color.white);
-        public void SetFloat(string name, float value) => m_Properties[name] = value;
-        public float GetFloat(string name) => Get(name, 0f);
-        public void SetInt(string name, int value) => m_Properties[name] = value;
-        public int GetInt(string name) => Get(name, 0);
         public void SetVector(string name, Vector4 value) => m_Properties[name] = value;
-        public Vector4 GetVector(string name) => Get(name, Vector4.zero);
         public void SetTexture(string name, Texture value) => m_Properties[name] = value;
         public Texture GetTexture(string name) => Get<Texture>(name, null);
         public void SetTextureOffset(string name, Vector2 value) => m_Properties[name + "_ST_Offset"] = value;
-        public Vector2 GetTextureOffset(string name) => Get(name + "_ST_Offset", Vector2.zero);
-        public void SetTextureScale(string name, Vector2 value) => m_Properties[name + "_ST_Scale"] = value;
-        public Vector2 GetTextureScale(string name) => Get(name + "_ST_Scale", Vector2.one);
-
-        public void EnableKeyword(string keyword) => m_Properties["keyword:" + keyword] = true;
-        public void DisableKeyword(string keyword) => m_Properties.Remove("keyword:" + keyword);
-        public bool IsKeywordEnabled(string keyword) => m_Properties.ContainsKey("keyword:" + keyword);
     }
 
     public class Motion : Object
@@ -348,11 +212,6 @@ namespace UnityEngine
 
     public sealed class AnimationClip : Motion
     {
-        public float length { get; set; }
-
-        public float frameRate { get; set; } = 60f;
-
-        public bool legacy { get; set; }
     }
 
     public class RuntimeAnimatorController : Object
@@ -370,7 +229,5 @@ namespace UnityEngine
             so.name = "";
             return so;
         }
-
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
     }
 }

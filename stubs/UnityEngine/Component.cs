@@ -12,56 +12,24 @@ namespace UnityEngine
 
         public Transform transform => (object)m_GameObject == null ? null : m_GameObject.m_Transform;
 
-        public string tag
-        {
-            get => m_GameObject.tag;
-            set => m_GameObject.tag = value;
-        }
-
-        public bool CompareTag(string tag) => m_GameObject.CompareTag(tag);
-
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
 
         public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
 
-        public Component GetComponent(string type) => m_GameObject.GetComponent(type);
-
-        public bool TryGetComponent<T>(out T component) => m_GameObject.TryGetComponent(out component);
-
         public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
-
-        public void GetComponents<T>(List<T> results) => m_GameObject.GetComponents(results);
-
-        public Component[] GetComponents(Type type) => m_GameObject.GetComponents(type);
 
         public T GetComponentInChildren<T>() => m_GameObject.GetComponentInChildren<T>(false);
 
         public T GetComponentInChildren<T>(bool includeInactive) => m_GameObject.GetComponentInChildren<T>(includeInactive);
 
-        public Component GetComponentInChildren(Type type) => m_GameObject.GetComponentInChildren(type);
-
         public T[] GetComponentsInChildren<T>() => m_GameObject.GetComponentsInChildren<T>(false);
 
         public T[] GetComponentsInChildren<T>(bool includeInactive) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
-
-        public void GetComponentsInChildren<T>(List<T> results) => m_GameObject.GetComponentsInChildren(false, results);
 
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) =>
             m_GameObject.GetComponentsInChildren(includeInactive, results);
 
         public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>(false);
-
-        public T GetComponentInParent<T>(bool includeInactive) => m_GameObject.GetComponentInParent<T>(includeInactive);
-
-        public T[] GetComponentsInParent<T>() => m_GameObject.GetComponentsInParent<T>(false);
-
-        public T[] GetComponentsInParent<T>(bool includeInactive) => m_GameObject.GetComponentsInParent<T>(includeInactive);
-
-        public void SendMessage(string methodName) => m_GameObject.SendMessage(methodName);
-
-        public void SendMessage(string methodName, object value) => m_GameObject.SendMessage(methodName, value);
-
-        public void BroadcastMessage(string methodName) => m_GameObject.BroadcastMessage(methodName);
 
         /// <summary>What Engine.Dump shows for this component, or null.</summary>
         internal virtual string DumpInfo() => null;

@@ -45,6 +45,20 @@ namespace UnityEngine
 
         internal static void RecordOpenedUrl(string url) => s_OpenedUrls.Add(url);
 
+        /// <summary>Runs the action in a later frame (posted to the frame loop), as a plug-in's callbacks come on the main thread.</summary>
+        internal static void Later(Action action)
+        {
+            var context = SynchronizationContext.Current;
+            if (context == null)
+            {
+                action();
+            }
+            else
+            {
+                context.Post(_ => action(), null);
+            }
+        }
+
         // ==== host/test entry points ====
 
         /// <summary>
@@ -171,12 +185,12 @@ namespace UnityEngine
         /// Taps the active object of that name (the most recently created one when several match; "Parent/Child" paths
         /// are accepted) as the EventSystem would: pointer down, up and click, each sent to the first object upwards
         /// from it that handles the event. Button clicks when interactable; Toggle flips isOn.
-        /// False when no such object is active, when a CanvasGroup above it blocks raycasts, or when nothing handles the tap.
+        /// False when no such object is active or when nothing handles the tap.
         /// </summary>
         public static bool Tap(string objectName)
         {
             var go = FindForTap(objectName);
-            if ((object)go == null || !CanvasGroup.RaycastsAllowed(go))
+            if ((object)go == null)
             {
                 return false;
             }
@@ -310,23 +324,6 @@ namespace UnityEngine
             }
         }
 
-        internal static int RootIndex(Transform t)
-        {
-            var i = 0;
-            foreach (var go in s_GameObjects)
-            {
-                if (!go.m_Destroyed && (object)go.m_Transform.m_Parent == null && go.m_IsAsset == t.m_GameObject.m_IsAsset)
-                {
-                    if (ReferenceEquals(go.m_Transform, t))
-                    {
-                        return i;
-                    }
-                    i++;
-                }
-            }
-            return -1;
-        }
-
         internal static Component AddComponent(GameObject go, Type type, bool sendMessages)
         {
             if (go.m_Destroyed)
@@ -379,7 +376,6 @@ namespace UnityEngine
             go.m_Components.Add(c);
             if (c is MonoBehaviour mb)
             {
-                mb.m_Order = ++s_Order;
                 s_Behaviours.Add(mb);
             }
             return c;
@@ -507,8 +503,6 @@ namespace UnityEngine
             }
         }
 
-        internal static object InvokeMessage(MonoBehaviour mb, string name, object arg) => InvokeMessage(mb, name, arg, false);
-
         /// <summary>Calls the method of that name (no argument, or the one given) as the engine does: any access level,
         /// the most derived declaration. An exception is logged, as the engine logs it, and the program goes on.</summary>
         private static object InvokeMessage(MonoBehaviour mb, string name, object arg, bool coroutineResult)
@@ -575,17 +569,6 @@ namespace UnityEngine
             s_Coroutines.Add(co);
             Advance(co);
             return co;
-        }
-
-        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (var co in s_Coroutines)
-            {
-                if (ReferenceEquals(co.m_Owner, owner) && ReferenceEquals(co.m_Routine, routine))
-                {
-                    co.m_Done = true;
-                }
-            }
         }
 
         internal static void StopCoroutine(MonoBehaviour owner, Coroutine routine)
@@ -1036,10 +1019,6 @@ namespace UnityEngine
 
     public class MissingReferenceException : Exception
     {
-        public MissingReferenceException()
-        {
-        }
-
         public MissingReferenceException(string message) : base(message)
         {
         }

@@ -18,11 +18,7 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
-        public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public static class Input
@@ -65,12 +61,6 @@ namespace UnityEngine
 
         public static bool GetKeyDown(KeyCode key) => s_Down.Contains(key);
 
-        public static bool GetKeyUp(KeyCode key) => s_Up.Contains(key);
-
-        public static bool anyKey => s_Held.Count > 0;
-
-        public static bool anyKeyDown => s_Down.Count > 0;
-
         public static bool GetButton(string buttonName) => ForButton(buttonName, s_Held);
 
         public static bool GetButtonDown(string buttonName) => ForButton(buttonName, s_Down);
@@ -96,8 +86,6 @@ namespace UnityEngine
             return false;
         }
 
-        public static float GetAxis(string axisName) => GetAxisRaw(axisName);
-
         public static float GetAxisRaw(string axisName)
         {
             switch (axisName)
@@ -117,21 +105,9 @@ namespace UnityEngine
         private static float Axis(KeyCode negative, KeyCode positive) =>
             (s_Held.Contains(positive) ? 1f : 0f) - (s_Held.Contains(negative) ? 1f : 0f);
 
-        public static bool GetMouseButton(int button) => s_Held.Contains(KeyCode.Mouse0 + button);
-
-        public static bool GetMouseButtonDown(int button) => s_Down.Contains(KeyCode.Mouse0 + button);
-
-        public static bool GetMouseButtonUp(int button) => s_Up.Contains(KeyCode.Mouse0 + button);
-
-        public static Vector3 mousePosition => Vector3.zero;
-
         public static int touchCount => 0;
 
-        public static Touch[] touches => new Touch[0];
-
         public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
-
-        public static bool multiTouchEnabled { get; set; }
 
         public static string[] GetJoystickNames() => new string[0];
     }

@@ -14,7 +14,6 @@ namespace UnityEngine
     public static class JsonUtility
     {
         private static readonly JsonSerializerOptions s_Options = CreateOptions(false);
-        private static readonly JsonSerializerOptions s_PrettyOptions = CreateOptions(true);
 
         private static JsonSerializerOptions CreateOptions(bool pretty)
         {
@@ -75,32 +74,6 @@ namespace UnityEngine
                     ? () => Activator.CreateInstance(type, true)
                     : () => RuntimeHelpers.GetUninitializedObject(type);
             }
-        }
-
-        public static string ToJson(object obj) => ToJson(obj, false);
-
-        public static string ToJson(object obj, bool prettyPrint)
-        {
-            if (obj == null)
-            {
-                return "";
-            }
-            return JsonSerializer.Serialize(obj, obj.GetType(), prettyPrint ? s_PrettyOptions : s_Options);
-        }
-
-        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
-
-        public static object FromJson(string json, Type type)
-        {
-            if (string.IsNullOrEmpty(json))
-            {
-                return type.IsValueType ? Activator.CreateInstance(type) : null;
-            }
-            if (typeof(Object).IsAssignableFrom(type))
-            {
-                throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
-            }
-            return JsonSerializer.Deserialize(json, type, s_Options);
         }
 
         /// <summary>Sets the fields that the JSON names; the others keep their values.</summary>

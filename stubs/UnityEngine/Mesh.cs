@@ -30,16 +30,6 @@ namespace UnityEngine
             name = "";
         }
 
-        public int vertexCount => m_Vertices.Length;
-
-        public int subMeshCount { get; set; } = 1;
-
-        public Bounds bounds
-        {
-            get => m_Bounds;
-            set => m_Bounds = value;
-        }
-
         public Vector3[] vertices
         {
             get => (Vector3[])m_Vertices.Clone();
@@ -50,12 +40,6 @@ namespace UnityEngine
         {
             get => (Color32[])m_Colors.Clone();
             set => m_Colors = (Color32[])(value ?? new Color32[0]).Clone();
-        }
-
-        public Color[] colors
-        {
-            get => m_Colors.Select(c => (Color)c).ToArray();
-            set => m_Colors = (value ?? new Color[0]).Select(c => (Color32)c).ToArray();
         }
 
         public Vector2[] uv
@@ -111,8 +95,6 @@ namespace UnityEngine
 
         public void SetColors(List<Color32> inColors) => colors32 = inColors.ToArray();
 
-        public void SetColors(List<Color> inColors) => colors = inColors.ToArray();
-
         public void SetNormals(List<Vector3> inNormals) => normals = inNormals.ToArray();
 
         public void SetTangents(List<Vector4> inTangents) => tangents = inTangents.ToArray();
@@ -131,45 +113,7 @@ namespace UnityEngine
 
         public void SetUVs(int channel, List<Vector4> uvs) => SetUVs(channel, uvs.Select(v => (Vector2)v).ToList());
 
-        public void GetVertices(List<Vector3> vertices)
-        {
-            vertices.Clear();
-            vertices.AddRange(m_Vertices);
-        }
-
-        public void GetColors(List<Color32> colors)
-        {
-            colors.Clear();
-            colors.AddRange(m_Colors);
-        }
-
-        public void GetUVs(int channel, List<Vector2> uvs)
-        {
-            uvs.Clear();
-            uvs.AddRange(channel == 0 ? m_Uv : channel == 1 ? m_Uv2 : new Vector2[0]);
-        }
-
-        public void GetNormals(List<Vector3> normals)
-        {
-            normals.Clear();
-            normals.AddRange(m_Normals);
-        }
-
-        public void GetTangents(List<Vector4> tangents)
-        {
-            tangents.Clear();
-            tangents.AddRange(m_Tangents);
-        }
-
-        public void GetIndices(List<int> indices, int submesh)
-        {
-            indices.Clear();
-            indices.AddRange(m_Indices);
-        }
-
         public void SetTriangles(List<int> triangles, int submesh) => this.triangles = triangles.ToArray();
-
-        public void SetTriangles(int[] triangles, int submesh) => this.triangles = triangles;
 
         public void SetIndices(int[] indices, MeshTopology topology, int submesh)
         {
@@ -178,8 +122,6 @@ namespace UnityEngine
         }
 
         public int[] GetIndices(int submesh) => (int[])m_Indices.Clone();
-
-        public MeshTopology GetTopology(int submesh) => m_Topology;
 
         public void RecalculateBounds()
         {
@@ -194,24 +136,6 @@ namespace UnityEngine
                 b.Encapsulate(v);
             }
             m_Bounds = b;
-        }
-
-        public void RecalculateNormals()
-        {
-            var n = new Vector3[m_Vertices.Length];
-            for (var i = 0; i < n.Length; i++)
-            {
-                n[i] = Vector3.back;
-            }
-            m_Normals = n;
-        }
-
-        public void MarkDynamic()
-        {
-        }
-
-        public void UploadMeshData(bool markNoLongerReadable)
-        {
         }
     }
 }

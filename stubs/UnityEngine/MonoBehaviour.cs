@@ -8,9 +8,6 @@ namespace UnityEngine
         internal bool m_Awoken;
         internal bool m_EnableDelivered;
         internal bool m_Started;
-        internal long m_Order;
-
-        public bool useGUILayout { get; set; } = true;
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -26,20 +23,6 @@ namespace UnityEngine
             return Engine.StartCoroutine(this, routine);
         }
 
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            var routine = Engine.InvokeMessage(this, methodName, value) as IEnumerator;
-            return routine == null ? null : StartCoroutine(routine);
-        }
-
-        public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutine(this, routine);
-
         public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(this, routine);
-
-        public void StopAllCoroutines() => Engine.StopAllCoroutines(this);
-
-        public static void print(object message) => Debug.Log(message);
     }
 }

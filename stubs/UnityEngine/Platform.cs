@@ -5,35 +5,11 @@ using System.Runtime.InteropServices;
 
 namespace UnityEngine
 {
-    public enum DeviceType
-    {
-        Unknown,
-        Handheld,
-        Console,
-        Desktop,
-    }
-
     public static class SystemInfo
     {
-        public const string unsupportedIdentifier = "n/a";
-
         public static string deviceModel => Environment.MachineName;
 
-        public static string deviceName => Environment.MachineName;
-
-        public static string deviceUniqueIdentifier => unsupportedIdentifier;
-
-        public static DeviceType deviceType => DeviceType.Desktop;
-
         public static string operatingSystem => RuntimeInformation.OSDescription;
-
-        public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024));
-
-        public static int processorCount => Environment.ProcessorCount;
-
-        public static string processorType => RuntimeInformation.ProcessArchitecture.ToString();
-
-        public static string graphicsDeviceName => "none";
     }
 
     public sealed class AudioListener : Behaviour
@@ -63,10 +39,7 @@ namespace UnityEngine
     {
         [SerializeField] private AudioClip m_Clip;
         [SerializeField] private float m_Volume = 1f;
-        [SerializeField] private float m_Pitch = 1f;
         [SerializeField] private bool m_Loop;
-        [SerializeField] private bool m_Mute;
-        [SerializeField] private bool m_PlayOnAwake = true;
         [NonSerialized] private double m_EndTime = -1;
         [NonSerialized] private bool m_Paused;
 
@@ -82,35 +55,13 @@ namespace UnityEngine
             set => m_Volume = Mathf.Clamp01(value);
         }
 
-        public float pitch
-        {
-            get => m_Pitch;
-            set => m_Pitch = value;
-        }
-
         public bool loop
         {
             get => m_Loop;
             set => m_Loop = value;
         }
 
-        public bool mute
-        {
-            get => m_Mute;
-            set => m_Mute = value;
-        }
-
-        public bool playOnAwake
-        {
-            get => m_PlayOnAwake;
-            set => m_PlayOnAwake = value;
-        }
-
         public float time { get; set; }
-
-        public float spatialBlend { get; set; }
-
-        public int priority { get; set; } = 128;
 
         public bool isPlaying => !m_Paused && m_EndTime >= 0 && (m_Loop || Time.timeAsDouble < m_EndTime);
 
@@ -120,29 +71,11 @@ namespace UnityEngine
             m_EndTime = Time.timeAsDouble + ((object)m_Clip == null ? 0f : m_Clip.length);
         }
 
-        public void PlayDelayed(float delay)
-        {
-            Play();
-            m_EndTime += delay;
-        }
-
-        public void PlayOneShot(AudioClip clip)
-        {
-        }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale)
-        {
-        }
-
         public void Stop()
         {
             m_Paused = false;
             m_EndTime = -1;
         }
-
-        public void Pause() => m_Paused = true;
-
-        public void UnPause() => m_Paused = false;
     }
 
     public class AndroidJavaObject : IDisposable
@@ -160,23 +93,9 @@ namespace UnityEngine
 
         public ReturnType Call<ReturnType>(string methodName, params object[] args) => default;
 
-        public void CallStatic(string methodName, params object[] args)
-        {
-        }
-
         public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) => default;
 
-        public FieldType Get<FieldType>(string fieldName) => default;
-
-        public void Set<FieldType>(string fieldName, FieldType val)
-        {
-        }
-
         public FieldType GetStatic<FieldType>(string fieldName) => default;
-
-        public void SetStatic<FieldType>(string fieldName, FieldType val)
-        {
-        }
 
         public void Dispose()
         {

@@ -5,20 +5,6 @@ namespace UnityEngine
 {
     public sealed class RectTransform : Transform
     {
-        public enum Edge
-        {
-            Left,
-            Right,
-            Top,
-            Bottom,
-        }
-
-        public enum Axis
-        {
-            Horizontal,
-            Vertical,
-        }
-
         internal Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
         internal Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
         internal Vector2 m_AnchoredPosition;
@@ -47,17 +33,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 anchoredPosition3D
-        {
-            get => new Vector3(m_AnchoredPosition.x, m_AnchoredPosition.y, m_LocalPosition.z);
-            set
-            {
-                m_AnchoredPosition = value;
-                m_LocalPosition.z = value.z;
-                hasChanged = true;
-            }
-        }
-
         public Vector2 sizeDelta
         {
             get => m_SizeDelta;
@@ -80,20 +55,6 @@ namespace UnityEngine
                 {
                     m_SizeDelta -= offset;
                     m_AnchoredPosition += Vector2.Scale(offset, Vector2.one - m_Pivot);
-                });
-            }
-        }
-
-        public Vector2 offsetMax
-        {
-            get => m_AnchoredPosition + Vector2.Scale(m_SizeDelta, Vector2.one - m_Pivot);
-            set
-            {
-                var offset = value - (m_AnchoredPosition + Vector2.Scale(m_SizeDelta, Vector2.one - m_Pivot));
-                Change(() =>
-                {
-                    m_SizeDelta += offset;
-                    m_AnchoredPosition += Vector2.Scale(offset, m_Pivot);
                 });
             }
         }
@@ -174,30 +135,6 @@ namespace UnityEngine
             m_LocalPosition.z = value.z;
         }
 
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            var i = (int)axis;
-            var parentRect = ParentRect();
-            var parentSize = parentRect.HasValue ? parentRect.Value.size[i] : 0f;
-            var delta = m_SizeDelta;
-            delta[i] = size - parentSize * (m_AnchorMax[i] - m_AnchorMin[i]);
-            sizeDelta = delta;
-        }
-
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-        {
-            var axis = edge == Edge.Top || edge == Edge.Bottom ? 1 : 0;
-            var end = edge == Edge.Top || edge == Edge.Right;
-            var anchorValue = end ? 1f : 0f;
-            Change(() =>
-            {
-                m_AnchorMin[axis] = anchorValue;
-                m_AnchorMax[axis] = anchorValue;
-                m_SizeDelta[axis] = size;
-                m_AnchoredPosition[axis] = end ? -inset - size * (1f - m_Pivot[axis]) : inset + size * m_Pivot[axis];
-            });
-        }
-
         public void GetLocalCorners(Vector3[] fourCornersArray)
         {
             var r = rect;
@@ -215,10 +152,6 @@ namespace UnityEngine
             {
                 fourCornersArray[i] = m.MultiplyPoint3x4(fourCornersArray[i]);
             }
-        }
-
-        public void ForceUpdateRectTransforms()
-        {
         }
 
         private void Change(Action change)

@@ -11,13 +11,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public class ResourceRequest : AsyncOperation
-    {
-        internal Object m_Asset;
-
-        public Object asset => m_Asset;
-    }
-
     public static class Resources
     {
         private static readonly Dictionary<(string, Type), Object> s_Loaded = new Dictionary<(string, Type), Object>();
@@ -28,8 +21,6 @@ namespace UnityEngine
         }
 
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
-
-        public static Object Load(string path) => Load(path, typeof(Object));
 
         public static Object Load(string path, Type systemTypeInstance)
         {
@@ -49,59 +40,6 @@ namespace UnityEngine
                 s_Loaded[key] = asset;
             }
             return asset;
-        }
-
-        public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
-
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
-
-        public static Object[] LoadAll(string path, Type systemTypeInstance)
-        {
-            var dir = Path.Combine(Application.dataPath, "Resources", path ?? "");
-            var list = new List<Object>();
-            if (Directory.Exists(dir))
-            {
-                foreach (var file in Directory.GetFiles(dir).Where(f => !f.EndsWith(".meta", StringComparison.OrdinalIgnoreCase)).OrderBy(f => f, StringComparer.Ordinal))
-                {
-                    var rel = (path ?? "").TrimEnd('/') + "/" + Path.GetFileNameWithoutExtension(file);
-                    var asset = Load(rel.TrimStart('/'), systemTypeInstance);
-                    if (asset != null)
-                    {
-                        list.Add(asset);
-                    }
-                }
-            }
-            else
-            {
-                var single = Load(path, systemTypeInstance);
-                if (single != null)
-                {
-                    list.Add(single);
-                }
-            }
-            return list.ToArray();
-        }
-
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
-
-        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
-
-        public static ResourceRequest LoadAsync(string path, Type type)
-        {
-            var request = new ResourceRequest { m_Asset = Load(path, type) };
-            request.Complete();
-            return request;
-        }
-
-        public static void UnloadAsset(Object assetToUnload)
-        {
-        }
-
-        public static AsyncOperation UnloadUnusedAssets()
-        {
-            var op = new AsyncOperation();
-            op.Complete();
-            return op;
         }
 
         /// <summary>The file under root whose path without extension is the given path (case-insensitive), or null.</summary>

@@ -13,21 +13,7 @@ namespace UnityEngine
 
         public static float unscaledDeltaTime { get; private set; }
 
-        public static float smoothDeltaTime => deltaTime;
-
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-
-        public static float maximumDeltaTime { get; set; } = 1f / 3f;
-
-        public static float time => (float)s_Time;
-
         public static double timeAsDouble => s_Time;
-
-        public static float unscaledTime => (float)s_UnscaledTime;
-
-        public static float timeSinceLevelLoad => (float)s_Time;
-
-        public static float realtimeSinceStartup => (float)s_UnscaledTime;
 
         public static int frameCount { get; private set; }
 

@@ -5,7 +5,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 
 namespace UnityEngine.Purchasing
 {
@@ -94,8 +93,6 @@ namespace UnityEngine.Purchasing
 
     public interface IStoreListener
     {
-        void OnInitializeFailed(InitializationFailureReason error);
-
         PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
 
         void OnPurchaseFailed(Product i, PurchaseFailureReason p);
@@ -110,8 +107,6 @@ namespace UnityEngine.Purchasing
         void InitiatePurchase(Product product);
 
         void InitiatePurchase(string productId);
-
-        void ConfirmPendingPurchase(Product product);
     }
 
     public interface IExtensionProvider
@@ -178,17 +173,11 @@ namespace UnityEngine.Purchasing
             this.type = type;
         }
 
-        public ProductDefinition(string id, ProductType type) : this(id, id, type)
-        {
-        }
-
         public string id { get; }
 
         public string storeSpecificId { get; }
 
         public ProductType type { get; }
-
-        public bool enabled => true;
 
         public override bool Equals(object obj) => obj is ProductDefinition d && d.id == id;
 
@@ -234,8 +223,6 @@ namespace UnityEngine.Purchasing
 
         public string transactionID { get; internal set; }
 
-        public bool hasReceipt => receipt != null;
-
         public string receipt { get; internal set; }
     }
 
@@ -248,13 +235,7 @@ namespace UnityEngine.Purchasing
             m_Products = products.ToList();
         }
 
-        public Product[] all => m_Products.ToArray();
-
-        public HashSet<Product> set => new HashSet<Product>(m_Products);
-
         public Product WithID(string id) => m_Products.FirstOrDefault(p => p.definition.id == id);
-
-        public Product WithStoreSpecificID(string id) => m_Products.FirstOrDefault(p => p.definition.storeSpecificId == id);
     }
 
     public class PurchaseEventArgs
@@ -281,11 +262,7 @@ namespace UnityEngine.Purchasing
         public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest) =>
             new ConfigurationBuilder(first as StandardPurchasingModule ?? StandardPurchasingModule.Instance());
 
-        public HashSet<ProductDefinition> products => new HashSet<ProductDefinition>(m_Products);
-
         internal IEnumerable<ProductDefinition> Definitions => m_Products;
-
-        internal StandardPurchasingModule Module => m_Module;
 
         public T Configure<T>() where T : IStoreConfiguration
         {
@@ -318,11 +295,7 @@ namespace UnityEngine.Purchasing
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
             var controller = new StandInStore(listener, builder.Definitions.Select(d => new Product(d)));
-            StandInStore.Later(() => listener.OnInitialized(controller, controller));
-        }
-
-        public static void ClearTransactionLog()
-        {
+            Engine.Later(() => listener.OnInitialized(controller, controller));
         }
     }
 
@@ -339,26 +312,13 @@ namespace UnityEngine.Purchasing
             m_Products = new ProductCollection(products);
         }
 
-        internal static void Later(Action action)
-        {
-            var context = SynchronizationContext.Current;
-            if (context == null)
-            {
-                action();
-            }
-            else
-            {
-                context.Post(_ => action(), null);
-            }
-        }
-
         public ProductCollection products => m_Products;
 
         public void InitiatePurchase(string productId) => InitiatePurchase(m_Products.WithID(productId));
 
         public void InitiatePurchase(Product product)
         {
-            Later(() =>
+            Engine.Later(() =>
             {
                 if (product == null || m_Products.WithID(product.definition.id) == null)
                 {
@@ -384,8 +344,6 @@ namespace UnityEngine.Purchasing
             });
         }
 
-        public void ConfirmPendingPurchase(Product product) => m_Pending.Remove(product);
-
         public T GetExtension<T>() where T : IStoreExtension
         {
             if (this is T t)
@@ -396,6 +354,6 @@ namespace UnityEngine.Purchasing
         }
 
         /// <summary>Nothing was ever paid here, so nothing is restored; the restore itself succeeds.</summary>
-        public void RestoreTransactions(Action<bool> callback) => Later(() => callback?.Invoke(true));
+        public void RestoreTransactions(Action<bool> callback) => Engine.Later(() => callback?.Invoke(true));
     }
 }

@@ -169,7 +169,33 @@ namespace InGame
                 case DungeonItemSelectionDialogResult.ResultType.ShowFoot:
                     yield return FootMenuIterator();
                     break;
+                case DungeonItemSelectionDialogResult.ResultType.DungeonShop:
+                    yield return DungeonShopIterator();
+                    break;
             }
+        }
+
+        /// <summary>
+        /// The special meat shop: the item picked there is paid for in medals after the medal confirmation and goes
+        /// into the bag (the bag let the player in only with room in it); the run is saved with it.
+        /// </summary>
+        IEnumerator DungeonShopIterator()
+        {
+            var shop = this.GetDialogGroup().ShowAsync<RewardItem>(DialogModelFactory.CreateDungeonShop());
+            yield return WaitTask(shop);
+            var reward = shop.Result;
+            var master = reward == null ? null : Masters.DungeonShopSettingMaster.DungeonShopMasters.FirstOrDefault(e => e.GetRewardItems().Contains(reward));
+            if (master == null)
+            {
+                yield break;
+            }
+            yield return WaitTask(BrateVo.DotRike.Pages.Home.PurchaseDialog.BuyMedalAsync(DialogModelFactory.ProductModel,
+                (PriceMedal)master.ProductMaster.Price, this.GetDialogGroup(), () =>
+                {
+                    AddPlayerItem(DungeonItemFactory.CreateWithValue(reward.ItemMaster, reward.Value, null, ItemIdentificationType.All));
+                    SaveSnapshot();
+                    return Task.CompletedTask;
+                }));
         }
 
         /// <summary>
@@ -299,7 +325,8 @@ namespace InGame
                 {
                     var table = MasterGetter.PlayerExpTable;
                     var nextExp = Player.LevelValue < table.PlayerMaxLevel ? table.GetExpRequipedToLevel(Player.LevelValue + 1) - Player.Exp : 0;
-                    yield return WaitTask(group.ShowAsync(DialogModelFactory.CreateDungeonCharacterStatus(Player, _dungeon.DungeonTurnCount, nextExp, _playTimer, null)));
+                    yield return WaitTask(group.ShowAsync(DialogModelFactory.CreateDungeonCharacterStatus(Player, _dungeon.DungeonTurnCount, nextExp, _playTimer,
+                        this.GetDataBagValue<DramaManager>().GetActorPortraitPath(_dungeon.CharacterMaster.Actor))));
                     break;
                 }
                 case DungeonMenuDialogResult.MessageHistory:

@@ -1,7 +1,6 @@
-// Stand-in for the Unity engine: UnityEngine.Analytics. Nothing is sent anywhere: custom events are recorded
-// (AnalyticsStandIn.Events), the privacy page cannot be fetched (no service here) and the user is not opted out.
+// Stand-in for the Unity engine: UnityEngine.Analytics. Nothing is sent anywhere: custom events are accepted, the
+// privacy page cannot be fetched (no service here) and the user is not opted out.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine.Analytics
 {
@@ -17,38 +16,10 @@ namespace UnityEngine.Analytics
         UnsupportedPlatform,
     }
 
-    /// <summary>The stand-in's record of the events sent.</summary>
-    public static class AnalyticsStandIn
-    {
-        internal static readonly List<string> s_Events = new List<string>();
-
-        static AnalyticsStandIn()
-        {
-            Engine.Resetting += s_Events.Clear;
-        }
-
-        public static IReadOnlyList<string> Events => s_Events;
-    }
-
     public static class Analytics
     {
-        public static bool enabled { get; set; } = true;
-
-        public static AnalyticsResult CustomEvent(string customEventName)
-        {
-            if (string.IsNullOrEmpty(customEventName))
-            {
-                return AnalyticsResult.InvalidData;
-            }
-            if (!enabled)
-            {
-                return AnalyticsResult.AnalyticsDisabled;
-            }
-            AnalyticsStandIn.s_Events.Add(customEventName);
-            return AnalyticsResult.Ok;
-        }
-
-        public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData) => CustomEvent(customEventName);
+        public static AnalyticsResult CustomEvent(string customEventName) =>
+            string.IsNullOrEmpty(customEventName) ? AnalyticsResult.InvalidData : AnalyticsResult.Ok;
     }
 
     public static class DataPrivacy

@@ -6,13 +6,6 @@ namespace UnityEngine.EventSystems
 {
     public abstract class AbstractEventData
     {
-        protected bool m_Used;
-
-        public virtual bool used => m_Used;
-
-        public virtual void Use() => m_Used = true;
-
-        public virtual void Reset() => m_Used = false;
     }
 
     public class BaseEventData : AbstractEventData
@@ -22,14 +15,6 @@ namespace UnityEngine.EventSystems
         public BaseEventData(EventSystem eventSystem)
         {
             m_EventSystem = eventSystem;
-        }
-
-        public BaseInputModule currentInputModule => (object)m_EventSystem == null ? null : m_EventSystem.currentInputModule;
-
-        public GameObject selectedObject
-        {
-            get => (object)m_EventSystem == null ? null : m_EventSystem.currentSelectedGameObject;
-            set => m_EventSystem?.SetSelectedGameObject(value, this);
         }
     }
 
@@ -42,27 +27,11 @@ namespace UnityEngine.EventSystems
             Middle,
         }
 
-        public enum FramePressState
-        {
-            Pressed,
-            Released,
-            PressedAndReleased,
-            NotChanged,
-        }
-
-        public List<GameObject> hovered = new List<GameObject>();
-
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
         {
         }
 
-        public GameObject pointerEnter { get; set; }
-
-        public GameObject lastPress { get; internal set; }
-
         public GameObject rawPointerPress { get; set; }
-
-        public GameObject pointerDrag { get; set; }
 
         public GameObject pointerPress { get; set; }
 
@@ -70,55 +39,13 @@ namespace UnityEngine.EventSystems
 
         public RaycastResult pointerPressRaycast { get; set; }
 
-        public bool eligibleForClick { get; set; }
-
-        public int pointerId { get; set; }
-
         public Vector2 position { get; set; }
-
-        public Vector2 delta { get; set; }
 
         public Vector2 pressPosition { get; set; }
 
-        public float clickTime { get; set; }
-
         public int clickCount { get; set; }
 
-        public Vector2 scrollDelta { get; set; }
-
-        public bool useDragThreshold { get; set; }
-
-        public bool dragging { get; set; }
-
         public InputButton button { get; set; }
-
-        public Camera enterEventCamera => null;
-
-        public Camera pressEventCamera => null;
-
-        public bool IsPointerMoving() => delta.sqrMagnitude > 0f;
-
-        public bool IsScrolling() => scrollDelta.sqrMagnitude > 0f;
-    }
-
-    public enum MoveDirection
-    {
-        Left,
-        Up,
-        Right,
-        Down,
-        None,
-    }
-
-    public class AxisEventData : BaseEventData
-    {
-        public AxisEventData(EventSystem eventSystem) : base(eventSystem)
-        {
-        }
-
-        public Vector2 moveVector { get; set; }
-
-        public MoveDirection moveDir { get; set; }
     }
 
     public struct RaycastResult
@@ -130,20 +57,9 @@ namespace UnityEngine.EventSystems
             get => m_GameObject;
             set => m_GameObject = value;
         }
-
-        public BaseRaycaster module;
-        public float distance;
         public float index;
         public int depth;
-        public int sortingLayer;
-        public int sortingOrder;
-        public Vector3 worldPosition;
-        public Vector3 worldNormal;
         public Vector2 screenPosition;
-
-        public bool isValid => (object)module != null && (object)m_GameObject != null;
-
-        public void Clear() => this = default;
 
         public override string ToString() => "Name: " + ((object)m_GameObject == null ? "" : m_GameObject.name);
     }

@@ -35,27 +35,9 @@ namespace UnityEngine.EventSystems
         {
         }
 
-        protected virtual void OnBeforeTransformParentChanged()
-        {
-        }
-
         protected virtual void OnTransformParentChanged()
         {
         }
-
-        protected virtual void OnDidApplyAnimationProperties()
-        {
-        }
-
-        protected virtual void OnCanvasGroupChanged()
-        {
-        }
-
-        protected virtual void OnCanvasHierarchyChanged()
-        {
-        }
-
-        public bool IsDestroyed() => this == null;
     }
 
     public class EventSystem : UIBehaviour
@@ -63,10 +45,6 @@ namespace UnityEngine.EventSystems
         private static readonly List<EventSystem> s_Systems = new List<EventSystem>();
         private GameObject m_CurrentSelected;
         private bool m_SelectionGuard;
-
-        [SerializeField] private GameObject m_FirstSelected;
-        [SerializeField] private bool m_sendNavigationEvents = true;
-        [SerializeField] private int m_DragThreshold = 10;
 
         static EventSystem()
         {
@@ -84,26 +62,6 @@ namespace UnityEngine.EventSystems
                     s_Systems.Insert(0, value);
                 }
             }
-        }
-
-        public bool sendNavigationEvents
-        {
-            get => m_sendNavigationEvents;
-            set => m_sendNavigationEvents = value;
-        }
-
-        public int pixelDragThreshold
-        {
-            get => m_DragThreshold;
-            set => m_DragThreshold = value;
-        }
-
-        public BaseInputModule currentInputModule => GetComponent<BaseInputModule>();
-
-        public GameObject firstSelectedGameObject
-        {
-            get => m_FirstSelected;
-            set => m_FirstSelected = value;
         }
 
         public GameObject currentSelectedGameObject => m_CurrentSelected;
@@ -136,10 +94,6 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        public bool IsPointerOverGameObject() => false;
-
-        public bool IsPointerOverGameObject(int pointerId) => false;
-
         /// <summary>The active raycast-target Graphics whose rect holds the point, the topmost (drawn last) first.</summary>
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
@@ -167,8 +121,7 @@ namespace UnityEngine.EventSystems
                 return;
             }
             var graphic = go.GetComponent<Graphic>();
-            if ((object)graphic != null && graphic.isActiveAndEnabled && graphic.raycastTarget && t is RectTransform rt &&
-                CanvasGroup.RaycastsAllowed(go))
+            if ((object)graphic != null && graphic.isActiveAndEnabled && graphic.raycastTarget && t is RectTransform rt)
             {
                 var corners = new Vector3[4];
                 rt.GetWorldCorners(corners);
@@ -198,34 +151,6 @@ namespace UnityEngine.EventSystems
             s_Systems.Remove(this);
             base.OnDisable();
         }
-
-        protected override void Start()
-        {
-            base.Start();
-            if ((object)m_CurrentSelected == null && m_FirstSelected != null)
-            {
-                SetSelectedGameObject(m_FirstSelected);
-            }
-        }
-    }
-
-    public abstract class BaseInputModule : UIBehaviour
-    {
-    }
-
-    public class StandaloneInputModule : BaseInputModule
-    {
-        public string horizontalAxis { get; set; } = "Horizontal";
-
-        public string verticalAxis { get; set; } = "Vertical";
-
-        public string submitButton { get; set; } = "Submit";
-
-        public string cancelButton { get; set; } = "Cancel";
-    }
-
-    public abstract class BaseRaycaster : UIBehaviour
-    {
     }
 
     public enum EventTriggerType
@@ -249,10 +174,7 @@ namespace UnityEngine.EventSystems
         Cancel = 16,
     }
 
-    public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IDragHandler, IDropHandler,
-        IPointerDownHandler, IPointerUpHandler, IPointerClickHandler, ISelectHandler, IDeselectHandler, IScrollHandler,
-        IMoveHandler, IUpdateSelectedHandler, IInitializePotentialDragHandler, IBeginDragHandler, IEndDragHandler,
-        ISubmitHandler, ICancelHandler
+    public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler, ISelectHandler, IDeselectHandler
     {
         [Serializable]
         public class TriggerEvent : UnityEvent<BaseEventData>
@@ -267,10 +189,6 @@ namespace UnityEngine.EventSystems
         }
 
         [SerializeField] private List<Entry> m_Delegates;
-
-        protected EventTrigger()
-        {
-        }
 
         public List<Entry> triggers
         {
@@ -289,22 +207,10 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        public virtual void OnPointerEnter(PointerEventData eventData) => Execute(EventTriggerType.PointerEnter, eventData);
-        public virtual void OnPointerExit(PointerEventData eventData) => Execute(EventTriggerType.PointerExit, eventData);
-        public virtual void OnDrag(PointerEventData eventData) => Execute(EventTriggerType.Drag, eventData);
-        public virtual void OnDrop(PointerEventData eventData) => Execute(EventTriggerType.Drop, eventData);
         public virtual void OnPointerDown(PointerEventData eventData) => Execute(EventTriggerType.PointerDown, eventData);
         public virtual void OnPointerUp(PointerEventData eventData) => Execute(EventTriggerType.PointerUp, eventData);
         public virtual void OnPointerClick(PointerEventData eventData) => Execute(EventTriggerType.PointerClick, eventData);
         public virtual void OnSelect(BaseEventData eventData) => Execute(EventTriggerType.Select, eventData);
         public virtual void OnDeselect(BaseEventData eventData) => Execute(EventTriggerType.Deselect, eventData);
-        public virtual void OnScroll(PointerEventData eventData) => Execute(EventTriggerType.Scroll, eventData);
-        public virtual void OnMove(AxisEventData eventData) => Execute(EventTriggerType.Move, eventData);
-        public virtual void OnUpdateSelected(BaseEventData eventData) => Execute(EventTriggerType.UpdateSelected, eventData);
-        public virtual void OnInitializePotentialDrag(PointerEventData eventData) => Execute(EventTriggerType.InitializePotentialDrag, eventData);
-        public virtual void OnBeginDrag(PointerEventData eventData) => Execute(EventTriggerType.BeginDrag, eventData);
-        public virtual void OnEndDrag(PointerEventData eventData) => Execute(EventTriggerType.EndDrag, eventData);
-        public virtual void OnSubmit(BaseEventData eventData) => Execute(EventTriggerType.Submit, eventData);
-        public virtual void OnCancel(BaseEventData eventData) => Execute(EventTriggerType.Cancel, eventData);
     }
 }

@@ -9,12 +9,6 @@ namespace UnityEngine.Events
 
     public delegate void UnityAction<T0>(T0 arg0);
 
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-
-    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
-
     [Serializable]
     public abstract class UnityEventBase
     {
@@ -41,23 +35,6 @@ namespace UnityEngine.Events
         protected Delegate[] Calls() => m_Calls.ToArray();
 
         public void RemoveAllListeners() => m_Calls.Clear();
-
-        public int GetPersistentEventCount() => 0;
-
-        public string GetPersistentMethodName(int index) => "";
-
-        public Object GetPersistentTarget(int index) => null;
-
-        public void SetPersistentListenerState(int index, UnityEventCallState state)
-        {
-        }
-    }
-
-    public enum UnityEventCallState
-    {
-        Off,
-        EditorAndRuntime,
-        RuntimeOnly,
     }
 
     [Serializable]
@@ -88,38 +65,6 @@ namespace UnityEngine.Events
             foreach (UnityAction<T0> call in Calls())
             {
                 call(arg0);
-            }
-        }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) => AddCall(call);
-
-        public void RemoveListener(UnityAction<T0, T1> call) => RemoveCall(call);
-
-        public void Invoke(T0 arg0, T1 arg1)
-        {
-            foreach (UnityAction<T0, T1> call in Calls())
-            {
-                call(arg0, arg1);
-            }
-        }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1, T2> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1, T2> call) => AddCall(call);
-
-        public void RemoveListener(UnityAction<T0, T1, T2> call) => RemoveCall(call);
-
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2)
-        {
-            foreach (UnityAction<T0, T1, T2> call in Calls())
-            {
-                call(arg0, arg1, arg2);
             }
         }
     }

@@ -14,13 +14,7 @@ namespace UnityEngine.Networking
 
     public abstract class DownloadHandler : IDisposable
     {
-        internal byte[] m_Data;
-
         public bool isDone { get; internal set; }
-
-        public virtual byte[] data => m_Data;
-
-        public virtual string text => m_Data == null ? null : Encoding.UTF8.GetString(m_Data);
 
         internal virtual void Receive(string localPath)
         {
@@ -29,13 +23,6 @@ namespace UnityEngine.Networking
         public virtual void Dispose()
         {
         }
-    }
-
-    public class DownloadHandlerBuffer : DownloadHandler
-    {
-        internal override void Receive(string localPath) => m_Data = File.ReadAllBytes(localPath);
-
-        public static string GetContent(UnityWebRequest www) => www.downloadHandler?.text;
     }
 
     public class DownloadHandlerAssetBundle : DownloadHandler
@@ -61,10 +48,6 @@ namespace UnityEngine.Networking
                 return m_Bundle;
             }
         }
-
-        public override byte[] data => null;
-
-        public override string text => null;
 
         public static AssetBundle GetContent(UnityWebRequest www) => (www.downloadHandler as DownloadHandlerAssetBundle)?.assetBundle;
     }
@@ -103,8 +86,6 @@ namespace UnityEngine.Networking
 
         public bool disposeDownloadHandlerOnDispose { get; set; } = true;
 
-        public int timeout { get; set; }
-
         public long responseCode { get; private set; }
 
         public string error { get; private set; }
@@ -114,18 +95,6 @@ namespace UnityEngine.Networking
         public bool isNetworkError => result == Result.ConnectionError || result == Result.DataProcessingError;
 
         public bool isHttpError => result == Result.ProtocolError;
-
-        public bool isDone => result != Result.InProgress;
-
-        public float downloadProgress => isDone ? 1f : 0f;
-
-        public ulong downloadedBytes => (ulong)(downloadHandler?.data?.Length ?? 0);
-
-        public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
-
-        public void SetRequestHeader(string name, string value)
-        {
-        }
 
         /// <summary>The local path of a file address or path; null for a network address.</summary>
         internal static string LocalPath(string url)
@@ -193,14 +162,6 @@ namespace UnityEngine.Networking
             responseCode = 0;
         }
 
-        public void Abort()
-        {
-            if (!isDone)
-            {
-                Fail(Result.ConnectionError, "Request aborted");
-            }
-        }
-
         public void Dispose()
         {
             if (disposeDownloadHandlerOnDispose)
@@ -216,7 +177,5 @@ namespace UnityEngine.Networking
 
         public static UnityWebRequest GetAssetBundle(string uri, uint crc) =>
             new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerAssetBundle(uri, crc), null);
-
-        public static UnityWebRequest GetAssetBundle(string uri, uint version, uint crc) => GetAssetBundle(uri, crc);
     }
 }

@@ -5,24 +5,10 @@ namespace UnityEngine.Profiling
 {
     public static class Profiler
     {
-        public static bool enabled { get; set; }
-
         /// <summary>Bytes of managed memory in use.</summary>
         public static long GetTotalAllocatedMemoryLong() => GC.GetTotalMemory(false);
 
         /// <summary>Bytes of memory the process holds for the managed heap.</summary>
         public static long GetTotalReservedMemoryLong() => GC.GetGCMemoryInfo().HeapSizeBytes;
-
-        public static long GetMonoUsedSizeLong() => GC.GetTotalMemory(false);
-
-        public static long GetMonoHeapSizeLong() => GC.GetGCMemoryInfo().HeapSizeBytes;
-
-        public static void BeginSample(string name)
-        {
-        }
-
-        public static void EndSample()
-        {
-        }
     }
 }

@@ -14,14 +14,6 @@ namespace UnityEngine.SceneManagement
     {
         internal string m_Name;
         internal int m_BuildIndex;
-
-        public string name => m_Name;
-
-        public int buildIndex => m_BuildIndex;
-
-        public bool isLoaded => true;
-
-        public bool IsValid() => m_Name != null;
     }
 
     public static class SceneManager
@@ -37,10 +29,6 @@ namespace UnityEngine.SceneManagement
 
         public static event Action<Scene> sceneUnloaded;
 
-        public static int sceneCount => 1;
-
-        public static Scene GetActiveScene() => s_Active;
-
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
 
         public static void LoadScene(string sceneName, LoadSceneMode mode)
@@ -53,16 +41,6 @@ namespace UnityEngine.SceneManagement
                 s_Active = new Scene { m_Name = sceneName, m_BuildIndex = old.m_BuildIndex + 1 };
             }
             sceneLoaded?.Invoke(new Scene { m_Name = sceneName, m_BuildIndex = s_Active.m_BuildIndex }, mode);
-        }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
-
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
-        {
-            LoadScene(sceneName, mode);
-            var op = new AsyncOperation();
-            op.Complete();
-            return op;
         }
     }
 }

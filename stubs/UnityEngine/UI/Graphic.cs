@@ -1,6 +1,6 @@
-// Stand-in for the Unity engine: UnityEngine.UI Graphic, MaskableGraphic, the mesh pipeline (VertexHelper, UIVertex,
-// IMeshModifier, BaseMeshEffect) and the canvas update types. Nothing is drawn: a Graphic's geometry is built (its
-// rect as a quad, then each mesh modifier on the object) when Rebuild is called, and kept on its CanvasRenderer.
+// Stand-in for the Unity engine: UnityEngine.UI Graphic, MaskableGraphic and the mesh types the effects use
+// (VertexHelper, UIVertex, BaseMeshEffect). Nothing is drawn or rebuilt: a Graphic keeps its color and material, and
+// its CanvasRenderer the color a cross-fade reaches frame by frame.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -8,59 +8,6 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public enum CanvasUpdate
-    {
-        Prelayout = 0,
-        Layout = 1,
-        PostLayout = 2,
-        PreRender = 3,
-        LatePreRender = 4,
-        MaxUpdateValue = 5,
-    }
-
-    public interface ICanvasElement
-    {
-        Transform transform { get; }
-
-        void Rebuild(CanvasUpdate executing);
-
-        void LayoutComplete();
-
-        void GraphicUpdateComplete();
-
-        bool IsDestroyed();
-    }
-
-    public interface IMeshModifier
-    {
-        void ModifyMesh(Mesh mesh);
-
-        void ModifyMesh(VertexHelper verts);
-    }
-
-    public interface IMaterialModifier
-    {
-        Material GetModifiedMaterial(Material baseMaterial);
-    }
-
-    public interface IClippable
-    {
-        GameObject gameObject { get; }
-
-        RectTransform rectTransform { get; }
-
-        void RecalculateClipping();
-
-        void Cull(Rect clipRect, bool validRect);
-
-        void SetClipRect(Rect value, bool validRect);
-    }
-
-    public interface IMaskable
-    {
-        void RecalculateMasking();
-    }
-
     /// <summary>Vertices and triangle indices being built for a Graphic.</summary>
     public class VertexHelper : IDisposable
     {
@@ -103,8 +50,6 @@ namespace UnityEngine.UI
 
         public int currentVertCount => m_Positions.Count;
 
-        public int currentIndexCount => m_Indices.Count;
-
         public void Clear()
         {
             m_Positions.Clear();
@@ -130,18 +75,6 @@ namespace UnityEngine.UI
             vertex.uv3 = m_Uv3S[i];
             vertex.normal = m_Normals[i];
             vertex.tangent = m_Tangents[i];
-        }
-
-        public void SetUIVertex(UIVertex vertex, int i)
-        {
-            m_Positions[i] = vertex.position;
-            m_Colors[i] = vertex.color;
-            m_Uv0S[i] = vertex.uv0;
-            m_Uv1S[i] = vertex.uv1;
-            m_Uv2S[i] = vertex.uv2;
-            m_Uv3S[i] = vertex.uv3;
-            m_Normals[i] = vertex.normal;
-            m_Tangents[i] = vertex.tangent;
         }
 
         public void FillMesh(Mesh mesh)
@@ -188,33 +121,6 @@ namespace UnityEngine.UI
             m_Indices.Add(idx2);
         }
 
-        public void AddUIVertexQuad(UIVertex[] verts)
-        {
-            var start = currentVertCount;
-            for (var i = 0; i < 4; i++)
-            {
-                AddVert(verts[i]);
-            }
-            AddTriangle(start, start + 1, start + 2);
-            AddTriangle(start + 2, start + 3, start);
-        }
-
-        public void AddUIVertexStream(List<UIVertex> verts, List<int> indices)
-        {
-            var start = currentVertCount;
-            foreach (var v in verts)
-            {
-                AddVert(v);
-            }
-            if (indices != null)
-            {
-                foreach (var i in indices)
-                {
-                    m_Indices.Add(start + i);
-                }
-            }
-        }
-
         /// <summary>Each three vertices of the stream make a triangle.</summary>
         public void AddUIVertexTriangleStream(List<UIVertex> verts)
         {
@@ -251,7 +157,7 @@ namespace UnityEngine.UI
     [DisallowMultipleComponent]
     [RequireComponent(typeof(RectTransform))]
     [RequireComponent(typeof(CanvasRenderer))]
-    public abstract class Graphic : UIBehaviour, ICanvasElement
+    public abstract class Graphic : UIBehaviour
     {
         protected static Material s_DefaultUI;
         protected static Texture2D s_WhiteTexture;
@@ -259,8 +165,6 @@ namespace UnityEngine.UI
         [SerializeField] protected Material m_Material;
         [SerializeField] private Color m_Color = Color.white;
         [SerializeField] private bool m_RaycastTarget = true;
-        [NonSerialized] private bool m_VertsDirty = true;
-        [NonSerialized] private Mesh m_Mesh;
 
         public static Material defaultGraphicMaterial => s_DefaultUI ?? (s_DefaultUI = new Material(Shader.Find("UI/Default")) { name = "Default UI Material" });
 
@@ -283,11 +187,7 @@ namespace UnityEngine.UI
             set => m_RaycastTarget = value;
         }
 
-        public int depth => -1;
-
         public RectTransform rectTransform => transform as RectTransform;
-
-        public Canvas canvas => GetComponentInParent<Canvas>();
 
         public CanvasRenderer canvasRenderer => GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>();
 
@@ -306,19 +206,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public virtual Material materialForRendering
-        {
-            get
-            {
-                var m = material;
-                foreach (var c in GetComponents<IMaterialModifier>())
-                {
-                    m = c.GetModifiedMaterial(m);
-                }
-                return m;
-            }
-        }
-
         public virtual Texture mainTexture => s_WhiteTexture ?? (s_WhiteTexture = Texture2D.whiteTexture);
 
         public virtual void SetAllDirty()
@@ -332,55 +219,11 @@ namespace UnityEngine.UI
         {
         }
 
-        public virtual void SetVerticesDirty() => m_VertsDirty = true;
+        public virtual void SetVerticesDirty()
+        {
+        }
 
         public virtual void SetMaterialDirty()
-        {
-        }
-
-        /// <summary>Builds the geometry when it is out of date: OnPopulateMesh, then every IMeshModifier on the object.</summary>
-        public virtual void Rebuild(CanvasUpdate update)
-        {
-            if (update == CanvasUpdate.PreRender && m_VertsDirty)
-            {
-                UpdateGeometry();
-                m_VertsDirty = false;
-            }
-        }
-
-        protected virtual void UpdateGeometry()
-        {
-            if (m_Mesh == null)
-            {
-                m_Mesh = new Mesh { name = "Shared UI Mesh" };
-            }
-            using (var vh = new VertexHelper())
-            {
-                if (rectTransform != null && rectTransform.rect.width >= 0f && rectTransform.rect.height >= 0f)
-                {
-                    OnPopulateMesh(vh);
-                }
-                else
-                {
-                    vh.Clear();
-                }
-                foreach (var modifier in GetComponents<IMeshModifier>())
-                {
-                    if (!(modifier is Behaviour b) || b.isActiveAndEnabled)
-                    {
-                        modifier.ModifyMesh(vh);
-                    }
-                }
-                vh.FillMesh(m_Mesh);
-            }
-            canvasRenderer.SetMesh(m_Mesh);
-        }
-
-        public virtual void LayoutComplete()
-        {
-        }
-
-        public virtual void GraphicUpdateComplete()
         {
         }
 
@@ -400,14 +243,6 @@ namespace UnityEngine.UI
         }
 
         public Rect GetPixelAdjustedRect() => rectTransform == null ? Rect.zero : rectTransform.rect;
-
-        public Vector2 PixelAdjustPoint(Vector2 point) => point;
-
-        public virtual void SetNativeSize()
-        {
-        }
-
-        public virtual bool Raycast(Vector2 sp, Camera eventCamera) => isActiveAndEnabled;
 
         public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) =>
             CrossFadeColor(targetColor, duration, ignoreTimeScale, useAlpha, true);
@@ -461,91 +296,19 @@ namespace UnityEngine.UI
             }
             renderer.SetColor(to);
         }
-
-        protected override void OnEnable()
-        {
-            base.OnEnable();
-            SetAllDirty();
-        }
-
-        protected override void OnRectTransformDimensionsChange() => SetVerticesDirty();
-
-        protected override void OnTransformParentChanged() => SetAllDirty();
-
-        protected override void OnDidApplyAnimationProperties() => SetAllDirty();
     }
 
-    public abstract class MaskableGraphic : Graphic, IClippable, IMaskable, IMaterialModifier
+    public abstract class MaskableGraphic : Graphic
     {
-        [Serializable]
-        public class CullStateChangedEvent : Events.UnityEvent<bool>
-        {
-        }
-
-        [SerializeField] private bool m_Maskable = true;
-        [SerializeField] private CullStateChangedEvent m_OnCullStateChanged = new CullStateChangedEvent();
-
-        public CullStateChangedEvent onCullStateChanged
-        {
-            get => m_OnCullStateChanged;
-            set => m_OnCullStateChanged = value;
-        }
-
-        public bool maskable
-        {
-            get => m_Maskable;
-            set => m_Maskable = value;
-        }
-
         public virtual Material GetModifiedMaterial(Material baseMaterial) => baseMaterial;
-
-        public virtual void RecalculateClipping()
-        {
-        }
-
-        public virtual void RecalculateMasking()
-        {
-        }
-
-        public virtual void Cull(Rect clipRect, bool validRect)
-        {
-        }
-
-        public virtual void SetClipRect(Rect clipRect, bool validRect)
-        {
-        }
     }
 
     [ExecuteInEditMode]
-    public abstract class BaseMeshEffect : UIBehaviour, IMeshModifier
+    public abstract class BaseMeshEffect : UIBehaviour
     {
         [NonSerialized] private Graphic m_Graphic;
 
         protected Graphic graphic => m_Graphic ?? (m_Graphic = GetComponent<Graphic>());
-
-        protected override void OnEnable()
-        {
-            if (graphic != null)
-            {
-                graphic.SetVerticesDirty();
-            }
-        }
-
-        protected override void OnDisable()
-        {
-            if (graphic != null)
-            {
-                graphic.SetVerticesDirty();
-            }
-        }
-
-        protected override void OnDidApplyAnimationProperties()
-        {
-            if (graphic != null)
-            {
-                graphic.SetVerticesDirty();
-            }
-        }
 
         public virtual void ModifyMesh(Mesh mesh)
         {
@@ -572,17 +335,5 @@ namespace UnityEngine
         public Vector4 uv1;
         public Vector4 uv2;
         public Vector4 uv3;
-
-        public static UIVertex simpleVert = new UIVertex
-        {
-            position = Vector3.zero,
-            normal = Vector3.back,
-            tangent = new Vector4(1f, 0f, 0f, -1f),
-            color = new Color32(255, 255, 255, 255),
-            uv0 = Vector4.zero,
-            uv1 = Vector4.zero,
-            uv2 = Vector4.zero,
-            uv3 = Vector4.zero,
-        };
     }
 }

@@ -10,8 +10,7 @@ namespace UnityEngine.UI
     [ExecuteInEditMode]
     [DisallowMultipleComponent]
     [RequireComponent(typeof(RectTransform))]
-    public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IEndDragHandler, IDragHandler,
-        IScrollHandler, ICanvasElement, ILayoutElement, ILayoutGroup
+    public class ScrollRect : UIBehaviour
     {
         public enum MovementType
         {
@@ -36,7 +35,6 @@ namespace UnityEngine.UI
         [SerializeField] private bool m_Horizontal = true;
         [SerializeField] private bool m_Vertical = true;
         [SerializeField] private MovementType m_MovementType = MovementType.Elastic;
-        [SerializeField] private float m_Elasticity = 0.1f;
         [SerializeField] private bool m_Inertia = true;
         [SerializeField] private float m_DecelerationRate = 0.135f;
         [SerializeField] private float m_ScrollSensitivity = 1f;
@@ -45,8 +43,6 @@ namespace UnityEngine.UI
         [SerializeField] [BuildChild] private Scrollbar m_VerticalScrollbar;
         [SerializeField] private ScrollbarVisibility m_HorizontalScrollbarVisibility;
         [SerializeField] private ScrollbarVisibility m_VerticalScrollbarVisibility;
-        [SerializeField] private float m_HorizontalScrollbarSpacing;
-        [SerializeField] private float m_VerticalScrollbarSpacing;
         [SerializeField] private ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
         [NonSerialized] private Vector2 m_Velocity;
         [NonSerialized] private bool m_Dragging;
@@ -79,12 +75,6 @@ namespace UnityEngine.UI
         {
             get => m_MovementType;
             set => m_MovementType = value;
-        }
-
-        public float elasticity
-        {
-            get => m_Elasticity;
-            set => m_Elasticity = value;
         }
 
         public bool inertia
@@ -133,18 +123,6 @@ namespace UnityEngine.UI
         {
             get => m_VerticalScrollbarVisibility;
             set => m_VerticalScrollbarVisibility = value;
-        }
-
-        public float horizontalScrollbarSpacing
-        {
-            get => m_HorizontalScrollbarSpacing;
-            set => m_HorizontalScrollbarSpacing = value;
-        }
-
-        public float verticalScrollbarSpacing
-        {
-            get => m_VerticalScrollbarSpacing;
-            set => m_VerticalScrollbarSpacing = value;
         }
 
         public ScrollRectEvent onValueChanged
@@ -241,8 +219,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public virtual void StopMovement() => m_Velocity = Vector2.zero;
-
         protected virtual void LateUpdate()
         {
             if (m_Content == null)
@@ -292,8 +268,6 @@ namespace UnityEngine.UI
             m_HasPrev = true;
         }
 
-        public virtual void OnInitializePotentialDrag(PointerEventData eventData) => m_Velocity = Vector2.zero;
-
         public virtual void OnBeginDrag(PointerEventData eventData)
         {
             if (eventData.button == PointerEventData.InputButton.Left && IsActive())
@@ -302,99 +276,11 @@ namespace UnityEngine.UI
             }
         }
 
-        public virtual void OnEndDrag(PointerEventData eventData)
-        {
-            if (eventData.button == PointerEventData.InputButton.Left)
-            {
-                m_Dragging = false;
-            }
-        }
-
-        public virtual void OnDrag(PointerEventData eventData)
-        {
-            if (!m_Dragging || m_Content == null)
-            {
-                return;
-            }
-            var position = m_Content.anchoredPosition;
-            if (m_Horizontal)
-            {
-                position.x += eventData.delta.x;
-            }
-            if (m_Vertical)
-            {
-                position.y += eventData.delta.y;
-            }
-            m_Content.anchoredPosition = position;
-        }
-
-        public virtual void OnScroll(PointerEventData data)
-        {
-            if (!IsActive() || m_Content == null)
-            {
-                return;
-            }
-            var delta = data.scrollDelta;
-            delta.y *= -1f;
-            var position = m_Content.anchoredPosition;
-            if (m_Horizontal)
-            {
-                position.x += delta.x * m_ScrollSensitivity;
-            }
-            if (m_Vertical)
-            {
-                position.y += delta.y * m_ScrollSensitivity;
-            }
-            m_Content.anchoredPosition = position;
-        }
-
         protected override void OnDisable()
         {
             m_Dragging = false;
             m_Velocity = Vector2.zero;
             base.OnDisable();
-        }
-
-        public virtual void Rebuild(CanvasUpdate executing)
-        {
-        }
-
-        public virtual void LayoutComplete()
-        {
-        }
-
-        public virtual void GraphicUpdateComplete()
-        {
-        }
-
-        public virtual void CalculateLayoutInputHorizontal()
-        {
-        }
-
-        public virtual void CalculateLayoutInputVertical()
-        {
-        }
-
-        public virtual float minWidth => -1f;
-
-        public virtual float preferredWidth => -1f;
-
-        public virtual float flexibleWidth => -1f;
-
-        public virtual float minHeight => -1f;
-
-        public virtual float preferredHeight => -1f;
-
-        public virtual float flexibleHeight => -1f;
-
-        public virtual int layoutPriority => -1;
-
-        public virtual void SetLayoutHorizontal()
-        {
-        }
-
-        public virtual void SetLayoutVertical()
-        {
         }
     }
 }

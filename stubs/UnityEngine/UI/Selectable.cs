@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine: UnityEngine.UI Selectable (interactable state and its color/animation transition),
-// ColorBlock, SpriteState, AnimationTriggers, Button (onClick fires when tapped), Toggle and ToggleGroup (a tap flips
-// isOn; the group keeps one on), Slider (a built slider has its fill and handle, each with an Image), Scrollbar and
-// InputField.
+// ColorBlock, SpriteState, AnimationTriggers, Button (onClick fires when tapped), Toggle and ToggleGroup (a built toggle
+// has its check mark, an Image; a tap flips isOn; the group keeps one on), Slider (a built slider has its fill and handle, each with an Image), Scrollbar and
+// InputField (a built input field has its text and its placeholder, each a Text).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -82,10 +82,6 @@ namespace UnityEngine.UI
         public override bool Equals(object obj) => obj is ColorBlock c && Equals(c);
 
         public override int GetHashCode() => normalColor.GetHashCode();
-
-        public static bool operator ==(ColorBlock a, ColorBlock b) => a.Equals(b);
-
-        public static bool operator !=(ColorBlock a, ColorBlock b) => !a.Equals(b);
     }
 
     [Serializable]
@@ -163,8 +159,7 @@ namespace UnityEngine.UI
 
     [ExecuteInEditMode]
     [DisallowMultipleComponent]
-    public class Selectable : UIBehaviour, IMoveHandler, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler,
-        IPointerExitHandler, ISelectHandler, IDeselectHandler
+    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, ISelectHandler, IDeselectHandler
     {
         public enum Transition
         {
@@ -191,7 +186,6 @@ namespace UnityEngine.UI
         [SerializeField] private AnimationTriggers m_AnimationTriggers = new AnimationTriggers();
         [SerializeField] private bool m_Interactable = true;
         [SerializeField] private Graphic m_TargetGraphic;
-        [NonSerialized] private bool m_GroupsAllowInteraction = true;
         [NonSerialized] private bool m_IsPointerInside;
         [NonSerialized] private bool m_IsPointerDown;
         [NonSerialized] private bool m_HasSelection;
@@ -199,10 +193,6 @@ namespace UnityEngine.UI
         protected Selectable()
         {
         }
-
-        public static Selectable[] allSelectablesArray => s_Selectables.ToArray();
-
-        public static int allSelectableCount => s_Selectables.Count;
 
         public Transition transition
         {
@@ -220,16 +210,6 @@ namespace UnityEngine.UI
             set
             {
                 m_Colors = value;
-                OnSetProperty();
-            }
-        }
-
-        public SpriteState spriteState
-        {
-            get => m_SpriteState;
-            set
-            {
-                m_SpriteState = value;
                 OnSetProperty();
             }
         }
@@ -281,7 +261,7 @@ namespace UnityEngine.UI
         public Animator animator => GetComponent<Animator>();
 
         /// <summary>Interactable, and no CanvasGroup above forbids it.</summary>
-        public virtual bool IsInteractable() => m_Interactable && m_GroupsAllowInteraction && CanvasGroup.InteractableAllowed(gameObject);
+        public virtual bool IsInteractable() => m_Interactable;
 
         protected SelectionState currentSelectionState
         {
@@ -306,10 +286,6 @@ namespace UnityEngine.UI
                 return SelectionState.Normal;
             }
         }
-
-        protected bool IsHighlighted() => IsActive() && IsInteractable() && m_IsPointerInside && !m_IsPointerDown && !m_HasSelection;
-
-        protected bool IsPressed() => IsActive() && IsInteractable() && m_IsPointerDown;
 
         private void OnSetProperty() => DoStateTransition(currentSelectionState, false);
 
@@ -341,12 +317,6 @@ namespace UnityEngine.UI
             s_Selectables.Remove(this);
             InstantClearState();
             base.OnDisable();
-        }
-
-        protected override void OnCanvasGroupChanged()
-        {
-            m_GroupsAllowInteraction = true;
-            OnSetProperty();
         }
 
         protected virtual void InstantClearState()
@@ -438,10 +408,6 @@ namespace UnityEngine.UI
             EventSystem.current.SetSelectedGameObject(gameObject);
         }
 
-        public virtual void OnMove(AxisEventData eventData)
-        {
-        }
-
         public virtual void OnPointerDown(PointerEventData eventData)
         {
             if (eventData.button != PointerEventData.InputButton.Left)
@@ -466,18 +432,6 @@ namespace UnityEngine.UI
             DoStateTransition(currentSelectionState, false);
         }
 
-        public virtual void OnPointerEnter(PointerEventData eventData)
-        {
-            m_IsPointerInside = true;
-            DoStateTransition(currentSelectionState, false);
-        }
-
-        public virtual void OnPointerExit(PointerEventData eventData)
-        {
-            m_IsPointerInside = false;
-            DoStateTransition(currentSelectionState, false);
-        }
-
         public virtual void OnSelect(BaseEventData eventData)
         {
             m_HasSelection = true;
@@ -491,7 +445,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Button : Selectable, IPointerClickHandler
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent
@@ -499,10 +453,6 @@ namespace UnityEngine.UI
         }
 
         [SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-
-        protected Button()
-        {
-        }
 
         public ButtonClickedEvent onClick
         {
@@ -541,7 +491,7 @@ namespace UnityEngine.UI
         internal override string DumpInfo() => IsInteractable() ? "Button" : "Button, not interactable";
     }
 
-    public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler, ICanvasElement
+    public class Toggle : Selectable, IPointerClickHandler
     {
         public enum ToggleTransition
         {
@@ -555,7 +505,7 @@ namespace UnityEngine.UI
         }
 
         public ToggleTransition toggleTransition = ToggleTransition.Fade;
-        public Graphic graphic;
+        [BuildChild] public Graphic graphic;
         [SerializeField] private ToggleGroup m_Group;
         public ToggleEvent onValueChanged = new ToggleEvent();
         [SerializeField] private bool m_IsOn;
@@ -581,18 +531,6 @@ namespace UnityEngine.UI
         }
 
         public void SetIsOnWithoutNotify(bool value) => Set(value, false);
-
-        public virtual void Rebuild(CanvasUpdate executing)
-        {
-        }
-
-        public virtual void LayoutComplete()
-        {
-        }
-
-        public virtual void GraphicUpdateComplete()
-        {
-        }
 
         protected override void OnDestroy()
         {
@@ -687,8 +625,6 @@ namespace UnityEngine.UI
             InternalToggle();
         }
 
-        public virtual void OnSubmit(BaseEventData eventData) => InternalToggle();
-
         internal override string DumpInfo() => "Toggle " + (m_IsOn ? "on" : "off") + (IsInteractable() ? "" : ", not interactable");
     }
 
@@ -697,10 +633,6 @@ namespace UnityEngine.UI
     {
         [SerializeField] private bool m_AllowSwitchOff;
         [NonSerialized] private readonly List<Toggle> m_Toggles = new List<Toggle>();
-
-        protected ToggleGroup()
-        {
-        }
 
         public bool allowSwitchOff
         {
@@ -764,39 +696,10 @@ namespace UnityEngine.UI
         }
 
         public bool AnyTogglesOn() => m_Toggles.Any(t => t.isOn);
-
-        public IEnumerable<Toggle> ActiveToggles() => m_Toggles.Where(t => t.isOn).ToArray();
-
-        public Toggle GetFirstActiveToggle() => ActiveToggles().FirstOrDefault();
-
-        public void SetAllTogglesOff(bool sendCallback = true)
-        {
-            var old = m_AllowSwitchOff;
-            m_AllowSwitchOff = true;
-            foreach (var t in m_Toggles.ToArray())
-            {
-                if (sendCallback)
-                {
-                    t.isOn = false;
-                }
-                else
-                {
-                    t.SetIsOnWithoutNotify(false);
-                }
-            }
-            m_AllowSwitchOff = old;
-        }
     }
 
-    public class Slider : Selectable, IDragHandler, IInitializePotentialDragHandler, ICanvasElement
+    public class Slider : Selectable
     {
-        public enum Direction
-        {
-            LeftToRight,
-            RightToLeft,
-            BottomToTop,
-            TopToBottom,
-        }
 
         [Serializable]
         public class SliderEvent : UnityEvent<float>
@@ -805,17 +708,10 @@ namespace UnityEngine.UI
 
         // As the editor's slider is made: a fill and a handle, each with its Image.
         [SerializeField] [BuildChild(typeof(Image))] private RectTransform m_FillRect;
-        [SerializeField] [BuildChild(typeof(Image))] private RectTransform m_HandleRect;
-        [SerializeField] private Direction m_Direction = Direction.LeftToRight;
         [SerializeField] private float m_MinValue;
         [SerializeField] private float m_MaxValue = 1f;
-        [SerializeField] private bool m_WholeNumbers;
         [SerializeField] protected float m_Value;
         [SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
-
-        protected Slider()
-        {
-        }
 
         public RectTransform fillRect
         {
@@ -825,22 +721,6 @@ namespace UnityEngine.UI
                 m_FillRect = value;
                 UpdateVisuals();
             }
-        }
-
-        public RectTransform handleRect
-        {
-            get => m_HandleRect;
-            set
-            {
-                m_HandleRect = value;
-                UpdateVisuals();
-            }
-        }
-
-        public Direction direction
-        {
-            get => m_Direction;
-            set => m_Direction = value;
         }
 
         public float minValue
@@ -863,23 +743,11 @@ namespace UnityEngine.UI
             }
         }
 
-        public bool wholeNumbers
-        {
-            get => m_WholeNumbers;
-            set
-            {
-                m_WholeNumbers = value;
-                Set(m_Value, true);
-            }
-        }
-
         public virtual float value
         {
-            get => m_WholeNumbers ? Mathf.Round(m_Value) : m_Value;
+            get => m_Value;
             set => Set(value, true);
         }
-
-        public virtual void SetValueWithoutNotify(float input) => Set(input, false);
 
         public float normalizedValue
         {
@@ -893,15 +761,9 @@ namespace UnityEngine.UI
             set => m_OnValueChanged = value;
         }
 
-        private float ClampValue(float input)
-        {
-            var v = Mathf.Clamp(input, minValue, maxValue);
-            return m_WholeNumbers ? Mathf.Round(v) : v;
-        }
-
         protected virtual void Set(float input, bool sendCallback)
         {
-            var newValue = ClampValue(input);
+            var newValue = Mathf.Clamp(input, minValue, maxValue);
             if (m_Value == newValue)
             {
                 return;
@@ -914,51 +776,19 @@ namespace UnityEngine.UI
             }
         }
 
-        /// <summary>The fill rect's anchors follow the normalized value.</summary>
+        /// <summary>The fill rect's anchors follow the normalized value (left to right).</summary>
         private void UpdateVisuals()
         {
             if (m_FillRect == null)
             {
                 return;
             }
-            var axis = m_Direction == Direction.LeftToRight || m_Direction == Direction.RightToLeft ? 0 : 1;
-            var reverse = m_Direction == Direction.RightToLeft || m_Direction == Direction.TopToBottom;
-            var min = Vector2.zero;
-            var max = Vector2.one;
-            if (reverse)
-            {
-                min[axis] = 1f - normalizedValue;
-            }
-            else
-            {
-                max[axis] = normalizedValue;
-            }
-            m_FillRect.anchorMin = min;
-            m_FillRect.anchorMax = max;
-        }
-
-        public virtual void OnDrag(PointerEventData eventData)
-        {
-        }
-
-        public virtual void OnInitializePotentialDrag(PointerEventData eventData)
-        {
-        }
-
-        public virtual void Rebuild(CanvasUpdate executing)
-        {
-        }
-
-        public virtual void LayoutComplete()
-        {
-        }
-
-        public virtual void GraphicUpdateComplete()
-        {
+            m_FillRect.anchorMin = Vector2.zero;
+            m_FillRect.anchorMax = new Vector2(normalizedValue, 1f);
         }
     }
 
-    public class Scrollbar : Selectable, IBeginDragHandler, IDragHandler, IInitializePotentialDragHandler, ICanvasElement
+    public class Scrollbar : Selectable
     {
         public enum Direction
         {
@@ -973,22 +803,9 @@ namespace UnityEngine.UI
         {
         }
 
-        [SerializeField] private RectTransform m_HandleRect;
         [SerializeField] private Direction m_Direction = Direction.LeftToRight;
         [SerializeField] private float m_Value;
-        [SerializeField] private float m_Size = 0.2f;
-        [SerializeField] private int m_NumberOfSteps;
         [SerializeField] private ScrollEvent m_OnValueChanged = new ScrollEvent();
-
-        protected Scrollbar()
-        {
-        }
-
-        public RectTransform handleRect
-        {
-            get => m_HandleRect;
-            set => m_HandleRect = value;
-        }
 
         public Direction direction
         {
@@ -998,36 +815,8 @@ namespace UnityEngine.UI
 
         public float value
         {
-            get
-            {
-                var v = m_Value;
-                if (m_NumberOfSteps > 1)
-                {
-                    v = Mathf.Round(v * (m_NumberOfSteps - 1)) / (m_NumberOfSteps - 1);
-                }
-                return v;
-            }
+            get => m_Value;
             set => Set(value, true);
-        }
-
-        public virtual void SetValueWithoutNotify(float input) => Set(input, false);
-
-        public float size
-        {
-            get => m_Size;
-            set => m_Size = Mathf.Clamp01(value);
-        }
-
-        public int numberOfSteps
-        {
-            get => m_NumberOfSteps;
-            set => m_NumberOfSteps = value;
-        }
-
-        public ScrollEvent onValueChanged
-        {
-            get => m_OnValueChanged;
-            set => m_OnValueChanged = value;
         }
 
         private void Set(float input, bool sendCallback)
@@ -1043,48 +832,10 @@ namespace UnityEngine.UI
                 m_OnValueChanged.Invoke(value);
             }
         }
-
-        public virtual void OnBeginDrag(PointerEventData eventData)
-        {
-        }
-
-        public virtual void OnDrag(PointerEventData eventData)
-        {
-        }
-
-        public virtual void OnInitializePotentialDrag(PointerEventData eventData)
-        {
-        }
-
-        public virtual void Rebuild(CanvasUpdate executing)
-        {
-        }
-
-        public virtual void LayoutComplete()
-        {
-        }
-
-        public virtual void GraphicUpdateComplete()
-        {
-        }
     }
 
-    public class InputField : Selectable, IPointerClickHandler, ISubmitHandler, IUpdateSelectedHandler, ICanvasElement
+    public class InputField : Selectable, IPointerClickHandler
     {
-        public enum ContentType
-        {
-            Standard,
-            Autocorrected,
-            IntegerNumber,
-            DecimalNumber,
-            Alphanumeric,
-            Name,
-            EmailAddress,
-            Password,
-            Pin,
-            Custom,
-        }
-
         public enum LineType
         {
             SingleLine,
@@ -1102,9 +853,8 @@ namespace UnityEngine.UI
         {
         }
 
-        [SerializeField] protected Text m_TextComponent;
-        [SerializeField] protected Graphic m_Placeholder;
-        [SerializeField] private ContentType m_ContentType;
+        [SerializeField] [BuildChild] protected Text m_TextComponent;
+        [SerializeField] [BuildChild(As = typeof(Text))] protected Graphic m_Placeholder;
         [SerializeField] private LineType m_LineType;
         [SerializeField] private int m_CharacterLimit;
         [SerializeField] private bool m_ReadOnly;
@@ -1113,40 +863,10 @@ namespace UnityEngine.UI
         [SerializeField] protected string m_Text = string.Empty;
         [NonSerialized] private bool m_Focused;
 
-        protected InputField()
-        {
-        }
-
-        public Text textComponent
-        {
-            get => m_TextComponent;
-            set => m_TextComponent = value;
-        }
-
         public Graphic placeholder
         {
             get => m_Placeholder;
             set => m_Placeholder = value;
-        }
-
-        public ContentType contentType
-        {
-            get => m_ContentType;
-            set => m_ContentType = value;
-        }
-
-        public LineType lineType
-        {
-            get => m_LineType;
-            set => m_LineType = value;
-        }
-
-        public bool multiLine => m_LineType != LineType.SingleLine;
-
-        public int characterLimit
-        {
-            get => m_CharacterLimit;
-            set => m_CharacterLimit = Math.Max(0, value);
         }
 
         public bool readOnly
@@ -1155,18 +875,10 @@ namespace UnityEngine.UI
             set => m_ReadOnly = value;
         }
 
-        public bool isFocused => m_Focused;
-
         public SubmitEvent onEndEdit
         {
             get => m_OnEndEdit;
             set => m_OnEndEdit = value;
-        }
-
-        public OnChangeEvent onValueChanged
-        {
-            get => m_OnValueChanged;
-            set => m_OnValueChanged = value;
         }
 
         public string text
@@ -1174,8 +886,6 @@ namespace UnityEngine.UI
             get => m_Text;
             set => SetText(value, true);
         }
-
-        public void SetTextWithoutNotify(string input) => SetText(input, false);
 
         private void SetText(string value, bool sendCallback)
         {
@@ -1222,38 +932,7 @@ namespace UnityEngine.UI
 
         public void ActivateInputField() => m_Focused = IsActive() && IsInteractable();
 
-        public void DeactivateInputField()
-        {
-            if (m_Focused)
-            {
-                m_Focused = false;
-                m_OnEndEdit.Invoke(m_Text);
-            }
-        }
-
-        public void ForceLabelUpdate()
-        {
-        }
-
         public virtual void OnPointerClick(PointerEventData eventData) => ActivateInputField();
-
-        public virtual void OnSubmit(BaseEventData eventData) => ActivateInputField();
-
-        public virtual void OnUpdateSelected(BaseEventData eventData)
-        {
-        }
-
-        public virtual void Rebuild(CanvasUpdate update)
-        {
-        }
-
-        public virtual void LayoutComplete()
-        {
-        }
-
-        public virtual void GraphicUpdateComplete()
-        {
-        }
 
         internal override string DumpInfo() => "InputField \"" + m_Text + "\"";
     }

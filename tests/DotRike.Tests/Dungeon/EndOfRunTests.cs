@@ -2,8 +2,10 @@ using System.Linq;
 using BrateVo.DotRike;
 using BrateVo.DotRike.Pages.Dungeon;
 using BrateVo.DotRike.Pages.Home;
+using DotRike.Host;
 using DotRike.Tests.Start;
 using Xunit;
+using TermDefinition = BrateVo.DotRike.TermDefinition;
 
 namespace DotRike.Tests.Dungeon
 {
@@ -34,6 +36,8 @@ namespace DotRike.Tests.Dungeon
                 world.Tap("_buyIAPButton");
                 // A purchase is final, the dialog warns; then the store answers that nothing was paid.
                 world.Message();
+                world.Tap("_positiveButton");
+                Assert.Equal(TermDefinition.PurchaseDialog.PaymentDeclinedMessage, world.Message());
                 world.Tap("_positiveButton");
                 world.Settle();
                 world.WaitForDialog<PurchaseDialog>();
@@ -92,12 +96,29 @@ namespace DotRike.Tests.Dungeon
                 world.WaitForDialog<OneTimeGiftItemDialog>();
                 world.Settle();
                 world.Tap("_closeButton");
+                // The goals newly reached (the clear and the target time) light up, then home.
+                world.WaitForDialog<AchievementAnimationDialog>();
 
                 world.WaitForPage<HomePage>();
                 var game = world.Scene.Game;
                 Assert.True(game.DungeonModel.IsAchievedTimeAttack);
                 Assert.Equal(20, game.ItemModel.Medal.Item);
                 Assert.Equal(DungeonResultType.Win, game.DungeonModel.RankingStorage.GetHistory().Single().ResultType);
+
+                // The cave's detail lists all its goals.
+                world.Settle();
+                world.Tap("_dungeonButton");
+                world.WaitForDialog<DungeonSelectionDialog>();
+                world.Settle();
+                Assert.True(HostScreen.Tap(world.Scene, "DungeonSelectionContent(Clone)#3"));
+                world.WaitForDialog<DungeonDetailDialog>();
+                world.Settle();
+                world.Tap("_achivementButton");
+                var goals = world.WaitForDialog<AchievementDetailDialog>();
+                world.Settle();
+                var texts = goals.GetComponentsInChildren<UnityEngine.UI.Text>().Select(x => x.text).ToArray();
+                Assert.Contains(TermDefinition.DungeonAchievementType.Clear, texts);
+                Assert.Contains(TermDefinition.DungeonDetailDialog.TargetTimeClearedCountLabel, texts);
             }
         }
     }

@@ -31,8 +31,13 @@ namespace DotRike.Tests.Dungeon
                 var turn = sys.FloorTurnCount;
                 Assert.True(dungeon.Press(KeyCode.Z, () => sys.FloorTurnCount > turn), "the attack took no turn");
 
+                // The menu's status shows the character's portrait.
                 Assert.True(dungeon.Press(KeyCode.Escape, () => world.Dialogs().LastOrDefault() is DungeonMenuDialog));
                 world.Settle();
+                world.Tap("_statusButton");
+                var status = world.WaitForDialog<DungeonCharacterStatusDialog>();
+                world.Settle();
+                Assert.Single(status.transform.Find("_actorContainer").Cast<Transform>());
                 world.Tap("_closeButton");
                 world.WaitUntilNoDialog();
 
@@ -56,6 +61,32 @@ namespace DotRike.Tests.Dungeon
 
                 Assert.True(dungeon.WalkTo(() => sys.Floor.StairsLoc), "the stairs were not reached");
                 Assert.True(StartWorld.Until(() => sys.FloorNumber == 2), "the stairs did not lead down");
+            }
+        }
+
+        [Fact]
+        public void WhereMonstersAreCapturedTheBagLeadsToTheShop_WhoseItemIsPaidInMedals()
+        {
+            using (var dungeon = new DungeonWorld("{\"IsTutorialCleared\":true,\"IsOpeningRead\":true,\"Medal\":50}"))
+            {
+                dungeon.EnterFromHome("Whispering Forest");
+                var sys = dungeon.System;
+                var world = dungeon.World;
+                // No dungeon of the data lets monsters be captured; this one does for the test.
+                var forest = world.Scene.Game.Masters.GetDungeon(2);
+                typeof(BrateVo.DotRike.DungeonMaster).GetProperty("CanCaptureEnemy").SetValue(forest, true);
+
+                Assert.True(dungeon.Press(KeyCode.X, () => world.Dialogs().LastOrDefault() is DungeonItemSelectionDialog));
+                world.Settle();
+                world.Tap("_obtainSpecialMeatButton");
+                world.WaitForDialog<DungeonShopDialog>();
+                world.Settle();
+                Assert.True(HostScreen.Tap(world.Scene, "MedalShopContent(Clone)#1"));
+                world.Message();
+                world.Tap("_positiveButton");
+                Assert.True(StartWorld.Until(() => sys.Player.Items.Any()), "nothing came into the bag");
+                Assert.Equal("Katana", sys.Player.Items.Single().Master.Name);
+                Assert.Equal(30, world.Scene.Game.ItemModel.Medal.Item);
             }
         }
 

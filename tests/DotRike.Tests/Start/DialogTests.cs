@@ -11,7 +11,7 @@ using Xunit;
 namespace DotRike.Tests.Start
 {
     /// <summary>
-    /// The error dialog (J19; the confirm dialog serves the title's tests) and the debug overlay
+    /// The error and input dialogs (J19; the confirm dialog serves the title's tests) and the debug overlay
     /// (J20).
     /// </summary>
     public class DialogTests
@@ -30,6 +30,27 @@ namespace DotRike.Tests.Start
                 world.Tap("_closeButton");
                 Assert.True(StartWorld.Until(() => error.IsCompleted));
                 Assert.False(error.Result);
+            }
+        }
+
+        [Fact]
+        public void TheInputDialogShowsItsDefaultAsAHintAndClosesWithWhatWasTyped()
+        {
+            using (var world = new StartWorld().Returning().Boot())
+            {
+                var title = world.WaitForPage<StartupTitlePage>();
+                var factory = title.GetDataBagValue<DialogModelFactory>();
+
+                var input = title.GetDialogGroup().ShowAsync<string>(factory.CreateCommonInput("Name", "Mira"));
+                var dialog = world.WaitForDialog<CommonInputDialog>();
+                world.Settle();
+                var field = dialog.GetComponentInChildren<InputField>();
+                Assert.Equal("Mira", field.placeholder.GetComponent<Text>().text);
+                Assert.Equal("", field.text);
+                Assert.True(Engine.EnterText("_inputField", "Rike"));
+                world.Tap("_decideButton");
+                Assert.True(StartWorld.Until(() => input.IsCompleted));
+                Assert.Equal("Rike", input.Result);
             }
         }
 

@@ -40,6 +40,8 @@ namespace DotRike.Tests.Start
             using (var world = new StartWorld().Returning().Boot())
             {
                 world.WaitForPage<StartupTitlePage>();
+                // With no suspended run there is nothing to delete.
+                Assert.False(GameObject.Find("_deleteButton"));
                 world.Tap("_startButton");
                 world.WaitForPage<HomePage>();
             }

@@ -61,7 +61,9 @@ namespace BrateVo.DotRike
     public static class DungeonResultTypeExtensions
     {
         /// <summary>
-        /// Whether the run ended as runs do: cleared, fallen, or fallen with its items salvaged.
+        /// Whether the run ended as runs do: cleared, fallen, or fallen with its items salvaged; not
+        /// a value outside these, such as the 0 the enum leaves free (a stored result read without
+        /// its type).
         /// </summary>
         public static bool IsNormalResult(this DungeonResultType resultType)
         {

@@ -88,7 +88,7 @@ namespace BrateVo.DotRike.Game.Children
             {
                 record.ClearCount++;
                 record.Achievement[DungeonAchievementType.Clear] = true;
-                if (adventureResult.Sealed.HasValue)
+                if (adventureResult.Sealed.HasValue && adventureResult.Sealed.Value != SealType.None)
                 {
                     record.Achievement[DungeonAchievementType.SpecialClear] = true;
                     if (adventureResult.IsStartFromCheckpoint)
@@ -118,7 +118,25 @@ namespace BrateVo.DotRike.Game.Children
 
         public Dictionary<DungeonAchievementType, bool> GetAchievement(int dungeonMasterId)
         {
-            return new Dictionary<DungeonAchievementType, bool>(GetRecord(dungeonMasterId).Achievement);
+            return Goals(Masters.GetDungeon(dungeonMasterId), FindRecord(dungeonMasterId));
+        }
+
+        /// <summary>
+        /// Every goal of the dungeon with whether it was reached, in the order of the goal types:
+        /// the clear and the sealed clears (also from a checkpoint) in every dungeon, the target
+        /// time only in a dungeon that has one.
+        /// </summary>
+        static Dictionary<DungeonAchievementType, bool> Goals(DungeonMaster dungeon, DungeonRecord record)
+        {
+            var goals = new Dictionary<DungeonAchievementType, bool>();
+            foreach (DungeonAchievementType type in Enum.GetValues(typeof(DungeonAchievementType)))
+            {
+                if (type != DungeonAchievementType.TargetTimeClear || dungeon.TimeAttackInfo != null)
+                {
+                    goals[type] = record != null && record.Achievement.TryGetValue(type, out var reached) && reached;
+                }
+            }
+            return goals;
         }
 
         public int GetAchievedCount(int dungeonMasterId)
@@ -309,9 +327,7 @@ namespace BrateVo.DotRike.Game.Children
                 var wasUnlocked = dungeon.IsUnlocked;
                 dungeon.IsUnlocked = IsOpen(dungeon, record);
                 dungeon.IsNew = dungeon.IsUnlocked && (record == null || !record.IsSeen) && !dungeon.IsTutorial;
-                dungeon.Achievement = record == null
-                    ? new Dictionary<DungeonAchievementType, bool>()
-                    : new Dictionary<DungeonAchievementType, bool>(record.Achievement);
+                dungeon.Achievement = Goals(dungeon, record);
                 if (wasUnlocked != dungeon.IsUnlocked)
                 {
                     _unlockedChanged.OnNext(dungeon);
