@@ -1,10 +1,8 @@
-// Stand-in for UniRx: ReactiveCollection<T> and ReactiveDictionary<TKey, TValue>, pushing an event for each change
-// (add, remove, replace, move, reset, count). AddRange adds the items one by one, each with its add event.
+// Stand-in for UniRx: ReactiveCollection<T> (pushing each add and each new count) and ReactiveDictionary<TKey, TValue>
+// (pushing each add and each removal). AddRange adds the items one by one, each with its add event.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Reactive;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
 
@@ -14,10 +12,6 @@ namespace UniRx
     public class ReactiveCollection<T> : Collection<T>, IDisposable
     {
         [NonSerialized] private Subject<CollectionAddEvent<T>> m_Add;
-        [NonSerialized] private Subject<CollectionRemoveEvent<T>> m_Remove;
-        [NonSerialized] private Subject<CollectionReplaceEvent<T>> m_Replace;
-        [NonSerialized] private Subject<CollectionMoveEvent<T>> m_Move;
-        [NonSerialized] private Subject<Unit> m_Reset;
         [NonSerialized] private Subject<int> m_CountChanged;
         [NonSerialized] private bool m_Disposed;
 
@@ -37,7 +31,6 @@ namespace UniRx
         {
             var beforeCount = Count;
             base.ClearItems();
-            m_Reset?.OnNext(Unit.Default);
             if (beforeCount > 0)
             {
                 m_CountChanged?.OnNext(Count);
@@ -53,17 +46,8 @@ namespace UniRx
 
         protected override void RemoveItem(int index)
         {
-            var item = this[index];
             base.RemoveItem(index);
-            m_Remove?.OnNext(new CollectionRemoveEvent<T>(index, item));
             m_CountChanged?.OnNext(Count);
-        }
-
-        protected override void SetItem(int index, T item)
-        {
-            var oldItem = this[index];
-            base.SetItem(index, item);
-            m_Replace?.OnNext(new CollectionReplaceEvent<T>(index, oldItem, item));
         }
 
         private IObservable<TEvent> Observe<TEvent>(ref Subject<TEvent> subject)
@@ -92,23 +76,16 @@ namespace UniRx
             }
             m_Disposed = true;
             m_Add?.OnCompleted();
-            m_Remove?.OnCompleted();
-            m_Replace?.OnCompleted();
-            m_Move?.OnCompleted();
-            m_Reset?.OnCompleted();
             m_CountChanged?.OnCompleted();
         }
     }
 
     [Serializable]
-    public class ReactiveDictionary<TKey, TValue> : IDictionary<TKey, TValue>, IDictionary, IDisposable
+    public class ReactiveDictionary<TKey, TValue> : IDisposable
     {
         private readonly Dictionary<TKey, TValue> m_Inner;
         [NonSerialized] private Subject<DictionaryAddEvent<TKey, TValue>> m_Add;
         [NonSerialized] private Subject<DictionaryRemoveEvent<TKey, TValue>> m_Remove;
-        [NonSerialized] private Subject<DictionaryReplaceEvent<TKey, TValue>> m_Replace;
-        [NonSerialized] private Subject<Unit> m_Reset;
-        [NonSerialized] private Subject<int> m_CountChanged;
         [NonSerialized] private bool m_Disposed;
 
         public ReactiveDictionary(IEqualityComparer<TKey> comparer)
@@ -121,21 +98,14 @@ namespace UniRx
             get => m_Inner[key];
             set
             {
-                if (m_Inner.TryGetValue(key, out var oldValue))
+                var added = !m_Inner.ContainsKey(key);
+                m_Inner[key] = value;
+                if (added)
                 {
-                    m_Inner[key] = value;
-                    m_Replace?.OnNext(new DictionaryReplaceEvent<TKey, TValue>(key, oldValue, value));
-                }
-                else
-                {
-                    m_Inner[key] = value;
                     m_Add?.OnNext(new DictionaryAddEvent<TKey, TValue>(key, value));
-                    m_CountChanged?.OnNext(Count);
                 }
             }
         }
-
-        public int Count => m_Inner.Count;
 
         public Dictionary<TKey, TValue>.KeyCollection Keys => m_Inner.Keys;
 
@@ -145,18 +115,6 @@ namespace UniRx
         {
             m_Inner.Add(key, value);
             m_Add?.OnNext(new DictionaryAddEvent<TKey, TValue>(key, value));
-            m_CountChanged?.OnNext(Count);
-        }
-
-        public void Clear()
-        {
-            var beforeCount = Count;
-            m_Inner.Clear();
-            m_Reset?.OnNext(Unit.Default);
-            if (beforeCount > 0)
-            {
-                m_CountChanged?.OnNext(Count);
-            }
         }
 
         public bool Remove(TKey key)
@@ -164,7 +122,6 @@ namespace UniRx
             if (m_Inner.TryGetValue(key, out var oldValue) && m_Inner.Remove(key))
             {
                 m_Remove?.OnNext(new DictionaryRemoveEvent<TKey, TValue>(key, oldValue));
-                m_CountChanged?.OnNext(Count);
                 return true;
             }
             return false;
@@ -198,66 +155,7 @@ namespace UniRx
             m_Disposed = true;
             m_Add?.OnCompleted();
             m_Remove?.OnCompleted();
-            m_Replace?.OnCompleted();
-            m_Reset?.OnCompleted();
-            m_CountChanged?.OnCompleted();
         }
 
-        // ---- interface plumbing ----
-
-        ICollection<TKey> IDictionary<TKey, TValue>.Keys => m_Inner.Keys;
-
-        ICollection<TValue> IDictionary<TKey, TValue>.Values => m_Inner.Values;
-
-        bool ICollection<KeyValuePair<TKey, TValue>>.IsReadOnly => false;
-
-        void ICollection<KeyValuePair<TKey, TValue>>.Add(KeyValuePair<TKey, TValue> item) => Add(item.Key, item.Value);
-
-        bool ICollection<KeyValuePair<TKey, TValue>>.Contains(KeyValuePair<TKey, TValue> item) =>
-            ((ICollection<KeyValuePair<TKey, TValue>>)m_Inner).Contains(item);
-
-        void ICollection<KeyValuePair<TKey, TValue>>.CopyTo(KeyValuePair<TKey, TValue>[] array, int arrayIndex) =>
-            ((ICollection<KeyValuePair<TKey, TValue>>)m_Inner).CopyTo(array, arrayIndex);
-
-        bool ICollection<KeyValuePair<TKey, TValue>>.Remove(KeyValuePair<TKey, TValue> item)
-        {
-            if (m_Inner.TryGetValue(item.Key, out var v) && EqualityComparer<TValue>.Default.Equals(v, item.Value))
-            {
-                return Remove(item.Key);
-            }
-            return false;
-        }
-
-        IEnumerator<KeyValuePair<TKey, TValue>> IEnumerable<KeyValuePair<TKey, TValue>>.GetEnumerator() => m_Inner.GetEnumerator();
-
-        IEnumerator IEnumerable.GetEnumerator() => m_Inner.GetEnumerator();
-
-        object IDictionary.this[object key]
-        {
-            get => this[(TKey)key];
-            set => this[(TKey)key] = (TValue)value;
-        }
-
-        bool IDictionary.IsFixedSize => false;
-
-        bool IDictionary.IsReadOnly => false;
-
-        ICollection IDictionary.Keys => m_Inner.Keys;
-
-        ICollection IDictionary.Values => m_Inner.Values;
-
-        bool ICollection.IsSynchronized => false;
-
-        object ICollection.SyncRoot => ((ICollection)m_Inner).SyncRoot;
-
-        void IDictionary.Add(object key, object value) => Add((TKey)key, (TValue)value);
-
-        bool IDictionary.Contains(object key) => key is TKey k && ContainsKey(k);
-
-        IDictionaryEnumerator IDictionary.GetEnumerator() => ((IDictionary)m_Inner).GetEnumerator();
-
-        void IDictionary.Remove(object key) => Remove((TKey)key);
-
-        void ICollection.CopyTo(Array array, int index) => ((ICollection)m_Inner).CopyTo(array, index);
     }
 }

@@ -1,6 +1,6 @@
-// Stand-in for UniRx: ReactiveProperty<T>, ReadOnlyReactiveProperty<T> and their interfaces. A subscriber gets the
-// current value at once, then each change (a set to an equal value notifies nothing, SetValueAndForceNotify always
-// notifies). Subject, Unit and the other Rx names come from System.Reactive.
+// Stand-in for UniRx: ReactiveProperty<T> and IReadOnlyReactiveProperty<T>. A subscriber gets the current value at
+// once, then each change (a set to an equal value notifies nothing). Subject, Unit and the other Rx names come from
+// System.Reactive.
 using System;
 using System.Collections.Generic;
 using System.Reactive.Subjects;
@@ -28,26 +28,22 @@ namespace UniRx
             m_Value = initialValue;
         }
 
-        protected virtual IEqualityComparer<T> EqualityComparer => EqualityComparer<T>.Default;
-
         public T Value
         {
             get => m_Value;
             set
             {
-                if (EqualityComparer.Equals(m_Value, value))
+                if (EqualityComparer<T>.Default.Equals(m_Value, value))
                 {
                     return;
                 }
-                SetValue(value);
+                m_Value = value;
                 if (!m_Disposed)
                 {
                     m_Changed.OnNext(value);
                 }
             }
         }
-
-        protected virtual void SetValue(T value) => m_Value = value;
 
         public IDisposable Subscribe(IObserver<T> observer)
         {

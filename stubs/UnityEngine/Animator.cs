@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: Animator, AnimatorOverrideController, Animation, StateMachineBehaviour and their
-// value types. Nothing animates here: parameters and triggers are kept as set, and no state machine runs.
+// Stand-in for the Unity engine: Animator, AnimatorOverrideController, StateMachineBehaviour and their value types.
+// Nothing animates here: parameters and triggers are accepted and no state machine runs.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -18,8 +18,6 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        private readonly Dictionary<string, object> m_Parameters = new Dictionary<string, object>();
-        private readonly HashSet<string> m_Triggers = new HashSet<string>();
         [SerializeField] private RuntimeAnimatorController m_Controller;
 
         public RuntimeAnimatorController runtimeAnimatorController
@@ -28,13 +26,21 @@ namespace UnityEngine
             set => m_Controller = value;
         }
 
-        public void SetTrigger(string name) => m_Triggers.Add(name);
+        public void SetTrigger(string name)
+        {
+        }
 
-        public void ResetTrigger(string name) => m_Triggers.Remove(name);
+        public void ResetTrigger(string name)
+        {
+        }
 
-        public void SetFloat(string name, float value) => m_Parameters[name] = value;
+        public void SetFloat(string name, float value)
+        {
+        }
 
-        public void SetBool(string name, bool value) => m_Parameters[name] = value;
+        public void SetBool(string name, bool value)
+        {
+        }
 
         public void Update(float deltaTime)
         {

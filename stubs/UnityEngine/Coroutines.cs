@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: coroutines and the instructions they yield
-// (YieldInstruction, WaitForSeconds, WaitForEndOfFrame, WaitUntil/WaitWhile, Coroutine, CustomYieldInstruction, AsyncOperation).
+// (YieldInstruction, WaitForSeconds, WaitForEndOfFrame, WaitWhile, Coroutine, CustomYieldInstruction, AsyncOperation).
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: UnityEngine.EventSystems event data (BaseEventData, PointerEventData,
-// AxisEventData) and RaycastResult.
+// Stand-in for the Unity engine: UnityEngine.EventSystems event data (BaseEventData, PointerEventData) and
+// RaycastResult.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems

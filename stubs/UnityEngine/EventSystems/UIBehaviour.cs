@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: UnityEngine.EventSystems.UIBehaviour, EventSystem, the input module and raycaster
-// bases, and EventTrigger.
+// Stand-in for the Unity engine: UnityEngine.EventSystems.UIBehaviour, EventSystem (selection, raycasts over the
+// active graphics) and EventTrigger.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
