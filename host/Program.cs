@@ -14,6 +14,7 @@ namespace DotRike.Host
     ///   text NAME VALUE   type VALUE into the input field NAME
     ///   slide NAME VALUE  drag the slider NAME to VALUE (e.g. 0.5)
     ///   screen            print the page and the dialogs: objects with texts and buttons
+    ///   map               print the dungeon floor as the minimap shows it
     ///   frames N          run N frames
     ///   quit              quit the application
     /// </summary>
@@ -85,6 +86,9 @@ namespace DotRike.Host
                     return true;
                 case "screen":
                     Console.Out.Write(HostScreen.Describe(_scene));
+                    return true;
+                case "map":
+                    Console.Out.Write(HostMap.Describe());
                     return true;
                 case "slide" when parts.Length == 3 && float.TryParse(parts[2], NumberStyles.Float, CultureInfo.InvariantCulture, out var value):
                     if (!HostScreen.Slide(_scene, argument, value))
