@@ -286,6 +286,21 @@ namespace DotRike.Tests.Home
                 TapIn(world, world.WaitForDialog<CommonDialog>(), "_positiveButton");
                 Assert.Equal(TermDefinition.HomeView.BoostStart, world.Message());
                 Assert.Equal(true, game.HomeModel.IsBoosting.Item);
+                world.Tap("_positiveButton");
+
+                // With today's bread taken, the fairy gives a hint instead.
+                world.Tap("_fairyButton");
+                Assert.True(StartWorld.Until(() => world.Scene.UpperPanel.GetComponentInChildren<InGame.DramaView>() != null), "no hint");
+            }
+        }
+
+        [Fact]
+        public void J15_TheBoostTurnedOnAtHomeRaisesTheExpOfARunInADungeonThatTakesIt()
+        {
+            using (var dungeon = new DotRike.Tests.Dungeon.DungeonWorld("{" + Cleared + ",\"IsBoosting\":true}"))
+            {
+                dungeon.EnterFromHome("Whispering Forest");
+                Assert.Equal(AbilityType.ExpRate, dungeon.System.Player.BoostAbility.Id);
             }
         }
 
