@@ -60,24 +60,28 @@ namespace DotRike.Tests.Navigation
         }
 
         [Fact]
-        public void KeepsARecyclablePage_AndMakesANonRecyclableOneAnew()
+        public void KeepsARecyclablePageWithinItsGroup_AndMakesANonRecyclableOneAnew()
         {
             Start();
             var run = _navigator.RunAsync(new TransitionKey("B"), CancellationToken.None);
 
             var b1 = WaitForPage<NavTestPageB>();
-            b1.Next.SetResult("A");
-            var a1 = WaitForPage<NavTestPageA>();
-            Assert.False(b1.gameObject.activeSelf);
-            a1.Next.SetResult("B");
+            b1.Next.SetResult("B");
+            Engine.Frame();
             var b2 = WaitForPage<NavTestPageB>();
             Assert.Same(b1, b2);
             Assert.True(b2.gameObject.activeSelf);
             Assert.False(b2.NavigationToken.IsCancellationRequested);
 
             b2.Next.SetResult("A");
+            var a1 = WaitForPage<NavTestPageA>();
+            Assert.True(b1 == null, "another group drops the kept pages");
+            a1.Next.SetResult("A");
+            Engine.Frame();
             var a2 = WaitForPage<NavTestPageA>();
             Assert.NotSame(a1, a2);
+            a2.Next.SetResult("B");
+            Assert.NotSame(b1, WaitForPage<NavTestPageB>());
         }
 
         [Fact]

@@ -93,6 +93,27 @@ namespace DotRike.Tests.Start
         }
 
         [Fact]
+        public void TheAccountRowSignsIn_AndTheSignInHoldsAfterARestart()
+        {
+            using (var world = new StartWorld().Returning().Boot())
+            {
+                world.WaitForPage<StartupTitlePage>();
+                world.Tap("_startButton");
+                world.WaitForHome();
+                world.Tap("_optionButton");
+                world.WaitForDialog<OptionMenuDialog>();
+                world.TapRow("Google Play Games: OFF");
+                Assert.True(StartWorld.Until(() => world.Read("clientconfig.json").Contains("\"IsSignin\":true")));
+
+                world.Boot();
+                world.WaitForPage<StartupTitlePage>();
+                world.Settle();
+                Assert.True(Social.localUser.authenticated);
+                Assert.Contains("\"IsSignin\":true", world.Read("clientconfig.json"));
+            }
+        }
+
+        [Fact]
         public void TheGuideAndLicenceRowsOpenTheirDialogs()
         {
             using (var world = new StartWorld().Returning().Boot())

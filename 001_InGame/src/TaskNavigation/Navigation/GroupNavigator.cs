@@ -51,6 +51,7 @@ namespace TaskNavigation.Navigation
                     throw new InvalidOperationException("No route is registered for " + key.Name + ".");
                 }
 
+                var name = key.Name;
                 var navigator = createNavigator(key.GroupModel);
                 navigator.Host = this;
                 CurrentNavigator = navigator;
@@ -62,11 +63,18 @@ namespace TaskNavigation.Navigation
                 {
                     CurrentNavigator = null;
                 }
+
+                // A group entered again (a page sending to its own group) keeps its reusable pages;
+                // another group starts from fresh ones, since a page's ways out may be one-shot.
+                if (key == null || key.Name != name)
+                {
+                    Pages.Clear();
+                }
             }
         }
 
         /// <summary>
-        /// Keeps the reusable pages between visits, hidden.
+        /// Keeps the reusable pages between visits of one group, hidden.
         /// </summary>
         internal class PageCache
         {
@@ -93,6 +101,18 @@ namespace TaskNavigation.Navigation
                 var page = Object.Instantiate(prefab, _parent, false).GetComponent<TPage>();
                 if (!(page is INonrecyclablePage)) _pages[typeof(TPage)] = page;
                 return page;
+            }
+
+            /// <summary>
+            /// Destroys the kept pages.
+            /// </summary>
+            public void Clear()
+            {
+                foreach (var page in _pages.Values)
+                {
+                    if (page != null) Object.Destroy(page.gameObject);
+                }
+                _pages.Clear();
             }
 
             public void Hide(PageViewBase page)

@@ -206,9 +206,11 @@ namespace BrateVo.DotRike.Pages
 
             var social = new SocialController(game, dialogGroup);
             this.SetDataBagValue(social);
+            // The cloud storage activates Play Games, so it comes before the sign-in, which then
+            // signs in on that platform.
+            this.SetDataBagValue(new CloudStorage(social));
             // Signs in again only when the player was signed in last time.
             social.SignIn().FireAndForget();
-            this.SetDataBagValue(new CloudStorage(social));
             this.SetDataBagValue(new ReplayController(social));
 
             this.SetDataBagValue(new LocalNotificationController(game.OptionModel, game.ExpeditionModel, this));
