@@ -159,8 +159,11 @@ namespace DotRike.Tests.Home
             {
                 var items = world.Scene.Game.ItemModel;
                 world.Tap("_itemButton");
+                // The home list is the storehouse, and Sort orders the list shown.
                 world.WaitForDialog<HomeItemSelectionDialog>();
-                TapRow(world, "HomeItemSelectionContent(Clone)#1");
+                TapRow(world, "_itemButtons#3");
+                Assert.Equal(new[] { 8, 6 }, items.StorehouseItems.Items.Select(x => x.MasterId));
+                TapRow(world, "HomeItemSelectionContent(Clone)#2");
                 TapIn(world, world.WaitForDialog<HomeItemOperationDialog>(), "_operationButtons");
                 var selling = world.WaitForDialog<HomeItemSellingDialog>();
                 Assert.Equal("50G", TextOf(selling, "_priceText"));

@@ -3,8 +3,10 @@ namespace BrateVo.DotRike
     public enum ItemStorageType
     {
         Baggage = 0,
-        MyBag = 1,
-        Normal = 2,
-        Storehouse = 3,
+        Storehouse = 1,
+        // The bag of the chosen character and the plain home list open the bag and storehouse
+        // tabs, and act on those lists.
+        MyBag = Baggage,
+        Normal = Storehouse,
     }
 }
