@@ -658,6 +658,8 @@ namespace InGame
         /// </summary>
         IEnumerator EndRunIterator(DungeonResultType resultType, string outlineMessage)
         {
+            // A stopped timer reads zero, so the run's time is taken first.
+            var elapsedSeconds = (int)_playTimer.ElapsedTime.TotalSeconds;
             _playTimer.Stop();
             if (!IsReplaying && _dungeonResultManager != null)
             {
@@ -667,7 +669,7 @@ namespace InGame
                 }
                 var playerData = Player.ToInterruptionData(_replayManager);
                 _dungeonResultManager.Save(resultType, _dungeon.Id, _dungeon.DungeonTurnCount, _dungeon.FloorTurnCount,
-                    _dungeon.FloorNumber, (int)_playTimer.ElapsedTime.TotalSeconds, _dungeon.LapRecordsSeconds,
+                    _dungeon.FloorNumber, elapsedSeconds, _dungeon.LapRecordsSeconds,
                     _dungeon.IsStartFromCheckpoint, outlineMessage, _dungeon.CharacterMaster.Id, playerData,
                     _replayManager.CreateReplayData(resultType), _achievementRecorder.GetGalleryAchievements(),
                     _dungeon.InitialItemIdCounter);

@@ -26,6 +26,10 @@ namespace DotRike.Tests.Dungeon
             {
                 dungeon.EnterFromHome("Whispering Forest");
                 var world = dungeon.World;
+                // The run's clock is this machine's; it runs from the first turn the player can take.
+                var turn = dungeon.System.FloorTurnCount;
+                dungeon.Press(UnityEngine.KeyCode.C, () => dungeon.System.FloorTurnCount != turn);
+                System.Threading.Thread.Sleep(1100);
                 dungeon.Fall();
 
                 world.WaitForDialog<DungeonItemRetrievalDialog>();
@@ -68,7 +72,11 @@ namespace DotRike.Tests.Dungeon
                 world.WaitForHome();
                 var game = world.Scene.Game;
                 Assert.Equal(new[] { 1, 3 }, game.ItemModel.BaggageItems.Items.Select(x => x.MasterId).OrderBy(x => x));
-                Assert.Equal(DungeonResultType.Save, game.DungeonModel.RankingStorage.GetHistory().Single().ResultType);
+                var record = game.DungeonModel.RankingStorage.GetHistory().Single();
+                Assert.Equal(DungeonResultType.Save, record.ResultType);
+                // The run's time is kept in its record and counted once in the play time.
+                Assert.True(record.ElapsedSeconds >= 1);
+                Assert.Equal(record.ElapsedSeconds, game.DungeonModel.TotalDungeonPlayTimeSeconds);
                 Assert.Null(world.Read("Dungeon/result.json"));
             }
         }

@@ -79,7 +79,6 @@ namespace BrateVo.DotRike.Game.Children
             var record = GetRecord(adventureResult.DungeonMasterId);
             record.PlayCount++;
             record.IsSeen = true;
-            Data.TotalDungeonPlayTimeSeconds += adventureResult.ElapsedSeconds;
             if (master != null && master.IsTutorial)
             {
                 Data.IsTutorialCleared = true;
