@@ -65,6 +65,24 @@ namespace DotRike.Tests.Dungeon
         }
 
         [Fact]
+        public void AnEnemyFelledByThePlayerCountsAsAKillForTheGallery()
+        {
+            using (var dungeon = new DungeonWorld())
+            {
+                dungeon.EnterFromHome("Whispering Forest");
+                var sys = dungeon.System;
+                var enemy = sys.GetEnemies().First();
+                var blow = new InGame.DamageCause(InGame.CauseType.Battle, 0);
+                enemy.DamageHp(enemy.Hp, blow, sys.Random);
+                var died = WelneLio.TaskHelper.StartCoroutine(InGame.Proc.DieIf(sys.Player, enemy, false, blow, sys));
+                Assert.True(StartWorld.Until(() => died.IsCompleted));
+                // The run's gallery record packs the enemy's id in its low byte and the kills above it.
+                var record = sys.ToInterruptionData().EnemyAchievements.Single(x => (x & 0xff) == enemy.Id);
+                Assert.Equal(1, (record >> 8) & 0xffff);
+            }
+        }
+
+        [Fact]
         public void WhereMonstersAreCapturedTheBagLeadsToTheShop_WhoseItemIsPaidInMedals()
         {
             using (var dungeon = new DungeonWorld("{\"IsTutorialCleared\":true,\"IsOpeningRead\":true,\"Medal\":50}"))

@@ -8,7 +8,8 @@ namespace BrateVo.DotRike
         Enemy = 3,
         ItemDirectAtTarget = 4,
         OwnerDied = 5,
-        Player = 6,
+        // A blow of the player is a death in battle (it counts as a kill in the gallery).
+        Player = Battle,
         Poison = 7,
         PseudoBoss = 8,
         SelfDestruction = 9,
