@@ -183,9 +183,8 @@ namespace InGame
 
             foreach (var itemAchievement in _itemAchievementDictionary.Values)
             {
-                // Add throws if an item's gallery id matches a gallery id already added from an
-                // enemy or another item.
-                dictionary.Add(itemAchievement.GalleryMasterId, itemAchievement);
+                // Items that share a gallery entry give one record for it.
+                dictionary.TryAdd(itemAchievement.GalleryMasterId, itemAchievement);
             }
 
             return dictionary.Values.ToArray();

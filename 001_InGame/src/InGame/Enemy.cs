@@ -870,7 +870,7 @@ namespace InGame
             if (!sys.IsBossRushDungeon)
             {
                 // ボスラッシュモード中は除外する
-                if (deathCauseType == DeathCauseType.Button || deathCauseType == DeathCauseType.Battle || deathCauseType == DeathCauseType.PseudoBoss || deathCauseType == DeathCauseType.SubPlayer)
+                if (deathCauseType == DeathCauseType.Player || deathCauseType == DeathCauseType.Button || deathCauseType == DeathCauseType.Battle || deathCauseType == DeathCauseType.PseudoBoss || deathCauseType == DeathCauseType.SubPlayer)
                 {
                     sys.IncreaseEnemyKilledCount(_master.Id);
                 }

@@ -97,6 +97,8 @@ namespace DotRike.Tests.InGameTests
                 Assert.Equal(0, target.Hp);
                 Assert.DoesNotContain(target, sys.GetEnemies());
                 Assert.Equal(expBefore + targetExp, sys.Player.Exp);
+                // The kill is counted for the gallery (enemy id in the low byte, kills above it).
+                Assert.Contains(sys.ToInterruptionData().EnemyAchievements, x => (x & 0xff) == target.Id && ((x >> 8) & 0xffff) == 1);
             }
         }
 
