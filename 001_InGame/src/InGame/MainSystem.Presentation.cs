@@ -369,6 +369,20 @@ namespace InGame
         }
 
         /// <summary>
+        /// The dungeon's reward for reaching this floor, given once.
+        /// </summary>
+        IEnumerator DungeonRewardIf()
+        {
+            var gift = IsReplaying ? null : _model.GetDungeonReward(_dungeon.CharacterMaster.Id, _dungeon.Id, _dungeon.FloorNumber);
+            if (gift == null)
+            {
+                yield break;
+            }
+            yield return WaitTask(this.GetDialogGroup().ShowAsync(DialogModelFactory.CreateOneTimeGiftItem(gift)));
+            _model.OpenDungeonReward(gift.Id);
+        }
+
+        /// <summary>
         /// Plays a help the player has not seen yet; replays show none.
         /// </summary>
         public IEnumerator PlayHelpIf(int helpId, int? characterMasterId = null)

@@ -104,6 +104,7 @@ namespace InGame
             RestoreFloor(data);
             yield return FadeInIterator();
             _playTimer.Start();
+            yield return DungeonRewardIf();
             yield return RunFloorsIterator();
         }
 
@@ -252,6 +253,7 @@ namespace InGame
             yield return FadeInIterator();
             SaveSnapshot(SnapshotType.FloorMoved);
             yield return EncounterBossIf();
+            yield return DungeonRewardIf();
         }
 
         /// <summary>

@@ -65,6 +65,22 @@ namespace DotRike.Tests.Dungeon
         }
 
         [Fact]
+        public void ReachingTheForestsLastFloorGivesItsReward()
+        {
+            using (var dungeon = new DungeonWorld())
+            {
+                dungeon.EnterFromHome("Whispering Forest");
+                var world = dungeon.World;
+                // The debug menu's move to a floor takes the stairs' way down.
+                dungeon.System.Debug_MoveDebugFloor(4);
+                world.WaitForDialog<OneTimeGiftItemDialog>();
+                world.Settle();
+                world.Tap("_closeButton");
+                Assert.True(StartWorld.Until(() => world.Scene.Game.ItemModel.Medal.Item == 10), "no medals came");
+            }
+        }
+
+        [Fact]
         public void WhereMonstersAreCapturedTheBagLeadsToTheShop_WhoseItemIsPaidInMedals()
         {
             using (var dungeon = new DungeonWorld("{\"IsTutorialCleared\":true,\"IsOpeningRead\":true,\"Medal\":50}"))

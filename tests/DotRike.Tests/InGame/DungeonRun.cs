@@ -43,6 +43,11 @@ namespace DotRike.Tests.InGameTests
         public DungeonRun(int seed)
         {
             Game = _world.StartGame();
+            // Without the page its dialogs are not here: the dungeon's floor rewards count as given.
+            foreach (var reward in Game.Masters.DungeonRewards)
+            {
+                Game.DungeonModel.OpenDungeonReward(reward.GiftMasterId);
+            }
             Model = new DungeonPageModel(new DungeonGroupModel(Game, DungeonId, CharacterId));
             var dungeonModel = Game.DungeonModel;
             Interruption = new InterruptionManager(dungeonModel.DungeonInterruptionStorage, dungeonModel.DungeonReplayInterruptionStorage);
