@@ -233,7 +233,8 @@ namespace InGame
                 {
                     return new FindFrontResult(FindFrontResultType.Finish, current, prev);
                 }
-                if (!_floor.CanAdvance(current, dir, true))
+                // A shot that starts inside a wall (a trap's arrow) comes out of it whatever the corners.
+                if (!(step == 0 && _floor.IsWallCell(current)) && !_floor.CanAdvance(current, dir, true))
                 {
                     return new FindFrontResult(FindFrontResultType.Wall, next, current);
                 }

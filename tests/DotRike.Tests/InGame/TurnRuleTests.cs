@@ -69,5 +69,23 @@ namespace DotRike.Tests.InGameTests
                 Assert.True(sys.Player.Satiety < satiety - 1);
             }
         }
+
+        [Fact]
+        public void AnArrowTrapShootsFromTheWallAtAPlayerWhoStepsOnItDiagonally()
+        {
+            // On this floor the way to the nearest arrow trap enters it facing south-west, so the arrow
+            // comes from the wall to the north-west.
+            using (var run = new DungeonRun(4))
+            {
+                var sys = run.Sys;
+                var trapCell = run.Cells().Where(c => sys.FindFieldTrap(c) != null && sys.FindFieldTrap(c).Trap.MasterId == 1)
+                    .OrderBy(c => c.ChebyshevDistance(sys.Player.Loc)).First();
+                var hp = sys.Player.Hp;
+                run.WalkTo(trapCell);
+                Assert.True(sys.FindFieldTrap(trapCell).IsDiscovered);
+                Assert.True(Dirs.All.Select(d => trapCell.Forward(d)).Any(c => sys.FindFieldItem(c)?.Item.Master.Id == 5) || sys.Player.Hp < hp,
+                    "the arrow neither hit nor fell");
+            }
+        }
     }
 }
