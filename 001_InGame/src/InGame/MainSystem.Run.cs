@@ -122,6 +122,7 @@ namespace InGame
             yield return StartSpecialRunIterator(Masters.DungeonSettingMaster.TutorialCharacterMasterId);
             AddPlayerAct(new ActPlayerOpening(Player, _ct));
             yield return RunUntilIterator(r => r == ActUpdateResultType.OpeningFinished);
+            _model.DungeonModel.ReadOpening();
             yield return FadeOutIterator();
             DisposeRun();
         }

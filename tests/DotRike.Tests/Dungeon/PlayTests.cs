@@ -118,6 +118,7 @@ namespace DotRike.Tests.Dungeon
                 Assert.True(StartWorld.Until(() => (world.Scene.GroupNavigator.CurrentPage as DungeonPage)?.ViewModel?.Mode == DungeonGroupModel.ExecMode.Dungeon &&
                     dungeon.System?.Floor != null), "no tutorial after the opening");
                 Assert.True(dungeon.System.IsTutorialDungeon);
+                Assert.True(world.Scene.Game.DungeonModel.IsOpeningRead, "the opening was not marked as seen");
 
                 for (var floors = 0; floors < 4 && world.Scene.GroupNavigator.CurrentPage is DungeonPage; floors++)
                 {

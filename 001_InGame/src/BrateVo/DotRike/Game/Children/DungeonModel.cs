@@ -240,6 +240,15 @@ namespace BrateVo.DotRike.Game.Children
             _game.Save();
         }
 
+        /// <summary>
+        /// The opening has been seen: later starts go to the tutorial until it is cleared.
+        /// </summary>
+        public void ReadOpening()
+        {
+            Data.IsOpeningRead = true;
+            _game.Save();
+        }
+
         public void DebugOpeningRedisplay()
         {
             Data.IsOpeningRead = false;
