@@ -73,8 +73,9 @@ namespace DotRike.Tests.Dungeon
                 var world = dungeon.World;
                 // The debug menu's move to a floor takes the stairs' way down.
                 dungeon.System.Debug_MoveDebugFloor(4);
-                world.WaitForDialog<OneTimeGiftItemDialog>();
+                var gift = world.WaitForDialog<OneTimeGiftItemDialog>();
                 world.Settle();
+                Assert.Contains(gift.GetComponentsInChildren<UnityEngine.UI.Text>(), x => x.text == "10 Medal");
                 world.Tap("_closeButton");
                 Assert.True(StartWorld.Until(() => world.Scene.Game.ItemModel.Medal.Item == 10), "no medals came");
             }

@@ -71,6 +71,8 @@ namespace BrateVo.DotRike
                     return string.Format("{0}[{1}]", Name, value);
                 case ItemCategoryType.Arrow:
                 case ItemCategoryType.Gold:
+                case ItemCategoryType.Medal:
+                case ItemCategoryType.Ticket:
                     return string.Format("{0} {1}", value, Name);
                 default:
                     return Name;
