@@ -13,24 +13,12 @@ namespace DotRike.Host
     public static class HostScreen
     {
         /// <summary>
-        /// Drags the slider of that name (or NAME#N) to the value, as a touch on it does.
+        /// Drags the slider of that name to the value, as a touch on it does.
         /// </summary>
         public static bool Slide(MainScene scene, string name, float value)
         {
-            var hash = name.LastIndexOf('#');
-            var n = 1;
-            if (hash >= 0 && int.TryParse(name.Substring(hash + 1), out var index))
-            {
-                name = name.Substring(0, hash);
-                n = index;
-            }
-            var matches = Shown(scene).FindAll(x => x.name == name && x.GetComponent<Slider>() != null);
-            if (n < 1 || n > matches.Count)
-            {
-                return false;
-            }
-            var slider = matches[n - 1].GetComponent<Slider>();
-            if (!slider.IsInteractable())
+            var slider = Shown(scene).Select(x => x.GetComponent<Slider>()).FirstOrDefault(x => x != null && x.name == name);
+            if (slider == null || !slider.IsInteractable())
             {
                 return false;
             }

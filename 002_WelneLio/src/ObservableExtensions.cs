@@ -10,7 +10,6 @@ namespace WelneLio
         /// </summary>
         public static IDisposable Subscribe<T>(this IObservable<T> source, Action onNext)
         {
-            if (onNext == null) throw new ArgumentNullException(nameof(onNext));
             return source.Subscribe(Observer.Create<T>(_ => onNext()));
         }
     }

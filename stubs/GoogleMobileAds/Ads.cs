@@ -1,8 +1,7 @@
 // Stand-in for Google Mobile Ads (GoogleMobileAds.Api). No ad network is reached and nothing is drawn: every load
-// succeeds, a banner is shown or hidden as asked, an interstitial opens and closes when shown. The events come in the
-// next frame, as the SDK raises them on the main thread.
+// succeeds, an interstitial opens and closes when shown. The events come in the next frame, as the SDK raises them
+// on the main thread.
 using System;
-using System.Collections.Generic;
 
 namespace GoogleMobileAds.Api
 {
@@ -15,59 +14,31 @@ namespace GoogleMobileAds.Api
 
     public class AdRequest
     {
-        private AdRequest(List<string> testDevices)
+        private AdRequest()
         {
-            TestDevices = testDevices;
         }
-
-        public List<string> TestDevices { get; }
 
         public class Builder
         {
-            private readonly List<string> m_TestDevices = new List<string>();
+            public Builder AddTestDevice(string deviceId) => this;
 
-            public Builder AddTestDevice(string deviceId)
-            {
-                m_TestDevices.Add(deviceId);
-                return this;
-            }
-
-            public AdRequest Build() => new AdRequest(new List<string>(m_TestDevices));
+            public AdRequest Build() => new AdRequest();
         }
     }
 
     public class AdSize
     {
-        public static readonly AdSize Banner = new AdSize(320, 50);
-        public static readonly AdSize SmartBanner = new AdSize(0, 0, true);
+        public static readonly AdSize Banner = new AdSize();
+        public static readonly AdSize SmartBanner = new AdSize();
 
-        public AdSize(int width, int height) : this(width, height, false)
+        private AdSize()
         {
         }
-
-        private AdSize(int width, int height, bool smart)
-        {
-            Width = width;
-            Height = height;
-            IsSmartBanner = smart;
-        }
-
-        public int Width { get; }
-
-        public int Height { get; }
-
-        public bool IsSmartBanner { get; }
     }
 
     public enum AdPosition
     {
-        Top,
         Bottom,
-        TopLeft,
-        TopRight,
-        BottomLeft,
-        BottomRight,
-        Center,
     }
 
     public class AdFailedToLoadEventArgs : EventArgs
@@ -79,34 +50,19 @@ namespace GoogleMobileAds.Api
     {
         public BannerView(string adUnitId, AdSize adSize, AdPosition position)
         {
-            Size = adSize;
-            Position = position;
         }
 
         public event EventHandler<EventArgs> OnAdLoaded;
 
-        public AdSize Size { get; }
+        public void LoadAd(AdRequest request) => UnityEngine.Engine.Later(() => OnAdLoaded?.Invoke(this, EventArgs.Empty));
 
-        public AdPosition Position { get; }
-
-        public bool IsLoaded { get; private set; }
-
-        /// <summary>A loaded banner shows until hidden.</summary>
-        public bool IsVisible { get; private set; }
-
-        public void LoadAd(AdRequest request)
+        public void Show()
         {
-            IsVisible = true;
-            UnityEngine.Engine.Later(() =>
-            {
-                IsLoaded = true;
-                OnAdLoaded?.Invoke(this, EventArgs.Empty);
-            });
         }
 
-        public void Show() => IsVisible = true;
-
-        public void Hide() => IsVisible = false;
+        public void Hide()
+        {
+        }
     }
 
     public class InterstitialAd
@@ -118,26 +74,12 @@ namespace GoogleMobileAds.Api
         {
         }
 
-        public event EventHandler<EventArgs> OnAdLoaded;
-
+        /// <summary>Never raised: every load succeeds.</summary>
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-
-        public event EventHandler<EventArgs> OnAdOpening;
 
         public event EventHandler<EventArgs> OnAdClosed;
 
-        public void LoadAd(AdRequest request)
-        {
-            UnityEngine.Engine.Later(() =>
-            {
-                if (m_Destroyed)
-                {
-                    return;
-                }
-                m_Loaded = true;
-                OnAdLoaded?.Invoke(this, EventArgs.Empty);
-            });
-        }
+        public void LoadAd(AdRequest request) => UnityEngine.Engine.Later(() => m_Loaded = true);
 
         public bool IsLoaded() => m_Loaded && !m_Destroyed;
 
@@ -149,17 +91,9 @@ namespace GoogleMobileAds.Api
                 return;
             }
             m_Loaded = false;
-            UnityEngine.Engine.Later(() =>
-            {
-                OnAdOpening?.Invoke(this, EventArgs.Empty);
-                OnAdClosed?.Invoke(this, EventArgs.Empty);
-            });
+            UnityEngine.Engine.Later(() => OnAdClosed?.Invoke(this, EventArgs.Empty));
         }
 
-        public void Destroy()
-        {
-            m_Destroyed = true;
-            m_Loaded = false;
-        }
+        public void Destroy() => m_Destroyed = true;
     }
 }

@@ -206,25 +206,16 @@ namespace GooglePlayGames.BasicApi
     public enum DataSource
     {
         ReadCacheOrNetwork,
-        ReadNetworkOnly,
     }
 
     public enum ResponseStatus
     {
         Success = 1,
-        SuccessWithStale = 2,
-        LicenseCheckFailed = -1,
-        InternalError = -2,
-        NotAuthorized = -3,
-        VersionUpdateRequired = -4,
-        Timeout = -5,
     }
 
     public enum VideoCaptureMode
     {
-        Unknown = -1,
         File = 0,
-        Stream = 1,
     }
 
     public static class CommonTypesUtil
@@ -276,7 +267,6 @@ namespace GooglePlayGames.BasicApi.SavedGame
     {
         Success = 1,
         TimeoutError = -1,
-        InternalError = -2,
         AuthenticationError = -3,
         BadInputError = -4,
     }
@@ -284,11 +274,6 @@ namespace GooglePlayGames.BasicApi.SavedGame
     public enum ConflictResolutionStrategy
     {
         UseLongestPlaytime,
-        UseOriginal,
-        UseUnmerged,
-        UseManual,
-        UseLastKnownGood,
-        UseMostRecentlySaved,
     }
 
     public interface ISavedGameMetadata

@@ -12,8 +12,6 @@ public class Script_SpriteStudio_Root : MonoBehaviour
     public enum PlayStyle
     {
         NO_CHANGE = -1,
-        NORMAL = 0,
-        PINGPONG = 1,
     }
 
     private readonly List<string> m_AnimationNames = new List<string>();
@@ -25,21 +23,21 @@ public class Script_SpriteStudio_Root : MonoBehaviour
 
     public int FrameNoNow => m_FrameNo;
 
-    /// <summary>The index of the named animation (names get indices in the order asked for).</summary>
-    public int IndexGetAnimation(string name)
+    /// <summary>The name's index in the list, the name added when first asked for; -1 for no name.</summary>
+    private static int IndexOf(List<string> names, string name)
     {
         if (string.IsNullOrEmpty(name))
         {
             return -1;
         }
-        var i = m_AnimationNames.IndexOf(name);
-        if (i < 0)
+        if (!names.Contains(name))
         {
-            m_AnimationNames.Add(name);
-            i = m_AnimationNames.Count - 1;
+            names.Add(name);
         }
-        return i;
+        return names.IndexOf(name);
     }
+
+    public int IndexGetAnimation(string name) => IndexOf(m_AnimationNames, name);
 
     /// <summary>Accepts the request; it finishes at once, at its start frame.</summary>
     public bool AnimationPlay(int No = -1, int TimesPlay = -1, int FrameInitial = -1, float RateTime = 0f,
@@ -60,20 +58,11 @@ public class Script_SpriteStudio_Root : MonoBehaviour
 
     public bool AnimationCheckPlay() => false;
 
-    /// <summary>The id of the named part (0 is the root; names get ids in the order asked for).</summary>
+    /// <summary>The id of the named part (0 is the root).</summary>
     public int IDGetParts(string Name)
     {
-        if (string.IsNullOrEmpty(Name))
-        {
-            return -1;
-        }
-        var i = m_PartNames.IndexOf(Name);
-        if (i < 0)
-        {
-            m_PartNames.Add(Name);
-            i = m_PartNames.Count - 1;
-        }
-        return i + 1;
+        var i = IndexOf(m_PartNames, Name);
+        return i < 0 ? -1 : i + 1;
     }
 
     public bool HideSetForce(int IDParts, bool FlagSwitch, bool FlagSetChild = false) => IDParts >= 0;
@@ -89,11 +78,7 @@ namespace Library_SpriteStudio
 {
     public enum KindColorOperation
     {
-        NON = 0,
-        MIX,
-        ADD,
-        SUB,
-        MUL,
+        MIX = 1,
     }
 
     /// <summary>A color blended over every part (nothing is drawn here).</summary>

@@ -9,15 +9,10 @@ using System.Reactive.Subjects;
 namespace UniRx
 {
     [Serializable]
-    public class ReactiveCollection<T> : Collection<T>, IDisposable
+    public class ReactiveCollection<T> : Collection<T>
     {
         [NonSerialized] private Subject<CollectionAddEvent<T>> m_Add;
         [NonSerialized] private Subject<int> m_CountChanged;
-        [NonSerialized] private bool m_Disposed;
-
-        public ReactiveCollection()
-        {
-        }
 
         public void AddRange(IEnumerable<T> items)
         {
@@ -50,43 +45,22 @@ namespace UniRx
             m_CountChanged?.OnNext(Count);
         }
 
-        private IObservable<TEvent> Observe<TEvent>(ref Subject<TEvent> subject)
-        {
-            if (m_Disposed)
-            {
-                return Observable.Empty<TEvent>();
-            }
-            return subject ?? (subject = new Subject<TEvent>());
-        }
-
         /// <summary>The count after each change; with notifyCurrentCount, the current count first.</summary>
         public IObservable<int> ObserveCountChanged(bool notifyCurrentCount = false)
         {
-            var changes = Observe(ref m_CountChanged);
+            var changes = m_CountChanged ?? (m_CountChanged = new Subject<int>());
             return notifyCurrentCount ? Observable.Defer(() => changes.StartWith(Count)) : changes;
         }
 
-        public IObservable<CollectionAddEvent<T>> ObserveAdd() => Observe(ref m_Add);
-
-        public void Dispose()
-        {
-            if (m_Disposed)
-            {
-                return;
-            }
-            m_Disposed = true;
-            m_Add?.OnCompleted();
-            m_CountChanged?.OnCompleted();
-        }
+        public IObservable<CollectionAddEvent<T>> ObserveAdd() => m_Add ?? (m_Add = new Subject<CollectionAddEvent<T>>());
     }
 
     [Serializable]
-    public class ReactiveDictionary<TKey, TValue> : IDisposable
+    public class ReactiveDictionary<TKey, TValue>
     {
         private readonly Dictionary<TKey, TValue> m_Inner;
         [NonSerialized] private Subject<DictionaryAddEvent<TKey, TValue>> m_Add;
         [NonSerialized] private Subject<DictionaryRemoveEvent<TKey, TValue>> m_Remove;
-        [NonSerialized] private bool m_Disposed;
 
         public ReactiveDictionary(IEqualityComparer<TKey> comparer)
         {
@@ -119,12 +93,12 @@ namespace UniRx
 
         public bool Remove(TKey key)
         {
-            if (m_Inner.TryGetValue(key, out var oldValue) && m_Inner.Remove(key))
+            if (!m_Inner.Remove(key, out var oldValue))
             {
-                m_Remove?.OnNext(new DictionaryRemoveEvent<TKey, TValue>(key, oldValue));
-                return true;
+                return false;
             }
-            return false;
+            m_Remove?.OnNext(new DictionaryRemoveEvent<TKey, TValue>(key, oldValue));
+            return true;
         }
 
         public bool ContainsKey(TKey key) => m_Inner.ContainsKey(key);
@@ -133,29 +107,10 @@ namespace UniRx
 
         public Dictionary<TKey, TValue>.Enumerator GetEnumerator() => m_Inner.GetEnumerator();
 
-        private IObservable<TEvent> Observe<TEvent>(ref Subject<TEvent> subject)
-        {
-            if (m_Disposed)
-            {
-                return Observable.Empty<TEvent>();
-            }
-            return subject ?? (subject = new Subject<TEvent>());
-        }
+        public IObservable<DictionaryAddEvent<TKey, TValue>> ObserveAdd() =>
+            m_Add ?? (m_Add = new Subject<DictionaryAddEvent<TKey, TValue>>());
 
-        public IObservable<DictionaryAddEvent<TKey, TValue>> ObserveAdd() => Observe(ref m_Add);
-
-        public IObservable<DictionaryRemoveEvent<TKey, TValue>> ObserveRemove() => Observe(ref m_Remove);
-
-        public void Dispose()
-        {
-            if (m_Disposed)
-            {
-                return;
-            }
-            m_Disposed = true;
-            m_Add?.OnCompleted();
-            m_Remove?.OnCompleted();
-        }
-
+        public IObservable<DictionaryRemoveEvent<TKey, TValue>> ObserveRemove() =>
+            m_Remove ?? (m_Remove = new Subject<DictionaryRemoveEvent<TKey, TValue>>());
     }
 }

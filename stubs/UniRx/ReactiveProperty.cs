@@ -13,10 +13,9 @@ namespace UniRx
     }
 
     [Serializable]
-    public class ReactiveProperty<T> : IReadOnlyReactiveProperty<T>, IDisposable
+    public class ReactiveProperty<T> : IReadOnlyReactiveProperty<T>
     {
         [NonSerialized] private readonly Subject<T> m_Changed = new Subject<T>();
-        [NonSerialized] private bool m_Disposed;
         private T m_Value;
 
         public ReactiveProperty() : this(default(T))
@@ -38,37 +37,18 @@ namespace UniRx
                     return;
                 }
                 m_Value = value;
-                if (!m_Disposed)
-                {
-                    m_Changed.OnNext(value);
-                }
+                m_Changed.OnNext(value);
             }
         }
 
         public IDisposable Subscribe(IObserver<T> observer)
         {
-            if (m_Disposed)
-            {
-                observer.OnCompleted();
-                return System.Reactive.Disposables.Disposable.Empty;
-            }
             observer.OnNext(m_Value);
             return m_Changed.Subscribe(observer);
         }
 
         /// <summary>The property as a plain observable (current value, then changes).</summary>
         public IObservable<T> AsObservable() => System.Reactive.Linq.Observable.Create<T>(o => Subscribe(o));
-
-        public void Dispose()
-        {
-            if (m_Disposed)
-            {
-                return;
-            }
-            m_Disposed = true;
-            m_Changed.OnCompleted();
-            m_Changed.Dispose();
-        }
 
         public override string ToString() => m_Value == null ? "(null)" : m_Value.ToString();
     }

@@ -59,17 +59,9 @@ namespace UniRx.Triggers
 
     public static class ObservableTriggerExtensions
     {
-        private static T GetOrAddComponent<T>(GameObject gameObject) where T : Component =>
-            gameObject.GetComponent<T>() ?? gameObject.AddComponent<T>();
-
         /// <summary>The clicks on the component's object (a trigger component is added to it).</summary>
-        public static IObservable<PointerEventData> OnPointerClickAsObservable(this UIBehaviour component)
-        {
-            if (component == null || component.gameObject == null)
-            {
-                return Observable.Empty<PointerEventData>();
-            }
-            return GetOrAddComponent<ObservableEventTrigger>(component.gameObject).OnPointerClickAsObservable();
-        }
+        public static IObservable<PointerEventData> OnPointerClickAsObservable(this UIBehaviour component) =>
+            (component.GetComponent<ObservableEventTrigger>() ?? component.gameObject.AddComponent<ObservableEventTrigger>())
+                .OnPointerClickAsObservable();
     }
 }

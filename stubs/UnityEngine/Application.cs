@@ -13,69 +13,25 @@ namespace UnityEngine
 {
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
         OSXPlayer = 1,
         WindowsPlayer = 2,
-        WindowsEditor = 7,
         IPhonePlayer = 8,
         Android = 11,
         LinuxPlayer = 13,
-        LinuxEditor = 16,
         WebGLPlayer = 17,
     }
 
     public enum SystemLanguage
     {
-        Afrikaans,
-        Arabic,
-        Basque,
-        Belarusian,
-        Bulgarian,
-        Catalan,
-        Chinese,
-        Czech,
-        Danish,
-        Dutch,
-        English,
-        Estonian,
-        Faroese,
-        Finnish,
-        French,
-        German,
-        Greek,
-        Hebrew,
-        Hungarian = 18,
-        Icelandic,
-        Indonesian,
-        Italian,
-        Japanese,
-        Korean,
-        Latvian,
-        Lithuanian,
-        Norwegian,
-        Polish,
-        Portuguese,
-        Romanian,
-        Russian,
-        SerboCroatian,
-        Slovak,
-        Slovenian,
-        Spanish,
-        Swedish,
-        Thai,
-        Turkish,
-        Ukrainian,
-        Vietnamese,
-        ChineseSimplified,
-        ChineseTraditional,
-        Unknown,
+        English = 10,
+        Japanese = 22,
+        Unknown = 42,
     }
 
     public enum NetworkReachability
     {
         NotReachable,
-        ReachableViaCarrierDataNetwork,
-        ReachableViaLocalAreaNetwork,
+        ReachableViaLocalAreaNetwork = 2,
     }
 
     public static class Application
@@ -84,14 +40,11 @@ namespace UnityEngine
 
         public static event LogCallback logMessageReceived;
 
-        public static event LogCallback logMessageReceivedThreaded;
-
         public static event Action quitting;
 
         internal static void RaiseLogMessage(string condition, string stackTrace, LogType type)
         {
             logMessageReceived?.Invoke(condition, stackTrace, type);
-            logMessageReceivedThreaded?.Invoke(condition, stackTrace, type);
         }
 
         public static string persistentDataPath
@@ -168,27 +121,17 @@ namespace UnityEngine
 
         public static string identifier => ProgramAssembly.GetName().Name;
 
-        /// <summary>This machine's user interface language.</summary>
-        public static SystemLanguage systemLanguage => LanguageOf(CultureInfo.CurrentUICulture);
-
-        internal static SystemLanguage LanguageOf(CultureInfo culture)
+        /// <summary>This machine's user interface language (the languages the project tells apart, else Unknown).</summary>
+        public static SystemLanguage systemLanguage
         {
-            switch (culture.TwoLetterISOLanguageName)
+            get
             {
-                case "ja": return SystemLanguage.Japanese;
-                case "en": return SystemLanguage.English;
-                case "zh":
-                    return culture.Name.Contains("Hant") || culture.Name.EndsWith("TW") || culture.Name.EndsWith("HK")
-                        ? SystemLanguage.ChineseTraditional
-                        : SystemLanguage.ChineseSimplified;
-                case "ko": return SystemLanguage.Korean;
-                case "fr": return SystemLanguage.French;
-                case "de": return SystemLanguage.German;
-                case "es": return SystemLanguage.Spanish;
-                case "it": return SystemLanguage.Italian;
-                case "pt": return SystemLanguage.Portuguese;
-                case "ru": return SystemLanguage.Russian;
-                default: return SystemLanguage.Unknown;
+                switch (CultureInfo.CurrentUICulture.TwoLetterISOLanguageName)
+                {
+                    case "ja": return SystemLanguage.Japanese;
+                    case "en": return SystemLanguage.English;
+                    default: return SystemLanguage.Unknown;
+                }
             }
         }
 

@@ -1,7 +1,6 @@
-// Stand-in for the Unity engine: asset types (TextAsset, Texture, Texture2D, RenderTexture, Sprite, AudioClip,
-// Font, Material, Shader, AnimationClip, RuntimeAnimatorController, ScriptableObject). Art carries only its
+// Stand-in for the Unity engine: asset types (TextAsset, Texture, Texture2D, Sprite, AudioClip, Material, Shader,
+// AnimationClip, RuntimeAnimatorController, ScriptableObject). Art carries only its
 // name and size here: nothing is drawn or played. A controller lists its clips (a blank one holds one blank clip).
-using System;
 using System.IO;
 using System.Text;
 
@@ -41,17 +40,9 @@ namespace UnityEngine
         internal int m_Width;
         internal int m_Height;
 
-        public virtual int width
-        {
-            get => m_Width;
-            set => m_Width = value;
-        }
+        public int width => m_Width;
 
-        public virtual int height
-        {
-            get => m_Height;
-            set => m_Height = value;
-        }
+        public int height => m_Height;
     }
 
     public sealed class Texture2D : Texture
@@ -64,84 +55,45 @@ namespace UnityEngine
 
         public static Texture2D whiteTexture => new Texture2D(4, 4) { name = "UnityWhite" };
 
-        /// <summary>Reads the size from a PNG header; other data leave the size as it was.</summary>
-        public bool LoadImage(byte[] data)
-        {
-            if (data != null && data.Length >= 24 && data[0] == 0x89 && data[1] == (byte)'P' && data[2] == (byte)'N' && data[3] == (byte)'G')
-            {
-                m_Width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
-                m_Height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
-                return true;
-            }
-            return false;
-        }
-
+        /// <summary>The image of the file, with the size read from a PNG header (other data give 1x1).</summary>
         internal static Texture2D FromFile(string path, string name)
         {
             var t = new Texture2D(1, 1) { name = name };
-            t.LoadImage(File.ReadAllBytes(path));
+            var data = File.ReadAllBytes(path);
+            if (data.Length >= 24 && data[0] == 0x89 && data[1] == (byte)'P' && data[2] == (byte)'N' && data[3] == (byte)'G')
+            {
+                t.m_Width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
+                t.m_Height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
+            }
             return t;
         }
-    }
-
-    public class RenderTexture : Texture
-    {
-        public RenderTexture(int width, int height, int depth)
-        {
-            m_Width = width;
-            m_Height = height;
-            this.depth = depth;
-        }
-
-        public int depth { get; set; }
-    }
-
-    public enum SpriteMeshType
-    {
-        FullRect,
-        Tight,
     }
 
     public sealed class Sprite : Object
     {
         private Texture2D m_Texture;
         private Rect m_Rect;
-        private Vector2 m_Pivot;
-        private float m_PixelsPerUnit = 100f;
-        private Vector4 m_Border;
 
         private Sprite()
         {
         }
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f, 0, SpriteMeshType.Tight, Vector4.zero);
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType, Vector4 border)
+        /// <summary>The pivot is not kept: nothing here places sprites by it.</summary>
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite
-            {
-                m_Texture = texture,
-                m_Rect = rect,
-                m_Pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height),
-                m_PixelsPerUnit = pixelsPerUnit,
-                m_Border = border,
-                name = (object)texture != null ? texture.name : "",
-            };
+            return new Sprite { m_Texture = texture, m_Rect = rect, name = texture.name };
         }
 
         /// <summary>A blank sprite on a 1x1 texture, standing for art that is not here.</summary>
-        internal static Sprite Placeholder(string name)
-        {
-            var s = Create(new Texture2D(1, 1) { name = name }, new Rect(0f, 0f, 1f, 1f), new Vector2(0.5f, 0.5f));
-            s.name = name;
-            return s;
-        }
+        internal static Sprite Placeholder(string name) =>
+            Create(new Texture2D(1, 1) { name = name }, new Rect(0f, 0f, 1f, 1f), new Vector2(0.5f, 0.5f));
 
         public Texture2D texture => m_Texture;
 
         public Rect rect => m_Rect;
 
-        public Vector4 border => m_Border;
+        /// <summary>A sprite made by Create has no border.</summary>
+        public Vector4 border => Vector4.zero;
 
         /// <summary>Texture coordinates of the rect's corners (bottom-left, top-left, top-right, bottom-right... as a quad).</summary>
         public Vector2[] uv
@@ -167,10 +119,6 @@ namespace UnityEngine
         public float length { get; internal set; }
     }
 
-    public class Font : Object
-    {
-    }
-
     public sealed class Shader : Object
     {
         private Shader()
@@ -193,24 +141,13 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
 
-        public Texture mainTexture
-        {
-            get => GetTexture("_MainTex");
-            set => SetTexture("_MainTex", value);
-        }
+        public Texture mainTexture { get; set; }
 
-        private T Get<T>(string name, T fallback) => m_Properties.TryGetValue(name, out var v) && v is T t ? t : fallback;
         public void SetVector(string name, Vector4 value) => m_Properties[name] = value;
-        public void SetTexture(string name, Texture value) => m_Properties[name] = value;
-        public Texture GetTexture(string name) => Get<Texture>(name, null);
         public void SetTextureOffset(string name, Vector2 value) => m_Properties[name + "_ST_Offset"] = value;
     }
 
-    public class Motion : Object
-    {
-    }
-
-    public sealed class AnimationClip : Motion
+    public sealed class AnimationClip : Object
     {
     }
 
@@ -223,11 +160,5 @@ namespace UnityEngine
 
     public class ScriptableObject : Object
     {
-        public static ScriptableObject CreateInstance(Type type)
-        {
-            var so = (ScriptableObject)Activator.CreateInstance(type, true);
-            so.name = "";
-            return so;
-        }
     }
 }

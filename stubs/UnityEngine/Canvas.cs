@@ -1,22 +1,13 @@
-// Stand-in for the Unity engine: Canvas, CanvasGroup, CanvasRenderer, RenderMode. A screen-space root canvas covers
-// the screen (divided by its scale factor); a CanvasGroup keeps its alpha.
+// Stand-in for the Unity engine: Canvas, CanvasGroup, CanvasRenderer. A root canvas (screen space, the only kind
+// the project makes) covers the screen (divided by its scale factor); a CanvasGroup keeps its alpha.
 using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
 
 namespace UnityEngine
 {
-    public enum RenderMode
-    {
-        ScreenSpaceOverlay,
-        ScreenSpaceCamera,
-        WorldSpace,
-    }
-
     public sealed class Canvas : Behaviour
     {
-        public RenderMode renderMode { get; set; } = RenderMode.ScreenSpaceOverlay;
-
         public float scaleFactor { get; set; } = 1f;
 
         /// <summary>The size of a root RectTransform that a screen-space canvas drives, or null.</summary>
@@ -28,7 +19,7 @@ namespace UnityEngine
                 return null;
             }
             var canvas = go.GetComponent<Canvas>();
-            if ((object)canvas == null || canvas.renderMode == RenderMode.WorldSpace)
+            if ((object)canvas == null)
             {
                 return null;
             }

@@ -29,7 +29,7 @@ namespace UnityEngine
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) =>
             m_GameObject.GetComponentsInChildren(includeInactive, results);
 
-        public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>(false);
+        public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>();
 
         /// <summary>What Engine.Dump shows for this component, or null.</summary>
         internal virtual string DumpInfo() => null;

@@ -26,7 +26,7 @@ namespace UnityEngine
         private static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
         private static readonly List<Object> s_PendingDestroys = new List<Object>();
         private static readonly List<KeyValuePair<Object, double>> s_DelayedDestroys = new List<KeyValuePair<Object, double>>();
-        private static readonly Dictionary<(Type, string, int), MethodInfo> s_Messages = new Dictionary<(Type, string, int), MethodInfo>();
+        private static readonly Dictionary<(Type, string), MethodInfo> s_Messages = new Dictionary<(Type, string), MethodInfo>();
         private static readonly List<string> s_OpenedUrls = new List<string>();
         private static EngineSynchronizationContext s_Context;
         private static Phase s_Phase = Phase.Outside;
@@ -120,14 +120,14 @@ namespace UnityEngine
                     if (!mb.m_Started && !mb.m_Destroyed && mb.isActiveAndEnabled)
                     {
                         mb.m_Started = true;
-                        InvokeMessage(mb, "Start", null, true);
+                        InvokeMessage(mb, "Start");
                     }
                 }
                 foreach (var mb in s_Behaviours.ToArray())
                 {
                     if (mb.m_Started && !mb.m_Destroyed && mb.isActiveAndEnabled)
                     {
-                        InvokeMessage(mb, "Update", null, true);
+                        InvokeMessage(mb, "Update");
                     }
                 }
                 RunCoroutines(false);
@@ -136,7 +136,7 @@ namespace UnityEngine
                 {
                     if (mb.m_Started && !mb.m_Destroyed && mb.isActiveAndEnabled)
                     {
-                        InvokeMessage(mb, "LateUpdate", null, true);
+                        InvokeMessage(mb, "LateUpdate");
                     }
                 }
                 s_Phase = Phase.EndOfFrame;
@@ -353,12 +353,9 @@ namespace UnityEngine
             }
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (var required in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+                if (!rc.m_Type0.IsAbstract && (object)go.GetComponent(rc.m_Type0) == null)
                 {
-                    if (required != null && !required.IsAbstract && (object)go.GetComponent(required) == null)
-                    {
-                        AddComponent(go, required, sendMessages);
-                    }
+                    AddComponent(go, rc.m_Type0, sendMessages);
                 }
             }
             var c = CreateComponent(go, type);
@@ -438,7 +435,7 @@ namespace UnityEngine
             if (goActive && !mb.m_Awoken)
             {
                 mb.m_Awoken = true;
-                InvokeMessage(mb, "Awake", null, true);
+                InvokeMessage(mb, "Awake");
                 if (mb.m_Destroyed)
                 {
                     return;
@@ -449,12 +446,12 @@ namespace UnityEngine
             if (shouldEnable && !mb.m_EnableDelivered)
             {
                 mb.m_EnableDelivered = true;
-                InvokeMessage(mb, "OnEnable", null, true);
+                InvokeMessage(mb, "OnEnable");
             }
             else if (!shouldEnable && mb.m_EnableDelivered)
             {
                 mb.m_EnableDelivered = false;
-                InvokeMessage(mb, "OnDisable", null, true);
+                InvokeMessage(mb, "OnDisable");
             }
             if (!mb.m_GameObject.activeInHierarchy)
             {
@@ -469,7 +466,7 @@ namespace UnityEngine
             {
                 if (mb.m_Awoken && mb.isActiveAndEnabled)
                 {
-                    InvokeMessage(mb, "OnTransformParentChanged", null, true);
+                    InvokeMessage(mb, "OnTransformParentChanged");
                 }
             }
             SendToObject(oldParent, "OnTransformChildrenChanged");
@@ -498,45 +495,40 @@ namespace UnityEngine
             {
                 if (c is MonoBehaviour mb && mb.m_Awoken && mb.isActiveAndEnabled)
                 {
-                    InvokeMessage(mb, message, null, true);
+                    InvokeMessage(mb, message);
                 }
             }
         }
 
-        /// <summary>Calls the method of that name (no argument, or the one given) as the engine does: any access level,
-        /// the most derived declaration. An exception is logged, as the engine logs it, and the program goes on.</summary>
-        private static object InvokeMessage(MonoBehaviour mb, string name, object arg, bool coroutineResult)
+        /// <summary>Calls the method of that name without arguments as the engine does: any access level, the most derived
+        /// declaration; one that returns an IEnumerator runs as a coroutine. An exception is logged, as the engine logs
+        /// it, and the program goes on.</summary>
+        private static void InvokeMessage(MonoBehaviour mb, string name)
         {
-            var method = FindMessage(mb.GetType(), name, arg == null ? 0 : 1);
-            if (method == null && arg != null)
-            {
-                method = FindMessage(mb.GetType(), name, 0);
-                arg = null;
-            }
+            var method = FindMessage(mb.GetType(), name);
             if (method == null)
             {
-                return null;
+                return;
             }
             object result;
             try
             {
-                result = method.Invoke(mb, method.GetParameters().Length == 0 ? null : new[] { arg });
+                result = method.Invoke(mb, null);
             }
             catch (TargetInvocationException e)
             {
                 Debug.LogException(e.InnerException ?? e);
-                return null;
+                return;
             }
-            if (coroutineResult && result is IEnumerator routine && !mb.m_Destroyed && mb.m_GameObject.activeInHierarchy)
+            if (result is IEnumerator routine && !mb.m_Destroyed && mb.m_GameObject.activeInHierarchy)
             {
                 StartCoroutine(mb, routine);
             }
-            return result;
         }
 
-        private static MethodInfo FindMessage(Type type, string name, int argCount)
+        private static MethodInfo FindMessage(Type type, string name)
         {
-            var key = (type, name, argCount);
+            var key = (type, name);
             if (s_Messages.TryGetValue(key, out var found))
             {
                 return found;
@@ -546,7 +538,7 @@ namespace UnityEngine
             {
                 foreach (var m in t.GetMethods(flags))
                 {
-                    if (m.Name == name && m.GetParameters().Length == argCount && !m.IsGenericMethodDefinition)
+                    if (m.Name == name && m.GetParameters().Length == 0 && !m.IsGenericMethodDefinition)
                     {
                         found = m;
                         break;
@@ -768,11 +760,11 @@ namespace UnityEngine
                 if (mb.m_EnableDelivered)
                 {
                     mb.m_EnableDelivered = false;
-                    InvokeMessage(mb, "OnDisable", null, true);
+                    InvokeMessage(mb, "OnDisable");
                 }
                 if (mb.m_Awoken)
                 {
-                    InvokeMessage(mb, "OnDestroy", null, true);
+                    InvokeMessage(mb, "OnDestroy");
                 }
                 StopAllCoroutines(mb);
             }
@@ -791,7 +783,7 @@ namespace UnityEngine
                     if (c is MonoBehaviour mb && mb.m_EnableDelivered && !mb.m_Destroyed)
                     {
                         mb.m_EnableDelivered = false;
-                        InvokeMessage(mb, "OnDisable", null, true);
+                        InvokeMessage(mb, "OnDisable");
                     }
                 }
             }
@@ -801,7 +793,7 @@ namespace UnityEngine
                 {
                     if (c is MonoBehaviour mb && mb.m_Awoken && !mb.m_Destroyed)
                     {
-                        InvokeMessage(mb, "OnDestroy", null, true);
+                        InvokeMessage(mb, "OnDestroy");
                     }
                 }
             }
@@ -953,37 +945,12 @@ namespace UnityEngine
         private sealed class EngineSynchronizationContext : SynchronizationContext
         {
             private readonly Queue<KeyValuePair<SendOrPostCallback, object>> m_Queue = new Queue<KeyValuePair<SendOrPostCallback, object>>();
-            private readonly int m_ThreadId = Environment.CurrentManagedThreadId;
 
             public override void Post(SendOrPostCallback d, object state)
             {
                 lock (m_Queue)
                 {
                     m_Queue.Enqueue(new KeyValuePair<SendOrPostCallback, object>(d, state));
-                }
-            }
-
-            public override void Send(SendOrPostCallback d, object state)
-            {
-                if (Environment.CurrentManagedThreadId == m_ThreadId)
-                {
-                    d(state);
-                    return;
-                }
-                using (var done = new ManualResetEventSlim())
-                {
-                    Post(s =>
-                    {
-                        try
-                        {
-                            d(s);
-                        }
-                        finally
-                        {
-                            done.Set();
-                        }
-                    }, state);
-                    done.Wait();
                 }
             }
 

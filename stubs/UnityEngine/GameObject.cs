@@ -12,7 +12,8 @@ namespace UnityEngine
         internal bool m_IsAsset;
         internal long m_CreationOrder;
         internal Transform m_Transform;
-        private string m_Tag = "Untagged";
+        // Kept by DontDestroyOnLoad (on the root object): a scene change leaves it.
+        internal bool m_DontDestroyOnLoad;
 
         public GameObject(string name) : this(name, Type.EmptyTypes)
         {
@@ -40,15 +41,9 @@ namespace UnityEngine
 
         public Transform transform => m_Transform;
 
-        public int layer { get; set; }
+        public string tag { get; set; } = "Untagged";
 
-        public string tag
-        {
-            get => m_Tag;
-            set => m_Tag = value;
-        }
-
-        public bool CompareTag(string tag) => m_Tag == tag;
+        public bool CompareTag(string tag) => this.tag == tag;
 
         public bool activeSelf => m_ActiveSelf;
 
@@ -108,20 +103,14 @@ namespace UnityEngine
         public T[] GetComponents<T>()
         {
             var list = new List<T>();
-            GetComponents(list);
-            return list.ToArray();
-        }
-
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
             foreach (var c in m_Components)
             {
                 if (!c.m_Destroyed && c is T t)
                 {
-                    results.Add(t);
+                    list.Add(t);
                 }
             }
+            return list.ToArray();
         }
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
@@ -186,14 +175,12 @@ namespace UnityEngine
             return false;
         }
 
-        public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
-
-        public T GetComponentInParent<T>(bool includeInactive)
+        public T GetComponentInParent<T>()
         {
             for (var t = m_Transform; (object)t != null; t = t.m_Parent)
             {
                 var go = t.m_GameObject;
-                if (!includeInactive && !go.activeInHierarchy && !go.m_IsAsset)
+                if (!go.activeInHierarchy && !go.m_IsAsset)
                 {
                     continue;
                 }

@@ -9,11 +9,7 @@ namespace UnityEngine
 {
     public enum TouchPhase
     {
-        Began,
-        Moved,
-        Stationary,
-        Ended,
-        Canceled,
+        Ended = 3,
     }
 
     public struct Touch

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Mesh (vertex data kept as given), MeshTopology.
+// Stand-in for the Unity engine: Mesh (vertex data and indices kept as given; the topology is not read here), MeshTopology.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -6,11 +6,7 @@ namespace UnityEngine
 {
     public enum MeshTopology
     {
-        Triangles = 0,
         Quads = 2,
-        Lines = 3,
-        LineStrip = 4,
-        Points = 5,
     }
 
     public sealed class Mesh : Object
@@ -22,8 +18,6 @@ namespace UnityEngine
         private Vector3[] m_Normals = new Vector3[0];
         private Vector4[] m_Tangents = new Vector4[0];
         private int[] m_Indices = new int[0];
-        private MeshTopology m_Topology = MeshTopology.Triangles;
-        private Bounds m_Bounds;
 
         public Mesh()
         {
@@ -66,19 +60,7 @@ namespace UnityEngine
             set => m_Tangents = (Vector4[])(value ?? new Vector4[0]).Clone();
         }
 
-        public int[] triangles
-        {
-            get => m_Topology == MeshTopology.Triangles ? (int[])m_Indices.Clone() : new int[0];
-            set
-            {
-                m_Indices = (int[])(value ?? new int[0]).Clone();
-                m_Topology = MeshTopology.Triangles;
-            }
-        }
-
-        public void Clear() => Clear(true);
-
-        public void Clear(bool keepVertexLayout)
+        public void Clear()
         {
             m_Vertices = new Vector3[0];
             m_Colors = new Color32[0];
@@ -87,8 +69,6 @@ namespace UnityEngine
             m_Normals = new Vector3[0];
             m_Tangents = new Vector4[0];
             m_Indices = new int[0];
-            m_Topology = MeshTopology.Triangles;
-            m_Bounds = default;
         }
 
         public void SetVertices(List<Vector3> inVertices) => vertices = inVertices.ToArray();
@@ -99,43 +79,32 @@ namespace UnityEngine
 
         public void SetTangents(List<Vector4> inTangents) => tangents = inTangents.ToArray();
 
-        public void SetUVs(int channel, List<Vector2> uvs)
+        /// <summary>Channels 0 and 1 (uv, uv2) are kept; the others are not read here.</summary>
+        public void SetUVs(int channel, List<Vector4> uvs)
         {
+            var kept = uvs.Select(v => (Vector2)v).ToArray();
             if (channel == 0)
             {
-                uv = uvs.ToArray();
+                m_Uv = kept;
             }
             else if (channel == 1)
             {
-                uv2 = uvs.ToArray();
+                m_Uv2 = kept;
             }
         }
 
-        public void SetUVs(int channel, List<Vector4> uvs) => SetUVs(channel, uvs.Select(v => (Vector2)v).ToList());
-
-        public void SetTriangles(List<int> triangles, int submesh) => this.triangles = triangles.ToArray();
+        public void SetTriangles(List<int> triangles, int submesh) => m_Indices = triangles.ToArray();
 
         public void SetIndices(int[] indices, MeshTopology topology, int submesh)
         {
             m_Indices = (int[])indices.Clone();
-            m_Topology = topology;
         }
 
         public int[] GetIndices(int submesh) => (int[])m_Indices.Clone();
 
+        /// <summary>The bounds are not kept: nothing here reads them.</summary>
         public void RecalculateBounds()
         {
-            if (m_Vertices.Length == 0)
-            {
-                m_Bounds = default;
-                return;
-            }
-            var b = new Bounds(m_Vertices[0], Vector3.zero);
-            foreach (var v in m_Vertices)
-            {
-                b.Encapsulate(v);
-            }
-            m_Bounds = b;
         }
     }
 }

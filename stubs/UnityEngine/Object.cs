@@ -10,7 +10,6 @@ namespace UnityEngine
         private static int s_NextInstanceId;
 
         internal bool m_Destroyed;
-        internal bool m_DontDestroyOnLoad;
         private readonly int m_InstanceId;
         private string m_Name = "";
 
@@ -92,7 +91,6 @@ namespace UnityEngine
             {
                 go.transform.root.gameObject.m_DontDestroyOnLoad = true;
             }
-            target.m_DontDestroyOnLoad = true;
         }
 
         // ---- finding ----
@@ -125,7 +123,7 @@ namespace UnityEngine
             {
                 throw new ArgumentException("The Object you want to instantiate is null.");
             }
-            return Cloner.Clone(original, parent, instantiateInWorldSpace, null, null);
+            return Cloner.Clone(original, parent, instantiateInWorldSpace);
         }
 
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);

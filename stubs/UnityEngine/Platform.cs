@@ -18,11 +18,7 @@ namespace UnityEngine
 
         static AudioListener()
         {
-            Engine.Resetting += () =>
-            {
-                s_Volume = 1f;
-                pause = false;
-            };
+            Engine.Resetting += () => s_Volume = 1f;
         }
 
         public static float volume
@@ -30,8 +26,6 @@ namespace UnityEngine
             get => s_Volume;
             set => s_Volume = Mathf.Clamp01(value);
         }
-
-        public static bool pause { get; set; }
     }
 
     /// <summary>Keeps its clip and settings; a clip "plays" for its length in game time (no sound is made).</summary>
@@ -82,10 +76,7 @@ namespace UnityEngine
     {
         public AndroidJavaObject(string className, params object[] args)
         {
-            ClassName = className;
         }
-
-        internal string ClassName { get; }
 
         public void Call(string methodName, params object[] args)
         {

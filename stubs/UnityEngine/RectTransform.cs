@@ -26,11 +26,7 @@ namespace UnityEngine
         public Vector2 anchoredPosition
         {
             get => m_AnchoredPosition;
-            set
-            {
-                m_AnchoredPosition = value;
-                hasChanged = true;
-            }
+            set => m_AnchoredPosition = value;
         }
 
         public Vector2 sizeDelta
@@ -45,19 +41,7 @@ namespace UnityEngine
             set => Change(() => m_Pivot = value);
         }
 
-        public Vector2 offsetMin
-        {
-            get => m_AnchoredPosition - Vector2.Scale(m_SizeDelta, m_Pivot);
-            set
-            {
-                var offset = value - (m_AnchoredPosition - Vector2.Scale(m_SizeDelta, m_Pivot));
-                Change(() =>
-                {
-                    m_SizeDelta -= offset;
-                    m_AnchoredPosition += Vector2.Scale(offset, Vector2.one - m_Pivot);
-                });
-            }
-        }
+        public Vector2 offsetMin => m_AnchoredPosition - Vector2.Scale(m_SizeDelta, m_Pivot);
 
         /// <summary>The rect in local space: size from the anchors within the parent's rect plus sizeDelta.</summary>
         public Rect rect
@@ -135,30 +119,21 @@ namespace UnityEngine
             m_LocalPosition.z = value.z;
         }
 
-        public void GetLocalCorners(Vector3[] fourCornersArray)
-        {
-            var r = rect;
-            fourCornersArray[0] = new Vector3(r.xMin, r.yMin, 0f);
-            fourCornersArray[1] = new Vector3(r.xMin, r.yMax, 0f);
-            fourCornersArray[2] = new Vector3(r.xMax, r.yMax, 0f);
-            fourCornersArray[3] = new Vector3(r.xMax, r.yMin, 0f);
-        }
-
+        /// <summary>The corners of the rect in world space: bottom left, top left, top right, bottom right.</summary>
         public void GetWorldCorners(Vector3[] fourCornersArray)
         {
-            GetLocalCorners(fourCornersArray);
+            var r = rect;
             var m = localToWorldMatrix;
-            for (var i = 0; i < 4; i++)
-            {
-                fourCornersArray[i] = m.MultiplyPoint3x4(fourCornersArray[i]);
-            }
+            fourCornersArray[0] = m.MultiplyPoint3x4(new Vector3(r.xMin, r.yMin, 0f));
+            fourCornersArray[1] = m.MultiplyPoint3x4(new Vector3(r.xMin, r.yMax, 0f));
+            fourCornersArray[2] = m.MultiplyPoint3x4(new Vector3(r.xMax, r.yMax, 0f));
+            fourCornersArray[3] = m.MultiplyPoint3x4(new Vector3(r.xMax, r.yMin, 0f));
         }
 
         private void Change(Action change)
         {
             var before = rect;
             change();
-            hasChanged = true;
             if (before != rect)
             {
                 Engine.OnRectTransformDimensionsChange(this);
@@ -169,34 +144,12 @@ namespace UnityEngine
     [Flags]
     public enum DrivenTransformProperties
     {
-        None = 0,
-        All = -1,
-        AnchoredPositionX = 2,
-        AnchoredPositionY = 4,
-        AnchoredPositionZ = 8,
-        Rotation = 16,
-        ScaleX = 32,
-        ScaleY = 64,
-        ScaleZ = 128,
-        AnchorMinX = 256,
-        AnchorMinY = 512,
-        AnchorMaxX = 1024,
-        AnchorMaxY = 2048,
-        SizeDeltaX = 4096,
-        SizeDeltaY = 8192,
-        PivotX = 16384,
-        PivotY = 32768,
-        AnchoredPosition = AnchoredPositionX | AnchoredPositionY,
-        AnchoredPosition3D = AnchoredPosition | AnchoredPositionZ,
-        Scale = ScaleX | ScaleY | ScaleZ,
-        AnchorMin = AnchorMinX | AnchorMinY,
-        AnchorMax = AnchorMaxX | AnchorMaxY,
-        Anchors = AnchorMin | AnchorMax,
-        SizeDelta = SizeDeltaX | SizeDeltaY,
-        Pivot = PivotX | PivotY,
+        AnchoredPosition = 6,
+        Anchors = 3840,
+        SizeDelta = 12288,
     }
 
-    /// <summary>Records which properties a layout component drives; nothing else here.</summary>
+    /// <summary>The editor's lock on the properties a layout component drives: there is no editor here, so nothing to do.</summary>
     public struct DrivenRectTransformTracker
     {
         public void Add(Object driver, RectTransform rectTransform, DrivenTransformProperties drivenProperties)

@@ -106,28 +106,18 @@ namespace UnityEngine
                 return null;
             }
             var ext = Path.GetExtension(file).ToLowerInvariant();
-            var isImage = s_Images.Contains(ext);
-            if (type == typeof(Sprite) || type == typeof(Object) && isImage)
+            if (type == typeof(Sprite))
             {
                 var tex = Texture2D.FromFile(file, name);
-                var sprite = Sprite.Create(tex, new Rect(0f, 0f, tex.width, tex.height), new Vector2(0.5f, 0.5f));
-                sprite.name = name;
-                return type == typeof(Sprite) ? (Object)sprite : tex;
+                return Sprite.Create(tex, new Rect(0f, 0f, tex.width, tex.height), new Vector2(0.5f, 0.5f));
             }
-            if (type == typeof(Texture) || type == typeof(Texture2D))
+            if (type == typeof(Texture) || type == typeof(Texture2D) || type == typeof(Object) && s_Images.Contains(ext))
             {
                 return Texture2D.FromFile(file, name);
             }
             if (type == typeof(AudioClip) || type == typeof(Object) && s_Sounds.Contains(ext))
             {
                 return new AudioClip { name = name };
-            }
-            if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract)
-            {
-                var so = ScriptableObject.CreateInstance(type);
-                so.name = name;
-                JsonUtility.FromJsonOverwrite(File.ReadAllText(file), so);
-                return so;
             }
             if (type == typeof(TextAsset) || type == typeof(Object))
             {
@@ -142,6 +132,6 @@ namespace UnityEngine
 
         internal static bool IsArt(Type type) =>
             typeof(Texture).IsAssignableFrom(type) || type == typeof(Sprite) || type == typeof(AudioClip) || type == typeof(Material) ||
-            type == typeof(Font) || type == typeof(AnimationClip) || typeof(RuntimeAnimatorController).IsAssignableFrom(type) || type == typeof(Shader);
+            type == typeof(AnimationClip) || typeof(RuntimeAnimatorController).IsAssignableFrom(type) || type == typeof(Shader);
     }
 }

@@ -4,8 +4,8 @@ namespace UnityEngine
 {
     public static class Screen
     {
-        public const int DefaultWidth = 1080;
-        public const int DefaultHeight = 1920;
+        private const int DefaultWidth = 1080;
+        private const int DefaultHeight = 1920;
 
         static Screen()
         {
@@ -16,20 +16,16 @@ namespace UnityEngine
 
         public static int height { get; private set; } = DefaultHeight;
 
-        public static bool fullScreen { get; set; } = true;
-
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             Screen.width = width;
             Screen.height = height;
-            fullScreen = fullscreen;
         }
 
         internal static void ResetState()
         {
             width = DefaultWidth;
             height = DefaultHeight;
-            fullScreen = true;
         }
     }
 }

@@ -5,12 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space
-    {
-        World,
-        Self,
-    }
-
     public class Transform : Component, IEnumerable
     {
         internal Transform m_Parent;
@@ -23,18 +17,12 @@ namespace UnityEngine
         {
         }
 
-        public bool hasChanged { get; set; }
-
         // ---- local placement ----
 
         public Vector3 localPosition
         {
             get => GetLocalPosition();
-            set
-            {
-                SetLocalPosition(value);
-                hasChanged = true;
-            }
+            set => SetLocalPosition(value);
         }
 
         internal virtual Vector3 GetLocalPosition() => m_LocalPosition;
@@ -46,21 +34,13 @@ namespace UnityEngine
         public Quaternion localRotation
         {
             get => m_LocalRotation;
-            set
-            {
-                m_LocalRotation = value;
-                hasChanged = true;
-            }
+            set => m_LocalRotation = value;
         }
 
         public Vector3 localScale
         {
             get => GetLocalScale();
-            set
-            {
-                m_LocalScale = value;
-                hasChanged = true;
-            }
+            set => m_LocalScale = value;
         }
 
         // ---- world placement ----
@@ -93,20 +73,8 @@ namespace UnityEngine
         public Vector3 TransformPoint(Vector3 position) => localToWorldMatrix.MultiplyPoint3x4(position);
         public Vector3 InverseTransformPoint(Vector3 position) => worldToLocalMatrix.MultiplyPoint3x4(position);
 
-        public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
-
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            var q = Quaternion.Euler(eulers.x, eulers.y, eulers.z);
-            if (relativeTo == Space.Self)
-            {
-                localRotation = m_LocalRotation * q;
-            }
-            else
-            {
-                rotation = q * rotation;
-            }
-        }
+        /// <summary>Rotates by the Euler angles about the transform's own axes.</summary>
+        public void Rotate(Vector3 eulers) => m_LocalRotation *= Quaternion.Euler(eulers.x, eulers.y, eulers.z);
 
         // ---- hierarchy ----
 
@@ -168,7 +136,6 @@ namespace UnityEngine
                 rotation = worldRot;
                 position = worldPos;
             }
-            hasChanged = true;
             Engine.OnParentChanged(this, oldParent);
         }
 

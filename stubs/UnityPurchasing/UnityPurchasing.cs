@@ -12,7 +12,6 @@ namespace UnityEngine.Purchasing
     {
         Consumable,
         NonConsumable,
-        Subscription,
     }
 
     public enum PurchaseProcessingResult
@@ -29,8 +28,6 @@ namespace UnityEngine.Purchasing
         SignatureInvalid,
         UserCancelled,
         PaymentDeclined,
-        DuplicateTransaction,
-        Unknown,
     }
 
     public enum InitializationFailureReason
@@ -42,9 +39,7 @@ namespace UnityEngine.Purchasing
 
     public enum FakeStoreUIMode
     {
-        Default,
-        StandardUser,
-        DeveloperUser,
+        StandardUser = 1,
     }
 
     /// <summary>The stand-in's own switch, for tests only.</summary>
@@ -145,7 +140,7 @@ namespace UnityEngine.Purchasing
         public static StandardPurchasingModule Instance() => s_Instance ?? (s_Instance = new StandardPurchasingModule());
     }
 
-    public class IDs : IEnumerable<KeyValuePair<string, string>>
+    public class IDs
     {
         private readonly Dictionary<string, string> m_Ids = new Dictionary<string, string>();
 
@@ -158,53 +153,25 @@ namespace UnityEngine.Purchasing
         }
 
         internal string For(string store) => m_Ids.TryGetValue(store, out var id) ? id : null;
-
-        public IEnumerator<KeyValuePair<string, string>> GetEnumerator() => m_Ids.GetEnumerator();
-
-        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     public class ProductDefinition
     {
-        public ProductDefinition(string id, string storeSpecificId, ProductType type)
+        public ProductDefinition(string id, string storeSpecificId)
         {
             this.id = id;
             this.storeSpecificId = storeSpecificId;
-            this.type = type;
         }
 
         public string id { get; }
 
         public string storeSpecificId { get; }
-
-        public ProductType type { get; }
-
-        public override bool Equals(object obj) => obj is ProductDefinition d && d.id == id;
-
-        public override int GetHashCode() => id.GetHashCode();
     }
 
     /// <summary>Store data about a product; there is no store here, so no price is known.</summary>
     public class ProductMetadata
     {
-        public ProductMetadata(string priceString, string title, string description, string currencyCode, decimal localizedPrice)
-        {
-            localizedPriceString = priceString;
-            localizedTitle = title;
-            localizedDescription = description;
-            isoCurrencyCode = currencyCode;
-            this.localizedPrice = localizedPrice;
-        }
-
-        public string localizedPriceString { get; }
-
-        public string localizedTitle { get; }
-
-        public string localizedDescription { get; }
-
-        public string isoCurrencyCode { get; }
-
-        public decimal localizedPrice { get; }
+        public string localizedPriceString => "";
     }
 
     public class Product
@@ -212,18 +179,13 @@ namespace UnityEngine.Purchasing
         internal Product(ProductDefinition definition)
         {
             this.definition = definition;
-            metadata = new ProductMetadata("", "", "", "", 0m);
         }
 
         public ProductDefinition definition { get; }
 
-        public ProductMetadata metadata { get; }
+        public ProductMetadata metadata { get; } = new ProductMetadata();
 
         public bool availableToPurchase => true;
-
-        public string transactionID { get; internal set; }
-
-        public string receipt { get; internal set; }
     }
 
     public class ProductCollection
@@ -279,7 +241,7 @@ namespace UnityEngine.Purchasing
         {
             var storeId = storeIDs?.For(m_Module.StoreName) ?? id;
             m_Products.RemoveAll(p => p.id == id);
-            m_Products.Add(new ProductDefinition(id, storeId, type));
+            m_Products.Add(new ProductDefinition(id, storeId));
             return this;
         }
 
@@ -304,7 +266,6 @@ namespace UnityEngine.Purchasing
         private readonly IStoreListener m_Listener;
         private readonly ProductCollection m_Products;
         private readonly HashSet<Product> m_Pending = new HashSet<Product>();
-        private int m_Transaction;
 
         public StandInStore(IStoreListener listener, IEnumerable<Product> products)
         {
@@ -335,8 +296,6 @@ namespace UnityEngine.Purchasing
                     m_Listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
                     return;
                 }
-                product.transactionID = "standin-" + ++m_Transaction;
-                product.receipt = "{\"Store\":\"fake\",\"TransactionID\":\"" + product.transactionID + "\"}";
                 if (m_Listener.ProcessPurchase(new PurchaseEventArgs(product)) == PurchaseProcessingResult.Pending)
                 {
                     m_Pending.Add(product);

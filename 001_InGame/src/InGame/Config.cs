@@ -4,8 +4,8 @@ using UnityEngine;
 namespace InGame
 {
     /// <summary>
-    /// Screen and timing constants of the dungeon view. World units are screen pixels: the view is
-    /// <see cref="DebugConfig.ViewCols"/> map chips wide, and sprites are drawn for 40-pixel chips.
+    /// Screen and timing constants of the dungeon view. World units are screen pixels: the view is 8 map chips
+    /// wide, and sprites are drawn for 40-pixel chips.
     /// </summary>
     public static class Config
     {

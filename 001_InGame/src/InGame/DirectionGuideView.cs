@@ -147,7 +147,7 @@ namespace InGame
                     invalid = true;
                 }
                 else {
-                    var pos = GeneratedCommon.Utils.SubstituteZ(loc2.ToPosition(), 0.9998f);
+                    var pos = Utils.SubstituteZ(loc2.ToPosition(), 0.9998f);
                     _marks[i].transform.position = pos;
                     _marks[i].SetActive(true);
                 }

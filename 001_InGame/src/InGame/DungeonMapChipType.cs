@@ -5,8 +5,6 @@ namespace InGame
     /// </summary>
     public enum DungeonMapChipType
     {
-        /// <summary>Cave walls with torches.</summary>
-        Cave = 0,
         /// <summary>Rock walls folded over a background.</summary>
         Remains = 6,
     }

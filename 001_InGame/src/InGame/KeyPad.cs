@@ -45,33 +45,23 @@ namespace InGame
 
         void Awake()
         {
-            _northButton = Bind(_northButton, nameof(_northButton), Command.North);
-            _northEastButton = Bind(_northEastButton, nameof(_northEastButton), Command.NorthEast);
-            _eastButton = Bind(_eastButton, nameof(_eastButton), Command.East);
-            _southEastButton = Bind(_southEastButton, nameof(_southEastButton), Command.SouthEast);
-            _southButton = Bind(_southButton, nameof(_southButton), Command.South);
-            _southWestButton = Bind(_southWestButton, nameof(_southWestButton), Command.SouthWest);
-            _westButton = Bind(_westButton, nameof(_westButton), Command.West);
-            _northWestButton = Bind(_northWestButton, nameof(_northWestButton), Command.NorthWest);
-            _attackButton = Bind(_attackButton, nameof(_attackButton), Command.Attack);
-            _stepButton = Bind(_stepButton, nameof(_stepButton), Command.Step);
-            _itemButton = Bind(_itemButton, nameof(_itemButton), Command.Item);
-            _menuButton = Bind(_menuButton, nameof(_menuButton), Command.Menu);
+            Bind(_northButton, Command.North);
+            Bind(_northEastButton, Command.NorthEast);
+            Bind(_eastButton, Command.East);
+            Bind(_southEastButton, Command.SouthEast);
+            Bind(_southButton, Command.South);
+            Bind(_southWestButton, Command.SouthWest);
+            Bind(_westButton, Command.West);
+            Bind(_northWestButton, Command.NorthWest);
+            Bind(_attackButton, Command.Attack);
+            Bind(_stepButton, Command.Step);
+            Bind(_itemButton, Command.Item);
+            Bind(_menuButton, Command.Menu);
         }
 
-        /// <summary>
-        /// Listens to a button, making it first when the page gives none.
-        /// </summary>
-        Button Bind(Button button, string name, Command command)
+        void Bind(Button button, Command command)
         {
-            if (button == null)
-            {
-                var child = new GameObject(name);
-                child.transform.SetParent(transform, false);
-                button = child.AddComponent<Button>();
-            }
             button.onClick.AddListener(() => Press(command));
-            return button;
         }
 
         public void Press(Command command)

@@ -19,16 +19,7 @@ namespace InGame
         /// </summary>
         public static Dir Toward(this Loc fm, Loc to)
         {
-            var sign = (to - fm).Sign();
-            switch (sign.Row)
-            {
-                case -1:
-                    return sign.Col < 0 ? Dir.NorthWest : sign.Col > 0 ? Dir.NorthEast : Dir.North;
-                case 1:
-                    return sign.Col < 0 ? Dir.SouthWest : sign.Col > 0 ? Dir.SouthEast : Dir.South;
-                default:
-                    return sign.Col < 0 ? Dir.West : sign.Col > 0 ? Dir.East : Dir.South;
-            }
+            return fm == to ? Dir.South : (to - fm).ToDir();
         }
 
         public static Loc Forward(this Loc loc, Dir dir, int n = 1)

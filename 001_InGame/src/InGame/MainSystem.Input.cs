@@ -394,29 +394,5 @@ namespace InGame
         {
             RequestAct(new PlayerActRecord(PlayerActType.UseOwnItem, Player.Dir, item.Id));
         }
-
-        /// <summary>Puts an item of the bag on the player's cell on the next turn.</summary>
-        public void RequestPutItem(DungeonItem item)
-        {
-            RequestAct(new PlayerActRecord(PlayerActType.PutOwnItem, Player.Dir, item.Id));
-        }
-
-        /// <summary>Throws an item of the bag the way the player faces on the next turn.</summary>
-        public void RequestThrowItem(DungeonItem item)
-        {
-            RequestAct(new PlayerActRecord(PlayerActType.ThrowOwnItem2, Player.Dir, item.Id, 0));
-        }
-
-        /// <summary>Picks up what lies on the player's cell on the next turn.</summary>
-        public void RequestTakeFootItem()
-        {
-            RequestAct(new PlayerActRecord(PlayerActType.TakeFootItem, Player.Dir));
-        }
-
-        /// <summary>Steps on the trap of the player's cell on purpose on the next turn.</summary>
-        public void RequestFireFootTrap()
-        {
-            RequestAct(new PlayerActRecord(PlayerActType.FireTrapViaFootCommand, Player.Dir));
-        }
     }
 }

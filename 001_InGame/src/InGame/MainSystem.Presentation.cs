@@ -213,10 +213,10 @@ namespace InGame
                     yield return UseOwnItemIterator(item);
                     break;
                 case DungeonItemOperationResultType.Throw:
-                    RequestThrowItem(item);
+                    RequestAct(new PlayerActRecord(PlayerActType.ThrowOwnItem2, Player.Dir, item.Id, 0));
                     break;
                 case DungeonItemOperationResultType.Put:
-                    RequestPutItem(item);
+                    RequestAct(new PlayerActRecord(PlayerActType.PutOwnItem, Player.Dir, item.Id));
                     break;
                 case DungeonItemOperationResultType.Swap:
                     RequestAct(new PlayerActRecord(PlayerActType.SwapFootItem, Player.Dir, item.Id));
@@ -286,7 +286,7 @@ namespace InGame
                         RequestAct(new PlayerActRecord(PlayerActType.ThrowFootItem2, Player.Dir, 0));
                         break;
                     case DungeonItemOperationResultType.Take:
-                        RequestTakeFootItem();
+                        RequestAct(new PlayerActRecord(PlayerActType.TakeFootItem, Player.Dir));
                         break;
                 }
                 yield break;
@@ -299,7 +299,7 @@ namespace InGame
                 yield return WaitTask(choice);
                 if (choice.Result == TrapActionType.Fire)
                 {
-                    RequestFireFootTrap();
+                    RequestAct(new PlayerActRecord(PlayerActType.FireTrapViaFootCommand, Player.Dir));
                 }
             }
         }

@@ -207,21 +207,14 @@ namespace InGame
 
                 switch (_runEnd)
                 {
-                    case RunEnd.NextFloor:
-                        if (_dungeon.IsBottomFloor)
-                        {
-                            _runEnd = RunEnd.Cleared;
-                            yield return EndRunIterator(DungeonResultType.Success, _dungeon.DungeonName);
-                            yield break;
-                        }
+                    case RunEnd.NextFloor when !_dungeon.IsBottomFloor:
                         yield return MoveNextFloorIterator();
                         break;
                     case RunEnd.PlayerDied:
                         yield return EndRunIterator(DungeonResultType.Lose, LastMessage());
                         yield break;
+                    case RunEnd.NextFloor:
                     case RunEnd.Escape:
-                        yield return EndRunIterator(DungeonResultType.Success, _dungeon.DungeonName);
-                        yield break;
                     case RunEnd.Cleared:
                         yield return EndRunIterator(DungeonResultType.Success, _dungeon.DungeonName);
                         yield break;

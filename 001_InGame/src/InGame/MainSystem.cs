@@ -130,7 +130,7 @@ namespace InGame
         public FieldTrap[] FieldTraps => _fieldTraps.ToArray();
         public IReadOnlyReactiveProperty<TimeSpan> ElapsedTime => _elapsedTime;
 
-        /// <summary>While a boss or event enemy is on the floor, no enemy pops up.</summary>
+        /// <summary>While a boss is on the floor, no enemy pops up.</summary>
         public bool IsSuppressPopupEnemy => _enemies.Any(e => e.IsBoss);
 
         // ---- entry points the dungeon page calls ----

@@ -12,8 +12,6 @@ namespace InGame
         /// <summary>The passage light reaches this many cells around the player.</summary>
         const float PassageSpotlightCells = 1.5f;
 
-        readonly int _rows;
-        readonly int _cols;
         readonly Dictionary<int, GameObject> _roomMasks = new Dictionary<int, GameObject>();
         readonly GameObject _root;
         readonly GameObject _passageSpotlight;
@@ -21,8 +19,6 @@ namespace InGame
 
         public MapSpotlight(int rows, int cols, Room[] rooms)
         {
-            _rows = rows;
-            _cols = cols;
             _root = new GameObject("Spotlight");
             var layer = LayerManager.GetLayer("Map Layer");
             if (layer != null)

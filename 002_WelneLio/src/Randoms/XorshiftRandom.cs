@@ -21,8 +21,8 @@ namespace WelneLio.Randoms
 
         public XorshiftRandom(uint seed)
         {
-            // The usual initial words, with the seed mixed into each so that nearby seeds start
-            // far apart. The state never becomes all zero, since _x keeps its fixed bits.
+            // The usual initial words, with the seed mixed into the last three so that nearby
+            // seeds start far apart. _x is non-zero, so the state is never all zero.
             _x = 123456789u;
             _y = 362436069u ^ seed;
             _z = 521288629u ^ (seed * 1812433253u + 1u);

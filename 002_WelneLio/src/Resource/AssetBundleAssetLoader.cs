@@ -21,26 +21,8 @@ public static class AssetBundleAssetLoader
     /// <summary>
     /// The folder of the bundles for this platform.
     /// </summary>
-    private static string BundleFolder
-    {
-        get
-        {
-            string platform;
-            switch (Application.platform)
-            {
-                case RuntimePlatform.Android:
-                    platform = "Android";
-                    break;
-                case RuntimePlatform.IPhonePlayer:
-                    platform = "iOS";
-                    break;
-                default:
-                    platform = "Standalone";
-                    break;
-            }
-            return Path.Combine(Application.streamingAssetsPath, "AssetBundles", platform);
-        }
-    }
+    private static string BundleFolder =>
+        Path.Combine(Application.streamingAssetsPath, "AssetBundles", BrateVo.DotRike.AssetBundleManager.Utility.GetPlatformName());
 
     /// <summary>
     /// Opens the named bundles; one already open is kept. The task fails when a bundle is missing.

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using System.Threading.Tasks;
 using UnityEngine;
 
@@ -7,7 +6,8 @@ namespace WelneLio.Resource
 {
     /// <summary>
     /// Serves the raw data of the inner provider's text assets: asked for a string it gives the
-    /// asset's text, asked for a byte[] its bytes. Anything else is passed to the inner provider.
+    /// asset's text, asked for a byte[] its bytes. Anything else, and every LoadAllAsync, is passed
+    /// to the inner provider.
     /// </summary>
     public class RawDataResourceProvider : IResourceProvider
     {
@@ -30,11 +30,6 @@ namespace WelneLio.Resource
 
         public Task<IEnumerable<T>> LoadAllAsync<T>(string path)
         {
-            if (typeof(T) == typeof(string) || typeof(T) == typeof(byte[]))
-            {
-                var task = _inner.LoadAllAsync<TextAsset>(path);
-                return task?.ContinueWith(t => t.Result.Select(x => (T)ToRawData(x, typeof(T))), TaskContinuationOptions.ExecuteSynchronously);
-            }
             return _inner.LoadAllAsync<T>(path);
         }
 

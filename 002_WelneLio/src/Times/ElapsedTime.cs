@@ -15,7 +15,5 @@ namespace WelneLio.Times
         }
 
         public static TimeSpan operator -(ElapsedTime a, ElapsedTime b) => a.Value - b.Value;
-
-        public static implicit operator TimeSpan(ElapsedTime x) => x.Value;
     }
 }

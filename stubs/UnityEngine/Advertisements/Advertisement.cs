@@ -20,11 +20,8 @@ namespace UnityEngine.Advertisements
     {
         public static bool isSupported => false;
 
-        public static bool isInitialized { get; private set; }
-
         public static void Initialize(string gameId, bool testMode)
         {
-            isInitialized = false;
         }
 
         public static bool IsReady() => false;

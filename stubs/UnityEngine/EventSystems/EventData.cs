@@ -1,20 +1,11 @@
 // Stand-in for the Unity engine: UnityEngine.EventSystems event data (BaseEventData, PointerEventData) and
 // RaycastResult.
-using System.Collections.Generic;
-
 namespace UnityEngine.EventSystems
 {
-    public abstract class AbstractEventData
+    public class BaseEventData
     {
-    }
-
-    public class BaseEventData : AbstractEventData
-    {
-        private readonly EventSystem m_EventSystem;
-
         public BaseEventData(EventSystem eventSystem)
         {
-            m_EventSystem = eventSystem;
         }
     }
 
@@ -23,8 +14,6 @@ namespace UnityEngine.EventSystems
         public enum InputButton
         {
             Left,
-            Right,
-            Middle,
         }
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
@@ -50,17 +39,6 @@ namespace UnityEngine.EventSystems
 
     public struct RaycastResult
     {
-        private GameObject m_GameObject;
-
-        public GameObject gameObject
-        {
-            get => m_GameObject;
-            set => m_GameObject = value;
-        }
-        public float index;
-        public int depth;
-        public Vector2 screenPosition;
-
-        public override string ToString() => "Name: " + ((object)m_GameObject == null ? "" : m_GameObject.name);
+        public GameObject gameObject { get; set; }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: UnityEngine.EventSystems.UIBehaviour, EventSystem (selection, raycasts over the
-// active graphics) and EventTrigger.
+// active graphics) and EventTrigger (its entries are kept; no drag is ever made here, so none is called).
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -51,18 +51,7 @@ namespace UnityEngine.EventSystems
             Engine.Resetting += s_Systems.Clear;
         }
 
-        public static EventSystem current
-        {
-            get => s_Systems.Count > 0 ? s_Systems[0] : null;
-            set
-            {
-                s_Systems.Remove(value);
-                if ((object)value != null)
-                {
-                    s_Systems.Insert(0, value);
-                }
-            }
-        }
+        public static EventSystem current => s_Systems.Count > 0 ? s_Systems[0] : null;
 
         public GameObject currentSelectedGameObject => m_CurrentSelected;
 
@@ -99,12 +88,11 @@ namespace UnityEngine.EventSystems
         {
             raycastResults.Clear();
             var hits = new List<RaycastResult>();
-            var order = 0;
             foreach (var go in Engine.AllGameObjects())
             {
                 if ((object)go.transform.parent == null)
                 {
-                    Collect(go.transform, eventData.position, hits, ref order);
+                    Collect(go.transform, eventData.position, hits);
                 }
             }
             for (var i = hits.Count - 1; i >= 0; i--)
@@ -113,7 +101,7 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        private static void Collect(Transform t, Vector2 point, List<RaycastResult> hits, ref int order)
+        private static void Collect(Transform t, Vector2 point, List<RaycastResult> hits)
         {
             var go = t.gameObject;
             if (!go.activeInHierarchy)
@@ -127,13 +115,12 @@ namespace UnityEngine.EventSystems
                 rt.GetWorldCorners(corners);
                 if (point.x >= corners[0].x && point.x <= corners[2].x && point.y >= corners[0].y && point.y <= corners[2].y)
                 {
-                    hits.Add(new RaycastResult { gameObject = go, depth = order, index = hits.Count, screenPosition = point });
+                    hits.Add(new RaycastResult { gameObject = go });
                 }
             }
-            order++;
             foreach (Transform child in t)
             {
-                Collect(child, point, hits, ref order);
+                Collect(child, point, hits);
             }
         }
 
@@ -155,26 +142,12 @@ namespace UnityEngine.EventSystems
 
     public enum EventTriggerType
     {
-        PointerEnter = 0,
-        PointerExit = 1,
-        PointerDown = 2,
-        PointerUp = 3,
-        PointerClick = 4,
         Drag = 5,
-        Drop = 6,
-        Scroll = 7,
-        UpdateSelected = 8,
-        Select = 9,
-        Deselect = 10,
-        Move = 11,
-        InitializePotentialDrag = 12,
         BeginDrag = 13,
         EndDrag = 14,
-        Submit = 15,
-        Cancel = 16,
     }
 
-    public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler, ISelectHandler, IDeselectHandler
+    public class EventTrigger : MonoBehaviour
     {
         [Serializable]
         public class TriggerEvent : UnityEvent<BaseEventData>
@@ -184,33 +157,12 @@ namespace UnityEngine.EventSystems
         [Serializable]
         public class Entry
         {
-            public EventTriggerType eventID = EventTriggerType.PointerClick;
+            public EventTriggerType eventID;
             public TriggerEvent callback = new TriggerEvent();
         }
 
-        [SerializeField] private List<Entry> m_Delegates;
+        [SerializeField] private List<Entry> m_Delegates = new List<Entry>();
 
-        public List<Entry> triggers
-        {
-            get => m_Delegates ?? (m_Delegates = new List<Entry>());
-            set => m_Delegates = value;
-        }
-
-        private void Execute(EventTriggerType id, BaseEventData eventData)
-        {
-            foreach (var entry in triggers.ToArray())
-            {
-                if (entry.eventID == id)
-                {
-                    entry.callback?.Invoke(eventData);
-                }
-            }
-        }
-
-        public virtual void OnPointerDown(PointerEventData eventData) => Execute(EventTriggerType.PointerDown, eventData);
-        public virtual void OnPointerUp(PointerEventData eventData) => Execute(EventTriggerType.PointerUp, eventData);
-        public virtual void OnPointerClick(PointerEventData eventData) => Execute(EventTriggerType.PointerClick, eventData);
-        public virtual void OnSelect(BaseEventData eventData) => Execute(EventTriggerType.Select, eventData);
-        public virtual void OnDeselect(BaseEventData eventData) => Execute(EventTriggerType.Deselect, eventData);
+        public List<Entry> triggers => m_Delegates;
     }
 }

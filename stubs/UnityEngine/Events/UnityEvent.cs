@@ -14,13 +14,7 @@ namespace UnityEngine.Events
     {
         [NonSerialized] private readonly List<Delegate> m_Calls = new List<Delegate>();
 
-        protected void AddCall(Delegate call)
-        {
-            if (call != null)
-            {
-                m_Calls.Add(call);
-            }
-        }
+        protected void AddCall(Delegate call) => m_Calls.Add(call);
 
         protected void RemoveCall(Delegate call)
         {

@@ -88,24 +88,14 @@ namespace UnityEngine.SocialPlatforms
 
         public ILocalUser localUser => m_LocalUser;
 
-        public void ReportScore(long score, string board, Action<bool> callback)
-        {
-            if (!m_LocalUser.authenticated || string.IsNullOrEmpty(board))
-            {
-                Engine.Later(() => callback?.Invoke(false));
-                return;
-            }
-            Engine.Later(() => callback?.Invoke(true));
-        }
+        public void ReportScore(long score, string board, Action<bool> callback) => Report(board, callback);
 
-        public void ReportProgress(string achievementID, double progress, Action<bool> callback)
+        public void ReportProgress(string achievementID, double progress, Action<bool> callback) => Report(achievementID, callback);
+
+        private void Report(string id, Action<bool> callback)
         {
-            if (!m_LocalUser.authenticated || string.IsNullOrEmpty(achievementID))
-            {
-                Engine.Later(() => callback?.Invoke(false));
-                return;
-            }
-            Engine.Later(() => callback?.Invoke(true));
+            var success = m_LocalUser.authenticated && !string.IsNullOrEmpty(id);
+            Engine.Later(() => callback?.Invoke(success));
         }
 
         public void ShowAchievementsUI() => Console.Out.WriteLine("Social: achievements screen");

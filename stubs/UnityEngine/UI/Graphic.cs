@@ -48,8 +48,6 @@ namespace UnityEngine.UI
             m_Indices.AddRange(m.GetIndices(0));
         }
 
-        public int currentVertCount => m_Positions.Count;
-
         public void Clear()
         {
             m_Positions.Clear();
@@ -80,10 +78,6 @@ namespace UnityEngine.UI
         public void FillMesh(Mesh mesh)
         {
             mesh.Clear();
-            if (m_Positions.Count >= 65000)
-            {
-                throw new ArgumentException("Mesh can not have more than 65000 vertices");
-            }
             mesh.SetVertices(m_Positions);
             mesh.SetColors(m_Colors);
             mesh.SetUVs(0, m_Uv0S);
@@ -106,11 +100,8 @@ namespace UnityEngine.UI
             m_Tangents.Add(tangent);
         }
 
-        public void AddVert(Vector3 position, Color32 color, Vector4 uv0, Vector4 uv1, Vector3 normal, Vector4 tangent) =>
-            AddVert(position, color, uv0, uv1, Vector4.zero, Vector4.zero, normal, tangent);
-
         public void AddVert(Vector3 position, Color32 color, Vector4 uv0) =>
-            AddVert(position, color, uv0, Vector4.zero, Vector3.back, new Vector4(1f, 0f, 0f, -1f));
+            AddVert(position, color, uv0, Vector4.zero, Vector4.zero, Vector4.zero, Vector3.back, new Vector4(1f, 0f, 0f, -1f));
 
         public void AddVert(UIVertex v) => AddVert(v.position, v.color, v.uv0, v.uv1, v.uv2, v.uv3, v.normal, v.tangent);
 
@@ -124,11 +115,7 @@ namespace UnityEngine.UI
         /// <summary>Each three vertices of the stream make a triangle.</summary>
         public void AddUIVertexTriangleStream(List<UIVertex> verts)
         {
-            if (verts == null)
-            {
-                return;
-            }
-            var start = currentVertCount;
+            var start = m_Positions.Count;
             for (var i = 0; i < verts.Count; i++)
             {
                 AddVert(verts[i]);
@@ -139,10 +126,6 @@ namespace UnityEngine.UI
         /// <summary>The triangles as a stream: one vertex per index.</summary>
         public void GetUIVertexStream(List<UIVertex> stream)
         {
-            if (stream == null)
-            {
-                return;
-            }
             stream.Clear();
             foreach (var i in m_Indices)
             {
@@ -159,26 +142,17 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(CanvasRenderer))]
     public abstract class Graphic : UIBehaviour
     {
-        protected static Material s_DefaultUI;
-        protected static Texture2D s_WhiteTexture;
+        private static Material s_DefaultUI;
+        private static Texture2D s_WhiteTexture;
 
         [SerializeField] protected Material m_Material;
         [SerializeField] private Color m_Color = Color.white;
         [SerializeField] private bool m_RaycastTarget = true;
 
-        public static Material defaultGraphicMaterial => s_DefaultUI ?? (s_DefaultUI = new Material(Shader.Find("UI/Default")) { name = "Default UI Material" });
-
         public virtual Color color
         {
             get => m_Color;
-            set
-            {
-                if (m_Color != value)
-                {
-                    m_Color = value;
-                    SetVerticesDirty();
-                }
-            }
+            set => m_Color = value;
         }
 
         public virtual bool raycastTarget
@@ -191,58 +165,25 @@ namespace UnityEngine.UI
 
         public CanvasRenderer canvasRenderer => GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>();
 
-        public virtual Material defaultMaterial => defaultGraphicMaterial;
-
         public virtual Material material
         {
-            get => (object)m_Material != null ? m_Material : defaultMaterial;
-            set
-            {
-                if (!ReferenceEquals(m_Material, value))
-                {
-                    m_Material = value;
-                    SetMaterialDirty();
-                }
-            }
+            get => (object)m_Material != null
+                ? m_Material
+                : s_DefaultUI ?? (s_DefaultUI = new Material(Shader.Find("UI/Default")) { name = "Default UI Material" });
+            set => m_Material = value;
         }
 
         public virtual Texture mainTexture => s_WhiteTexture ?? (s_WhiteTexture = Texture2D.whiteTexture);
 
-        public virtual void SetAllDirty()
-        {
-            SetLayoutDirty();
-            SetVerticesDirty();
-            SetMaterialDirty();
-        }
-
-        public virtual void SetLayoutDirty()
-        {
-        }
-
+        /// <summary>Nothing is rebuilt here, so marking the mesh out of date does nothing.</summary>
         public virtual void SetVerticesDirty()
         {
         }
 
-        public virtual void SetMaterialDirty()
-        {
-        }
-
-        /// <summary>The rect as one quad in the graphic's color.</summary>
+        /// <summary>Nothing is drawn here, so no mesh is ever built and nothing calls this.</summary>
         protected virtual void OnPopulateMesh(VertexHelper vh)
         {
-            var r = GetPixelAdjustedRect();
-            var v = new Vector4(r.x, r.y, r.x + r.width, r.y + r.height);
-            Color32 color32 = color;
-            vh.Clear();
-            vh.AddVert(new Vector3(v.x, v.y), color32, new Vector2(0f, 0f));
-            vh.AddVert(new Vector3(v.x, v.w), color32, new Vector2(0f, 1f));
-            vh.AddVert(new Vector3(v.z, v.w), color32, new Vector2(1f, 1f));
-            vh.AddVert(new Vector3(v.z, v.y), color32, new Vector2(1f, 0f));
-            vh.AddTriangle(0, 1, 2);
-            vh.AddTriangle(2, 3, 0);
         }
-
-        public Rect GetPixelAdjustedRect() => rectTransform == null ? Rect.zero : rectTransform.rect;
 
         public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) =>
             CrossFadeColor(targetColor, duration, ignoreTimeScale, useAlpha, true);

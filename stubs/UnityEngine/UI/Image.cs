@@ -3,62 +3,37 @@ using System;
 
 namespace UnityEngine.UI
 {
-    public class Image : MaskableGraphic, ICanvasRaycastFilter
+    public class Image : MaskableGraphic
     {
         [SerializeField] private Sprite m_Sprite;
-        [NonSerialized] private Sprite m_OverrideSprite;
-
-        protected Image()
-        {
-        }
 
         public Sprite sprite
         {
             get => m_Sprite;
-            set
-            {
-                if (!ReferenceEquals(m_Sprite, value))
-                {
-                    m_Sprite = value;
-                    SetAllDirty();
-                }
-            }
-        }
-
-        public Sprite overrideSprite
-        {
-            get => (object)m_OverrideSprite != null ? m_OverrideSprite : m_Sprite;
-            set
-            {
-                m_OverrideSprite = value;
-                SetAllDirty();
-            }
+            set => m_Sprite = value;
         }
 
         public override Texture mainTexture
         {
             get
             {
-                var s = overrideSprite;
-                if ((object)s == null)
+                if ((object)m_Sprite == null)
                 {
                     return (object)m_Material != null && (object)m_Material.mainTexture != null ? m_Material.mainTexture : base.mainTexture;
                 }
-                return s.texture;
+                return m_Sprite.texture;
             }
         }
 
         /// <summary>Sizes the rect to the sprite's pixel size.</summary>
         public void SetNativeSize()
         {
-            var s = overrideSprite;
-            if ((object)s == null || rectTransform == null)
+            if ((object)m_Sprite == null || rectTransform == null)
             {
                 return;
             }
             rectTransform.anchorMax = rectTransform.anchorMin;
-            rectTransform.sizeDelta = new Vector2(s.rect.width, s.rect.height);
-            SetAllDirty();
+            rectTransform.sizeDelta = new Vector2(m_Sprite.rect.width, m_Sprite.rect.height);
         }
     }
 
@@ -69,14 +44,7 @@ namespace UnityEngine.UI
         public Texture texture
         {
             get => m_Texture;
-            set
-            {
-                if (!ReferenceEquals(m_Texture, value))
-                {
-                    m_Texture = value;
-                    SetAllDirty();
-                }
-            }
+            set => m_Texture = value;
         }
 
         public override Texture mainTexture => (object)m_Texture != null ? m_Texture : base.mainTexture;
@@ -90,16 +58,7 @@ namespace UnityEngine.UI
         public virtual string text
         {
             get => m_Text;
-            set
-            {
-                var v = value ?? string.Empty;
-                if (m_Text != v)
-                {
-                    m_Text = v;
-                    SetVerticesDirty();
-                    SetLayoutDirty();
-                }
-            }
+            set => m_Text = value ?? string.Empty;
         }
 
         public TextAnchor alignment

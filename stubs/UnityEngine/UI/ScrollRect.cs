@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: UnityEngine.UI.ScrollRect. The normalized positions are read from and written to
-// the content's placement inside the viewport as the engine computes them; a velocity left after a drag decays with
-// inertia in LateUpdate; onValueChanged fires when the content moved.
+// the content's placement inside the viewport as the engine computes them; a velocity decays with inertia in
+// LateUpdate (no drag is ever made here); onValueChanged fires when the content moved.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -16,14 +16,11 @@ namespace UnityEngine.UI
         {
             Unrestricted,
             Elastic,
-            Clamped,
         }
 
         public enum ScrollbarVisibility
         {
             Permanent,
-            AutoHide,
-            AutoHideAndExpandViewport,
         }
 
         [Serializable]
@@ -37,7 +34,6 @@ namespace UnityEngine.UI
         [SerializeField] private MovementType m_MovementType = MovementType.Elastic;
         [SerializeField] private bool m_Inertia = true;
         [SerializeField] private float m_DecelerationRate = 0.135f;
-        [SerializeField] private float m_ScrollSensitivity = 1f;
         [SerializeField] [BuildChild] private RectTransform m_Viewport;
         [SerializeField] private Scrollbar m_HorizontalScrollbar;
         [SerializeField] [BuildChild] private Scrollbar m_VerticalScrollbar;
@@ -45,13 +41,8 @@ namespace UnityEngine.UI
         [SerializeField] private ScrollbarVisibility m_VerticalScrollbarVisibility;
         [SerializeField] private ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
         [NonSerialized] private Vector2 m_Velocity;
-        [NonSerialized] private bool m_Dragging;
         [NonSerialized] private Vector2 m_PrevPosition;
         [NonSerialized] private bool m_HasPrev;
-
-        protected ScrollRect()
-        {
-        }
 
         public RectTransform content
         {
@@ -71,65 +62,26 @@ namespace UnityEngine.UI
             set => m_Vertical = value;
         }
 
-        public MovementType movementType
-        {
-            get => m_MovementType;
-            set => m_MovementType = value;
-        }
+        public MovementType movementType => m_MovementType;
 
-        public bool inertia
-        {
-            get => m_Inertia;
-            set => m_Inertia = value;
-        }
+        public bool inertia => m_Inertia;
 
-        public float decelerationRate
-        {
-            get => m_DecelerationRate;
-            set => m_DecelerationRate = value;
-        }
+        public float decelerationRate => m_DecelerationRate;
 
-        public float scrollSensitivity
-        {
-            get => m_ScrollSensitivity;
-            set => m_ScrollSensitivity = value;
-        }
+        /// <summary>No scroll wheel turns here, so the sensitivity is kept and never used.</summary>
+        public float scrollSensitivity { get; set; } = 1f;
 
-        public RectTransform viewport
-        {
-            get => m_Viewport;
-            set => m_Viewport = value;
-        }
+        public RectTransform viewport => m_Viewport;
 
-        public Scrollbar horizontalScrollbar
-        {
-            get => m_HorizontalScrollbar;
-            set => m_HorizontalScrollbar = value;
-        }
+        public Scrollbar horizontalScrollbar => m_HorizontalScrollbar;
 
-        public Scrollbar verticalScrollbar
-        {
-            get => m_VerticalScrollbar;
-            set => m_VerticalScrollbar = value;
-        }
+        public Scrollbar verticalScrollbar => m_VerticalScrollbar;
 
-        public ScrollbarVisibility horizontalScrollbarVisibility
-        {
-            get => m_HorizontalScrollbarVisibility;
-            set => m_HorizontalScrollbarVisibility = value;
-        }
+        public ScrollbarVisibility horizontalScrollbarVisibility => m_HorizontalScrollbarVisibility;
 
-        public ScrollbarVisibility verticalScrollbarVisibility
-        {
-            get => m_VerticalScrollbarVisibility;
-            set => m_VerticalScrollbarVisibility = value;
-        }
+        public ScrollbarVisibility verticalScrollbarVisibility => m_VerticalScrollbarVisibility;
 
-        public ScrollRectEvent onValueChanged
-        {
-            get => m_OnValueChanged;
-            set => m_OnValueChanged = value;
-        }
+        public ScrollRectEvent onValueChanged => m_OnValueChanged;
 
         public Vector2 velocity
         {
@@ -137,7 +89,7 @@ namespace UnityEngine.UI
             set => m_Velocity = value;
         }
 
-        protected RectTransform viewRect => m_Viewport != null ? m_Viewport : transform as RectTransform;
+        private RectTransform viewRect => m_Viewport != null ? m_Viewport : transform as RectTransform;
 
         private Bounds ViewBounds()
         {
@@ -160,16 +112,6 @@ namespace UnityEngine.UI
                 b.Encapsulate(toLocal.MultiplyPoint3x4(corners[i]));
             }
             return b;
-        }
-
-        public Vector2 normalizedPosition
-        {
-            get => new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition);
-            set
-            {
-                SetNormalizedPosition(value.x, 0);
-                SetNormalizedPosition(value.y, 1);
-            }
         }
 
         public float horizontalNormalizedPosition
@@ -199,7 +141,7 @@ namespace UnityEngine.UI
             return (view.min[axis] - content.min[axis]) / (content.size[axis] - view.size[axis]);
         }
 
-        protected virtual void SetNormalizedPosition(float value, int axis)
+        private void SetNormalizedPosition(float value, int axis)
         {
             if (m_Content == null)
             {
@@ -226,7 +168,7 @@ namespace UnityEngine.UI
                 return;
             }
             var dt = Time.unscaledDeltaTime;
-            if (!m_Dragging && m_Velocity != Vector2.zero)
+            if (m_Velocity != Vector2.zero)
             {
                 var position = m_Content.anchoredPosition;
                 for (var axis = 0; axis < 2; axis++)
@@ -254,15 +196,11 @@ namespace UnityEngine.UI
                     position.y = m_Content.anchoredPosition.y;
                 }
                 m_Content.anchoredPosition = position;
-                if (m_MovementType == MovementType.Clamped)
-                {
-                    normalizedPosition = new Vector2(Mathf.Clamp01(horizontalNormalizedPosition), Mathf.Clamp01(verticalNormalizedPosition));
-                }
             }
             var now = m_Content.anchoredPosition;
             if (m_HasPrev && now != m_PrevPosition)
             {
-                m_OnValueChanged.Invoke(normalizedPosition);
+                m_OnValueChanged.Invoke(new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition));
             }
             m_PrevPosition = now;
             m_HasPrev = true;
@@ -270,15 +208,10 @@ namespace UnityEngine.UI
 
         public virtual void OnBeginDrag(PointerEventData eventData)
         {
-            if (eventData.button == PointerEventData.InputButton.Left && IsActive())
-            {
-                m_Dragging = true;
-            }
         }
 
         protected override void OnDisable()
         {
-            m_Dragging = false;
             m_Velocity = Vector2.zero;
             base.OnDisable();
         }

@@ -1,7 +1,7 @@
-// Stand-in for the Unity engine: UnityEngine.UI Selectable (interactable state and its color/animation transition),
-// ColorBlock, SpriteState, AnimationTriggers, Button (onClick fires when tapped), Toggle and ToggleGroup (a built toggle
-// has its check mark, an Image; a tap flips isOn; the group keeps one on), Slider (a built slider has its fill and handle, each with an Image), Scrollbar and
-// InputField (a built input field has its text and its placeholder, each a Text).
+// Stand-in for the Unity engine: UnityEngine.UI Selectable (interactable state and its color tint), ColorBlock,
+// AnimationTriggers, Button (onClick fires when tapped), Toggle and ToggleGroup (a built toggle has its check mark, an
+// Image; a tap flips isOn; the group keeps one on), Slider (a built slider has its fill and handle, each with an Image),
+// Scrollbar and InputField (a built input field has its text and its placeholder, each a Text).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,7 +11,7 @@ using UnityEngine.EventSystems;
 namespace UnityEngine.UI
 {
     [Serializable]
-    public struct ColorBlock : IEquatable<ColorBlock>
+    public struct ColorBlock
     {
         [SerializeField] private Color m_NormalColor;
         [SerializeField] private Color m_HighlightedColor;
@@ -73,88 +73,19 @@ namespace UnityEngine.UI
             m_ColorMultiplier = 1f,
             m_FadeDuration = 0.1f,
         };
-
-        public bool Equals(ColorBlock other) =>
-            normalColor == other.normalColor && highlightedColor == other.highlightedColor && pressedColor == other.pressedColor &&
-            selectedColor == other.selectedColor && disabledColor == other.disabledColor && colorMultiplier == other.colorMultiplier &&
-            fadeDuration == other.fadeDuration;
-
-        public override bool Equals(object obj) => obj is ColorBlock c && Equals(c);
-
-        public override int GetHashCode() => normalColor.GetHashCode();
     }
 
-    [Serializable]
-    public struct SpriteState
-    {
-        [SerializeField] private Sprite m_HighlightedSprite;
-        [SerializeField] private Sprite m_PressedSprite;
-        [SerializeField] private Sprite m_SelectedSprite;
-        [SerializeField] private Sprite m_DisabledSprite;
-
-        public Sprite highlightedSprite
-        {
-            get => m_HighlightedSprite;
-            set => m_HighlightedSprite = value;
-        }
-
-        public Sprite pressedSprite
-        {
-            get => m_PressedSprite;
-            set => m_PressedSprite = value;
-        }
-
-        public Sprite selectedSprite
-        {
-            get => m_SelectedSprite;
-            set => m_SelectedSprite = value;
-        }
-
-        public Sprite disabledSprite
-        {
-            get => m_DisabledSprite;
-            set => m_DisabledSprite = value;
-        }
-    }
-
+    /// <summary>The animator triggers of the states, as the editor names them.</summary>
     [Serializable]
     public class AnimationTriggers
     {
-        [SerializeField] private string m_NormalTrigger = "Normal";
-        [SerializeField] private string m_HighlightedTrigger = "Highlighted";
-        [SerializeField] private string m_PressedTrigger = "Pressed";
-        [SerializeField] private string m_SelectedTrigger = "Selected";
-        [SerializeField] private string m_DisabledTrigger = "Disabled";
+        public string normalTrigger => "Normal";
 
-        public string normalTrigger
-        {
-            get => m_NormalTrigger;
-            set => m_NormalTrigger = value;
-        }
+        public string highlightedTrigger => "Highlighted";
 
-        public string highlightedTrigger
-        {
-            get => m_HighlightedTrigger;
-            set => m_HighlightedTrigger = value;
-        }
+        public string pressedTrigger => "Pressed";
 
-        public string pressedTrigger
-        {
-            get => m_PressedTrigger;
-            set => m_PressedTrigger = value;
-        }
-
-        public string selectedTrigger
-        {
-            get => m_SelectedTrigger;
-            set => m_SelectedTrigger = value;
-        }
-
-        public string disabledTrigger
-        {
-            get => m_DisabledTrigger;
-            set => m_DisabledTrigger = value;
-        }
+        public string disabledTrigger => "Disabled";
     }
 
     [ExecuteInEditMode]
@@ -165,8 +96,6 @@ namespace UnityEngine.UI
         {
             None,
             ColorTint,
-            SpriteSwap,
-            Animation,
         }
 
         protected enum SelectionState
@@ -178,21 +107,12 @@ namespace UnityEngine.UI
             Disabled,
         }
 
-        private static readonly List<Selectable> s_Selectables = new List<Selectable>();
-
         [SerializeField] private Transition m_Transition = Transition.ColorTint;
         [SerializeField] private ColorBlock m_Colors = ColorBlock.defaultColorBlock;
-        [SerializeField] private SpriteState m_SpriteState;
-        [SerializeField] private AnimationTriggers m_AnimationTriggers = new AnimationTriggers();
         [SerializeField] private bool m_Interactable = true;
         [SerializeField] private Graphic m_TargetGraphic;
-        [NonSerialized] private bool m_IsPointerInside;
         [NonSerialized] private bool m_IsPointerDown;
         [NonSerialized] private bool m_HasSelection;
-
-        protected Selectable()
-        {
-        }
 
         public Transition transition
         {
@@ -214,25 +134,9 @@ namespace UnityEngine.UI
             }
         }
 
-        public AnimationTriggers animationTriggers
-        {
-            get => m_AnimationTriggers;
-            set
-            {
-                m_AnimationTriggers = value;
-                OnSetProperty();
-            }
-        }
+        public AnimationTriggers animationTriggers { get; } = new AnimationTriggers();
 
-        public Graphic targetGraphic
-        {
-            get => m_TargetGraphic;
-            set
-            {
-                m_TargetGraphic = value;
-                OnSetProperty();
-            }
-        }
+        public Graphic targetGraphic => m_TargetGraphic;
 
         public bool interactable
         {
@@ -252,15 +156,8 @@ namespace UnityEngine.UI
             }
         }
 
-        public Image image
-        {
-            get => m_TargetGraphic as Image;
-            set => m_TargetGraphic = value;
-        }
-
         public Animator animator => GetComponent<Animator>();
 
-        /// <summary>Interactable, and no CanvasGroup above forbids it.</summary>
         public virtual bool IsInteractable() => m_Interactable;
 
         protected SelectionState currentSelectionState
@@ -275,15 +172,7 @@ namespace UnityEngine.UI
                 {
                     return SelectionState.Pressed;
                 }
-                if (m_HasSelection)
-                {
-                    return SelectionState.Selected;
-                }
-                if (m_IsPointerInside)
-                {
-                    return SelectionState.Highlighted;
-                }
-                return SelectionState.Normal;
+                return m_HasSelection ? SelectionState.Selected : SelectionState.Normal;
             }
         }
 
@@ -300,10 +189,6 @@ namespace UnityEngine.UI
         protected override void OnEnable()
         {
             base.OnEnable();
-            if (!s_Selectables.Contains(this))
-            {
-                s_Selectables.Add(this);
-            }
             if (EventSystem.current != null && ReferenceEquals(EventSystem.current.currentSelectedGameObject, gameObject))
             {
                 m_HasSelection = true;
@@ -314,89 +199,28 @@ namespace UnityEngine.UI
 
         protected override void OnDisable()
         {
-            s_Selectables.Remove(this);
-            InstantClearState();
-            base.OnDisable();
-        }
-
-        protected virtual void InstantClearState()
-        {
-            m_IsPointerInside = false;
             m_IsPointerDown = false;
             m_HasSelection = false;
             DoStateTransition(SelectionState.Normal, true);
+            base.OnDisable();
         }
 
-        /// <summary>Tints the target graphic, swaps its sprite or fires the animator trigger of the state.</summary>
+        /// <summary>Tints the target graphic with the state's color.</summary>
         protected virtual void DoStateTransition(SelectionState state, bool instant)
         {
-            if (!gameObject.activeInHierarchy)
+            if (!gameObject.activeInHierarchy || m_Transition != Transition.ColorTint || m_TargetGraphic == null)
             {
                 return;
             }
-            Color tintColor;
-            Sprite transitionSprite;
-            string triggerName;
-            switch (state)
+            var tintColor = state switch
             {
-                case SelectionState.Normal:
-                    tintColor = m_Colors.normalColor;
-                    transitionSprite = null;
-                    triggerName = m_AnimationTriggers.normalTrigger;
-                    break;
-                case SelectionState.Highlighted:
-                    tintColor = m_Colors.highlightedColor;
-                    transitionSprite = m_SpriteState.highlightedSprite;
-                    triggerName = m_AnimationTriggers.highlightedTrigger;
-                    break;
-                case SelectionState.Pressed:
-                    tintColor = m_Colors.pressedColor;
-                    transitionSprite = m_SpriteState.pressedSprite;
-                    triggerName = m_AnimationTriggers.pressedTrigger;
-                    break;
-                case SelectionState.Selected:
-                    tintColor = m_Colors.selectedColor;
-                    transitionSprite = m_SpriteState.selectedSprite;
-                    triggerName = m_AnimationTriggers.selectedTrigger;
-                    break;
-                case SelectionState.Disabled:
-                    tintColor = m_Colors.disabledColor;
-                    transitionSprite = m_SpriteState.disabledSprite;
-                    triggerName = m_AnimationTriggers.disabledTrigger;
-                    break;
-                default:
-                    tintColor = Color.black;
-                    transitionSprite = null;
-                    triggerName = string.Empty;
-                    break;
-            }
-            switch (m_Transition)
-            {
-                case Transition.ColorTint:
-                    if (m_TargetGraphic != null)
-                    {
-                        m_TargetGraphic.CrossFadeColor(tintColor * m_Colors.colorMultiplier, instant ? 0f : m_Colors.fadeDuration, true, true);
-                    }
-                    break;
-                case Transition.SpriteSwap:
-                    if (image != null)
-                    {
-                        image.overrideSprite = transitionSprite;
-                    }
-                    break;
-                case Transition.Animation:
-                    var a = animator;
-                    if (a != null && a.isActiveAndEnabled && a.runtimeAnimatorController != null && !string.IsNullOrEmpty(triggerName))
-                    {
-                        a.ResetTrigger(m_AnimationTriggers.normalTrigger);
-                        a.ResetTrigger(m_AnimationTriggers.highlightedTrigger);
-                        a.ResetTrigger(m_AnimationTriggers.pressedTrigger);
-                        a.ResetTrigger(m_AnimationTriggers.selectedTrigger);
-                        a.ResetTrigger(m_AnimationTriggers.disabledTrigger);
-                        a.SetTrigger(triggerName);
-                    }
-                    break;
-            }
+                SelectionState.Highlighted => m_Colors.highlightedColor,
+                SelectionState.Pressed => m_Colors.pressedColor,
+                SelectionState.Selected => m_Colors.selectedColor,
+                SelectionState.Disabled => m_Colors.disabledColor,
+                _ => m_Colors.normalColor,
+            };
+            m_TargetGraphic.CrossFadeColor(tintColor * m_Colors.colorMultiplier, instant ? 0f : m_Colors.fadeDuration, true, true);
         }
 
         public virtual void Select()
@@ -410,10 +234,6 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerDown(PointerEventData eventData)
         {
-            if (eventData.button != PointerEventData.InputButton.Left)
-            {
-                return;
-            }
             if (IsInteractable() && EventSystem.current != null)
             {
                 EventSystem.current.SetSelectedGameObject(gameObject, eventData);
@@ -424,10 +244,6 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerUp(PointerEventData eventData)
         {
-            if (eventData.button != PointerEventData.InputButton.Left)
-            {
-                return;
-            }
             m_IsPointerDown = false;
             DoStateTransition(currentSelectionState, false);
         }
@@ -454,11 +270,7 @@ namespace UnityEngine.UI
 
         [SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
-        public ButtonClickedEvent onClick
-        {
-            get => m_OnClick;
-            set => m_OnClick = value;
-        }
+        public ButtonClickedEvent onClick => m_OnClick;
 
         private void Press()
         {
@@ -469,14 +281,7 @@ namespace UnityEngine.UI
             m_OnClick.Invoke();
         }
 
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (eventData.button != PointerEventData.InputButton.Left)
-            {
-                return;
-            }
-            Press();
-        }
+        public virtual void OnPointerClick(PointerEventData eventData) => Press();
 
         public virtual void OnSubmit(BaseEventData eventData)
         {
@@ -493,26 +298,15 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable, IPointerClickHandler
     {
-        public enum ToggleTransition
-        {
-            None,
-            Fade,
-        }
-
         [Serializable]
         public class ToggleEvent : UnityEvent<bool>
         {
         }
 
-        public ToggleTransition toggleTransition = ToggleTransition.Fade;
         [BuildChild] public Graphic graphic;
         [SerializeField] private ToggleGroup m_Group;
         public ToggleEvent onValueChanged = new ToggleEvent();
         [SerializeField] private bool m_IsOn;
-
-        protected Toggle()
-        {
-        }
 
         public ToggleGroup group
         {
@@ -527,10 +321,8 @@ namespace UnityEngine.UI
         public bool isOn
         {
             get => m_IsOn;
-            set => Set(value, true);
+            set => Set(value);
         }
-
-        public void SetIsOnWithoutNotify(bool value) => Set(value, false);
 
         protected override void OnDestroy()
         {
@@ -576,7 +368,7 @@ namespace UnityEngine.UI
             }
         }
 
-        private void Set(bool value, bool sendCallback)
+        private void Set(bool value)
         {
             if (m_IsOn == value)
             {
@@ -585,17 +377,14 @@ namespace UnityEngine.UI
             m_IsOn = value;
             if (m_Group != null && m_Group.isActiveAndEnabled && IsActive())
             {
-                if (m_IsOn || !m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff)
+                if (m_IsOn || !m_Group.AnyTogglesOn())
                 {
                     m_IsOn = true;
-                    m_Group.NotifyToggleOn(this, sendCallback);
+                    m_Group.NotifyToggleOn(this);
                 }
             }
-            PlayEffect(toggleTransition == ToggleTransition.None);
-            if (sendCallback)
-            {
-                onValueChanged.Invoke(m_IsOn);
-            }
+            PlayEffect(false);
+            onValueChanged.Invoke(m_IsOn);
         }
 
         private void PlayEffect(bool instant)
@@ -616,14 +405,7 @@ namespace UnityEngine.UI
             isOn = !isOn;
         }
 
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (eventData.button != PointerEventData.InputButton.Left)
-            {
-                return;
-            }
-            InternalToggle();
-        }
+        public virtual void OnPointerClick(PointerEventData eventData) => InternalToggle();
 
         internal override string DumpInfo() => "Toggle " + (m_IsOn ? "on" : "off") + (IsInteractable() ? "" : ", not interactable");
     }
@@ -631,14 +413,7 @@ namespace UnityEngine.UI
     [DisallowMultipleComponent]
     public class ToggleGroup : UIBehaviour
     {
-        [SerializeField] private bool m_AllowSwitchOff;
         [NonSerialized] private readonly List<Toggle> m_Toggles = new List<Toggle>();
-
-        public bool allowSwitchOff
-        {
-            get => m_AllowSwitchOff;
-            set => m_AllowSwitchOff = value;
-        }
 
         protected override void Start()
         {
@@ -653,25 +428,13 @@ namespace UnityEngine.UI
         }
 
         /// <summary>Turns every other toggle of the group off.</summary>
-        public void NotifyToggleOn(Toggle toggle, bool sendCallback = true)
+        public void NotifyToggleOn(Toggle toggle)
         {
-            if (!m_Toggles.Contains(toggle))
-            {
-                throw new ArgumentException(string.Format("Toggle {0} is not part of ToggleGroup {1}", toggle, this));
-            }
             foreach (var t in m_Toggles.ToArray())
             {
-                if (t == toggle)
-                {
-                    continue;
-                }
-                if (sendCallback)
+                if (t != toggle)
                 {
                     t.isOn = false;
-                }
-                else
-                {
-                    t.SetIsOnWithoutNotify(false);
                 }
             }
         }
@@ -688,7 +451,7 @@ namespace UnityEngine.UI
 
         public void EnsureValidState()
         {
-            if (!allowSwitchOff && !AnyTogglesOn() && m_Toggles.Count != 0)
+            if (!AnyTogglesOn() && m_Toggles.Count != 0)
             {
                 m_Toggles[0].isOn = true;
                 NotifyToggleOn(m_Toggles[0]);
@@ -700,7 +463,6 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-
         [Serializable]
         public class SliderEvent : UnityEvent<float>
         {
@@ -710,71 +472,28 @@ namespace UnityEngine.UI
         [SerializeField] [BuildChild(typeof(Image))] private RectTransform m_FillRect;
         [SerializeField] private float m_MinValue;
         [SerializeField] private float m_MaxValue = 1f;
-        [SerializeField] protected float m_Value;
+        [SerializeField] private float m_Value;
         [SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public RectTransform fillRect
-        {
-            get => m_FillRect;
-            set
-            {
-                m_FillRect = value;
-                UpdateVisuals();
-            }
-        }
+        public RectTransform fillRect => m_FillRect;
 
-        public float minValue
-        {
-            get => m_MinValue;
-            set
-            {
-                m_MinValue = value;
-                Set(m_Value, true);
-            }
-        }
-
-        public float maxValue
-        {
-            get => m_MaxValue;
-            set
-            {
-                m_MaxValue = value;
-                Set(m_Value, true);
-            }
-        }
-
-        public virtual float value
+        public float value
         {
             get => m_Value;
-            set => Set(value, true);
-        }
-
-        public float normalizedValue
-        {
-            get => Mathf.Approximately(minValue, maxValue) ? 0f : Mathf.InverseLerp(minValue, maxValue, value);
-            set => this.value = Mathf.Lerp(minValue, maxValue, value);
-        }
-
-        public SliderEvent onValueChanged
-        {
-            get => m_OnValueChanged;
-            set => m_OnValueChanged = value;
-        }
-
-        protected virtual void Set(float input, bool sendCallback)
-        {
-            var newValue = Mathf.Clamp(input, minValue, maxValue);
-            if (m_Value == newValue)
+            set
             {
-                return;
-            }
-            m_Value = newValue;
-            UpdateVisuals();
-            if (sendCallback)
-            {
+                var newValue = Mathf.Clamp(value, m_MinValue, m_MaxValue);
+                if (m_Value == newValue)
+                {
+                    return;
+                }
+                m_Value = newValue;
+                UpdateVisuals();
                 m_OnValueChanged.Invoke(newValue);
             }
         }
+
+        public SliderEvent onValueChanged => m_OnValueChanged;
 
         /// <summary>The fill rect's anchors follow the normalized value (left to right).</summary>
         private void UpdateVisuals()
@@ -784,7 +503,7 @@ namespace UnityEngine.UI
                 return;
             }
             m_FillRect.anchorMin = Vector2.zero;
-            m_FillRect.anchorMax = new Vector2(normalizedValue, 1f);
+            m_FillRect.anchorMax = new Vector2(Mathf.InverseLerp(m_MinValue, m_MaxValue, m_Value), 1f);
         }
     }
 
@@ -792,147 +511,65 @@ namespace UnityEngine.UI
     {
         public enum Direction
         {
-            LeftToRight,
-            RightToLeft,
-            BottomToTop,
-            TopToBottom,
-        }
-
-        [Serializable]
-        public class ScrollEvent : UnityEvent<float>
-        {
+            LeftToRight = 0,
+            BottomToTop = 2,
         }
 
         [SerializeField] private Direction m_Direction = Direction.LeftToRight;
         [SerializeField] private float m_Value;
-        [SerializeField] private ScrollEvent m_OnValueChanged = new ScrollEvent();
 
-        public Direction direction
-        {
-            get => m_Direction;
-            set => m_Direction = value;
-        }
+        public Direction direction => m_Direction;
 
         public float value
         {
             get => m_Value;
-            set => Set(value, true);
-        }
-
-        private void Set(float input, bool sendCallback)
-        {
-            var current = m_Value;
-            m_Value = Mathf.Clamp01(input);
-            if (current == value)
-            {
-                return;
-            }
-            if (sendCallback)
-            {
-                m_OnValueChanged.Invoke(value);
-            }
+            set => m_Value = Mathf.Clamp01(value);
         }
     }
 
-    public class InputField : Selectable, IPointerClickHandler
+    public class InputField : Selectable
     {
-        public enum LineType
-        {
-            SingleLine,
-            MultiLineSubmit,
-            MultiLineNewline,
-        }
-
         [Serializable]
         public class SubmitEvent : UnityEvent<string>
         {
         }
 
-        [Serializable]
-        public class OnChangeEvent : UnityEvent<string>
-        {
-        }
-
-        [SerializeField] [BuildChild] protected Text m_TextComponent;
-        [SerializeField] [BuildChild(As = typeof(Text))] protected Graphic m_Placeholder;
-        [SerializeField] private LineType m_LineType;
-        [SerializeField] private int m_CharacterLimit;
+        [SerializeField] [BuildChild] private Text m_TextComponent;
+        [SerializeField] [BuildChild(As = typeof(Text))] private Graphic m_Placeholder;
         [SerializeField] private bool m_ReadOnly;
         [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
-        [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
-        [SerializeField] protected string m_Text = string.Empty;
-        [NonSerialized] private bool m_Focused;
+        [SerializeField] private string m_Text = string.Empty;
 
-        public Graphic placeholder
-        {
-            get => m_Placeholder;
-            set => m_Placeholder = value;
-        }
+        public Graphic placeholder => m_Placeholder;
 
-        public bool readOnly
-        {
-            get => m_ReadOnly;
-            set => m_ReadOnly = value;
-        }
+        public bool readOnly => m_ReadOnly;
 
-        public SubmitEvent onEndEdit
-        {
-            get => m_OnEndEdit;
-            set => m_OnEndEdit = value;
-        }
+        public SubmitEvent onEndEdit => m_OnEndEdit;
 
+        /// <summary>The text shows in the text component; the placeholder shows while it is empty.</summary>
         public string text
         {
             get => m_Text;
-            set => SetText(value, true);
-        }
-
-        private void SetText(string value, bool sendCallback)
-        {
-            var v = value ?? string.Empty;
-            if (m_LineType == LineType.SingleLine)
+            set
             {
-                v = v.Replace("\n", "").Replace("\r", "");
-            }
-            if (m_CharacterLimit > 0 && v.Length > m_CharacterLimit)
-            {
-                v = v.Substring(0, m_CharacterLimit);
-            }
-            if (m_Text == v)
-            {
-                return;
-            }
-            m_Text = v;
-            if (m_TextComponent != null)
-            {
-                m_TextComponent.text = v;
-            }
-            if (m_Placeholder != null)
-            {
-                m_Placeholder.enabled = v.Length == 0;
-            }
-            if (sendCallback)
-            {
-                m_OnValueChanged.Invoke(v);
+                m_Text = value ?? string.Empty;
+                if (m_TextComponent != null)
+                {
+                    m_TextComponent.text = m_Text;
+                }
+                if (m_Placeholder != null)
+                {
+                    m_Placeholder.enabled = m_Text.Length == 0;
+                }
             }
         }
 
         /// <summary>What a user typing the text and confirming would do: the value changes, then editing ends.</summary>
         internal void Enter(string value)
         {
-            if (!IsActive() || !IsInteractable() || m_ReadOnly)
-            {
-                return;
-            }
-            m_Focused = true;
             text = value;
-            m_Focused = false;
             m_OnEndEdit.Invoke(m_Text);
         }
-
-        public void ActivateInputField() => m_Focused = IsActive() && IsInteractable();
-
-        public virtual void OnPointerClick(PointerEventData eventData) => ActivateInputField();
 
         internal override string DumpInfo() => "InputField \"" + m_Text + "\"";
     }

@@ -1,11 +1,10 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using BrateVo.DotRike;
 using BrateVo.DotRike.Pages.Dungeon;
 using BrateVo.DotRike.Pages.Home;
-using BrateVo.DotRike.Pages.Startup;
 using DotRike.Host;
+using DotRike.Tests.InGameTests;
 using DotRike.Tests.Start;
 using InGame;
 using UnityEngine;
@@ -21,13 +20,6 @@ namespace DotRike.Tests.Dungeon
     /// </summary>
     public sealed class DungeonWorld : IDisposable
     {
-        static readonly Dictionary<Dir, KeyCode> StepKeys = new Dictionary<Dir, KeyCode>
-        {
-            { Dir.North, KeyCode.Keypad8 }, { Dir.NorthEast, KeyCode.Keypad9 }, { Dir.East, KeyCode.Keypad6 },
-            { Dir.SouthEast, KeyCode.Keypad3 }, { Dir.South, KeyCode.Keypad2 }, { Dir.SouthWest, KeyCode.Keypad1 },
-            { Dir.West, KeyCode.Keypad4 }, { Dir.NorthWest, KeyCode.Keypad7 },
-        };
-
         public StartWorld World { get; }
 
         public DungeonWorld(string saveJson = "{\"IsTutorialCleared\":true,\"IsOpeningRead\":true}")
@@ -64,14 +56,12 @@ namespace DotRike.Tests.Dungeon
         /// </summary>
         public DungeonPage EnterFromHome(string dungeonName)
         {
-            World.WaitForPage<StartupTitlePage>();
-            World.Tap("_startButton");
-            World.WaitForHome();
+            World.Home();
             World.Tap("_dungeonButton");
             // The helps the list opens with (a new dungeon's) are read and closed.
-            for (World.Settle(); !(World.Dialogs().Last() is DungeonSelectionDialog); World.Settle())
+            for (World.Settle(); !(World.Dialogs().Last() is DungeonSelectionDialog);)
             {
-                Assert.True(HostScreen.Tap(World.Dialogs().Last().GetComponentsInChildren<Transform>().First(x => x.name == "_closeButton")));
+                World.TapIn(World.Dialogs().Last(), "_closeButton");
             }
             var row = World.Dialogs().Last().GetComponentsInChildren<UnityEngine.UI.Text>()
                 .FirstOrDefault(x => x.text == dungeonName)?.transform;
@@ -122,9 +112,10 @@ namespace DotRike.Tests.Dungeon
                     continue;
                 }
                 var from = System.Player.Loc;
-                var dir = FirstStep(floor, from, target());
+                var dir = DungeonRun.StepToward(floor, from, target());
+                Assert.True(dir.HasValue, "no way from " + from + " to " + target());
                 var turn = System.FloorTurnCount;
-                Engine.PressKey(StepKeys[dir]);
+                Engine.PressKey(DungeonRun.Keys[dir.Value]);
                 Engine.RunUntil(() => System.Floor != floor || System.Player.Loc != from || System.FloorTurnCount != turn || World.Dialogs().Any(), 120);
             }
             return System.Floor != floor || System.Player.Loc == target();
@@ -145,31 +136,6 @@ namespace DotRike.Tests.Dungeon
         /// What the player sees, for a failing check.
         /// </summary>
         public string Screen => HostScreen.Describe(World.Scene);
-
-        static Dir FirstStep(Floor floor, Loc from, Loc to)
-        {
-            var first = new Dictionary<Loc, Dir> { { from, Dir.None } };
-            var queue = new Queue<Loc>();
-            queue.Enqueue(from);
-            while (queue.Count > 0)
-            {
-                var loc = queue.Dequeue();
-                if (loc == to)
-                {
-                    return first[loc];
-                }
-                foreach (var dir in StepKeys.Keys)
-                {
-                    var next = loc.Forward(dir);
-                    if (!first.ContainsKey(next) && floor.CanAdvance(loc, dir))
-                    {
-                        first[next] = first[loc] == Dir.None ? dir : first[loc];
-                        queue.Enqueue(next);
-                    }
-                }
-            }
-            throw new InvalidOperationException("no way from " + from + " to " + to);
-        }
 
         public void Dispose()
         {

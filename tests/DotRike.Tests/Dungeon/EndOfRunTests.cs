@@ -2,7 +2,6 @@ using System.Linq;
 using BrateVo.DotRike;
 using BrateVo.DotRike.Pages.Dungeon;
 using BrateVo.DotRike.Pages.Home;
-using DotRike.Host;
 using DotRike.Tests.Start;
 using Xunit;
 using TermDefinition = BrateVo.DotRike.TermDefinition;
@@ -43,9 +42,7 @@ namespace DotRike.Tests.Dungeon
                 world.Tap("_positiveButton");
                 Assert.Equal(TermDefinition.PurchaseDialog.PaymentDeclinedMessage, world.Message());
                 world.Tap("_positiveButton");
-                world.Settle();
-                world.WaitForDialog<PurchaseDialog>();
-                world.Tap("_closeButton");
+                world.Close<PurchaseDialog>();
                 world.WaitForDialog<DungeonItemRetrievalDialog>();
                 world.Settle();
 
@@ -61,13 +58,8 @@ namespace DotRike.Tests.Dungeon
                 Assert.Contains(salvaged, x => x.Contains("Bronze Sword"));
                 Assert.Contains(salvaged, x => x.Contains("Wooden Shield"));
                 world.Tap("_closeButton");
-
-                world.WaitForDialog<AdventureResultDetailDialog>();
-                world.Settle();
-                world.Tap("_closeButton");
-                world.WaitForDialog<AdventureResultSelectionDialog>();
-                world.Settle();
-                world.Tap("_closeButton");
+                world.Close<AdventureResultDetailDialog>();
+                world.Close<AdventureResultSelectionDialog>();
 
                 world.WaitForHome();
                 var game = world.Scene.Game;
@@ -92,18 +84,10 @@ namespace DotRike.Tests.Dungeon
                 // The debug menu's instant clear.
                 dungeon.System.Debug_CompleteDungeon();
 
-                world.WaitForDialog<AdventureResultLapRecordDialog>();
-                world.Settle();
-                world.Tap("_closeButton");
-                world.WaitForDialog<AdventureResultDetailDialog>();
-                world.Settle();
-                world.Tap("_closeButton");
-                world.WaitForDialog<AdventureResultSelectionDialog>();
-                world.Settle();
-                world.Tap("_closeButton");
-                world.WaitForDialog<OneTimeGiftItemDialog>();
-                world.Settle();
-                world.Tap("_closeButton");
+                world.Close<AdventureResultLapRecordDialog>();
+                world.Close<AdventureResultDetailDialog>();
+                world.Close<AdventureResultSelectionDialog>();
+                world.Close<OneTimeGiftItemDialog>();
                 // The goals newly reached (the clear and the target time) light up, then home.
                 world.WaitForDialog<AchievementAnimationDialog>();
 
@@ -118,7 +102,7 @@ namespace DotRike.Tests.Dungeon
                 world.Tap("_dungeonButton");
                 world.WaitForDialog<DungeonSelectionDialog>();
                 world.Settle();
-                Assert.True(HostScreen.Tap(world.Scene, "DungeonSelectionContent(Clone)#3"));
+                world.Tap("DungeonSelectionContent(Clone)#3");
                 world.WaitForDialog<DungeonDetailDialog>();
                 world.Settle();
                 world.Tap("_achivementButton");

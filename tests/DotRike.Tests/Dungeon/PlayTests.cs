@@ -6,6 +6,7 @@ using DotRike.Host;
 using DotRike.Tests.Start;
 using UnityEngine;
 using Xunit;
+using TermDefinition = BrateVo.DotRike.TermDefinition;
 
 namespace DotRike.Tests.Dungeon
 {
@@ -38,26 +39,17 @@ namespace DotRike.Tests.Dungeon
                 var status = world.WaitForDialog<DungeonCharacterStatusDialog>();
                 world.Settle();
                 Assert.Single(status.transform.Find("_actorContainer").Cast<Transform>());
-                world.Tap("_closeButton");
+                world.TapIn(status, "_closeButton");
                 world.WaitUntilNoDialog();
 
-                // The potion is drunk from the bag.
-                Assert.True(dungeon.Press(KeyCode.X, () => world.Dialogs().LastOrDefault() is DungeonItemSelectionDialog));
-                world.Settle();
-                world.Tap("DungeonItemSelectionContent(Clone)");
-                world.WaitForDialog<DungeonItemOperationDialog>();
-                world.Settle();
-                world.Tap("_useButton");
-                Assert.True(StartWorld.Until(() => sys.Player.Items.Count() == 1), "the potion was not used");
-
-                // The bread is thrown ahead.
-                Assert.True(dungeon.Press(KeyCode.X, () => world.Dialogs().LastOrDefault() is DungeonItemSelectionDialog));
-                world.Settle();
-                world.Tap("DungeonItemSelectionContent(Clone)");
-                world.WaitForDialog<DungeonItemOperationDialog>();
-                world.Settle();
-                world.Tap("_throwButton");
-                Assert.True(StartWorld.Until(() => !sys.Player.Items.Any()), "the bread was not thrown");
+                // The potion is drunk from the bag, then the bread is thrown ahead.
+                foreach (var (button, left) in new[] { ("_useButton", 1), ("_throwButton", 0) })
+                {
+                    Assert.True(dungeon.Press(KeyCode.X, () => world.Dialogs().LastOrDefault() is DungeonItemSelectionDialog));
+                    world.TapIn(world.Dialogs().Last(), "DungeonItemSelectionContent(Clone)");
+                    world.TapIn(world.WaitForDialog<DungeonItemOperationDialog>(), button);
+                    Assert.True(StartWorld.Until(() => sys.Player.Items.Count() == left), button + " took no item");
+                }
 
                 Assert.True(dungeon.WalkTo(() => sys.Floor.StairsLoc), "the stairs were not reached");
                 Assert.True(StartWorld.Until(() => sys.FloorNumber == 2), "the stairs did not lead down");
@@ -98,7 +90,7 @@ namespace DotRike.Tests.Dungeon
                 world.Tap("_obtainSpecialMeatButton");
                 world.WaitForDialog<DungeonShopDialog>();
                 world.Settle();
-                Assert.True(HostScreen.Tap(world.Scene, "MedalShopContent(Clone)#1"));
+                world.Tap("MedalShopContent(Clone)#1");
                 world.Message();
                 world.Tap("_positiveButton");
                 Assert.True(StartWorld.Until(() => sys.Player.Items.Any()), "nothing came into the bag");
@@ -147,9 +139,8 @@ namespace DotRike.Tests.Dungeon
                 "\"CurrentExpedition\":{\"ExpeditionMasterId\":2,\"Character\":{\"CharacterMasterId\":1},\"EndTime\":\"" + ended + "\"}}"))
             {
                 var world = dungeon.World;
-                world.WaitForPage<StartupTitlePage>();
-                world.Tap("_startButton");
-                world.WaitForHome();
+                var home = world.Home();
+                Assert.Equal(TermDefinition.HomePage.ExpeditionStatusFinished, home.GetComponentsInChildren<UnityEngine.UI.Text>().Single(x => x.name == "_expeditionTimeText").text);
                 world.Tap("_expeditionButton");
                 Assert.True(StartWorld.Until(() => (world.Scene.GroupNavigator.CurrentPage as DungeonPage)?.ViewModel?.Mode == DungeonGroupModel.ExecMode.Expedition));
                 var result = world.WaitForDialog<ExpeditionResultDialog>();

@@ -42,12 +42,8 @@ namespace DotRike.Tests.Dungeon
                 world.Message();
                 world.Tap("_negativeButton");
                 Assert.True(dungeon.Replays(start, walkedTo), "the replay did not walk as the run did");
-                world.WaitForDialog<AdventureResultDetailDialog>();
-                world.Settle();
-                world.Tap("_closeButton");
-                world.WaitForDialog<AdventureResultSelectionDialog>();
-                world.Settle();
-                world.Tap("_closeButton");
+                world.Close<AdventureResultDetailDialog>();
+                world.Close<AdventureResultSelectionDialog>();
                 world.WaitForHome();
 
                 world.Tap("_rankingButton");

@@ -29,8 +29,6 @@ namespace DotRike.Tests.GameTests
             Directory.CreateDirectory(PersistentPath);
         }
 
-        public IStorage Storage => new LocalFolderStorage(PersistentPath);
-
         /// <summary>
         /// The providers LocalizationManager builds: the language folder first, then the base folder.
         /// </summary>
@@ -48,7 +46,7 @@ namespace DotRike.Tests.GameTests
         /// </summary>
         public GameModel StartGame()
         {
-            var game = new GameModel(Storage);
+            var game = new GameModel(new LocalFolderStorage(PersistentPath));
             game.LoadMastersAsync(MasterProvider(), JsonSerializerFactory.Instance, CancellationToken.None).GetAwaiter().GetResult();
             game.LoadSyncResult();
             return game;
@@ -61,7 +59,7 @@ namespace DotRike.Tests.GameTests
             if (Directory.Exists(PersistentPath)) Directory.Delete(PersistentPath, true);
         }
 
-        private static string ShippedAssetsPath([CallerFilePath] string sourceFile = null)
+        internal static string ShippedAssetsPath([CallerFilePath] string sourceFile = null)
         {
             return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(sourceFile), "..", "..", "..", "001_InGame", "src", "Assets"));
         }

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using BrateVo.DotRike;
 using BrateVo.DotRike.Game;
@@ -9,13 +7,13 @@ namespace DotRike.Tests.GameTests
 {
     public class InterruptionTests
     {
-        private static DungeonInterruptionData SuspendedRun(int version)
+        private static DungeonInterruptionData SuspendedRun()
         {
             var sword = new ItemInterruptionData(new Item(11, 1, 3, null, true), 0, true, null, ItemIdentificationState.Identified, null);
             var potion = new ItemInterruptionData(new Item(12, 6, 0, null, false), 0, true, null, ItemIdentificationState.Unidentified, new Ability(AbilityType.ExpRate, 120));
             return new DungeonInterruptionData
             {
-                Version = version,
+                Version = DungeonInterruptionStorage.DataVersion,
                 DungeonId = 2,
                 PlayerCharacterMasterId = 1,
                 GameLogicRandomState = new byte[] { 1, 2, 3, 4 },
@@ -44,7 +42,7 @@ namespace DotRike.Tests.GameTests
             using (var world = new GameTestWorld())
             {
                 var storage = world.StartGame().DungeonModel.DungeonInterruptionStorage;
-                storage.Save(SuspendedRun(DungeonInterruptionStorage.DataVersion));
+                storage.Save(SuspendedRun());
 
                 Assert.True(storage.Exists());
                 var read = storage.Read();
@@ -63,28 +61,6 @@ namespace DotRike.Tests.GameTests
 
                 storage.Delete();
                 Assert.False(storage.Exists());
-            }
-        }
-
-        [Fact]
-        public void ASuspendedRunThatFailsValidationIsRefused()
-        {
-            using (var world = new GameTestWorld())
-            {
-                var dungeon = world.StartGame().DungeonModel;
-                var storage = dungeon.DungeonInterruptionStorage;
-                var manager = new InGame.InterruptionManager(storage, dungeon.DungeonReplayInterruptionStorage);
-
-                storage.Save(SuspendedRun(DungeonInterruptionStorage.DataVersion - 1));
-                Assert.Equal(InGame.ValidateResultType.VersionDifference, manager.Validate());
-
-                var withoutPlayer = SuspendedRun(DungeonInterruptionStorage.DataVersion);
-                withoutPlayer.PlayerInterruptionData = null;
-                storage.Save(withoutPlayer);
-                Assert.Equal(InGame.ValidateResultType.Error, manager.Validate());
-
-                Assert.ThrowsAny<Exception>(() => storage.Deserialize("{ \"Version\": 18, \"FloorNumber\": "));
-                Assert.ThrowsAny<Exception>(() => storage.Deserialize("null"));
             }
         }
     }

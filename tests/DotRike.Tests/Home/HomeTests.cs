@@ -6,7 +6,6 @@ using BrateVo.DotRike.Pages;
 using BrateVo.DotRike.Pages.Dungeon;
 using BrateVo.DotRike.Pages.Home;
 using BrateVo.DotRike.Pages.Startup;
-using DotRike.Host;
 using DotRike.Tests.Start;
 using TaskNavigation.Navigatables.Dialogs;
 using UnityEngine;
@@ -32,9 +31,7 @@ namespace DotRike.Tests.Home
         {
             var gifts = ",\"OpenedOneTimeGiftIds\":[1],\"LastDailyGiftDate\":\"" + DateTimeOffset.UtcNow.ToString("o") + "\"";
             var world = new StartWorld().Returning("{" + Cleared + gifts + save + "}").Boot();
-            world.WaitForPage<StartupTitlePage>();
-            world.Tap("_startButton");
-            world.WaitForHome();
+            world.Home();
             return world;
         }
 
@@ -50,20 +47,10 @@ namespace DotRike.Tests.Home
             return Find(root, name).GetComponent<Text>().text;
         }
 
-        /// <summary>
-        /// Taps the object of that name in the dialog (a name that other dialogs share too).
-        /// </summary>
-        static void TapIn(StartWorld world, Component dialog, string name)
-        {
-            world.Settle();
-            Assert.True(HostScreen.Tap(Find(dialog, name)), "nothing to tap: " + name);
-            world.Settle();
-        }
-
         static void TapRow(StartWorld world, string row)
         {
             world.Settle();
-            Assert.True(HostScreen.Tap(world.Scene, row), "nothing to tap: " + row);
+            world.Tap(row);
             world.Settle();
         }
 
@@ -75,13 +62,13 @@ namespace DotRike.Tests.Home
                 world.WaitForPage<StartupTitlePage>();
                 world.Tap("_startButton");
                 var home = world.WaitForPage<HomePage>();
-                TapIn(world, world.WaitForDialog<DungeonTipsDialog>(), "_closeButton");
+                world.Close<DungeonTipsDialog>();
                 var gift = world.WaitForDialog<OneTimeGiftItemDialog>();
                 Assert.Equal("Welcome Gift", TextOf(gift, "_titleText"));
-                TapIn(world, gift, "_closeButton");
+                world.TapIn(gift, "_closeButton");
                 var daily = world.WaitForDialog<OneTimeGiftItemDialog>();
                 Assert.Equal("Daily Bread", TextOf(daily, "_titleText"));
-                TapIn(world, daily, "_closeButton");
+                world.TapIn(daily, "_closeButton");
                 world.WaitUntilNoDialog();
                 Assert.Equal("500G", TextOf(home, "_goldValueText"));
                 Assert.Equal(new[] { 6, 8 }, world.Scene.Game.ItemModel.StorehouseItems.Items.Select(x => x.MasterId));
@@ -106,20 +93,20 @@ namespace DotRike.Tests.Home
                 world.Tap("_characterChangeButton");
                 var dialog = world.WaitForDialog<CharacterSelectionDialog>();
                 // Mira, between Lena and Tess, is sold in the store and stays locked.
-                TapIn(world, dialog, "_nextButton");
+                world.TapIn(dialog, "_nextButton");
                 Assert.Equal("Mira", TextOf(dialog, "_titleText"));
                 Assert.False(game.CharacterModel.IsUnlocked(2));
-                TapIn(world, dialog, "_nextButton");
+                world.TapIn(dialog, "_nextButton");
                 Assert.Equal("Tess", TextOf(dialog, "_titleText"));
-                TapIn(world, dialog, "_changeButton");
+                world.TapIn(dialog, "_changeButton");
                 world.WaitUntilNoDialog();
                 Assert.Equal(3, game.CharacterModel.LatestSelectedCharacterId);
 
                 world.Tap("_characterChangeButton");
-                TapIn(world, world.WaitForDialog<CharacterSelectionDialog>(), "_headgearButton");
+                world.TapIn(world.WaitForDialog<CharacterSelectionDialog>(), "_headgearButton");
                 world.WaitForDialog<HeadgearSelectionDialog>();
                 TapRow(world, "HeadgearSelectionContent(Clone)#1");
-                TapIn(world, world.WaitForDialog<HeadgearDetailDialog>(), "_equipButton");
+                world.TapIn(world.WaitForDialog<HeadgearDetailDialog>(), "_equipButton");
                 Assert.Equal(20, game.ItemModel.GetEquippedHeadgear(3).Id);
             }
         }
@@ -137,9 +124,9 @@ namespace DotRike.Tests.Home
                 TapRow(world, "DungeonSelectionContent(Clone)#2");
                 var detail = world.WaitForDialog<DungeonDetailDialog>();
                 Assert.Equal("Whispering Forest", TextOf(detail, "_titleText"));
-                TapIn(world, detail, "_decideButton");
-                TapIn(world, world.WaitForDialog<DungeonConfirmationDialog>(), "_okButton");
-                TapIn(world, world.WaitForDialog<DungeonCheckpointDialog>(), "_checkpointStartButton");
+                world.TapIn(detail, "_decideButton");
+                world.TapIn(world.WaitForDialog<DungeonConfirmationDialog>(), "_okButton");
+                world.TapIn(world.WaitForDialog<DungeonCheckpointDialog>(), "_checkpointStartButton");
 
                 // What the home navigator builds the "Dungeon" route's model from.
                 Assert.True(StartWorld.Until(() => chosen.IsCompleted), "no run was asked for");
@@ -164,10 +151,10 @@ namespace DotRike.Tests.Home
                 TapRow(world, "_itemButtons#3");
                 Assert.Equal(new[] { 8, 6 }, items.StorehouseItems.Items.Select(x => x.MasterId));
                 TapRow(world, "HomeItemSelectionContent(Clone)#2");
-                TapIn(world, world.WaitForDialog<HomeItemOperationDialog>(), "_operationButtons");
+                world.TapIn(world.WaitForDialog<HomeItemOperationDialog>(), "_operationButtons");
                 var selling = world.WaitForDialog<HomeItemSellingDialog>();
                 Assert.Equal("50G", TextOf(selling, "_priceText"));
-                TapIn(world, selling, "_okButton");
+                world.TapIn(selling, "_okButton");
                 Assert.Equal(50, items.Gold.Item);
 
                 world.WaitForDialog<HomeItemSelectionDialog>();
@@ -187,24 +174,24 @@ namespace DotRike.Tests.Home
                 world.Tap("_shopButton");
                 world.WaitForDialog<ShopDialog>();
                 TapRow(world, "ShopContent(Clone)#1");
-                TapIn(world, world.WaitForDialog<ShopPurchaseDialog>(), "_purchaseWithGoldButton");
+                world.TapIn(world.WaitForDialog<ShopPurchaseDialog>(), "_purchaseWithGoldButton");
                 Assert.Equal(string.Format(TermDefinition.ShopDialog.BuyMessageForJustOnceItemFormat, "Healing Potion"), world.Message());
                 Assert.Equal(400, game.ItemModel.Gold.Item);
-                TapIn(world, world.WaitForDialog<CommonDialog>(), "_positiveButton");
-                TapIn(world, world.WaitForDialog<ShopDialog>(), "_closeButton");
+                world.TapIn(world.WaitForDialog<CommonDialog>(), "_positiveButton");
+                world.Close<ShopDialog>();
 
                 world.Tap("_medalButton");
                 var medals = world.WaitForDialog<MedalDetailDialog>();
                 TapRow(world, "_contentButton#1");
                 // No video can be shown here: the reward comes after the notice, as the game grants it then.
-                TapIn(world, world.WaitForDialog<CommonDialog>(), "_positiveButton");
+                world.TapIn(world.WaitForDialog<CommonDialog>(), "_positiveButton");
                 Assert.Equal(2, game.ItemModel.Medal.Item);
-                TapIn(world, medals, "_closeButton");
+                world.TapIn(medals, "_closeButton");
 
                 world.Tap("_chargeShopButton");
                 world.WaitForDialog<ChargeShopDialog>();
                 TapRow(world, "_contentButton#1");
-                TapIn(world, world.WaitForDialog<PurchaseDialog>(), "_buyIAPButton");
+                world.TapIn(world.WaitForDialog<PurchaseDialog>(), "_buyIAPButton");
                 Assert.Equal(TermDefinition.PurchaseDialog.PaymentDeclinedMessage, world.Message());
                 Assert.False(game.CharacterModel.IsUnlocked(2));
             }
@@ -220,33 +207,18 @@ namespace DotRike.Tests.Home
                 world.Tap("_expeditionButton");
                 world.WaitForDialog<ExpeditionSelectionDialog>();
                 TapRow(world, "_contentButton#1");
-                TapIn(world, world.WaitForDialog<ExpeditionDetailDialog>(), "_decideButton");
+                world.TapIn(world.WaitForDialog<ExpeditionDetailDialog>(), "_decideButton");
                 var progress = world.WaitForDialog<ExpeditionProgressDialog>();
                 Assert.Equal(1, expeditions.CurrentExpedition.Item.ExpeditionMasterId);
                 Assert.Equal(2, expeditions.ExpeditionTicket);
 
-                TapIn(world, progress, "_completeButton");
-                TapIn(world, world.WaitForDialog<CommonDialog>(), "_positiveButton");
+                world.TapIn(progress, "_completeButton");
+                world.TapIn(world.WaitForDialog<CommonDialog>(), "_positiveButton");
                 // What the home navigator builds the expedition run's "Dungeon" route from.
                 Assert.True(StartWorld.Until(() => finished.IsCompleted), "the expedition did not finish");
                 Assert.Equal(1, finished.Result.ExpeditionMaster.Id);
                 Assert.NotEmpty(finished.Result.Items);
                 Assert.Null(expeditions.CurrentExpedition.Item);
-            }
-        }
-
-        [Fact]
-        public void J14_AnExpeditionThatIsBackIsCollectedFromTheHomeButton()
-        {
-            var ended = DateTimeOffset.UtcNow.AddMinutes(-5).ToString("o");
-            using (var world = AtHome(",\"CurrentExpedition\":{\"ExpeditionMasterId\":2,\"Character\":{\"CharacterMasterId\":1},\"EndTime\":\"" + ended + "\"}"))
-            {
-                var home = (HomePage)world.Scene.GroupNavigator.CurrentPage;
-                Assert.Equal(TermDefinition.HomePage.ExpeditionStatusFinished, TextOf(home, "_expeditionTimeText"));
-                var finished = home.AwaitExpeditionFinished(CancellationToken.None);
-                world.Tap("_expeditionButton");
-                Assert.True(StartWorld.Until(() => finished.IsCompleted), "the expedition was not collected");
-                Assert.Equal(2, finished.Result.ExpeditionMaster.Id);
             }
         }
 
@@ -262,7 +234,7 @@ namespace DotRike.Tests.Home
                     world.Tap("_expeditionButton");
                     world.WaitForDialog<ExpeditionSelectionDialog>();
                     TapRow(world, "_contentButton#1");
-                    TapIn(world, world.WaitForDialog<ExpeditionDetailDialog>(), "_decideButton");
+                    world.TapIn(world.WaitForDialog<ExpeditionDetailDialog>(), "_decideButton");
                     Assert.Equal(TermDefinition.HomePage.ConfirmServerTimeFailedMessage, world.Message());
                     Assert.Null(world.Scene.Game.ExpeditionModel.CurrentExpedition.Item);
                     Assert.Equal(3, world.Scene.Game.ExpeditionModel.ExpeditionTicket);
@@ -281,12 +253,12 @@ namespace DotRike.Tests.Home
             {
                 var game = world.Scene.Game;
                 world.Tap("_fairyButton");
-                TapIn(world, world.WaitForDialog<GotBreadDialog>(), "_closeButton");
+                world.Close<GotBreadDialog>();
                 Assert.Equal(8, game.ItemModel.BaggageItems.Items.Single().MasterId);
 
                 world.Tap("_boostButton");
-                TapIn(world, world.WaitForDialog<ExpBoostDialog>(), "_freeButton");
-                TapIn(world, world.WaitForDialog<CommonDialog>(), "_positiveButton");
+                world.TapIn(world.WaitForDialog<ExpBoostDialog>(), "_freeButton");
+                world.TapIn(world.WaitForDialog<CommonDialog>(), "_positiveButton");
                 Assert.Equal(TermDefinition.HomeView.BoostStart, world.Message());
                 Assert.Equal(true, game.HomeModel.IsBoosting.Item);
                 world.Tap("_positiveButton");
@@ -318,15 +290,15 @@ namespace DotRike.Tests.Home
                 var gallery = world.WaitForDialog<GallerySelectionDialog>();
                 Assert.Equal("Item gallery", TextOf(gallery, "_titleText"));
                 Assert.Equal("1/4", TextOf(gallery, "_itemCountText"));
-                TapIn(world, gallery, "_closeButton");
+                world.TapIn(gallery, "_closeButton");
 
                 world.Tap("_rankingButton");
                 world.WaitForDialog<MemoriesDialog>();
                 TapRow(world, "_contentButton#6");
                 var record = world.WaitForDialog<PlayRecordDialog>();
                 Assert.Equal("1/15", TextOf(record, "_galleryProgressValueText"));
-                TapIn(world, record, "_galleryRewardButton");
-                TapIn(world, world.WaitForDialog<GalleryRewardSelectionDialog>(), "_detailButton");
+                world.TapIn(record, "_galleryRewardButton");
+                world.TapIn(world.WaitForDialog<GalleryRewardSelectionDialog>(), "_detailButton");
                 Assert.Equal("300 Gold", TextOf(world.WaitForDialog<GalleryRewardDetailDialog>(), "_nameText"));
             }
         }

@@ -23,7 +23,8 @@ namespace DotRike.Tests.InGameTests
         public const int DungeonId = 2;
         public const int CharacterId = 1;
 
-        static readonly Dictionary<Dir, KeyCode> Keys = new Dictionary<Dir, KeyCode>
+        /// <summary>The keys that step the player each way.</summary>
+        public static readonly Dictionary<Dir, KeyCode> Keys = new Dictionary<Dir, KeyCode>
         {
             { Dir.North, KeyCode.Keypad8 }, { Dir.NorthEast, KeyCode.Keypad9 }, { Dir.East, KeyCode.Keypad6 },
             { Dir.SouthEast, KeyCode.Keypad3 }, { Dir.South, KeyCode.Keypad2 }, { Dir.SouthWest, KeyCode.Keypad1 },
@@ -37,7 +38,6 @@ namespace DotRike.Tests.InGameTests
         public MainSystem Sys { get; private set; }
         public InterruptionManager Interruption { get; }
         public DungeonResultManager Results { get; }
-        public ReplayManager Replay { get; private set; }
         public Task Running { get; private set; }
 
         public DungeonRun(int seed)
@@ -55,15 +55,14 @@ namespace DotRike.Tests.InGameTests
 
             Sys = NewMainSystem();
             UnityEngine.Random.InitState(seed);
-            Replay = new ReplayManager();
-            Running = Sys.StartDungeonAsync(Model, Interruption, Replay, Results, CancellationToken.None);
+            Running = Sys.StartDungeonAsync(Model, Interruption, new ReplayManager(), Results, CancellationToken.None);
             // The floor's fade-in runs before the first turn.
             Engine.Frames(240);
             Idle();
         }
 
         /// <summary>The MainSystem the dungeon page's prefab carries.</summary>
-        public MainSystem NewMainSystem()
+        MainSystem NewMainSystem()
         {
             return UnityEngine.Object.Instantiate(Resources.Load<GameObject>("MainSystem")).GetComponent<MainSystem>();
         }
@@ -102,11 +101,10 @@ namespace DotRike.Tests.InGameTests
         }
 
         /// <summary>
-        /// The first step of a shortest walk to the cell, or null when there is none.
+        /// The first step of a shortest walk on the floor to the cell, or null when there is none.
         /// </summary>
-        public Dir? StepToward(Loc target)
+        public static Dir? StepToward(Floor floor, Loc from, Loc target)
         {
-            var floor = Sys.Floor;
             var next = new Dictionary<Loc, Loc> { { target, target } };
             var open = new Queue<Loc>();
             open.Enqueue(target);
@@ -124,7 +122,7 @@ namespace DotRike.Tests.InGameTests
                     open.Enqueue(neighbor);
                 }
             }
-            return next.TryGetValue(Sys.Player.Loc, out var step) ? Sys.Player.Loc.Toward(step) : (Dir?)null;
+            return next.TryGetValue(from, out var step) ? from.Toward(step) : (Dir?)null;
         }
 
         /// <summary>
@@ -135,7 +133,7 @@ namespace DotRike.Tests.InGameTests
             var floorNumber = Sys.FloorNumber;
             for (var i = 0; i < 200 && Sys.Player.Loc != target && Sys.FloorNumber == floorNumber && !Running.IsCompleted; i++)
             {
-                var dir = StepToward(target);
+                var dir = StepToward(Sys.Floor, Sys.Player.Loc, target);
                 Assert.True(dir.HasValue, "no walk to " + target);
                 Press(dir.Value);
             }

@@ -64,7 +64,7 @@ namespace DotRike.Tests.InGameTests
                 var target = sys.GetEnemies().OrderBy(e => e.Loc.ChebyshevDistance(sys.Player.Loc)).First();
                 for (var i = 0; i < 200 && !sys.Player.Loc.IsNeighbor(target.Loc); i++)
                 {
-                    run.Press(run.StepToward(target.Loc).Value);
+                    run.Press(DungeonRun.StepToward(sys.Floor, sys.Player.Loc, target.Loc).Value);
                 }
                 var expBefore = sys.Player.Exp;
                 var targetExp = target.Exp;
@@ -141,7 +141,7 @@ namespace DotRike.Tests.InGameTests
         }
 
         [Fact]
-        public void TheLastFloorEndsTheRunWithAResult()
+        public void TheLastFloorEndsTheRunWithAResult_WhoseReplayReachesTheSameEndState()
         {
             using (var run = new DungeonRun(1))
             {
@@ -160,23 +160,9 @@ namespace DotRike.Tests.InGameTests
                     run.Game.Masters.GetDungeon(DungeonRun.DungeonId));
                 Assert.Equal(DungeonRun.DungeonId, result.AdventureResult.DungeonMasterId);
                 Assert.Equal(run.Sys.Player.Items.Count(), result.BaggageItems.Length);
-            }
-        }
 
-        [Fact]
-        public void AReplayRecordedFromARunReplaysToTheSameEndState()
-        {
-            using (var run = new DungeonRun(3))
-            {
-                for (var i = 0; i < 10 && !run.Running.IsCompleted; i++)
-                {
-                    run.WalkTo(run.Sys.Floor.StairsLoc);
-                    run.Idle();
-                }
-                Assert.True(run.Running.IsCompletedSuccessfully);
                 var recorded = run.Sys;
                 var end = (recorded.Player.Loc, recorded.Player.Hp, recorded.Player.Exp, recorded.Player.Satiety, recorded.FloorTurnCount, recorded.FloorNumber);
-
                 var replay = run.Results.CreateReplayManager(run.Game.Masters.DungeonSettingMaster.FloorReplayTurns);
                 var replaying = run.StartReplay(replay);
                 Engine.RunUntil(() => replaying.IsCompleted, 20000);

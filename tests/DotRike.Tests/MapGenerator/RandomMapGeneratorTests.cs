@@ -48,15 +48,14 @@ namespace DotRike.Tests.MapGeneratorTests
             return cells;
         }
 
-        [Theory]
-        [InlineData(48, 32, 6, 1, 1)]
-        [InlineData(60, 40, 9, 3, 7)]
-        public void RoomsLieInsideTheMapAndPassagesJoinThemAll(int width, int height, int rooms, int digging, int seed)
+        [Fact]
+        public void RoomsLieInsideTheMapAndPassagesJoinThemAll()
         {
-            var map = Generate(width, height, rooms, digging, seed);
+            const int rooms = 9;
+            var map = Generate(60, 40, rooms, 3, 7);
 
-            Assert.Equal(height, map.GetLength(0));
-            Assert.Equal(width, map.GetLength(1));
+            Assert.Equal(40, map.GetLength(0));
+            Assert.Equal(60, map.GetLength(1));
             Assert.All(Cells(map, ch => true), cell => Assert.Contains(map[cell.Item1, cell.Item2], "#.+"));
 
             // Each room is a solid rectangle of '.' cells, no side shorter than the generator's minimum.

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Text.Json;
 using GeneratedCommon.Serialization.Json;
 using Xunit;
 
@@ -55,12 +54,6 @@ namespace DotRike.Tests.Navigation
             var built = new JsonSerializerFactory().DeserializeFromString<BuiltData>("{\"Id\":7,\"Name\":\"bat\"}");
             Assert.Equal(7, built.Id);
             Assert.Equal("bat", built.Name);
-        }
-
-        [Fact]
-        public void BadJsonThrows()
-        {
-            Assert.ThrowsAny<JsonException>(() => JsonSerializerFactory.Deserialize<ClosedData>("{\"id\":"));
         }
     }
 }

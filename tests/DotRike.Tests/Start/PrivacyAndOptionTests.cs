@@ -13,6 +13,18 @@ namespace DotRike.Tests.Start
     /// </summary>
     public class PrivacyAndOptionTests
     {
+        /// <summary>
+        /// A returning player on a machine of that culture, at home with the option menu open.
+        /// </summary>
+        static StartWorld AtTheOptionMenu(string culture = "en-US")
+        {
+            var world = new StartWorld(culture).Returning().Boot();
+            world.Home();
+            world.Tap("_optionButton");
+            world.WaitForDialog<OptionMenuDialog>();
+            return world;
+        }
+
         [Fact]
         public void InTheEeaConsentIsAskedUntilGiven_AndOnlyOnce()
         {
@@ -54,13 +66,8 @@ namespace DotRike.Tests.Start
         [InlineData("en-US", false)]
         public void ThePrivacyRowOffersTheOptOutInTheEea_ElseOpensThePolicy(string culture, bool isEea)
         {
-            using (var world = new StartWorld(culture).Returning().Boot())
+            using (var world = AtTheOptionMenu(culture))
             {
-                world.WaitForPage<StartupTitlePage>();
-                world.Tap("_startButton");
-                world.WaitForHome();
-                world.Tap("_optionButton");
-                world.WaitForDialog<OptionMenuDialog>();
                 world.TapRow("Privacy policy");
                 if (isEea)
                 {
@@ -76,13 +83,8 @@ namespace DotRike.Tests.Start
         [Fact]
         public void RemovingTheAdsIsRefusedWhileBillingAnswersUnpaid()
         {
-            using (var world = new StartWorld().Returning().Boot())
+            using (var world = AtTheOptionMenu())
             {
-                world.WaitForPage<StartupTitlePage>();
-                world.Tap("_startButton");
-                world.WaitForHome();
-                world.Tap("_optionButton");
-                world.WaitForDialog<OptionMenuDialog>();
                 world.TapRow("Store");
                 world.WaitForDialog<PurchaseDialog>();
                 world.Tap("_buyIAPButton");
@@ -95,13 +97,8 @@ namespace DotRike.Tests.Start
         [Fact]
         public void TheAccountRowSignsIn_AndTheSignInHoldsAfterARestart()
         {
-            using (var world = new StartWorld().Returning().Boot())
+            using (var world = AtTheOptionMenu())
             {
-                world.WaitForPage<StartupTitlePage>();
-                world.Tap("_startButton");
-                world.WaitForHome();
-                world.Tap("_optionButton");
-                world.WaitForDialog<OptionMenuDialog>();
                 world.TapRow("Google Play Games: OFF");
                 Assert.True(StartWorld.Until(() => world.Read("clientconfig.json").Contains("\"IsSignin\":true")));
 
@@ -116,24 +113,16 @@ namespace DotRike.Tests.Start
         [Fact]
         public void TheGuideAndLicenceRowsOpenTheirDialogs()
         {
-            using (var world = new StartWorld().Returning().Boot())
+            using (var world = AtTheOptionMenu())
             {
-                world.WaitForPage<StartupTitlePage>();
-                world.Tap("_startButton");
-                world.WaitForHome();
-
-                world.Tap("_optionButton");
-                world.WaitForDialog<OptionMenuDialog>();
                 world.TapRow(TermDefinition.OptionMenuDialog.HowToPlay);
-                world.WaitForDialog<GameGuideDialog>();
-                world.Tap("_closeButton");
+                world.Close<GameGuideDialog>();
                 world.WaitUntilNoDialog();
 
                 world.Tap("_optionButton");
                 world.WaitForDialog<OptionMenuDialog>();
                 world.TapRow("Licences");
-                world.WaitForDialog<LicenseDialog>();
-                world.Tap("_closeButton");
+                world.Close<LicenseDialog>();
                 world.WaitUntilNoDialog();
             }
         }

@@ -5,11 +5,12 @@ using System.Threading;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using BrateVo.DotRike;
 using BrateVo.DotRike.Pages;
 using BrateVo.DotRike.Pages.Home;
+using BrateVo.DotRike.Pages.Startup;
 using DotRike.Host;
+using DotRike.Tests.GameTests;
 using TaskNavigation.Navigatables.Dialogs;
 using UnityEngine;
 using UnityEngine.UI;
@@ -39,7 +40,7 @@ namespace DotRike.Tests.Start
         {
             Directory.CreateDirectory(PersistentPath);
             Environment.SetEnvironmentVariable("DOTRIKE_PERSISTENT", PersistentPath);
-            Environment.SetEnvironmentVariable("DOTRIKE_ASSETS", ShippedAssetsPath());
+            Environment.SetEnvironmentVariable("DOTRIKE_ASSETS", GameTestWorld.ShippedAssetsPath());
             CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo(culture);
         }
 
@@ -153,11 +154,32 @@ namespace DotRike.Tests.Start
         }
 
         /// <summary>
-        /// Taps as the player does (the host's "tap").
+        /// Taps as the player does (the host's "tap": a name, a Parent/Child path or NAME#N).
         /// </summary>
         public void Tap(string name)
         {
-            Assert.True(Engine.Tap(name), "nothing to tap: " + name);
+            Assert.True(HostScreen.Tap(Scene, name), "nothing to tap: " + name);
+        }
+
+        /// <summary>
+        /// Taps the object of that name inside the dialog (a name other dialogs share too) once the
+        /// screen has settled, and lets it settle again.
+        /// </summary>
+        public void TapIn(Component dialog, string name)
+        {
+            Settle();
+            var target = dialog.GetComponentsInChildren<Transform>().FirstOrDefault(x => x.name == name);
+            Assert.True(target != null && HostScreen.Tap(target), "nothing to tap: " + name);
+            Settle();
+        }
+
+        /// <summary>
+        /// Closes the dialog T once it is on top.
+        /// </summary>
+        public void Close<T>()
+            where T : DialogBase
+        {
+            TapIn(WaitForDialog<T>(), "_closeButton");
         }
 
         /// <summary>
@@ -182,12 +204,21 @@ namespace DotRike.Tests.Start
         public HomePage WaitForHome()
         {
             var home = WaitForPage<HomePage>();
-            for (Settle(); Dialogs().Any(); Settle())
+            for (Settle(); Dialogs().Any();)
             {
-                var close = Dialogs().Last().GetComponentsInChildren<Transform>().First(x => x.name == "_closeButton");
-                Assert.True(HostScreen.Tap(close));
+                TapIn(Dialogs().Last(), "_closeButton");
             }
             return home;
+        }
+
+        /// <summary>
+        /// From the title's start button to home.
+        /// </summary>
+        public HomePage Home()
+        {
+            WaitForPage<StartupTitlePage>();
+            Tap("_startButton");
+            return WaitForHome();
         }
 
         /// <summary>
@@ -222,11 +253,6 @@ namespace DotRike.Tests.Start
             {
                 Directory.Delete(PersistentPath, true);
             }
-        }
-
-        static string ShippedAssetsPath([CallerFilePath] string sourceFile = null)
-        {
-            return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(sourceFile), "..", "..", "..", "001_InGame", "src", "Assets"));
         }
     }
 }

@@ -47,25 +47,17 @@ namespace DotRike.Tests.Start
             }
         }
 
-        [Theory]
-        [InlineData(false)]
-        [InlineData(true)]
-        public void BeforeTheTutorialIsClearedStartLeadsToTheOpeningThenTheTutorial(bool isOpeningRead)
+        [Fact]
+        public void BeforeTheTutorialIsClearedStartLeadsToTheTutorial_OnceTheOpeningIsRead()
         {
-            using (var world = new StartWorld().Returning("{\"IsOpeningRead\":" + (isOpeningRead ? "true" : "false") + "}").Boot())
+            // A first start, with the opening unread, is played on in PlayTests.
+            using (var world = new StartWorld().Returning("{\"IsOpeningRead\":true}").Boot())
             {
                 world.WaitForPage<StartupTitlePage>();
                 world.Tap("_startButton");
                 var model = (DungeonPageModel)world.WaitForVisit<DungeonPage>().DataContext;
-                if (isOpeningRead)
-                {
-                    Assert.Equal(DungeonGroupModel.ExecMode.Dungeon, model.Mode);
-                    Assert.Equal(world.Scene.Game.DungeonModel.FindTutorialDungeonMasterId(), model.SelectedDungeonMasterId);
-                }
-                else
-                {
-                    Assert.Equal(DungeonGroupModel.ExecMode.Opening, model.Mode);
-                }
+                Assert.Equal(DungeonGroupModel.ExecMode.Dungeon, model.Mode);
+                Assert.Equal(world.Scene.Game.DungeonModel.FindTutorialDungeonMasterId(), model.SelectedDungeonMasterId);
             }
         }
 

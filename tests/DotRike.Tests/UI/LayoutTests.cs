@@ -27,23 +27,6 @@ namespace DotRike.Tests.UI
         }
 
         [Fact]
-        public void FitterCapsTheHeightOfATallParentAtTheVerticalStretchRatio()
-        {
-            Engine.Reset();
-            var parent = Parent(1080f, 2400f);
-            var child = Child(parent, "Fitted");
-
-            child.gameObject.AddComponent<AspectRatioFitter>();
-
-            // 1080 x 2400 is narrower than 9:16, so the width stays and the height stops at the
-            // iPhoneX ratio 375:734.
-            Assert.Equal(Vector2.zero, child.anchorMin);
-            Assert.Equal(Vector2.one, child.anchorMax);
-            Assert.Equal(1080f, child.rect.width, 3);
-            Assert.Equal(1080f * 734f / 375f, child.rect.height, 2);
-        }
-
-        [Fact]
         public void FitterCapsTheWidthOfAWideParentAndFollowsItsParent()
         {
             Engine.Reset();
@@ -55,8 +38,12 @@ namespace DotRike.Tests.UI
             Assert.Equal(2048f, child.rect.height, 3);
             Assert.Equal(1536f, child.rect.width, 3);
 
+            // 1080 x 2400 is narrower than 9:16, so the width stays and the height stops at the
+            // iPhoneX ratio 375:734.
             parent.sizeDelta = new Vector2(1080f, 2400f);
 
+            Assert.Equal(Vector2.zero, child.anchorMin);
+            Assert.Equal(Vector2.one, child.anchorMax);
             Assert.Equal(1080f, child.rect.width, 3);
             Assert.Equal(1080f * 734f / 375f, child.rect.height, 2);
         }

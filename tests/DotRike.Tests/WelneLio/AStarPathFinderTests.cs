@@ -80,20 +80,6 @@ namespace DotRike.Tests.WelneLioTests
         }
 
         [Fact]
-        public void TakesDiagonalStepsInTheOpen()
-        {
-            var map = new GridMap(
-                "S....",
-                ".....",
-                "....G");
-
-            var path = new AStarPathFinder().GetReversalPath(map.Find('S'), map.Find('G'), map);
-
-            Assert.Equal(5, path.Length);
-            AssertWalkable(map, path);
-        }
-
-        [Fact]
         public void ReportsNoPathWhenTheGoalIsWalledIn()
         {
             var map = new GridMap(

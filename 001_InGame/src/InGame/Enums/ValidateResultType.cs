@@ -5,6 +5,5 @@ namespace InGame
         Success = 0,
         Error = 1,
         VersionDifference = 2,
-        OK = Success,
     }
 }

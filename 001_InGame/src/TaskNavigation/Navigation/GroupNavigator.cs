@@ -4,6 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using TaskNavigation.Behaviours;
 using UnityEngine;
+using WelneLio.UI.Controls;
 using Object = UnityEngine.Object;
 
 namespace TaskNavigation.Navigation
@@ -96,9 +97,7 @@ namespace TaskNavigation.Navigation
                     return (TPage)kept;
                 }
 
-                var prefab = Resources.Load<GameObject>(typeof(TPage).Name);
-                if (prefab == null) throw new InvalidOperationException("No prefab for the page " + typeof(TPage).Name + ".");
-                var page = Object.Instantiate(prefab, _parent, false).GetComponent<TPage>();
+                var page = (TPage)CommonView.CreateView(typeof(TPage), _parent);
                 if (!(page is INonrecyclablePage)) _pages[typeof(TPage)] = page;
                 return page;
             }

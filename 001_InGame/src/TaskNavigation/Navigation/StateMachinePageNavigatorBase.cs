@@ -8,16 +8,13 @@ using TaskNavigation.Behaviours;
 namespace TaskNavigation.Navigation
 {
     /// <summary>
-    /// A navigator whose states show pages. Each state is registered with an id; the first one
-    /// registered is where the navigator starts. A state shows its page, waits for the first of the
-    /// page's ways out (<see cref="Transition"/>) and gives the key of the next place, with which the
-    /// navigator ends.
+    /// A navigator whose states show pages. It runs the first state registered (the navigators
+    /// register one each). A state shows its page, waits for the first of the page's ways out
+    /// (<see cref="Transition"/>) and gives the key of the next place, with which the navigator ends.
     /// </summary>
     public abstract class StateMachinePageNavigatorBase
     {
-        readonly Dictionary<int, Func<CancellationToken, Task<TransitionKey>>> _states = new Dictionary<int, Func<CancellationToken, Task<TransitionKey>>>();
-        int? _entryState;
-        bool _initialized;
+        Func<CancellationToken, Task<TransitionKey>> _entryState;
 
         internal GroupNavigator Host { get; set; }
 
@@ -41,8 +38,7 @@ namespace TaskNavigation.Navigation
 
         protected void AddState(int id, Func<CancellationToken, Task<TransitionKey>> run)
         {
-            _states.Add(id, run);
-            if (_entryState == null) _entryState = id;
+            if (_entryState == null) _entryState = run;
         }
 
         /// <summary>
@@ -50,13 +46,8 @@ namespace TaskNavigation.Navigation
         /// </summary>
         internal Task<TransitionKey> NavigateAsync(CancellationToken ct)
         {
-            if (!_initialized)
-            {
-                _initialized = true;
-                Initialize();
-            }
-            if (_entryState == null) throw new InvalidOperationException(GetType().Name + " has no state.");
-            return _states[_entryState.Value](ct);
+            if (_entryState == null) Initialize();
+            return _entryState(ct);
         }
 
         /// <summary>

@@ -6,9 +6,9 @@ using WelneLio.Audio;
 using WelneLio.Audio.Unity;
 
 /// <summary>
-/// The game's sound calls, all going to one shared AudioPlayer. Unless one is set, the player is
-/// made on first use: it plays through AudioSources under an "AudioPlayer" object that lives
-/// across scenes, with clips from the game's sound resources.
+/// The game's sound calls, all going to one shared AudioPlayer. The player is made on first use:
+/// it plays through AudioSources under an "AudioPlayer" object that lives across scenes, with
+/// clips from the game's sound resources.
 /// </summary>
 public static class AudioConsumerExtensions
 {
@@ -21,19 +21,14 @@ public static class AudioConsumerExtensions
     {
         get
         {
-            // The made player goes with its root object, so a reset engine gets a new one.
-            if (_audioPlayer == null || (_audioRoot is object && _audioRoot == null))
+            // The player goes with its root object, so a reset engine gets a new one.
+            if (_audioRoot == null)
             {
                 _audioRoot = new GameObject(nameof(AudioPlayer));
                 UnityEngine.Object.DontDestroyOnLoad(_audioRoot);
                 _audioPlayer = new AudioPlayer(new AudioEngineUnity(_audioRoot) { ResourceProvider = new AssetManager().Sounds });
             }
             return _audioPlayer;
-        }
-        set
-        {
-            _audioPlayer = value;
-            _audioRoot = null;
         }
     }
 

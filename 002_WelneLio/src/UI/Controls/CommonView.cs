@@ -98,6 +98,16 @@ namespace WelneLio.UI.Controls
         }
 
         /// <summary>
+        /// A new view of the given class under the parent, made from the prefab of the class's name.
+        /// </summary>
+        internal static CommonView CreateView(Type viewType, Transform parent)
+        {
+            var prefab = Resources.Load<GameObject>(viewType.Name);
+            if (prefab == null) throw new InvalidOperationException($"No prefab named {viewType.Name}.");
+            return (CommonView)Instantiate(prefab, parent).GetComponent(viewType);
+        }
+
+        /// <summary>
         /// Called after the DataContext has changed, before DataContextChanged is raised.
         /// </summary>
         protected virtual void OnDataContextChanged()

@@ -1,5 +1,4 @@
 using System;
-using UnityEngine;
 
 namespace WelneLio.UI.Controls
 {
@@ -27,12 +26,7 @@ namespace WelneLio.UI.Controls
             }
             if (viewType == null) return;
 
-            if (_content == null)
-            {
-                var prefab = Resources.Load<GameObject>(viewType.Name);
-                if (prefab == null) throw new InvalidOperationException($"No prefab named {viewType.Name}.");
-                _content = (CommonView)Instantiate(prefab, transform).GetComponent(viewType);
-            }
+            if (_content == null) _content = CreateView(viewType, transform);
             _content.DataContext = model;
         }
     }

@@ -75,10 +75,7 @@ namespace WelneLio.UI.Controls
         /// </summary>
         protected virtual CommonView CreateItemView(Type viewType)
         {
-            var prefab = Resources.Load<GameObject>(viewType.Name);
-            if (prefab == null) throw new InvalidOperationException($"No prefab named {viewType.Name}.");
-            var go = Instantiate(prefab, transform);
-            return (CommonView)go.GetComponent(viewType);
+            return CreateView(viewType, transform);
         }
 
         /// <summary>

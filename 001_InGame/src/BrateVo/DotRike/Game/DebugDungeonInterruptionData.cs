@@ -27,17 +27,16 @@ namespace BrateVo.DotRike.Game
     public partial class DungeonInterruptionStorage
     {
         /// <summary>
-        /// Reads a bug-report export (DebugDungeonInterruptionData.ToJson); throws when its run
-        /// is not whole.
+        /// Reads a bug-report export (DebugDungeonInterruptionData.ToJson); throws when it holds
+        /// no suspended run.
         /// </summary>
         public DebugDungeonInterruptionData Debug_Deserialize(string json)
         {
             var data = _serializer.DeserializeFromString<DebugDungeonInterruptionData>(json);
-            if (data == null)
+            if (data == null || data.DungeonInterruptionData == null)
             {
                 throw new InvalidDataException("The text holds no suspended run.");
             }
-            Validate(data.DungeonInterruptionData);
             return data;
         }
     }

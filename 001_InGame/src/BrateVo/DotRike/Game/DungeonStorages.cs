@@ -1,7 +1,3 @@
-using System;
-using System.Collections.Generic;
-using System.IO;
-using System.Linq;
 using GeneratedCommon.Serialization;
 using WelneLio.Storage;
 
@@ -12,121 +8,32 @@ namespace BrateVo.DotRike.Game
     /// read as it is: InterruptionManager.Validate tells those apart, so the title can rescue the
     /// items of an older version or discard a broken run.
     /// </summary>
-    public partial class DungeonInterruptionStorage
+    public partial class DungeonInterruptionStorage : JsonFileStorage<DungeonInterruptionData>
     {
         public const int DataVersion = 18;
 
-        readonly JsonFileStorage<DungeonInterruptionData> _file;
         readonly ISerializerFactory _serializer;
 
         public DungeonInterruptionStorage(IStorage folder, ISerializerFactory serializer)
+            : base(folder, "interruption.json", serializer)
         {
-            _file = new JsonFileStorage<DungeonInterruptionData>(folder, "interruption.json", serializer);
             _serializer = serializer;
         }
-
-        public void Save(DungeonInterruptionData data)
-        {
-            _file.Save(data);
-        }
-
-        public DungeonInterruptionData Read()
-        {
-            return Deserialize(_file.ReadText());
-        }
-
-        public bool Exists()
-        {
-            return _file.Exists();
-        }
-
-        public void Delete()
-        {
-            _file.Delete();
-        }
-
-        /// <summary>
-        /// Reads a suspended run from its JSON; throws when the JSON holds no run at all.
-        /// </summary>
-        public DungeonInterruptionData Deserialize(string json)
-        {
-            var data = _file.Deserialize(json);
-            if (data == null)
-            {
-                throw new InvalidDataException("The suspended run is empty.");
-            }
-            return data;
-        }
-
-        internal static void Validate(DungeonInterruptionData data)
-        {
-            if (data == null)
-            {
-                throw new InvalidDataException("The suspended run is empty.");
-            }
-            if (data.Version != DataVersion)
-            {
-                throw new InvalidDataException(string.Format("The suspended run has version {0}, not {1}.", data.Version, DataVersion));
-            }
-            if (data.PlayerInterruptionData == null || data.GameLogicRandomState == null || data.FloorNumber < 1)
-            {
-                throw new InvalidDataException("The suspended run is not whole.");
-            }
-        }
     }
 
-    public class DungeonReplayInterruptionStorage
+    public class DungeonReplayInterruptionStorage : JsonFileStorage<DungeonReplayInterruptionData>
     {
-        readonly JsonFileStorage<DungeonReplayInterruptionData> _file;
-
         public DungeonReplayInterruptionStorage(IStorage folder, ISerializerFactory serializer)
+            : base(folder, "replay_interruption.json", serializer)
         {
-            _file = new JsonFileStorage<DungeonReplayInterruptionData>(folder, "replay_interruption.json", serializer);
-        }
-
-        public void Save(DungeonReplayInterruptionData data)
-        {
-            _file.Save(data);
-        }
-
-        public DungeonReplayInterruptionData Read()
-        {
-            return _file.Read();
-        }
-
-        public void Delete()
-        {
-            _file.Delete();
         }
     }
 
-    public class DungeonResultStorage
+    public class DungeonResultStorage : JsonFileStorage<DungeonResultData>
     {
-        readonly JsonFileStorage<DungeonResultData> _file;
-
         public DungeonResultStorage(IStorage folder, ISerializerFactory serializer)
+            : base(folder, "result.json", serializer)
         {
-            _file = new JsonFileStorage<DungeonResultData>(folder, "result.json", serializer);
-        }
-
-        public void Save(DungeonResultData data)
-        {
-            _file.Save(data);
-        }
-
-        public DungeonResultData Read()
-        {
-            return _file.Read();
-        }
-
-        public bool Exists()
-        {
-            return _file.Exists();
-        }
-
-        public void Delete()
-        {
-            _file.Delete();
         }
     }
 

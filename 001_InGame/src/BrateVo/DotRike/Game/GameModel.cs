@@ -140,6 +140,30 @@ namespace BrateVo.DotRike.Game
         }
 
         /// <summary>
+        /// Whether what opens a character or an expedition is met (no condition: open); a paid one
+        /// only by a confirmed purchase of its product.
+        /// </summary>
+        internal bool IsMet(UnlockCondition condition)
+        {
+            var paid = condition as UnlockConditionPaid;
+            if (paid != null)
+            {
+                return ProductModel.IsPurchased(paid.ProductMaster);
+            }
+            var dungeon = condition as UnlockConditionDungeon;
+            if (dungeon != null)
+            {
+                return DungeonModel.GetAchievedCount(dungeon.DungeonMaster.Id) >= dungeon.Count;
+            }
+            var expedition = condition as UnlockConditionExpedition;
+            if (expedition != null)
+            {
+                return ExpeditionModel.GetFinishedCount(expedition.ExpeditionMaster.Id) >= expedition.Count;
+            }
+            return true;
+        }
+
+        /// <summary>
         /// Replaces the whole save, as a restore from backup does.
         /// </summary>
         internal void Replace(SyncResult data)

@@ -80,27 +80,4 @@ namespace BrateVo.DotRike.Game
             Item = item;
         }
     }
-
-    /// <summary>
-    /// A stream of values with a plain Subscribe(Action) of its own.
-    /// </summary>
-    public class ValueChanges<T> : IObservable<T>
-    {
-        readonly Subject<T> _subject = new Subject<T>();
-
-        public IDisposable Subscribe(IObserver<T> observer)
-        {
-            return _subject.Subscribe(observer);
-        }
-
-        public IDisposable Subscribe(Action<T> onNext)
-        {
-            return _subject.Subscribe(onNext);
-        }
-
-        internal void OnNext(T value)
-        {
-            _subject.OnNext(value);
-        }
-    }
 }

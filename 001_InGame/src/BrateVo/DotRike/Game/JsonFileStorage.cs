@@ -40,14 +40,9 @@ namespace BrateVo.DotRike.Game
         /// </summary>
         public T Read()
         {
-            return Deserialize(ReadText());
-        }
-
-        public string ReadText()
-        {
             using (var reader = new StreamReader(_folder.OpenRead(_name), Encoding.UTF8))
             {
-                return reader.ReadToEnd();
+                return Deserialize(reader.ReadToEnd());
             }
         }
 

@@ -65,8 +65,6 @@ namespace BrateVo.DotRike.Game
 
         public List<int> BoughtOnceShopIds { get; set; } = new List<int>();
 
-        public List<int> SeenShopIds { get; set; } = new List<int>();
-
         public List<bool> WatchedAds { get; set; } = new List<bool>();
 
         public DateTimeOffset? AdCampaignEnd { get; set; }
@@ -139,8 +137,6 @@ namespace BrateVo.DotRike.Game
     public class ExpeditionRecord
     {
         public int ExpeditionMasterId { get; set; }
-
-        public bool IsPurchased { get; set; }
 
         public int FinishedCount { get; set; }
     }

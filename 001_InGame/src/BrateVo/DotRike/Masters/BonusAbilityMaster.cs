@@ -1,10 +1,12 @@
+using WelneLio.Randoms;
+
 namespace BrateVo.DotRike
 {
     /// <summary>
     /// One candidate of the bonus ability lottery: an ability an item of a category may get at a
     /// rank, with its weight.
     /// </summary>
-    public class BonusAbilityMaster
+    public class BonusAbilityMaster : IProbability
     {
         public int Rank { get; private set; }
 

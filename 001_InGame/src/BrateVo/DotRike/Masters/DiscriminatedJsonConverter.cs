@@ -16,11 +16,6 @@ namespace BrateVo.DotRike
     {
         protected abstract Type GetConcreteType(TDiscriminator discriminator);
 
-        public override bool CanConvert(Type typeToConvert)
-        {
-            return typeToConvert == typeof(TBase);
-        }
-
         public override TBase Read(ref Utf8JsonReader reader, Type typeToConvert, JsonSerializerOptions options)
         {
             if (reader.TokenType == JsonTokenType.Null)

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using WelneLio.Randoms;
 
 namespace BrateVo.DotRike
 {
@@ -39,7 +40,7 @@ namespace BrateVo.DotRike
     /// <summary>
     /// An item of a lottery with its weight.
     /// </summary>
-    public class ItemLotteryItem
+    public class ItemLotteryItem : IProbability
     {
         public int ItemMasterId { get; private set; }
 

@@ -286,7 +286,7 @@ namespace BrateVo.DotRike
             foreach (var floorItem in FloorItems) floorItem.ItemMaster = Find(_items, floorItem.ItemId, "ItemMaster");
             foreach (var gallery in Gallerys.OfType<GalleryMasterEnemy>())
             {
-                gallery.EnemyMaster = (gallery.EnemyMasterIds ?? new[] { gallery.EnemyMasterId }).Select(id => Find(_enemys, id, "EnemyMaster")).ToArray();
+                gallery.EnemyMaster = gallery.EnemyMasterIds.Select(id => Find(_enemys, id, "EnemyMaster")).ToArray();
             }
             foreach (var shop in Shops)
             {
@@ -395,17 +395,8 @@ namespace BrateVo.DotRike
             {
                 ranked = ranked.Where(x => x.AbilityId != exclude.Id).ToArray();
             }
-            var total = ranked.Sum(x => x.Probability);
-            var pick = random.Next(total);
-            foreach (var candidate in ranked)
-            {
-                if (pick < candidate.Probability)
-                {
-                    return new Ability(candidate.AbilityId, candidate.Value);
-                }
-                pick -= candidate.Probability;
-            }
-            return null;
+            var pick = ProbabilityTable.Choose(ranked, random);
+            return new Ability(pick.AbilityId, pick.Value);
         }
     }
 

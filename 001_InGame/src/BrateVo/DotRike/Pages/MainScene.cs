@@ -95,11 +95,6 @@ namespace BrateVo.DotRike.Pages
 
         public DialogManager DialogManager { get; } = new DialogManager();
 
-        /// <summary>
-        /// Completes when the page navigation ends (it does not, while the scene lives).
-        /// </summary>
-        public Task Running { get; private set; }
-
         public IObservable<Unit> PausedOrQuitted => _pausedOrQuitted;
 
         public IObservable<Unit> ReturnFromSuspend => _returnFromSuspend;
@@ -118,8 +113,7 @@ namespace BrateVo.DotRike.Pages
         protected override void OnInitialized(CancellationToken ct)
         {
             base.OnInitialized(ct);
-            Running = RunAsync(ct);
-            Running.FireAndForget();
+            RunAsync(ct).FireAndForget();
         }
 
         protected override void OnDestroyInternal()

@@ -14,7 +14,6 @@ namespace BrateVo.Drama.Player
     /// </summary>
     public class DramaPlayer
     {
-        readonly AudioPlayer _audioPlayer;
         readonly ElementStateManager _stateManager;
 
         public Scene Scene { get; }
@@ -25,7 +24,6 @@ namespace BrateVo.Drama.Player
         public DramaPlayer(Scene scene, AudioPlayer audioPlayer, ElementStateManager stateManager)
         {
             Scene = scene;
-            _audioPlayer = audioPlayer;
             _stateManager = stateManager;
         }
 

@@ -15,15 +15,9 @@ namespace BrateVo.Drama.ViewModels
         }
 
         /// <summary>
-        /// Shows the element's state now and whenever it changes.
+        /// Shows the element's state on its view.
         /// </summary>
         public void Apply(Element element)
-        {
-            element.StateChanged += Show;
-            Show(element);
-        }
-
-        void Show(Element element)
         {
             foreach (var view in _sceneView.ElementViews)
             {

@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.UI;
 using WelneLio;
-using Object = UnityEngine.Object;
+using WelneLio.UI.Controls;
 
 namespace TaskNavigation.Navigatables.Dialogs
 {
@@ -103,12 +103,9 @@ namespace TaskNavigation.Navigatables.Dialogs
             var viewType = DataContextTypeAttribute.FindViewType(viewModel.GetType());
             if (viewType == null) throw new InvalidOperationException("No dialog view is marked for " + viewModel.GetType().FullName);
 
-            var prefab = Resources.Load<GameObject>(viewType.Name);
-            if (prefab == null) throw new InvalidOperationException("No prefab for the dialog view " + viewType.Name);
-
-            var instance = Object.Instantiate(prefab, _upperParent.transform, false);
-            instance.transform.SetAsLastSibling();
-            return (DialogBase)instance.GetComponent(viewType);
+            var dialog = (DialogBase)CommonView.CreateView(viewType, _upperParent.transform);
+            dialog.transform.SetAsLastSibling();
+            return dialog;
         }
 
         void UpdateBackground()

@@ -62,29 +62,13 @@ namespace BrateVo.DotRike.Game.Children
             return character == null ? 0 : character.ItemMaxCount;
         }
 
+        /// <summary>
+        /// Open by its condition, or by the debug menu's unlock unless it is paid.
+        /// </summary>
         bool IsOpen(CharacterMaster character)
         {
-            var condition = character.UnlockCondition;
-            var paid = condition as UnlockConditionPaid;
-            if (paid != null)
-            {
-                return _game.ProductModel.IsPurchased(paid.ProductMaster);
-            }
-            if (condition == null || _game.Data.UnlockedCharacterIds.Contains(character.Id))
-            {
-                return true;
-            }
-            var dungeon = condition as UnlockConditionDungeon;
-            if (dungeon != null)
-            {
-                return _game.DungeonModel.GetAchievedCount(dungeon.DungeonMaster.Id) >= dungeon.Count;
-            }
-            var expedition = condition as UnlockConditionExpedition;
-            if (expedition != null)
-            {
-                return _game.ExpeditionModel.GetFinishedCount(expedition.ExpeditionMaster.Id) >= expedition.Count;
-            }
-            return false;
+            return (character.GetUnlockConditionPaid() == null && _game.Data.UnlockedCharacterIds.Contains(character.Id))
+                || _game.IsMet(character.UnlockCondition);
         }
 
         internal void Refresh()

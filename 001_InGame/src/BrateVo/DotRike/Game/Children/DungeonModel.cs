@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reactive.Subjects;
-using WelneLio.Storage;
 
 namespace BrateVo.DotRike.Game.Children
 {
@@ -188,12 +187,12 @@ namespace BrateVo.DotRike.Game.Children
 
         public void OpenDungeonReward(int giftMasterId)
         {
-            OpenGift(Data.OpenedDungeonRewardIds, giftMasterId);
+            _game.ItemModel.OpenGift(Data.OpenedDungeonRewardIds, giftMasterId);
         }
 
         public void OpenTimeAttackReward(int giftMasterId)
         {
-            OpenGift(Data.OpenedTimeAttackRewardIds, giftMasterId);
+            _game.ItemModel.OpenGift(Data.OpenedTimeAttackRewardIds, giftMasterId);
         }
 
         /// <summary>
@@ -204,7 +203,7 @@ namespace BrateVo.DotRike.Game.Children
         {
             try
             {
-                var data = new JsonFileStorage<DungeonInterruptionData>(_game.Storage.OpenFolder(FolderName), "interruption.json", _game.Serializer).Read();
+                var data = DungeonInterruptionStorage.Read();
                 var items = data.PlayerInterruptionData == null ? new ItemInterruptionData[0] : data.PlayerInterruptionData.Items ?? new ItemInterruptionData[0];
                 foreach (var item in items)
                 {
@@ -282,24 +281,6 @@ namespace BrateVo.DotRike.Game.Children
             DungeonInterruptionStorage.Delete();
             DungeonReplayInterruptionStorage.Delete();
             DungeonResultStorage.Delete();
-        }
-
-        void OpenGift(List<int> opened, int giftMasterId)
-        {
-            if (opened.Contains(giftMasterId))
-            {
-                return;
-            }
-            opened.Add(giftMasterId);
-            var gift = Masters.GetGift(giftMasterId);
-            if (gift != null)
-            {
-                _game.ItemModel.Receive(gift);
-            }
-            else
-            {
-                _game.Save();
-            }
         }
 
         DungeonRecord FindRecord(int dungeonMasterId)

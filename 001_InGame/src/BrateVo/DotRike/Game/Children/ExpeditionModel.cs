@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reactive.Subjects;
+using WelneLio;
 using WelneLio.Inventories;
 using WelneLio.Randoms;
 
@@ -19,16 +20,10 @@ namespace BrateVo.DotRike.Game.Children
         static readonly TimeSpan ClockTolerance = TimeSpan.FromMinutes(5);
 
         readonly GameModel _game;
-        readonly ValueChanges<int> _expeditionTicketChanged = new ValueChanges<int>();
+        readonly Subject<int> _expeditionTicketChanged = new Subject<int>();
         readonly Subject<IInventoryItemChangedArg<ActionRecordExpedition>> _unlockedChanged = new Subject<IInventoryItemChangedArg<ActionRecordExpedition>>();
 
         public InventoryItem<CurrentExpedition> CurrentExpedition { get; private set; }
-
-        /// <summary>
-        /// The time the expedition check trusts; by default the time server's. Null when it
-        /// cannot be read.
-        /// </summary>
-        public Func<DateTimeOffset?> ServerTime { get; set; } = TimeServer.TimeServerClient.GetTime;
 
         internal ExpeditionModel(GameModel game)
         {
@@ -46,7 +41,7 @@ namespace BrateVo.DotRike.Game.Children
 
         public int ExpeditionTicket => FreeExpeditionTicket + PurchasedExpeditionTicket;
 
-        public ValueChanges<int> ExpeditionTicketChanged => _expeditionTicketChanged;
+        public ObservableEvent<int> ExpeditionTicketChanged => new ObservableEvent<int>(_expeditionTicketChanged);
 
         public IObservable<IInventoryItemChangedArg<ActionRecordExpedition>> UnlockedChanged => _unlockedChanged;
 
@@ -63,27 +58,7 @@ namespace BrateVo.DotRike.Game.Children
         public bool IsUnlocked(int expeditionMasterId)
         {
             var expedition = Masters.GetExpedition(expeditionMasterId);
-            if (expedition == null)
-            {
-                return false;
-            }
-            var condition = expedition.UnlockCondition;
-            var paid = condition as UnlockConditionPaid;
-            if (paid != null)
-            {
-                return _game.ProductModel.IsPurchased(paid.ProductMaster);
-            }
-            var dungeon = condition as UnlockConditionDungeon;
-            if (dungeon != null)
-            {
-                return _game.DungeonModel.GetAchievedCount(dungeon.DungeonMaster.Id) >= dungeon.Count;
-            }
-            var other = condition as UnlockConditionExpedition;
-            if (other != null)
-            {
-                return GetFinishedCount(other.ExpeditionMaster.Id) >= other.Count;
-            }
-            return true;
+            return expedition != null && _game.IsMet(expedition.UnlockCondition);
         }
 
         /// <summary>
@@ -132,7 +107,7 @@ namespace BrateVo.DotRike.Game.Children
             {
                 rewards.AddRange(expedition.JustOnceItemLotteryTable.Rewards ?? Enumerable.Empty<ItemLotteryItem>());
             }
-            var drawn = Draw(expedition.Rewards, random);
+            var drawn = ProbabilityTable.Choose(expedition.Rewards, random);
             if (drawn != null)
             {
                 rewards.Add(drawn);
@@ -161,7 +136,7 @@ namespace BrateVo.DotRike.Game.Children
         /// </summary>
         public bool? ConfirmTime()
         {
-            var serverTime = ServerTime();
+            var serverTime = TimeServer.TimeServerClient.GetTime();
             if (serverTime == null)
             {
                 return null;
@@ -184,7 +159,7 @@ namespace BrateVo.DotRike.Game.Children
         /// </summary>
         public bool TryGetExpeditionCompleteInstantlyDate(out DateTimeOffset serverTime)
         {
-            serverTime = ServerTime() ?? DateTimeOffset.UtcNow;
+            serverTime = TimeServer.TimeServerClient.GetTime() ?? DateTimeOffset.UtcNow;
             return GetCompleteInstantlyRemainingCount() > 0;
         }
 
@@ -216,26 +191,6 @@ namespace BrateVo.DotRike.Game.Children
                 Data.Expeditions.Add(record);
             }
             return record;
-        }
-
-        static ItemLotteryItem Draw(IEnumerable<ItemLotteryItem> items, RandomBase random)
-        {
-            var candidates = (items ?? Enumerable.Empty<ItemLotteryItem>()).Where(x => x.Probability > 0).ToArray();
-            var total = candidates.Sum(x => x.Probability);
-            if (total <= 0)
-            {
-                return null;
-            }
-            var pick = random.Next(total);
-            foreach (var candidate in candidates)
-            {
-                if (pick < candidate.Probability)
-                {
-                    return candidate;
-                }
-                pick -= candidate.Probability;
-            }
-            return null;
         }
 
         internal void Refresh()

@@ -160,20 +160,7 @@ namespace BrateVo.DotRike.Game.Children
 
         public void OpenGalleryReward(int giftMasterId)
         {
-            if (Data.OpenedGalleryGiftIds.Contains(giftMasterId))
-            {
-                return;
-            }
-            Data.OpenedGalleryGiftIds.Add(giftMasterId);
-            var gift = Masters.GetGift(giftMasterId);
-            if (gift != null)
-            {
-                _game.ItemModel.Receive(gift);
-            }
-            else
-            {
-                _game.Save();
-            }
+            _game.ItemModel.OpenGift(Data.OpenedGalleryGiftIds, giftMasterId);
         }
 
         /// <summary>
@@ -241,7 +228,7 @@ namespace BrateVo.DotRike.Game.Children
         GalleryMasterEnemy FindGalleryMasterEnemyByEnemy(int enemyMasterId)
         {
             return Masters.Gallerys.OfType<GalleryMasterEnemy>()
-                .FirstOrDefault(x => x.EnemyMasterId == enemyMasterId || (x.EnemyMasterIds != null && x.EnemyMasterIds.Contains(enemyMasterId)));
+                .FirstOrDefault(x => x.EnemyMasterIds.Contains(enemyMasterId));
         }
 
         static IEnumerable<int> ItemMasterIdsOf(GalleryMaster gallery)

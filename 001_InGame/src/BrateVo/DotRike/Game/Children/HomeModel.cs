@@ -105,12 +105,12 @@ namespace BrateVo.DotRike.Game.Children
         /// <summary>
         /// The one-time gifts not yet opened.
         /// </summary>
-        public IEnumerable<GiftMaster> OneTimeGifts => (Setting.OneTimeGiftMasters ?? Enumerable.Empty<GiftMaster>())
+        public IEnumerable<GiftMaster> OneTimeGifts => Setting.OneTimeGiftMasters
             .Where(x => !Data.OpenedOneTimeGiftIds.Contains(x.Id)).ToArray();
 
         public void OpenOneTimeGift(int giftMasterId)
         {
-            var gift = (Setting.OneTimeGiftMasters ?? Enumerable.Empty<GiftMaster>()).FirstOrDefault(x => x.Id == giftMasterId);
+            var gift = Setting.OneTimeGiftMasters.FirstOrDefault(x => x.Id == giftMasterId);
             if (gift == null || Data.OpenedOneTimeGiftIds.Contains(giftMasterId))
             {
                 return;
@@ -152,15 +152,7 @@ namespace BrateVo.DotRike.Game.Children
         /// </summary>
         public int? NextGiftFromFairyDramaId()
         {
-            var ids = Setting.FairyBreadGiftDramaIds ?? new int[0];
-            if (ids.Length == 0)
-            {
-                return null;
-            }
-            var id = ids[Data.FairyDramaCount % ids.Length];
-            Data.FairyDramaCount++;
-            _game.Save();
-            return id;
+            return InTurn(Setting.FairyBreadGiftDramaIds, Data.FairyDramaCount++);
         }
 
         /// <summary>
@@ -168,15 +160,16 @@ namespace BrateVo.DotRike.Game.Children
         /// </summary>
         public int? NextHintDramaId()
         {
-            var ids = Setting.HintDramaIds ?? new int[0];
-            if (ids.Length == 0)
-            {
-                return null;
-            }
-            var id = ids[Data.HintDramaCount % ids.Length];
-            Data.HintDramaCount++;
+            return InTurn(Setting.HintDramaIds, Data.HintDramaCount++);
+        }
+
+        /// <summary>
+        /// The id at the count kept in the save (already counted on), going round the list.
+        /// </summary>
+        int? InTurn(int[] ids, int count)
+        {
             _game.Save();
-            return id;
+            return ids == null || ids.Length == 0 ? (int?)null : ids[count % ids.Length];
         }
 
         public IEnumerable<OptionMenu> GetOptionMenuItems()

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reactive.Subjects;
 
 namespace BrateVo.DotRike.Game.Children
 {
@@ -11,7 +12,7 @@ namespace BrateVo.DotRike.Game.Children
     public class ItemModel
     {
         readonly GameModel _game;
-        readonly ValueChanges<bool> _canAcquisitionBreadChanged = new ValueChanges<bool>();
+        readonly Subject<bool> _canAcquisitionBreadChanged = new Subject<bool>();
 
         public Inventory<Item> BaggageItems { get; private set; }
 
@@ -315,6 +316,27 @@ namespace BrateVo.DotRike.Game.Children
             }
             _game.Save();
             Refresh();
+        }
+
+        /// <summary>
+        /// Opens a gift once: its id is kept in the list of opened gifts and its items are given.
+        /// </summary>
+        internal void OpenGift(List<int> opened, int giftMasterId)
+        {
+            if (opened.Contains(giftMasterId))
+            {
+                return;
+            }
+            opened.Add(giftMasterId);
+            var gift = Masters.GetGift(giftMasterId);
+            if (gift != null)
+            {
+                Receive(gift);
+            }
+            else
+            {
+                _game.Save();
+            }
         }
 
         internal Item NewItem(ItemMaster master, int value)

@@ -44,7 +44,6 @@ namespace BrateVo.DotRike.Pages.Dungeon
             Mode = mode;
             _player = player;
             Item = item;
-            _getFootItem = () => null;
         }
 
         public DungeonItemOperationDialogModel(Player player, DungeonItem item, bool isPutting, Func<FieldItemContentModel> getFootItem)

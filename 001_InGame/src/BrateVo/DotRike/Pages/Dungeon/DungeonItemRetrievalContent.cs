@@ -77,5 +77,14 @@ namespace BrateVo.DotRike.Pages.Dungeon
             // The name already carries its colour markup, so the view writes it as is.
             DisplayName = item.GetDisplayNameWithColor();
         }
+
+        /// <summary>
+        /// A row whose worn mark the caller decides, as the salvaged items after a run show it.
+        /// </summary>
+        public DungeonItemRetrievalContentModel(Item item, bool isEquipped)
+        {
+            Thumbnail = new Common.Thumbnail.ItemThumbnailContentModel(item, isEquipped);
+            DisplayName = item.GetDisplayNameWithColor();
+        }
     }
 }

@@ -5,7 +5,6 @@ using BrateVo.DotRike.ResourceModel;
 using BrateVo.DotRike.UI;
 using TaskNavigation.Navigatables.Dialogs;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace BrateVo.DotRike.Pages.Dungeon
 {
@@ -58,45 +57,6 @@ namespace BrateVo.DotRike.Pages.Dungeon
 
             var gamePad = this.GetDataBagValue<GamePadController>();
             gamePad.ClickButtonDown(GamePadController.ButtonType.B, _closeButton, Disposables, () => Close());
-        }
-    }
-
-    [DataContextType(typeof(DungeonSalvagedItemContentModel))]
-    public class DungeonSalvagedItemContent : CommonView
-    {
-        [SerializeField] private ContentControl _thumbnailControl = default!;
-        [SerializeField] private Text _nameText = default!;
-
-        public DungeonSalvagedItemContentModel ViewModel => (DungeonSalvagedItemContentModel)DataContext;
-
-        private void SetBindingThis(DungeonSalvagedItemContentModel value)
-        {
-            _thumbnailControl.DataContext = value.Thumbnail;
-            _nameText.text = value.DisplayName;
-        }
-
-        private void OnStart()
-        {
-            DataContextChanged.Subscribe(dc =>
-            {
-                if (ViewModel == null)
-                {
-                    return;
-                }
-
-                SetBindingThis(ViewModel);
-            });
-
-            if (ViewModel != null)
-            {
-                SetBindingThis(ViewModel);
-            }
-        }
-
-        protected override void StartInternal()
-        {
-            base.StartInternal();
-            OnStart();
         }
     }
 }

@@ -2,7 +2,6 @@ namespace BrateVo.DotRike.Pages.Home
 {
     using WelneLio.ComponentModel;
     using BrateVo.DotRike.Game.Children;
-    using System;
     using System.Linq;
     using System.Collections.Generic;
     using BrateVo.DotRike.Game;

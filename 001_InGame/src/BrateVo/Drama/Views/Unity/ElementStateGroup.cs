@@ -7,8 +7,6 @@ namespace BrateVo.Drama.Views.Unity
     /// </summary>
     public class ElementStateGroup : MonoBehaviour
     {
-        public string State { get; private set; }
-
         public void ChangeState(string state)
         {
             OnStateChanged(state);
@@ -16,7 +14,6 @@ namespace BrateVo.Drama.Views.Unity
 
         protected virtual void OnStateChanged(string state)
         {
-            State = state;
         }
     }
 }
