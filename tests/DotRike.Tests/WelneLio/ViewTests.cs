@@ -77,7 +77,6 @@ namespace DotRike.Tests.WelneLioTests
             panel.SetDataBagValue(42);
 
             Assert.Same(service, view.GetDataBagValue<DerivedService>());
-            Assert.Same(service, view.GetDataBagValue<Service>());
             Assert.Same(camera, view.GetDataBagValue<Transform>("SpriteStudioCameraView"));
             Assert.Equal(42, view.GetDataBagValue<int>());
             Assert.Null(view.GetDataBagValue<string>());

@@ -26,8 +26,7 @@ namespace WelneLio.UI.Controls
         }
 
         /// <summary>
-        /// A value stored under T, else the latest stored value that is a T (an interface or base
-        /// type asked for finds the object stored under its own type).
+        /// The value stored under T.
         /// </summary>
         public bool TryGetValue<T>(out T value)
         {
@@ -36,14 +35,6 @@ namespace WelneLio.UI.Controls
                 if (x.Key == typeof(T))
                 {
                     value = (T)x.Value;
-                    return true;
-                }
-            }
-            for (var i = _typed.Count - 1; i >= 0; i--)
-            {
-                if (_typed[i].Value is T found)
-                {
-                    value = found;
                     return true;
                 }
             }
