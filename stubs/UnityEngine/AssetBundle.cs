@@ -40,16 +40,12 @@ namespace UnityEngine
             name = Path.GetFileName(directory.TrimEnd('/', '\\'));
         }
 
-        /// <summary>The bundle at that directory (a file:// address is accepted), or null when there is none.</summary>
+        /// <summary>The bundle at that directory, or null when there is none.</summary>
         public static AssetBundle LoadFromFile(string path)
         {
             if (string.IsNullOrEmpty(path))
             {
                 return null;
-            }
-            if (path.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
-            {
-                path = Uri.UnescapeDataString(new Uri(path).LocalPath);
             }
             var full = Path.GetFullPath(path);
             if (!Directory.Exists(full))

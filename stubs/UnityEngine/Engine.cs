@@ -203,17 +203,11 @@ namespace UnityEngine
                 var data = new PointerEventData(EventSystem.current)
                 {
                     position = ScreenPointOf(go),
-                    button = PointerEventData.InputButton.Left,
-                    clickCount = 1,
                 };
                 data.pressPosition = data.position;
-                data.pointerCurrentRaycast = new RaycastResult { gameObject = go };
-                data.pointerPressRaycast = data.pointerCurrentRaycast;
                 var down = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
                 var clickHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
                 var press = down ?? clickHandler;
-                data.pointerPress = press;
-                data.rawPointerPress = go;
                 var handled = (object)down != null;
                 if ((object)press != null)
                 {

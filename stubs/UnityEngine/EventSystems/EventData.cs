@@ -11,30 +11,13 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton
-        {
-            Left,
-        }
-
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
         {
         }
 
-        public GameObject rawPointerPress { get; set; }
-
-        public GameObject pointerPress { get; set; }
-
-        public RaycastResult pointerCurrentRaycast { get; set; }
-
-        public RaycastResult pointerPressRaycast { get; set; }
-
         public Vector2 position { get; set; }
 
         public Vector2 pressPosition { get; set; }
-
-        public int clickCount { get; set; }
-
-        public InputButton button { get; set; }
     }
 
     public struct RaycastResult
