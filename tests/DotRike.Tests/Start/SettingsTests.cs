@@ -4,6 +4,7 @@ using BrateVo.DotRike;
 using BrateVo.DotRike.Game;
 using BrateVo.DotRike.Pages;
 using BrateVo.DotRike.Pages.Startup;
+using BrateVo.DotRike.UI;
 using DotRike.Host;
 using UnityEngine;
 using Xunit;
@@ -26,6 +27,7 @@ namespace DotRike.Tests.Start
                 world.Boot();
                 var title = world.WaitForPage<StartupTitlePage>();
                 Assert.Equal(LanguageCode.Japanese, world.Scene.LocalizationManager.LanguageCode);
+                Assert.Equal("クラウドセーブ", CloudMenuLabel(title));
 
                 world.Tap("_startButton");
                 world.WaitForDialog<LanguageSelectionDialog>();
@@ -36,7 +38,13 @@ namespace DotRike.Tests.Start
                 Assert.Equal(LanguageCode.English, world.Scene.LocalizationManager.LanguageCode);
                 Assert.True(world.Scene.LocalizationManager.IsLanguageSelected);
                 Assert.Contains("\"LanguageCode\":\"English\"", world.Read("clientconfig.json"));
+                Assert.Equal("Cloud save", CloudMenuLabel(world.WaitForPage<StartupTitlePage>()));
             }
+        }
+
+        static string CloudMenuLabel(StartupTitlePage title)
+        {
+            return title.GetComponentsInChildren<CommonButton>().First(x => x.name == "_cloudMenuButton").Label;
         }
 
         [Fact]
