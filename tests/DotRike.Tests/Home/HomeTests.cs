@@ -194,6 +194,15 @@ namespace DotRike.Tests.Home
                 world.TapIn(world.WaitForDialog<PurchaseDialog>(), "_buyIAPButton");
                 Assert.Equal(TermDefinition.PurchaseDialog.PaymentDeclinedMessage, world.Message());
                 Assert.False(game.CharacterModel.IsUnlocked(2));
+
+                // Salvage, in the Other tab, is asked for by name, for medals or in the store: the gold group is hidden with what it holds.
+                world.Tap("_positiveButton");
+                world.Close<PurchaseDialog>();
+                TapRow(world, "_shopTypeToggles#3");
+                TapRow(world, "_contentButton#2");
+                var salvage = world.WaitForDialog<PurchaseDialog>();
+                Assert.StartsWith(string.Format(TermDefinition.PurchaseDialog.ConfirmPurchaseExpandMessageFormat, "Salvage"), TextOf(salvage, "_descriptionText"));
+                Assert.DoesNotContain(salvage.GetComponentsInChildren<Transform>(), x => x.name == "_buyGoldButton");
             }
         }
 
