@@ -37,9 +37,7 @@ namespace DotRike.Tests.Dungeon
                 world.WaitForDialog<PurchaseDialog>();
                 world.Settle();
                 world.Tap("_buyIAPButton");
-                // A purchase is final, the dialog warns; then the store answers that nothing was paid.
-                world.Message();
-                world.Tap("_positiveButton");
+                // The store answers that nothing was paid.
                 Assert.Equal(TermDefinition.PurchaseDialog.PaymentDeclinedMessage, world.Message());
                 world.Tap("_positiveButton");
                 world.Close<PurchaseDialog>();

@@ -28,6 +28,12 @@ namespace DotRike.Tests.GameTests
                 game.ProductModel.Purchase(1);
                 Assert.True(game.CharacterModel.IsUnlocked(2));
                 Assert.False(game.HomeModel.HideAdBanner.Item);
+
+                // Salvage is kept for every later fall; a consumable (tickets) is used up, so it is not recorded.
+                Assert.True(game.ProductModel.PurchaseWithMedal(game.Masters.GetProduct(4)));
+                Assert.True(game.ProductModel.PurchaseWithMedal(game.Masters.GetProduct(7)));
+                Assert.True(game.DungeonModel.IsDungeonSalvation);
+                Assert.Equal(new[] { 1, 4 }, game.BackupModel.GetBackup().SyncResult.PurchasedProductIds);
             }
         }
     }

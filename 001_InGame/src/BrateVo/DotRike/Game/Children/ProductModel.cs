@@ -1,4 +1,5 @@
 using System.Linq;
+using UnityEngine.Purchasing;
 
 namespace BrateVo.DotRike.Game.Children
 {
@@ -87,7 +88,11 @@ namespace BrateVo.DotRike.Game.Children
 
         void Grant(ProductMaster product)
         {
-            _game.Data.PurchasedProductIds.Add(product.Id);
+            // Only a kept product is recorded as bought; a consumable is used up by what it gives.
+            if (product.ProductType != ProductType.Consumable)
+            {
+                _game.Data.PurchasedProductIds.Add(product.Id);
+            }
             foreach (var reward in product.Items ?? Enumerable.Empty<RewardItem>())
             {
                 _game.ItemModel.Receive(reward, isPurchased: true);
