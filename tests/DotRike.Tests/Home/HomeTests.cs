@@ -226,7 +226,8 @@ namespace DotRike.Tests.Home
                 // What the home navigator builds the expedition run's "Dungeon" route from.
                 Assert.True(StartWorld.Until(() => finished.IsCompleted), "the expedition did not finish");
                 Assert.Equal(1, finished.Result.ExpeditionMaster.Id);
-                Assert.NotEmpty(finished.Result.Items);
+                // A first finish brings back one item, drawn from the just-once table (the Antidote Ring).
+                Assert.Equal(16, Assert.Single(finished.Result.Items).MasterId);
                 Assert.Null(expeditions.CurrentExpedition.Item);
             }
         }

@@ -102,20 +102,13 @@ namespace BrateVo.DotRike.Game.Children
             }
             var record = GetRecord(expedition.Id);
             var random = new XorshiftRandom();
-            var rewards = new List<ItemLotteryItem>();
-            if (record.FinishedCount == 0 && expedition.JustOnceItemLotteryTable != null)
-            {
-                rewards.AddRange(expedition.JustOnceItemLotteryTable.Rewards ?? Enumerable.Empty<ItemLotteryItem>());
-            }
-            var drawn = ProbabilityTable.Choose(expedition.Rewards, random);
+            // One item is brought back: drawn from the just-once table on a first finish, else from the rewards.
+            var table = record.FinishedCount == 0 && expedition.JustOnceItemLotteryTable != null ? expedition.JustOnceItemLotteryTable.Rewards : expedition.Rewards;
+            var drawn = ProbabilityTable.Choose(table ?? Enumerable.Empty<ItemLotteryItem>(), random);
+            var items = new List<Item>();
             if (drawn != null)
             {
-                rewards.Add(drawn);
-            }
-            var items = new List<Item>();
-            foreach (var reward in rewards)
-            {
-                var item = _game.ItemModel.NewItem(reward.ItemMaster, reward.Value);
+                var item = _game.ItemModel.NewItem(drawn.ItemMaster, drawn.Value);
                 Data.StorehouseItems.Add(item);
                 items.Add(item);
             }
