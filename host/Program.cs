@@ -10,7 +10,7 @@ namespace DotRike.Host
     /// typed lines of standard input into touches and keys. After each line it runs frames until
     /// the screen has stayed the same for a second of game time (or a minute has gone by).
     ///   tap NAME[#N]      touch the active object of that name (or Parent/Child path; #N: the N-th shown)
-    ///   key KEYCODE       press a key for one frame (a UnityEngine.KeyCode name, e.g. UpArrow)
+    ///   key KEYCODE...    press keys together for one frame (UnityEngine.KeyCode names, e.g. UpArrow)
     ///   text NAME VALUE   type VALUE into the input field NAME
     ///   slide NAME VALUE  drag the slider NAME to VALUE (e.g. 0.5)
     ///   screen            print the page and the dialogs: objects with texts and buttons
@@ -69,13 +69,16 @@ namespace DotRike.Host
                     }
                     return true;
                 case "key" when argument != null:
-                    if (Enum.TryParse<KeyCode>(argument, true, out var key))
+                    foreach (var name in line.Substring(4).Split(' ', StringSplitOptions.RemoveEmptyEntries))
                     {
-                        Engine.PressKey(key);
-                    }
-                    else
-                    {
-                        Console.Out.WriteLine("no such key: " + argument);
+                        if (Enum.TryParse<KeyCode>(name, true, out var key))
+                        {
+                            Engine.PressKey(key);
+                        }
+                        else
+                        {
+                            Console.Out.WriteLine("no such key: " + name);
+                        }
                     }
                     return true;
                 case "text" when parts.Length == 3:

@@ -22,6 +22,10 @@ namespace InGame
         /// <summary>A throw, recorded once it is over: whether a thrown feed hit is known only then.</summary>
         Act _actRecordedWhenFinished;
 
+        /// <summary>The way a dash goes while it goes on (null when none), and the navigator that steers an auto dash.</summary>
+        Dir? _dashDir;
+        AIDashNavigator _dashNavigator;
+
         static readonly Dictionary<KeyCode, Dir> DirectionKeys = new Dictionary<KeyCode, Dir>
         {
             { KeyCode.UpArrow, Dir.North },
@@ -92,6 +96,12 @@ namespace InGame
                 }
             }
 
+            var dashDir = _dashDir.HasValue && _requestedActs.Count == 0 ? NextDashDir() : null;
+            if (dashDir.HasValue)
+            {
+                RequestMove(dashDir.Value);
+            }
+
             while (_requestedActs.Count > 0)
             {
                 var request = _requestedActs.Dequeue();
@@ -106,11 +116,14 @@ namespace InGame
 
         /// <summary>
         /// The engine's keys: arrows and the number pad walk, Z or Space attacks, C steps in place, X opens
-        /// the items, Escape the menu. With Shift held an arrow only turns the player.
+        /// the items, Escape the menu. With Shift held an arrow only turns the player; with Control (or the pad's dash
+        /// button) held it dashes, unless the dungeon settings turn dash off.
         /// </summary>
         void ReadKeys()
         {
             var isTurnOnly = Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift);
+            var isDash = !OptionModel.IsDashModeDisabled && (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl)
+                || GamePadController.IsConnected && GamePadController.ButtonPressed(GamePadController.ButtonType.InGameDash));
             foreach (var pair in DirectionKeys)
             {
                 if (Input.GetKeyDown(pair.Key))
@@ -119,6 +132,10 @@ namespace InGame
                     {
                         Player.UpdateDir(pair.Value);
                         Player.PlayWalk();
+                    }
+                    else if (isDash)
+                    {
+                        StartDash(pair.Value);
                     }
                     else
                     {
@@ -170,6 +187,37 @@ namespace InGame
         void RequestMove(Dir dir)
         {
             RequestAct(new PlayerActRecord(PlayerActType.Move, dir));
+        }
+
+        /// <summary>
+        /// A dash that way: AIDashNavigator steers it from a room when auto dash is the default, else it goes
+        /// straight. Its first step is taken as a walk would be when the dash cannot start.
+        /// </summary>
+        void StartDash(Dir dir)
+        {
+            _dashDir = dir;
+            _dashNavigator = OptionModel.DefaultIsAutoDash && _floor.FindRoom(Player.Loc) != null
+                ? new AIDashNavigator(_pathFinder, Player, () => _floor, _fieldItems, _fieldTraps, _enemies)
+                : null;
+            RequestMove(NextDashDir() ?? dir);
+        }
+
+        /// <summary>
+        /// The dash's next step: where the navigator steers, else straight on. Null, which ends the dash, when an
+        /// enemy is in sight, when the navigator finds no way, or before a step that would not be a plain walk;
+        /// the navigator's last step ends it after that step.
+        /// </summary>
+        Dir? NextDashDir()
+        {
+            var navigated = _dashNavigator?.Navigate(_dashDir);
+            var dir = _dashNavigator == null ? _dashDir : navigated?.Dir;
+            var isStopped = dir == null || _enemies.Any(e => e.Visible) || !_floor.CanAdvance(Player.Loc, dir.Value, false)
+                || !CanPlaceCharacter(Player.Loc.Forward(dir.Value), true);
+            if (isStopped || navigated?.IsArrival == true)
+            {
+                _dashDir = null;
+            }
+            return isStopped ? null : dir;
         }
 
         void RequestAttack()

@@ -362,9 +362,20 @@ namespace InGame
         void ShowFloor()
         {
             _mapView = new MapView(_floor.Map);
+            // A boss floor's stairs stay hidden until its boss falls (OnBossDied shows them).
+            if (_enemies.Any(e => e.IsBoss && e.Hp > 0))
+            {
+                _floor.HideStairs();
+            }
+            // The dungeon's cleared help waits on the last floor until its stairs are stepped on (OnPlayerMoved).
+            if (IsBottomFloor && _dungeon.ClearedHelpMasterId.HasValue)
+            {
+                _helpQueue.Put(_dungeon.ClearedHelpMasterId.Value, GameState.DungeonCleared);
+            }
             _isFloorEnemyRevealed = false;
             _isFloorItemRevealed = false;
             _isTurnStarted = false;
+            _dashDir = null;
             _actUpdater.Clear();
             _adjacentEnemyChecker.ClearPrev();
 

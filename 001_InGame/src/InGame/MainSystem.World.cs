@@ -116,6 +116,11 @@ namespace InGame
             }
             UpdateEnemyVisible();
             UpdateFieldItemVisible();
+            // The step that clears the dungeon plays its cleared help when the walk is over (ActUpdater).
+            if (IsBottomFloor && dst == _floor.StairsLoc && _floor.IsStairsVisible)
+            {
+                _helpQueue.Transfer(GameState.DungeonCleared);
+            }
         }
 
         /// <summary>

@@ -4,8 +4,10 @@ using BrateVo.DotRike.Pages.Home;
 using BrateVo.DotRike.Pages.Startup;
 using DotRike.Host;
 using DotRike.Tests.Start;
+using InGame;
 using UnityEngine;
 using Xunit;
+using Assert = Xunit.Assert;
 using TermDefinition = BrateVo.DotRike.TermDefinition;
 
 namespace DotRike.Tests.Dungeon
@@ -57,7 +59,7 @@ namespace DotRike.Tests.Dungeon
         }
 
         [Fact]
-        public void ReachingTheForestsLastFloorGivesItsReward()
+        public void ReachingTheForestsLastFloorGivesItsReward_AndItsStairsShowItsClearedHelp()
         {
             using (var dungeon = new DungeonWorld())
             {
@@ -70,6 +72,30 @@ namespace DotRike.Tests.Dungeon
                 Assert.Contains(gift.GetComponentsInChildren<UnityEngine.UI.Text>(), x => x.text == "10 Medal");
                 world.Tap("_closeButton");
                 Assert.True(StartWorld.Until(() => world.Scene.Game.ItemModel.Medal.Item == 10), "no medals came");
+
+                // The step onto the last stairs plays the forest's cleared help before the run ends (the player is
+                // put beside them, out of the fights on the way).
+                var sys = dungeon.System;
+                var stairs = sys.Floor.StairsLoc;
+                sys.Player.UpdateLoc(Dirs.All.Select(d => stairs.Forward(d)).First(x => sys.CanPlaceCharacter(x, true) && sys.Floor.CanAdvance(x, x.Toward(stairs), false)));
+                Assert.True(dungeon.WalkTo(() => stairs), "the stairs were not reached");
+                Assert.Equal("Hunger", world.WaitForDialog<DungeonTipsDialog>().GetComponentsInChildren<UnityEngine.UI.Text>().First(x => x.name == "_titleText").text);
+            }
+        }
+
+        [Fact]
+        public void ABossFloorsStairsStayHiddenUntilItsBossFalls()
+        {
+            using (var dungeon = new DungeonWorld("{\"IsTutorialCleared\":true,\"IsOpeningRead\":true,\"Dungeons\":[{\"DungeonMasterId\":2,\"ClearCount\":1}]}"))
+            {
+                dungeon.EnterFromHome("Burning Cave");
+                var sys = dungeon.System;
+                // The cave's last floor holds the Baby Dragon.
+                sys.Debug_MoveDebugFloor(5);
+                Assert.True(StartWorld.Until(() => sys.FloorNumber == 5 && sys.GetEnemies().Any(e => e.IsBoss)), "no boss on the last floor");
+                Assert.False(sys.Floor.IsStairsVisible);
+                sys.GetEnemies().Single(e => e.IsBoss).OnDied(BrateVo.DotRike.DeathCauseType.Battle, false, sys);
+                Assert.True(sys.Floor.IsStairsVisible);
             }
         }
 
@@ -108,6 +134,13 @@ namespace DotRike.Tests.Dungeon
                 world.WaitForPage<StartupTitlePage>();
                 world.Tap("_startButton");
                 Assert.True(StartWorld.Until(() => (world.Scene.GroupNavigator.CurrentPage as DungeonPage)?.ViewModel?.Mode == DungeonGroupModel.ExecMode.Opening));
+                // The opening's drama is read page by page.
+                Assert.True(StartWorld.Until(() => Object.FindObjectOfType<DramaView>() != null), "no opening drama");
+                for (var pages = 0; pages < 10 && Object.FindObjectOfType<DramaView>() != null; pages++)
+                {
+                    world.Settle();
+                    HostScreen.Tap(world.Scene, "_eventTrigger");
+                }
                 Assert.True(StartWorld.Until(() => (world.Scene.GroupNavigator.CurrentPage as DungeonPage)?.ViewModel?.Mode == DungeonGroupModel.ExecMode.Dungeon &&
                     dungeon.System?.Floor != null), "no tutorial after the opening");
                 Assert.True(dungeon.System.IsTutorialDungeon);
@@ -128,6 +161,7 @@ namespace DotRike.Tests.Dungeon
                 }
                 world.WaitForPage<HomePage>();
                 Assert.True(world.Scene.Game.DungeonModel.IsTutorialCleared);
+                Assert.False(world.Scene.Game.ReadTipsModel.IsUnread(BrateVo.DotRike.TipsCategory.DefaultHint, 1), "the tutorial showed no help");
             }
         }
 

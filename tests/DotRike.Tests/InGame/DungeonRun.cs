@@ -43,11 +43,13 @@ namespace DotRike.Tests.InGameTests
         public DungeonRun(int seed)
         {
             Game = _world.StartGame();
-            // Without the page its dialogs are not here: the dungeon's floor rewards count as given.
+            // Without the page its dialogs are not here: the dungeon's floor rewards count as given, and it plays
+            // no help when cleared.
             foreach (var reward in Game.Masters.DungeonRewards)
             {
                 Game.DungeonModel.OpenDungeonReward(reward.GiftMasterId);
             }
+            typeof(DungeonMaster).GetProperty(nameof(DungeonMaster.DungeonClearedHelpId)).SetValue(Game.Masters.GetDungeon(DungeonId), null);
             Model = new DungeonPageModel(new DungeonGroupModel(Game, DungeonId, CharacterId));
             var dungeonModel = Game.DungeonModel;
             Interruption = new InterruptionManager(dungeonModel.DungeonInterruptionStorage, dungeonModel.DungeonReplayInterruptionStorage);

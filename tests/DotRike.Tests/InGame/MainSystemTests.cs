@@ -126,6 +126,61 @@ namespace DotRike.Tests.InGameTests
         }
 
         [Fact]
+        public void ADashKeepsSteppingUntilTheNavigatorArrivesOrAWallStopsIt_AndWithDashOffIsOneStep()
+        {
+            using (var run = new DungeonRun(1))
+            {
+                var sys = run.Sys;
+                foreach (var enemy in sys.GetEnemies().ToArray())
+                {
+                    sys.RemoveEnemy(enemy, DeathCauseType.System);
+                }
+                sys.ClearFieldItems();
+                Loc Dash(Dir d)
+                {
+                    Engine.PressKey(KeyCode.LeftControl);
+                    Engine.PressKey(DungeonRun.Keys[d]);
+                    for (var at = new Loc(-1, -1); at != sys.Player.Loc; run.Idle())
+                    {
+                        at = sys.Player.Loc;
+                    }
+                    return sys.Player.Loc;
+                }
+                Loc WallAhead(Loc from, Dir d)
+                {
+                    while (sys.Floor.CanAdvance(from, d, false) && sys.CanPlaceCharacter(from.Forward(d), true))
+                    {
+                        from = from.Forward(d);
+                    }
+                    return from;
+                }
+
+                // The player stands in a room with a way ahead of four cells at least and no entrance or stairs near.
+                var (start, dir) = sys.Floor.Rooms.SelectMany(r => r.RoomCellLocs, (r, c) => (r, c))
+                    .SelectMany(x => new[] { Dir.North, Dir.East, Dir.South, Dir.West }, (x, d) => (x.r, x.c, d))
+                    .Where(x => sys.CanPlaceCharacter(x.c, true) && WallAhead(x.c, x.d).ChebyshevDistance(x.c) >= 4 &&
+                        x.r.InnerEntrances.Append(sys.Floor.StairsLoc).All(e => e.SquareDistance(x.c) > 4))
+                    .Select(x => (x.c, x.d)).First();
+                sys.Player.UpdateLoc(start);
+
+                // Auto dash: the navigator steers to the item two cells ahead and stops there.
+                var item = start.Forward(dir).Forward(dir);
+                sys.AddFieldItem(FieldItemFactory.CreateWithDiscovered(DungeonItemFactory.CreateWithValue(sys.Masters.GetItem(8), 0, null, ItemIdentificationType.All), item, false));
+                sys.OptionModel.DefaultIsAutoDash = true;
+                Assert.Equal(item, Dash(dir));
+
+                // Plain dash: straight on until the wall.
+                sys.OptionModel.DefaultIsAutoDash = false;
+                Assert.Equal(WallAhead(item, dir), Dash(dir));
+
+                // Dash off: the same keys take one step.
+                var here = sys.Player.Loc;
+                sys.OptionModel.IsDashModeDisabled = true;
+                Assert.Equal(here.Forward(dir.Opposite()), Dash(dir.Opposite()));
+            }
+        }
+
+        [Fact]
         public void TakingTheStairsBuildsTheNextFloor()
         {
             using (var run = new DungeonRun(1))
