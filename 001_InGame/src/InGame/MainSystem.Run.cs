@@ -240,6 +240,10 @@ namespace InGame
             yield return FadeOutIterator();
             _dungeon.SetLapRecordSeconds(_dungeon.FloorNumber, (int)_playTimer.ElapsedTime.TotalSeconds);
             _dungeon.SetFloorNumber(_dungeon.FloorNumber + 1);
+            if (!IsReplaying)
+            {
+                _model.DungeonModel.ReachFloor(_dungeon.Id, _dungeon.FloorNumber, Player.LevelValue);
+            }
             _dungeon.ResetFloorTurnCount();
             _runEnd = RunEnd.None;
 
@@ -657,6 +661,11 @@ namespace InGame
             // A stopped timer reads zero, so the run's time is taken first.
             var elapsedSeconds = (int)_playTimer.ElapsedTime.TotalSeconds;
             _playTimer.Stop();
+            if (resultType == DungeonResultType.Success)
+            {
+                // A cleared run's laps end with its last floor; the lap list adds that row only to a run not cleared.
+                _dungeon.SetLapRecordSeconds(_dungeon.FloorNumber, elapsedSeconds);
+            }
             if (!IsReplaying && _dungeonResultManager != null)
             {
                 if (_runEnd == RunEnd.Escape)

@@ -81,10 +81,15 @@ namespace DotRike.Tests.Dungeon
             {
                 dungeon.EnterFromHome("Burning Cave");
                 var world = dungeon.World;
+                var turn = dungeon.System.FloorTurnCount;
+                dungeon.Press(UnityEngine.KeyCode.C, () => dungeon.System.FloorTurnCount != turn);
+                System.Threading.Thread.Sleep(1100);
                 // The debug menu's instant clear.
                 dungeon.System.Debug_CompleteDungeon();
 
                 world.Close<AdventureResultLapRecordDialog>();
+                // The run is kept from its record, before it is stored.
+                world.TapIn(world.WaitForDialog<AdventureResultDetailDialog>(), "_protectButton");
                 world.Close<AdventureResultDetailDialog>();
                 world.Close<AdventureResultSelectionDialog>();
                 world.Close<OneTimeGiftItemDialog>();
@@ -95,7 +100,12 @@ namespace DotRike.Tests.Dungeon
                 var game = world.Scene.Game;
                 Assert.True(game.DungeonModel.IsAchievedTimeAttack);
                 Assert.Equal(20, game.ItemModel.Medal.Item);
-                Assert.Equal(DungeonResultType.Win, game.DungeonModel.RankingStorage.GetHistory().Single().ResultType);
+                var record = game.DungeonModel.RankingStorage.GetHistory().Single();
+                Assert.Equal(DungeonResultType.Win, record.ResultType);
+                Assert.True(record.IsProtected);
+                // The cleared floor's lap is the run's time.
+                Assert.True(record.ElapsedSeconds >= 1);
+                Assert.Equal(record.ElapsedSeconds, record.LapRecordsSeconds[0]);
 
                 // The cave's detail lists all its goals.
                 world.Settle();

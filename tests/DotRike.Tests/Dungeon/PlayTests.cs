@@ -2,6 +2,7 @@ using System.Linq;
 using BrateVo.DotRike.Pages.Dungeon;
 using BrateVo.DotRike.Pages.Home;
 using BrateVo.DotRike.Pages.Startup;
+using BrateVo.DotRike.UI;
 using DotRike.Host;
 using DotRike.Tests.Start;
 using UnityEngine;
@@ -32,9 +33,10 @@ namespace DotRike.Tests.Dungeon
                 var turn = sys.FloorTurnCount;
                 Assert.True(dungeon.Press(KeyCode.Z, () => sys.FloorTurnCount > turn), "the attack took no turn");
 
-                // The menu's status shows the character's portrait.
+                // The menu's buttons are labelled; its status shows the character's portrait.
                 Assert.True(dungeon.Press(KeyCode.Escape, () => world.Dialogs().LastOrDefault() is DungeonMenuDialog));
                 world.Settle();
+                Assert.DoesNotContain(world.Dialogs().Last().GetComponentsInChildren<CommonButton>(), x => string.IsNullOrEmpty(x.Label));
                 world.Tap("_statusButton");
                 var status = world.WaitForDialog<DungeonCharacterStatusDialog>();
                 world.Settle();
@@ -47,7 +49,10 @@ namespace DotRike.Tests.Dungeon
                 {
                     Assert.True(dungeon.Press(KeyCode.X, () => world.Dialogs().LastOrDefault() is DungeonItemSelectionDialog));
                     world.TapIn(world.Dialogs().Last(), "DungeonItemSelectionContent(Clone)");
-                    world.TapIn(world.WaitForDialog<DungeonItemOperationDialog>(), button);
+                    var operation = world.WaitForDialog<DungeonItemOperationDialog>();
+                    world.Settle();
+                    Assert.DoesNotContain(operation.GetComponentsInChildren<CommonButton>(), x => string.IsNullOrEmpty(x.Label));
+                    world.TapIn(operation, button);
                     Assert.True(StartWorld.Until(() => sys.Player.Items.Count() == left), button + " took no item");
                 }
 

@@ -145,16 +145,24 @@ namespace DotRike.Tests.InGameTests
         {
             using (var run = new DungeonRun(1))
             {
+                var checkpointLevel = 0;
                 for (var i = 0; i < 10 && !run.Running.IsCompleted; i++)
                 {
                     run.WalkTo(run.Sys.Floor.StairsLoc);
                     run.Idle();
+                    if (checkpointLevel == 0 && run.Sys.FloorNumber == 3)
+                    {
+                        checkpointLevel = run.Sys.Player.LevelValue;
+                    }
                 }
                 Assert.True(run.Running.IsCompletedSuccessfully);
                 Assert.False(run.Results.IsInterrupted);
                 Assert.Equal(DungeonResultType.Win, run.Results.ResultData.ResultType);
                 Assert.Equal(run.Game.Masters.GetDungeon(DungeonRun.DungeonId).FloorCount, run.Results.ResultData.FloorNumber);
                 Assert.False(run.Interruption.Exists());
+                // The forest's checkpoint floor was reached: later runs may start there at the level the player had.
+                Assert.True(run.Game.DungeonModel.TryStartFromCheckpoint(DungeonRun.DungeonId, out var checkpoint));
+                Assert.Equal((3, checkpointLevel), (checkpoint.FloorNumber, checkpoint.StartPlayerLevel));
 
                 var result = MainSystem.GetDungeonResult(run.Game.Masters, DungeonResultType.Win, run.Results,
                     run.Game.Masters.GetDungeon(DungeonRun.DungeonId));

@@ -29,6 +29,11 @@ namespace BrateVo.DotRike
 
         public int? InitialLevel { get; private set; }
 
+        /// <summary>
+        /// The floor whose reaching lets later runs start there; null: none.
+        /// </summary>
+        public int? CheckpointFloorNumber { get; private set; }
+
         public bool IsTutorial { get; private set; }
 
         public bool IsNormal { get; private set; }

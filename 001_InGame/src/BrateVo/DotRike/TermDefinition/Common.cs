@@ -43,17 +43,24 @@ namespace BrateVo.DotRike.TermDefinition
         public static string Past_MinutesFormat => Terms.Get("Common.Past_MinutesFormat");
         public static string Past_SecondsFormat => Terms.Get("Common.Past_SecondsFormat");
         public static string PlayAdvertisingMovieErrorMessage => Terms.Get("Common.PlayAdvertisingMovieErrorMessage");
+        public static string Put => Terms.Get("Common.Put");
         public static string RemoveEquipment => Terms.Get("Common.RemoveEquipment");
         public static string SaveDataDamegedDesciption => Terms.Get("Common.SaveDataDamegedDesciption");
         public static string Score => Terms.Get("Common.Score");
         public static string Sell => Terms.Get("Common.Sell");
         public static string SkipAdvertisingMovieMessage => Terms.Get("Common.SkipAdvertisingMovieMessage");
+        public static string Status => Terms.Get("Common.Status");
+        public static string Suspend => Terms.Get("Common.Suspend");
+        public static string Swap => Terms.Get("Common.Swap");
+        public static string Take => Terms.Get("Common.Take");
+        public static string Throw => Terms.Get("Common.Throw");
         public static string Tread => Terms.Get("Common.Tread");
         public static string Unidentified => Terms.Get("Common.Unidentified");
         public static string UnlockConditionBuyGold => Terms.Get("Common.UnlockConditionBuyGold");
         public static string UnlockConditionBuyInApplicationPurchase => Terms.Get("Common.UnlockConditionBuyInApplicationPurchase");
         public static string UnlockConditionDungeonFormat => Terms.Get("Common.UnlockConditionDungeonFormat");
         public static string UnlockConditionExpeditionFormat => Terms.Get("Common.UnlockConditionExpeditionFormat");
+        public static string Use => Terms.Get("Common.Use");
         public static string Warning => Terms.Get("Common.Warning");
     }
 }

@@ -172,6 +172,18 @@ namespace BrateVo.DotRike.Game.Children
         }
 
         /// <summary>
+        /// Reaching the dungeon's checkpoint floor lets later runs start there, at the level the player had.
+        /// </summary>
+        public void ReachFloor(int dungeonMasterId, int floorNumber, int playerLevel)
+        {
+            if (Masters.GetDungeon(dungeonMasterId).CheckpointFloorNumber == floorNumber)
+            {
+                GetRecord(dungeonMasterId).Checkpoint = new Checkpoint { FloorNumber = floorNumber, StartPlayerLevel = playerLevel };
+                _game.Save();
+            }
+        }
+
+        /// <summary>
         /// The gift for reaching a floor of a dungeon with a character, not yet opened; null when
         /// there is none.
         /// </summary>
@@ -378,16 +390,13 @@ namespace BrateVo.DotRike.Game.Children
         }
 
         /// <summary>
-        /// Keeps or releases a run; false when keeping would pass the limit or the run is unknown.
+        /// Keeps or releases a run; false when keeping would pass the limit. A run not stored yet (the end of a
+        /// run shows it before it is stored) is kept as its caller marks it, when it is stored.
         /// </summary>
         public bool TrySetProtect(DateTimeOffset date, bool isProtected)
         {
             var results = All().Where(x => x.Date == date).ToArray();
-            if (!results.Any())
-            {
-                return false;
-            }
-            if (isProtected && !results[0].IsProtected && GetProtectedItems().Count() >= ProtectedLimit)
+            if (isProtected && !results.Any(x => x.IsProtected) && GetProtectedItems().Count() >= ProtectedLimit)
             {
                 return false;
             }

@@ -52,6 +52,10 @@ namespace BrateVo.DotRike.Pages.Dungeon
             {
                 _useButton.Label = value.IsEquipped ? TermDefinition.Common.RemoveEquipment : TermDefinition.Common.Equipment;
             }
+            else
+            {
+                _useButton.Label = TermDefinition.Common.Use;
+            }
 
             var gamePad = this.GetDataBagValue<GamePadController>();
             gamePad.ClickButtonDown(GamePadController.ButtonType.A, _useButton, DataContextDisposables, () => Close(DungeonItemOperationResultType.Use));
@@ -88,6 +92,10 @@ namespace BrateVo.DotRike.Pages.Dungeon
 
             this.Play(SoundEffects.SystemOpenDialog);
 
+            _throwButton.Label = TermDefinition.Common.Throw;
+            _putButton.Label = TermDefinition.Common.Put;
+            _takeButton.Label = TermDefinition.Common.Take;
+            _swapButton.Label = TermDefinition.Common.Swap;
             _decideButton.Label = TermDefinition.Common.Decide;
             _closeButton.Label = TermDefinition.Common.Close;
             _closeButton.Sound = SoundEffects.SystemCancel;

@@ -59,8 +59,10 @@ namespace BrateVo.DotRike.Pages.Dungeon
 
             _itemButton.Label = TermDefinition.Common.Item;
             _footButton.Label = TermDefinition.DungeonItemSelectionDialog.UnderFoot;
+            _statusButton.Label = TermDefinition.Common.Status;
             _messageHistoryButton.Label = TermDefinition.DungeonMessageHistoryDialog.Title;
             _settingButton.Label = TermDefinition.DungeonSettingDialog.Title;
+            _suspendButton.Label = TermDefinition.Common.Suspend;
             _closeButton.Label = TermDefinition.Common.Close;
             _closeButton.Sound = SoundEffects.SystemCancel;
 
