@@ -503,9 +503,11 @@ namespace InGame
                     break;
                 }
 
-                // A quick player acts again before the turn ends.
+                // A quick player (or one whose act came to nothing, as a blow at a fallen boss) chooses again before
+                // the turn ends, in a later frame, so that one press is one act.
                 if (Player.ActCount > 0 && Player.Hp > 0)
                 {
+                    yield return null;
                     continue;
                 }
 

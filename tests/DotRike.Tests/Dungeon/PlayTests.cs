@@ -99,8 +99,23 @@ namespace DotRike.Tests.Dungeon
                 sys.Debug_MoveDebugFloor(5);
                 Assert.True(StartWorld.Until(() => sys.FloorNumber == 5 && sys.GetEnemies().Any(e => e.IsBoss)), "no boss on the last floor");
                 Assert.False(sys.Floor.IsStairsVisible);
-                sys.GetEnemies().Single(e => e.IsBoss).OnDied(BrateVo.DotRike.DeathCauseType.Battle, false, sys);
+                var boss = sys.GetEnemies().Single(e => e.IsBoss);
+                boss.DamageHp(boss.Hp, new DamageCause(CauseType.Battle, 0), sys.Random);
+                boss.OnDied(BrateVo.DotRike.DeathCauseType.Battle, false, sys);
                 Assert.True(sys.Floor.IsStairsVisible);
+
+                // The fallen boss lies where it fell: once the encounter is over, a step into it comes to nothing and
+                // takes no turn.
+                Assert.True(StartWorld.Until(() => !dungeon.Screen.Contains("_attackButton")), "no encounter");
+                Assert.True(StartWorld.Until(() => dungeon.Screen.Contains("_attackButton")), "the encounter did not end");
+                sys.Player.UpdateLoc(Dirs.All.Select(d => boss.Loc.Forward(d)).First(x => sys.CanPlaceCharacter(x, true) && sys.Floor.CanDirectAttack(x, x.Toward(boss.Loc))));
+                var turn = sys.FloorTurnCount;
+                for (var i = 0; i < 5; i++)
+                {
+                    Engine.PressKey(InGameTests.DungeonRun.Keys[sys.Player.Loc.Toward(boss.Loc)]);
+                    Engine.Frames(30);
+                }
+                Assert.Equal(turn, sys.FloorTurnCount);
             }
         }
 
