@@ -5,7 +5,7 @@ using UnityEngine.UI;
 namespace InGame
 {
     /// <summary>
-    /// The dungeon page's on-screen controls: eight direction buttons, attack, step, items and menu. A press
+    /// The dungeon page's on-screen controls: eight direction buttons, attack, step, items, menu and shoot. A press
     /// waits here until the player's turn takes it. In the tutorial a marker points at the button to press
     /// next.
     /// </summary>
@@ -25,6 +25,7 @@ namespace InGame
             Step,
             Item,
             Menu,
+            Shoot,
         }
 
         [SerializeField] Button _northButton;
@@ -39,6 +40,7 @@ namespace InGame
         [SerializeField] Button _stepButton;
         [SerializeField] Button _itemButton;
         [SerializeField] Button _menuButton;
+        [SerializeField] Button _shootButton;
 
         readonly List<Command> _pressed = new List<Command>();
         GameObject _navigation;
@@ -57,6 +59,7 @@ namespace InGame
             Bind(_stepButton, Command.Step);
             Bind(_itemButton, Command.Item);
             Bind(_menuButton, Command.Menu);
+            Bind(_shootButton, Command.Shoot);
         }
 
         void Bind(Button button, Command command)

@@ -164,6 +164,7 @@ namespace InGame
                 case KeyPad.Command.Menu:
                     yield return MenuIterator();
                     break;
+                case KeyPad.Command.Shoot: RequestAct(new PlayerActRecord(PlayerActType.ShootArrow, Player.Dir, Player.EquippedArrow?.Id ?? 0)); break;
             }
         }
 
@@ -299,7 +300,8 @@ namespace InGame
                 case PlayerActType.UseFootItem:
                 {
                     var fieldItem = FindFieldItem(Player.Loc);
-                    return fieldItem == null ? null : new ActPlayerUseFootItem(Player, fieldItem, null);
+                    return fieldItem == null ? null : fieldItem.Item.IsWand ? new ActPlayerUseFootWand(Player, fieldItem, FindFrontCharacter(Player.Loc, Player.Dir, int.MaxValue))
+                        : (Act)new ActPlayerUseFootItem(Player, fieldItem, null);
                 }
                 case PlayerActType.ThrowFootItem:
                 case PlayerActType.ThrowFootItem2:
@@ -325,6 +327,9 @@ namespace InGame
                     var target = FindOwnItem(record.Arg2);
                     return item == null || target == null ? null : new ActPlayerUseItem(Player, item, target);
                 }
+                case PlayerActType.ShootArrow:
+                    Player.UpdateDir(record.Dir);
+                    return Player.EquippedArrow == null || Player.EquippedArrow.Id != record.Arg1 ? null : CreateShootAct((ShootArrowCauseType)record.Arg2);
             }
             return null;
         }
@@ -373,11 +378,29 @@ namespace InGame
             return new ActPlayerSwing(Player);
         }
 
+        /// <summary>
+        /// One arrow of the equipped ones, shot at the first enemy ahead, or through every enemy up to the wall.
+        /// </summary>
+        Act CreateShootAct(ShootArrowCauseType cause)
+        {
+            var arrowItemId = Player.GetEquipArrowItemId();
+            if (Player.HasAbility(AbilityType.ThroughArrow))
+            {
+                var targets = CollectFrontEnemyThroughToWall(Player.Loc, Player.Dir);
+                return new ActPlayerShootThrough(Player, targets, Player.TakeEquipArrowOne(), cause, arrowItemId);
+            }
+            return new ActPlayerShoot(Player, Player.TakeEquipArrowOne(), cause, arrowItemId, FindFrontEnemy(Player.Loc, Player.Dir, int.MaxValue));
+        }
+
         Act CreateUseItemAct(DungeonItem item)
         {
             if (item.IsWeapon || item.IsShield || item.IsAccessory || item.IsArrow)
             {
                 return new ActPlayerEquipItem(Player, item);
+            }
+            if (item.IsWand)
+            {
+                return new ActPlayerUseWand(Player, item, FindFrontCharacter(Player.Loc, Player.Dir, int.MaxValue));
             }
             return new ActPlayerUseItem(Player, item, null);
         }

@@ -213,7 +213,9 @@ namespace InGame
                     yield return UseOwnItemIterator(item);
                     break;
                 case DungeonItemOperationResultType.Throw:
-                    RequestAct(new PlayerActRecord(PlayerActType.ThrowOwnItem2, Player.Dir, item.Id, 0));
+                    // The equipped arrows are shot, one at a time.
+                    RequestAct(item == Player.EquippedArrow ? new PlayerActRecord(PlayerActType.ShootArrow, Player.Dir, item.Id)
+                        : new PlayerActRecord(PlayerActType.ThrowOwnItem2, Player.Dir, item.Id, 0));
                     break;
                 case DungeonItemOperationResultType.Put:
                     RequestAct(new PlayerActRecord(PlayerActType.PutOwnItem, Player.Dir, item.Id));

@@ -33,7 +33,9 @@ namespace InGame
 
             var boostAbility = _model.IsBoosting ? MasterGetter.GetBoostAbilityOrNull(dungeonMaster.Id) : null;
             Player = PlayerFactory.Create(characterMaster, Loc.Zero, MasterGetter, Math.Max(1, _model.PlayerLevel), false, boostAbility);
-            Player.InitItems(_model.BaggageItems
+            Player.ObserveItemSorted.Subscribe(_ => _replayManager.OnItemSorted());
+            // A dungeon that takes no items (a carry limit of 0) starts with none; the bag stays at home.
+            Player.InitItems(_model.BaggageItems.Where(e => dungeonMaster.CanBringItem)
                 .Select(e => DungeonItemFactory.CreateFromItem(e, e.ItemMaster, ItemIdentificationType.All))
                 .ToArray());
             foreach (var id in _model.EquippedItemIds)
@@ -79,6 +81,7 @@ namespace InGame
             var characterMaster = _dungeon.CharacterMaster;
             var boostAbility = playerData.IsBoosting ? MasterGetter.GetBoostAbilityOrNull(_dungeon.Id) : null;
             Player = PlayerFactory.Create(playerData, characterMaster, MasterGetter, boostAbility);
+            Player.ObserveItemSorted.Subscribe(_ => _replayManager.OnItemSorted());
             Player.InitItems(DungeonItemFactory.CreateFromInterruptionData(playerData, Masters.Items.ToArray()));
             foreach (var id in playerData.EquipmentItemIds ?? Array.Empty<int>())
             {

@@ -1,11 +1,14 @@
 using System.Linq;
+using BrateVo.DotRike;
 using BrateVo.DotRike.Pages.Dungeon;
 using BrateVo.DotRike.Pages.Home;
 using BrateVo.DotRike.Pages.Startup;
 using DotRike.Host;
 using DotRike.Tests.Start;
+using InGame;
 using UnityEngine;
 using Xunit;
+using Assert = Xunit.Assert;
 using TermDefinition = BrateVo.DotRike.TermDefinition;
 
 namespace DotRike.Tests.Dungeon
@@ -57,6 +60,55 @@ namespace DotRike.Tests.Dungeon
         }
 
         [Fact]
+        public void AWandIsWavedAndAnArrowShotAtTheMonsterAhead_AndAThrownShieldHitsIt()
+        {
+            using (var dungeon = new DungeonWorld("{\"IsTutorialCleared\":true,\"IsOpeningRead\":true,\"ItemIdCounter\":4,\"BaggageItems\":[" +
+                "{\"Id\":1,\"MasterId\":12,\"Value\":5},{\"Id\":2,\"MasterId\":5,\"Value\":15},{\"Id\":3,\"MasterId\":3,\"Value\":0}]}"))
+            {
+                dungeon.EnterFromHome("Whispering Forest");
+                var sys = dungeon.System;
+                var world = dungeon.World;
+                var items = sys.Player.Items.ToArray();
+                var (wand, arrows, shield) = (items[0], items[1], items[2]);
+                // A stone golem stands right ahead.
+                var at = sys.Player.Loc;
+                var dir = Dirs.All.First(d => sys.CanPlaceCharacter(at.Forward(d), true) && sys.Floor.CanDirectAttack(at, d));
+                var golem = sys.PlaceEnemy(6, at.Forward(dir), dir.Opposite(), false);
+                sys.Player.UpdateDir(dir);
+                void Operate(DungeonItem item, string button)
+                {
+                    sys.Player.UpdateHp(sys.Player.MaxHp);
+                    Assert.True(dungeon.Press(KeyCode.X, () => world.Dialogs().LastOrDefault() is DungeonItemSelectionDialog));
+                    world.Settle();
+                    Assert.True(HostScreen.Tap(world.Dialogs().Last().GetComponentsInChildren<DungeonItemSelectionContent>().First(x => x.Result == item).transform));
+                    world.TapIn(world.WaitForDialog<DungeonItemOperationDialog>(), button);
+                }
+                bool ReachedGolem(DungeonItem item, int hp) => golem.Hp < hp || Dirs.All.Select(d => golem.Loc.Forward(d)).Append(golem.Loc)
+                    .Any(x => sys.FindFieldItem(x)?.Item.MasterId == item.MasterId);
+
+                // The wand slows the golem and keeps its other charges.
+                Operate(wand, "_useButton");
+                Assert.True(StartWorld.Until(() => golem.IsStatus(StatusType.HalfSpeed)), "the wand did not slow the golem");
+                Assert.Equal(4, wand.Value);
+                Assert.Contains(wand, sys.Player.Items);
+
+                // The equipped arrows are shot one at a time.
+                Operate(arrows, "_useButton");
+                Assert.True(StartWorld.Until(() => sys.Player.EquippedArrow == arrows));
+                var hp = golem.Hp;
+                world.Tap("_shootButton");
+                Assert.True(StartWorld.Until(() => arrows.Value == 14), "no arrow was shot");
+                Assert.True(StartWorld.Until(() => ReachedGolem(arrows, hp)), "the arrow neither hit nor fell");
+
+                // A thrown shield hits as a weapon does.
+                hp = golem.Hp;
+                Operate(shield, "_throwButton");
+                Assert.True(StartWorld.Until(() => !sys.Player.Items.Contains(shield)));
+                Assert.True(StartWorld.Until(() => ReachedGolem(shield, hp)), "the shield neither hit nor fell");
+            }
+        }
+
+        [Fact]
         public void ReachingTheForestsLastFloorGivesItsReward()
         {
             using (var dungeon = new DungeonWorld())
@@ -102,7 +154,7 @@ namespace DotRike.Tests.Dungeon
         [Fact]
         public void AFirstStartPlaysTheOpening_ThenTheTutorialsFloorsLeadHomeWithItCleared()
         {
-            using (var dungeon = new DungeonWorld(null))
+            using (var dungeon = new DungeonWorld("{\"BaggageItems\":[{\"Id\":1,\"MasterId\":2,\"Value\":5}],\"EquippedItemIds\":[1]}"))
             {
                 var world = dungeon.World;
                 world.WaitForPage<StartupTitlePage>();
@@ -111,6 +163,8 @@ namespace DotRike.Tests.Dungeon
                 Assert.True(StartWorld.Until(() => (world.Scene.GroupNavigator.CurrentPage as DungeonPage)?.ViewModel?.Mode == DungeonGroupModel.ExecMode.Dungeon &&
                     dungeon.System?.Floor != null), "no tutorial after the opening");
                 Assert.True(dungeon.System.IsTutorialDungeon);
+                // The tutorial takes no items: the worn Katana+5 stays at home.
+                Assert.Empty(dungeon.System.Player.Items);
                 Assert.True(world.Scene.Game.DungeonModel.IsOpeningRead, "the opening was not marked as seen");
 
                 for (var floors = 0; floors < 4 && world.Scene.GroupNavigator.CurrentPage is DungeonPage; floors++)
@@ -128,6 +182,8 @@ namespace DotRike.Tests.Dungeon
                 }
                 world.WaitForPage<HomePage>();
                 Assert.True(world.Scene.Game.DungeonModel.IsTutorialCleared);
+                Assert.Contains(world.Scene.Game.ItemModel.BaggageItems.Items, x => x.Id == 1);
+                Assert.Contains(1, world.Scene.Game.ItemModel.EquippedItemIds.Items);
             }
         }
 

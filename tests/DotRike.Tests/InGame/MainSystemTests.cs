@@ -145,8 +145,20 @@ namespace DotRike.Tests.InGameTests
         {
             using (var run = new DungeonRun(1))
             {
+                // The bag gets items out of order, which are sorted on the last floor (the one the replay plays).
+                foreach (var masterId in new[] { 6, 2 })
+                {
+                    run.Sys.AddPlayerItem(DungeonItemFactory.CreateWithValue(run.Sys.Masters.GetItem(masterId), 0, null, ItemIdentificationType.All));
+                }
+                var floorCount = run.Game.Masters.GetDungeon(DungeonRun.DungeonId).FloorCount;
                 for (var i = 0; i < 10 && !run.Running.IsCompleted; i++)
                 {
+                    if (run.Sys.FloorNumber == floorCount)
+                    {
+                        // After the floor's fade-in, when its snapshot is taken.
+                        Engine.Frames(240);
+                        run.Sys.Player.SortItems();
+                    }
                     run.WalkTo(run.Sys.Floor.StairsLoc);
                     run.Idle();
                 }
@@ -162,14 +174,16 @@ namespace DotRike.Tests.InGameTests
                 Assert.Equal(run.Sys.Player.Items.Count(), result.BaggageItems.Length);
 
                 var recorded = run.Sys;
-                var end = (recorded.Player.Loc, recorded.Player.Hp, recorded.Player.Exp, recorded.Player.Satiety, recorded.FloorTurnCount, recorded.FloorNumber);
+                var end = (recorded.Player.Loc, recorded.Player.Hp, recorded.Player.Exp, recorded.Player.Satiety, recorded.FloorTurnCount, recorded.FloorNumber,
+                    string.Join(",", recorded.Player.Items.Select(x => x.Id)));
                 var replay = run.Results.CreateReplayManager(run.Game.Masters.DungeonSettingMaster.FloorReplayTurns);
                 var replaying = run.StartReplay(replay);
                 Engine.RunUntil(() => replaying.IsCompleted, 20000);
                 Assert.True(replaying.IsCompletedSuccessfully);
                 var replayed = run.Sys;
                 Assert.NotSame(recorded, replayed);
-                Assert.Equal(end, (replayed.Player.Loc, replayed.Player.Hp, replayed.Player.Exp, replayed.Player.Satiety, replayed.FloorTurnCount, replayed.FloorNumber));
+                Assert.Equal(end, (replayed.Player.Loc, replayed.Player.Hp, replayed.Player.Exp, replayed.Player.Satiety, replayed.FloorTurnCount, replayed.FloorNumber,
+                    string.Join(",", replayed.Player.Items.Select(x => x.Id))));
             }
         }
     }

@@ -47,6 +47,6 @@ namespace BrateVo.DotRike
         Sword = Weapon,
         WEAPON = Weapon,
         WeaponMelee = Weapon,
-        WeaponRanged = Arrow,
+        WeaponRanged = Shield,
     }
 }

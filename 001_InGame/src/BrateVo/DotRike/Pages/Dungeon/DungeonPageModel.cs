@@ -158,7 +158,10 @@ namespace BrateVo.DotRike.Pages.Dungeon
         public bool SaveAdventureResult(InGame.DungeonResult result, SocialController socialController)
         {
             socialController.ReportDungeonResult(result.AdventureResult);
-            GroupModel.ItemModel.MovePlayerBaggageFromDungeonToHome(result.EquippedItemIds, result.BaggageItems);
+            // A dungeon that takes no items left the bag at home, where what the run brings back joins it.
+            var isBagHome = !Masters.GetDungeon(result.AdventureResult.DungeonMasterId).CanBringItem;
+            GroupModel.ItemModel.MovePlayerBaggageFromDungeonToHome(isBagHome ? EquippedItemIds.Concat(result.EquippedItemIds).ToArray() : result.EquippedItemIds,
+                isBagHome ? BaggageItems.Concat(result.BaggageItems).ToArray() : result.BaggageItems);
             GroupModel.GalleryModel.AddGalleryAchievements(result.GalleryAchievements);
             GroupModel.GalleryModel.AddTotalDungeonPlayTimeSeconds(result.DungeonPlayTimeSeconds);
             // Every result type other than Success is reported as a game over.
