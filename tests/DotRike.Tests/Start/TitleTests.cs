@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using BrateVo.DotRike;
 using BrateVo.DotRike.Game;
@@ -59,6 +60,32 @@ namespace DotRike.Tests.Start
                 Assert.Equal(DungeonGroupModel.ExecMode.Dungeon, model.Mode);
                 Assert.Equal(world.Scene.Game.DungeonModel.FindTutorialDungeonMasterId(), model.SelectedDungeonMasterId);
             }
+        }
+
+        [Fact]
+        public void ADamagedSaveIsToldOfAtBoot_WithNoFaultWhileTheDialogWaits()
+        {
+            var faults = new List<string>();
+            Application.LogCallback log = (condition, stackTrace, type) =>
+            {
+                if (type == LogType.Exception) faults.Add(condition);
+            };
+            Application.logMessageReceived += log;
+            try
+            {
+                using (var world = new StartWorld().Returning("{ \"Gold\": ").Boot())
+                {
+                    Assert.Equal(TermDefinition.Common.SaveDataDamegedDesciption, world.Message());
+                    world.Settle();
+                    world.Tap("_positiveButton");
+                    world.WaitForPage<StartupTitlePage>();
+                }
+            }
+            finally
+            {
+                Application.logMessageReceived -= log;
+            }
+            Assert.Empty(faults);
         }
 
         [Fact]

@@ -173,6 +173,7 @@ namespace BrateVo.DotRike.Pages
             var storage = new LocalFolderStorage(Application.persistentDataPath);
             var game = new GameModel(storage);
             Game = game;
+            _gamePadController.Initialize(game.OptionModel);
             ISerializerFactory serializer = JsonSerializerFactory.Instance;
             var dialogGroup = DialogManager.Create(UpperPanel.gameObject, LowerPanel.gameObject, ct);
 
@@ -189,7 +190,6 @@ namespace BrateVo.DotRike.Pages
             await AssetBundleAssetLoader.InitializeAsync(BundleName);
             await LocalizationManager.LoadMastersAsync(LocalizationManager.LanguageCode, ct);
 
-            _gamePadController.Initialize(game.OptionModel);
             this.SetDataBagValue(_gamePadController);
 
             _adController.Initialize(true);
