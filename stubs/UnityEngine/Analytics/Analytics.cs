@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: UnityEngine.Analytics. Nothing is sent anywhere: custom events are accepted, the
-// privacy page cannot be fetched (no service here) and the user is not opted out.
+// privacy page's address is the setting DOTRIKE_PRIVACY_URL (a page on this machine when unset) and the user is not
+// opted out.
 using System;
 
 namespace UnityEngine.Analytics
@@ -18,9 +19,9 @@ namespace UnityEngine.Analytics
 
     public static class DataPrivacy
     {
-        /// <summary>There is no privacy service here: the failure callback gets the reason.</summary>
+        /// <summary>The privacy page's address goes to the success callback.</summary>
         public static void FetchPrivacyUrl(Action<string> success, Action<string> failure = null) =>
-            failure?.Invoke("The data privacy service is not reachable from this machine.");
+            success(Environment.GetEnvironmentVariable("DOTRIKE_PRIVACY_URL") ?? "http://localhost/privacy");
 
         /// <summary>Nothing was ever sent, so the user is not opted out.</summary>
         public static void FetchOptOutStatus(Action<bool> optOutAction = null) => optOutAction?.Invoke(false);

@@ -71,7 +71,8 @@ namespace DotRike.Tests.Start
                 world.TapRow("Privacy policy");
                 if (isEea)
                 {
-                    world.WaitForDialog<OptOutDialog>();
+                    world.TapIn(world.WaitForDialog<OptOutDialog>(), "_optOutButton");
+                    Assert.Contains("http://localhost/privacy", Engine.OpenedUrls);
                 }
                 else
                 {
