@@ -35,7 +35,8 @@ namespace DotRike.Host
             var hash = name.LastIndexOf('#');
             if (hash < 0 || !int.TryParse(name.Substring(hash + 1), out var n))
             {
-                return Engine.Tap(name);
+                var target = Engine.FindForTap(name);
+                return target != null && Tap(target.transform);
             }
             var matches = Shown(scene).FindAll(x => x.name == name.Substring(0, hash));
             if (n < 1 || n > matches.Count)
@@ -46,10 +47,17 @@ namespace DotRike.Host
         }
 
         /// <summary>
-        /// Taps that very object, even where others share its name.
+        /// Taps that very object, even where others share its name. While a dialog is open, its
+        /// blocker (the background under the lower panel) takes the touches meant for what lies
+        /// under the dialogs.
         /// </summary>
         public static bool Tap(Transform target)
         {
+            var scene = target.GetComponentInParent<MainScene>();
+            if (scene != null && !target.IsChildOf(scene.UpperPanel) && scene.LowerPanel.GetComponentInChildren<Graphic>() != null)
+            {
+                return false;
+            }
             var original = target.name;
             target.name = "#tap#";
             try

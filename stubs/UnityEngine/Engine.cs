@@ -870,7 +870,8 @@ namespace UnityEngine
         private static bool NameMatches(string name, string wanted, bool allowClone) =>
             name == wanted || allowClone && name == wanted + "(Clone)";
 
-        private static GameObject FindForTap(string objectName)
+        /// <summary>The object Tap touches for that name: the most recent active object of that name (or Parent/Child path).</summary>
+        public static GameObject FindForTap(string objectName)
         {
             if (string.IsNullOrEmpty(objectName))
             {

@@ -154,6 +154,9 @@ namespace UnityEngine
 
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
+        /// <summary>Whether this is the parent or lies under it (a transform counts as under itself).</summary>
+        public bool IsChildOf(Transform parent) => this == parent || (object)m_Parent != null && m_Parent.IsChildOf(parent);
+
         /// <summary>A child by name, or by a path of names separated by '/'; inactive children are found too.</summary>
         public Transform Find(string n)
         {

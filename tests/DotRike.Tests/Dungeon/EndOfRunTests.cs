@@ -92,6 +92,9 @@ namespace DotRike.Tests.Dungeon
                 world.WaitForDialog<AchievementAnimationDialog>();
 
                 world.WaitForPage<HomePage>();
+                // Home asks for a review of the game; it is closed for now.
+                world.Message();
+                world.Tap("_negativeButton");
                 var game = world.Scene.Game;
                 Assert.True(game.DungeonModel.IsAchievedTimeAttack);
                 Assert.Equal(20, game.ItemModel.Medal.Item);

@@ -6,6 +6,7 @@ using BrateVo.DotRike.Pages;
 using BrateVo.DotRike.Pages.Dungeon;
 using BrateVo.DotRike.Pages.Home;
 using BrateVo.DotRike.Pages.Startup;
+using DotRike.Host;
 using DotRike.Tests.Start;
 using TaskNavigation.Navigatables.Dialogs;
 using UnityEngine;
@@ -65,6 +66,8 @@ namespace DotRike.Tests.Home
                 world.Close<DungeonTipsDialog>();
                 var gift = world.WaitForDialog<OneTimeGiftItemDialog>();
                 Assert.Equal("Welcome Gift", TextOf(gift, "_titleText"));
+                // The dialog's blocker takes the touch meant for the bag under it.
+                Assert.False(HostScreen.Tap(world.Scene, "_itemButton"));
                 world.TapIn(gift, "_closeButton");
                 var daily = world.WaitForDialog<OneTimeGiftItemDialog>();
                 Assert.Equal("Daily Bread", TextOf(daily, "_titleText"));
