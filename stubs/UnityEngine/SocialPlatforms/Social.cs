@@ -1,7 +1,9 @@
 // Stand-in for the Unity engine: UnityEngine.Social and UnityEngine.SocialPlatforms. The local platform signs the
-// user in at once, as this machine's user; a score or achievement report succeeds for a signed-in user (nothing keeps
-// it) and the leaderboard/achievement screens are only announced.
+// user in at once, as this machine's user; a score or achievement report succeeds for a signed-in user and is kept
+// while the program runs; the leaderboard/achievement screens list what is kept.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine
@@ -85,21 +87,28 @@ namespace UnityEngine.SocialPlatforms
     public class Local : ISocialPlatform
     {
         private readonly LocalUser m_LocalUser = new LocalUser();
+        private readonly List<string> m_Scores = new List<string>();
+        private readonly List<string> m_Achievements = new List<string>();
 
         public ILocalUser localUser => m_LocalUser;
 
-        public void ReportScore(long score, string board, Action<bool> callback) => Report(board, callback);
+        public void ReportScore(long score, string board, Action<bool> callback) => Report(m_Scores, board, board + " " + score, callback);
 
-        public void ReportProgress(string achievementID, double progress, Action<bool> callback) => Report(achievementID, callback);
+        public void ReportProgress(string achievementID, double progress, Action<bool> callback) =>
+            Report(m_Achievements, achievementID, achievementID + " " + progress + "%", callback);
 
-        private void Report(string id, Action<bool> callback)
+        private void Report(List<string> kept, string id, string entry, Action<bool> callback)
         {
             var success = m_LocalUser.authenticated && !string.IsNullOrEmpty(id);
+            if (success)
+            {
+                kept.Add(entry);
+            }
             Engine.Later(() => callback?.Invoke(success));
         }
 
-        public void ShowAchievementsUI() => Console.Out.WriteLine("Social: achievements screen");
+        public void ShowAchievementsUI() => Console.Out.WriteLine(string.Join("\n  ", m_Achievements.Prepend("Social: achievements screen")));
 
-        public void ShowLeaderboardUI() => Console.Out.WriteLine("Social: leaderboard screen");
+        public void ShowLeaderboardUI() => Console.Out.WriteLine(string.Join("\n  ", m_Scores.Prepend("Social: leaderboard screen")));
     }
 }

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using BrateVo.DotRike;
 using BrateVo.DotRike.Pages.Dungeon;
@@ -79,6 +81,9 @@ namespace DotRike.Tests.Dungeon
             var caveOpen = "{\"IsTutorialCleared\":true,\"IsOpeningRead\":true,\"Dungeons\":[{\"DungeonMasterId\":2,\"IsUnlocked\":true,\"ClearCount\":1}]}";
             using (var dungeon = new DungeonWorld(caveOpen))
             {
+                // A player signed in to Play Games.
+                dungeon.World.Write("clientconfig.json", "{\"LanguageCode\":\"English\",\"IsGdprAgreed\":true,\"IsSignin\":true}");
+                dungeon.World.Boot();
                 dungeon.EnterFromHome("Burning Cave");
                 var world = dungeon.World;
                 // The debug menu's instant clear.
@@ -98,7 +103,31 @@ namespace DotRike.Tests.Dungeon
                 var game = world.Scene.Game;
                 Assert.True(game.DungeonModel.IsAchievedTimeAttack);
                 Assert.Equal(20, game.ItemModel.Medal.Item);
-                Assert.Equal(DungeonResultType.Win, game.DungeonModel.RankingStorage.GetHistory().Single().ResultType);
+                var record = game.DungeonModel.RankingStorage.GetHistory().Single();
+                Assert.Equal(DungeonResultType.Win, record.ResultType);
+
+                // Play Games' achievement and leaderboard screens (from the memories) show the clear.
+                var screens = new StringWriter();
+                var output = Console.Out;
+                Console.SetOut(screens);
+                try
+                {
+                    foreach (var row in new[] { "_contentButton#7", "_contentButton#8" })
+                    {
+                        world.Settle();
+                        world.Tap("_rankingButton");
+                        world.WaitForDialog<BrateVo.DotRike.Pages.MemoriesDialog>();
+                        world.Settle();
+                        world.Tap(row);
+                    }
+                    world.Settle();
+                }
+                finally
+                {
+                    Console.SetOut(output);
+                }
+                Assert.Contains("dotrike.achievement.cave 100%", screens.ToString());
+                Assert.Contains("dotrike.leaderboard.cave " + record.ElapsedSeconds, screens.ToString());
 
                 // The cave's detail lists all its goals.
                 world.Settle();
