@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using BrateVo.DotRike;
 using BrateVo.DotRike.Pages.Dungeon;
@@ -77,6 +79,9 @@ namespace DotRike.Tests.Dungeon
             var caveOpen = "{\"IsTutorialCleared\":true,\"IsOpeningRead\":true,\"Dungeons\":[{\"DungeonMasterId\":2,\"IsUnlocked\":true,\"ClearCount\":1}]}";
             using (var dungeon = new DungeonWorld(caveOpen))
             {
+                // A player signed in to Play Games.
+                dungeon.World.Write("clientconfig.json", "{\"LanguageCode\":\"English\",\"IsGdprAgreed\":true,\"IsSignin\":true}");
+                dungeon.World.Boot();
                 dungeon.EnterFromHome("Burning Cave");
                 var world = dungeon.World;
                 var turn = dungeon.System.FloorTurnCount;
@@ -95,6 +100,9 @@ namespace DotRike.Tests.Dungeon
                 world.WaitForDialog<AchievementAnimationDialog>();
 
                 world.WaitForPage<HomePage>();
+                // Home asks for a review of the game; it is closed for now.
+                world.Message();
+                world.Tap("_negativeButton");
                 var game = world.Scene.Game;
                 Assert.True(game.DungeonModel.IsAchievedTimeAttack);
                 Assert.Equal(20, game.ItemModel.Medal.Item);
@@ -104,6 +112,29 @@ namespace DotRike.Tests.Dungeon
                 // The cleared floor's lap is the run's time.
                 Assert.True(record.ElapsedSeconds >= 1);
                 Assert.Equal(record.ElapsedSeconds, record.LapRecordsSeconds[0]);
+
+                // Play Games' achievement and leaderboard screens (from the memories) show the clear.
+                var screens = new StringWriter();
+                var output = Console.Out;
+                Console.SetOut(screens);
+                try
+                {
+                    foreach (var row in new[] { "_contentButton#7", "_contentButton#8" })
+                    {
+                        world.Settle();
+                        world.Tap("_rankingButton");
+                        world.WaitForDialog<BrateVo.DotRike.Pages.MemoriesDialog>();
+                        world.Settle();
+                        world.Tap(row);
+                    }
+                    world.Settle();
+                }
+                finally
+                {
+                    Console.SetOut(output);
+                }
+                Assert.Contains("dotrike.achievement.cave 100%", screens.ToString());
+                Assert.Contains("dotrike.leaderboard.cave " + record.ElapsedSeconds, screens.ToString());
 
                 // The cave's detail lists all its goals.
                 world.Settle();
