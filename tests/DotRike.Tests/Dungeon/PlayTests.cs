@@ -59,6 +59,8 @@ namespace DotRike.Tests.Dungeon
                     Assert.True(StartWorld.Until(() => sys.Player.Items.Count() == left), button + " took no item");
                 }
 
+                // The debug menu keeps the player unharmed on the way, so that no floor's monsters fell him.
+                sys.Debug_ApplyStatusPlayer(BrateVo.DotRike.StatusType.Invincible, 300);
                 Assert.True(dungeon.WalkTo(() => sys.Floor.StairsLoc), "the stairs were not reached");
                 Assert.True(StartWorld.Until(() => sys.FloorNumber == 2), "the stairs did not lead down");
             }
