@@ -331,6 +331,7 @@ namespace InGame
                 case PlayerActType.UseOwnItem:
                 {
                     var item = FindOwnItem(record.Arg1);
+                    Player.UpdateDir(record.Dir);
                     return item == null ? null : CreateUseItemAct(item);
                 }
                 case PlayerActType.PutOwnItem:
@@ -348,6 +349,7 @@ namespace InGame
                 case PlayerActType.UseFootItem:
                 {
                     var fieldItem = FindFieldItem(Player.Loc);
+                    Player.UpdateDir(record.Dir);
                     return fieldItem == null ? null : fieldItem.Item.IsWand ? new ActPlayerUseFootWand(Player, fieldItem, FindFrontCharacter(Player.Loc, Player.Dir, int.MaxValue))
                         : (Act)new ActPlayerUseFootItem(Player, fieldItem, null);
                 }

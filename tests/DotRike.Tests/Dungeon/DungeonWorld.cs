@@ -34,9 +34,9 @@ namespace DotRike.Tests.Dungeon
 
         /// <summary>
         /// Whether the dungeon page plays a recording back in which the player stands at the start
-        /// and later at the end, and then shows the record of the run.
+        /// and later at the end (there turned the given way, when one is given), and then shows the record of the run.
         /// </summary>
-        public bool Replays(Loc start, Loc end)
+        public bool Replays(Loc start, Loc end, Dir? facing = null)
         {
             var sawStart = false;
             var sawEnd = false;
@@ -44,7 +44,7 @@ namespace DotRike.Tests.Dungeon
             {
                 var sys = System;
                 sawStart |= sys != null && sys.IsReplaying && sys.Player?.Loc == start;
-                sawEnd |= sawStart && sys != null && sys.IsReplaying && sys.Player?.Loc == end;
+                sawEnd |= sawStart && sys != null && sys.IsReplaying && sys.Player?.Loc == end && (facing == null || sys.Player.Dir == facing);
                 return World.Dialogs().LastOrDefault() is AdventureResultDetailReplayDialog;
             });
             return sawEnd;

@@ -2,6 +2,7 @@ using System.Linq;
 using BrateVo.DotRike;
 using BrateVo.DotRike.Pages.Dungeon;
 using BrateVo.DotRike.Pages.Home;
+using DotRike.Tests.InGameTests;
 using DotRike.Tests.Start;
 using InGame;
 using BrateVo.DotRike.Pages;
@@ -20,7 +21,8 @@ namespace DotRike.Tests.Dungeon
         [Fact]
         public void ARunIsWatchedAgainFromItsResults_AndFromTheHistory()
         {
-            using (var dungeon = new DungeonWorld())
+            using (var dungeon = new DungeonWorld("{\"IsTutorialCleared\":true,\"IsOpeningRead\":true,\"ItemIdCounter\":2," +
+                "\"BaggageItems\":[{\"Id\":1,\"MasterId\":12,\"Value\":5}]}"))
             {
                 dungeon.EnterFromHome("Whispering Forest");
                 var world = dungeon.World;
@@ -34,14 +36,21 @@ namespace DotRike.Tests.Dungeon
                     dungeon.WalkTo(() => from.Forward(dir));
                 }
                 var walkedTo = sys.Player.Loc;
-                dungeon.Fall();
+                // Turned back (Shift, not recorded), the player waves the wand that way, his last act before he falls.
+                Engine.PressKey(KeyCode.LeftShift);
+                Engine.PressKey(DungeonRun.Keys[dir.Opposite()]);
+                Assert.True(StartWorld.Until(() => sys.Player.Dir == dir.Opposite()));
+                sys.Player.UpdateHp(0);
+                Assert.True(dungeon.Press(KeyCode.X, () => world.Dialogs().LastOrDefault() is DungeonItemSelectionDialog));
+                world.TapIn(world.Dialogs().Last(), "DungeonItemSelectionContent(Clone)");
+                world.TapIn(world.WaitForDialog<DungeonItemOperationDialog>(), "_useButton");
                 world.WaitForDialog<AdventureResultDetailDialog>();
                 world.Settle();
 
                 world.Tap("_replayButton");
                 world.Message();
                 world.Tap("_negativeButton");
-                Assert.True(dungeon.Replays(start, walkedTo), "the replay did not walk as the run did");
+                Assert.True(dungeon.Replays(start, walkedTo, dir.Opposite()), "the replay did not walk and wave the wand as the run did");
                 world.Close<AdventureResultDetailDialog>();
                 world.Close<AdventureResultSelectionDialog>();
                 world.WaitForHome();

@@ -28,6 +28,8 @@ namespace DotRike.Tests.GameTests
                     "4F\nCleared the forest.", 1234, 5, 100, 250, 40, 8, 8, 600, 321, new[] { 100, 250 }, false, false,
                     null, SealType.Potion, weapon, null, null, 19, false);
                 Assert.True(game.DungeonModel.AddAdventureResult(DungeonResultType.Win, result));
+                // The forest's clear unlocks Tess at once.
+                Assert.Contains(3, game.CharacterModel.UnlockedCharacterIds.Item);
 
                 var again = world.StartGame();
 

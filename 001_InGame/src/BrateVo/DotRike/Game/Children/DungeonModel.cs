@@ -111,6 +111,7 @@ namespace BrateVo.DotRike.Game.Children
             }
             _game.Save();
             Refresh();
+            _game.CharacterModel.Refresh();
             return isRanked;
         }
 
