@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine: UnityEngine.Input, fed by Engine.PressKey. No touches, mouse or joystick are
-// connected here. The input manager's names map to keys: button "FireN" is joystick button N-1, "Submit" Return,
+// Stand-in for the Unity engine: UnityEngine.Input, fed by Engine.PressKey. No touches or mouse are connected here;
+// a game pad is, under the name that the setting DOTRIKE_GAME_PAD gives (none when unset), its buttons and stick being
+// the keys below. The input manager's names map to keys: button "FireN" is joystick button N-1, "Submit" Return,
 // "Cancel" Escape, "Jump" Space; axis "Horizontal"/"Axis1" is Left/Right arrow (and A/D), "Vertical" is Down/Up
 // arrow (and S/W), "Axis2" the same but inverted as a joystick's Y axis is; any other name reads as not pressed.
 using System;
@@ -105,6 +106,10 @@ namespace UnityEngine
 
         public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
 
-        public static string[] GetJoystickNames() => new string[0];
+        public static string[] GetJoystickNames()
+        {
+            var pad = Environment.GetEnvironmentVariable("DOTRIKE_GAME_PAD");
+            return string.IsNullOrEmpty(pad) ? new string[0] : new[] { pad };
+        }
     }
 }

@@ -115,49 +115,60 @@ namespace InGame
         }
 
         /// <summary>
-        /// The engine's keys: arrows and the number pad walk, Z or Space attacks, C steps in place, X opens
-        /// the items, Escape the menu. With Shift held an arrow only turns the player; with Control (or the pad's dash
-        /// button) held it dashes, unless the dungeon settings turn dash off.
+        /// The engine's keys and the game pad (when it is on): arrows, the number pad and the pad's stick walk, Z,
+        /// Space or the pad's attack button attacks, C or its step button steps in place, X or its item button opens
+        /// the items, Escape or its menu button the menu, its shoot button shoots. With Shift (or the pad's turn
+        /// button) held a direction only turns the player; with Control (or the pad's dash button) held it dashes,
+        /// unless the dungeon settings turn dash off.
         /// </summary>
         void ReadKeys()
         {
-            var isTurnOnly = Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift);
+            var isPad = GamePadController.IsConnected;
+            var isTurnOnly = Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift) || isPad && GamePadController.ButtonPressed(GamePadController.ButtonType.InGameTurn);
             var isDash = !OptionModel.IsDashModeDisabled && (Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl)
-                || GamePadController.IsConnected && GamePadController.ButtonPressed(GamePadController.ButtonType.InGameDash));
-            foreach (var pair in DirectionKeys)
+                || isPad && GamePadController.ButtonPressed(GamePadController.ButtonType.InGameDash));
+            var dirs = DirectionKeys.Where(pair => Input.GetKeyDown(pair.Key)).Select(pair => pair.Value).ToList();
+            // The stick, when no key gave a direction (the stand-in pad's stick is keys too).
+            if (dirs.Count == 0 && isPad && GamePadController.TryGetAxis(null, out var stickDir))
             {
-                if (Input.GetKeyDown(pair.Key))
+                dirs.Add(stickDir);
+            }
+            foreach (var dir in dirs)
+            {
+                if (isTurnOnly)
                 {
-                    if (isTurnOnly)
-                    {
-                        Player.UpdateDir(pair.Value);
-                        Player.PlayWalk();
-                    }
-                    else if (isDash)
-                    {
-                        StartDash(pair.Value);
-                    }
-                    else
-                    {
-                        RequestMove(pair.Value);
-                    }
+                    Player.UpdateDir(dir);
+                    Player.PlayWalk();
+                }
+                else if (isDash)
+                {
+                    StartDash(dir);
+                }
+                else
+                {
+                    RequestMove(dir);
                 }
             }
-            if (Input.GetKeyDown(KeyCode.Z) || Input.GetKeyDown(KeyCode.Space) || Input.GetKeyDown(KeyCode.Keypad5))
+            if (Input.GetKeyDown(KeyCode.Z) || Input.GetKeyDown(KeyCode.Space) || Input.GetKeyDown(KeyCode.Keypad5)
+                || isPad && GamePadController.ButtonPressed(GamePadController.ButtonType.InGameAttack))
             {
                 RequestAttack();
             }
-            if (Input.GetKeyDown(KeyCode.C))
+            if (Input.GetKeyDown(KeyCode.C) || isPad && GamePadController.ButtonPressed(GamePadController.ButtonType.InGameStep))
             {
                 RequestAct(new PlayerActRecord(PlayerActType.Stepping, Player.Dir));
             }
-            if (Input.GetKeyDown(KeyCode.X))
+            if (Input.GetKeyDown(KeyCode.X) || isPad && GamePadController.ButtonPressed(GamePadController.ButtonType.InGameItem))
             {
                 _keyPad?.Press(KeyPad.Command.Item);
             }
-            if (Input.GetKeyDown(KeyCode.Escape))
+            if (Input.GetKeyDown(KeyCode.Escape) || isPad && GamePadController.ButtonPressed(GamePadController.ButtonType.InGameMenu))
             {
                 _keyPad?.Press(KeyPad.Command.Menu);
+            }
+            if (isPad && GamePadController.ButtonPressed(GamePadController.ButtonType.InGameShoot))
+            {
+                _keyPad?.Press(KeyPad.Command.Shoot);
             }
         }
 

@@ -116,6 +116,43 @@ namespace DotRike.Tests.Dungeon
         }
 
         [Fact]
+        public void WithTheGamePadOnItsStickWalksOrTurns_AndItsButtonsAttackAndOpenTheItemsAndTheMenu()
+        {
+            // The stand-in pad's stick is W/A/S/D, its buttons the joystick buttons (Y turns, A attacks, X items, Start menu).
+            System.Environment.SetEnvironmentVariable("DOTRIKE_GAME_PAD", "Stand-in pad");
+            try
+            {
+                using (var dungeon = new DungeonWorld())
+                {
+                    dungeon.EnterFromHome("Whispering Forest");
+                    var sys = dungeon.System;
+                    var world = dungeon.World;
+                    world.Scene.Game.OptionModel.IsUseGamePad = true;
+                    var stick = new[] { (Dir.North, KeyCode.W), (Dir.East, KeyCode.D), (Dir.South, KeyCode.S), (Dir.West, KeyCode.A) };
+                    var at = sys.Player.Loc;
+                    var (dir, key) = stick.First(x => sys.Floor.CanAdvance(at, x.Item1) && sys.FindEnemy(at.Forward(x.Item1)) == null);
+                    Assert.True(dungeon.Press(key, () => sys.Player.Loc == at.Forward(dir)), "the stick did not walk " + dir);
+
+                    var back = stick.First(x => x.Item1 == dir.Opposite()).Item2;
+                    Engine.PressKey(KeyCode.JoystickButton3);
+                    Engine.PressKey(back);
+                    Assert.True(StartWorld.Until(() => sys.Player.Dir == dir.Opposite()), "the stick did not turn the player");
+                    Assert.Equal(at.Forward(dir), sys.Player.Loc);
+
+                    var turn = sys.FloorTurnCount;
+                    Assert.True(dungeon.Press(KeyCode.JoystickButton0, () => sys.FloorTurnCount > turn), "A did not attack");
+                    Assert.True(dungeon.Press(KeyCode.JoystickButton2, () => world.Dialogs().LastOrDefault() is DungeonItemSelectionDialog), "X opened no items");
+                    world.Close<DungeonItemSelectionDialog>();
+                    Assert.True(dungeon.Press(KeyCode.JoystickButton10, () => world.Dialogs().LastOrDefault() is DungeonMenuDialog), "Start opened no menu");
+                }
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("DOTRIKE_GAME_PAD", null);
+            }
+        }
+
+        [Fact]
         public void ReachingTheForestsLastFloorGivesItsReward_AndItsStairsShowItsClearedHelp()
         {
             using (var dungeon = new DungeonWorld())

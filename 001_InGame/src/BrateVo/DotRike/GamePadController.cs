@@ -234,10 +234,10 @@ namespace BrateVo.DotRike
             var joyVec = GetAxis();
             if (joyVec.sqrMagnitude > _threshold * _threshold)
             {
-                // Shifting by 180 puts the angle in 22.5..382.5, so each 45° sector lines up with
-                // one branch. Pointing straight right (0°) gives 202.5, which is UP_RIGHT in this
-                // code's Dir mapping.
-                var deg = Mathf.Atan2(joyVec.y, joyVec.x) * Mathf.Rad2Deg + 180f + 22.5f;
+                // Shifting by 180 - 22.5 (and wrapping into 0..360) lines each 45° sector up with
+                // one branch. Pointing straight right (0°) gives 157.5, which is RIGHT, and straight
+                // up (90°) gives 247.5, which is UP.
+                var deg = (Mathf.Atan2(joyVec.y, joyVec.x) * Mathf.Rad2Deg + 180f - 22.5f + 360f) % 360f;
                 if (deg < 45f)
                     dir = Dir.DOWN_LEFT;
                 else if (deg < 90f)
