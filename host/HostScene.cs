@@ -7,7 +7,8 @@ namespace DotRike.Host
 {
     /// <summary>
     /// The game's one scene as the player loads it: the camera, the event system and the scene
-    /// root "Main" with MainScene and ScreenSetting. MainScene's parts come from its prefab.
+    /// root "Main" with MainScene and ScreenSetting, the canvas that the camera draws. MainScene's
+    /// parts come from its prefab.
     /// </summary>
     public static class HostScene
     {
@@ -20,6 +21,7 @@ namespace DotRike.Host
             var main = Object.Instantiate(Resources.Load<GameObject>(nameof(MainScene)));
             main.name = "Main";
             main.AddComponent<ScreenSetting>();
+            main.AddComponent<Canvas>();
             return main.GetComponent<MainScene>();
         }
     }

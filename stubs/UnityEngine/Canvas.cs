@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: Canvas, CanvasGroup, CanvasRenderer. A root canvas (screen space, the only kind
-// the project makes) covers the screen (divided by its scale factor); a CanvasGroup keeps its alpha.
+// the scene has) covers the screen (divided by its scale factor), drawn by the main camera where there is one (placed
+// on it and scaled to its view, following it); a CanvasGroup keeps its alpha.
 using System;
 using System.Collections.Generic;
 using UnityEngine.UI;

@@ -11,22 +11,67 @@ namespace UnityEngine
         internal Vector2 m_SizeDelta = new Vector2(100f, 100f);
         internal Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
 
+        /// <summary>
+        /// A drawn part that the prefab builder laid out: its anchors are its own band of the parent's rect, top to
+        /// bottom, among its banded siblings that are shown, until the code places it.
+        /// </summary>
+        internal bool m_Band;
+
         public Vector2 anchorMin
         {
-            get => m_AnchorMin;
+            get => AnchorMin;
             set => Change(() => m_AnchorMin = value);
         }
 
         public Vector2 anchorMax
         {
-            get => m_AnchorMax;
+            get => AnchorMax;
             set => Change(() => m_AnchorMax = value);
         }
 
         public Vector2 anchoredPosition
         {
             get => m_AnchoredPosition;
-            set => m_AnchoredPosition = value;
+            set
+            {
+                Unband();
+                m_AnchoredPosition = value;
+            }
+        }
+
+        private Vector2 AnchorMin => Band(out var k, out var n) ? new Vector2(0f, 1f - (k + 1f) / n) : m_AnchorMin;
+
+        private Vector2 AnchorMax => Band(out var k, out var n) ? new Vector2(1f, 1f - (float)k / n) : m_AnchorMax;
+
+        private bool Band(out int k, out int n)
+        {
+            k = n = 0;
+            if (!m_Band || (object)m_Parent == null)
+            {
+                return false;
+            }
+            foreach (var sibling in m_Parent.m_Children)
+            {
+                if (sibling == this)
+                {
+                    k = n;
+                }
+                if (sibling == this || sibling is RectTransform r && r.m_Band && r.m_GameObject.m_ActiveSelf)
+                {
+                    n++;
+                }
+            }
+            return true;
+        }
+
+        private void Unband()
+        {
+            if (m_Band)
+            {
+                m_AnchorMin = AnchorMin;
+                m_AnchorMax = AnchorMax;
+                m_Band = false;
+            }
         }
 
         public Vector2 sizeDelta
@@ -71,9 +116,9 @@ namespace UnityEngine
                 return m_SizeDelta;
             }
             var pr = parentRect.Value;
-            return new Vector2(
-                pr.width * (m_AnchorMax.x - m_AnchorMin.x) + m_SizeDelta.x,
-                pr.height * (m_AnchorMax.y - m_AnchorMin.y) + m_SizeDelta.y);
+            var min = AnchorMin;
+            var max = AnchorMax;
+            return new Vector2(pr.width * (max.x - min.x) + m_SizeDelta.x, pr.height * (max.y - min.y) + m_SizeDelta.y);
         }
 
         private Vector2 AnchorReference()
@@ -84,29 +129,39 @@ namespace UnityEngine
                 return Vector2.zero;
             }
             var pr = parentRect.Value;
+            var min = AnchorMin;
+            var max = AnchorMax;
             return new Vector2(
-                pr.x + pr.width * Mathf.LerpUnclamped(m_AnchorMin.x, m_AnchorMax.x, m_Pivot.x),
-                pr.y + pr.height * Mathf.LerpUnclamped(m_AnchorMin.y, m_AnchorMax.y, m_Pivot.y));
+                pr.x + pr.width * Mathf.LerpUnclamped(min.x, max.x, m_Pivot.x),
+                pr.y + pr.height * Mathf.LerpUnclamped(min.y, max.y, m_Pivot.y));
         }
 
         internal override Vector3 GetLocalPosition()
         {
             if ((object)m_Parent == null && Canvas.RootCanvasSize(this) != null)
             {
-                // A screen-space root canvas covers the screen, its lower left corner at the origin: world units are
-                // screen pixels.
+                // A root canvas drawn by the main camera fills the camera's view: its centre on the camera. Without a
+                // camera it covers the screen, its lower left corner at the origin: world units are screen pixels.
+                var camera = Camera.main;
+                if (camera != null)
+                {
+                    var at = camera.transform.position;
+                    var unit = camera.UnitsPerPixel;
+                    return new Vector3(at.x + Screen.width * (m_Pivot.x - 0.5f) * unit, at.y + Screen.height * (m_Pivot.y - 0.5f) * unit, m_LocalPosition.z);
+                }
                 return new Vector3(Screen.width * m_Pivot.x, Screen.height * m_Pivot.y, m_LocalPosition.z);
             }
             var reference = AnchorReference();
             return new Vector3(reference.x + m_AnchoredPosition.x, reference.y + m_AnchoredPosition.y, m_LocalPosition.z);
         }
 
-        /// <summary>A screen-space root canvas is scaled by its scale factor.</summary>
+        /// <summary>A root canvas is scaled by its scale factor, and by the world units of a pixel of the camera drawing it.</summary>
         internal override Vector3 GetLocalScale()
         {
             if ((object)m_Parent == null && Canvas.RootCanvasSize(this) != null)
             {
-                var s = m_GameObject.GetComponent<Canvas>().scaleFactor;
+                var camera = Camera.main;
+                var s = m_GameObject.GetComponent<Canvas>().scaleFactor * (camera != null ? camera.UnitsPerPixel : 1f);
                 return new Vector3(s, s, s);
             }
             return m_LocalScale;
@@ -114,6 +169,7 @@ namespace UnityEngine
 
         internal override void SetLocalPosition(Vector3 value)
         {
+            Unband();
             var reference = AnchorReference();
             m_AnchoredPosition = new Vector2(value.x - reference.x, value.y - reference.y);
             m_LocalPosition.z = value.z;
@@ -132,6 +188,7 @@ namespace UnityEngine
 
         private void Change(Action change)
         {
+            Unband();
             var before = rect;
             change();
             if (before != rect)

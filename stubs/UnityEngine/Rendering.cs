@@ -116,7 +116,7 @@ namespace UnityEngine
             set => m_Orthographic = value;
         }
 
-        private float UnitsPerPixel => Screen.height == 0 ? 1f : m_OrthographicSize * 2f / Screen.height;
+        internal float UnitsPerPixel => Screen.height == 0 ? 1f : m_OrthographicSize * 2f / Screen.height;
 
         public Vector3 WorldToScreenPoint(Vector3 position)
         {

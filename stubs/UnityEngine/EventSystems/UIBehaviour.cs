@@ -83,16 +83,22 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        /// <summary>The active raycast-target Graphics whose rect holds the point, the topmost (drawn last) first.</summary>
+        /// <summary>The active raycast-target Graphics whose rect holds the screen point, the topmost (drawn last)
+        /// first; a rect under a canvas is seen through the main camera that draws the canvas. Off the screen nothing is hit.</summary>
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
             raycastResults.Clear();
             var hits = new List<RaycastResult>();
+            var point = eventData.position;
+            if (point.x < 0f || point.y < 0f || point.x > Screen.width || point.y > Screen.height)
+            {
+                return;
+            }
             foreach (var go in Engine.AllGameObjects())
             {
                 if ((object)go.transform.parent == null)
                 {
-                    Collect(go.transform, eventData.position, hits);
+                    Collect(go.transform, eventData.position, hits, go.GetComponent<Canvas>() != null ? Camera.main : null);
                 }
             }
             for (var i = hits.Count - 1; i >= 0; i--)
@@ -101,7 +107,7 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        private static void Collect(Transform t, Vector2 point, List<RaycastResult> hits)
+        private static void Collect(Transform t, Vector2 point, List<RaycastResult> hits, Camera camera)
         {
             var go = t.gameObject;
             if (!go.activeInHierarchy)
@@ -113,6 +119,10 @@ namespace UnityEngine.EventSystems
             {
                 var corners = new Vector3[4];
                 rt.GetWorldCorners(corners);
+                for (var i = 0; i < 4 && camera != null; i++)
+                {
+                    corners[i] = camera.WorldToScreenPoint(corners[i]);
+                }
                 if (point.x >= corners[0].x && point.x <= corners[2].x && point.y >= corners[0].y && point.y <= corners[2].y)
                 {
                     hits.Add(new RaycastResult { gameObject = go });
@@ -120,7 +130,7 @@ namespace UnityEngine.EventSystems
             }
             foreach (Transform child in t)
             {
-                Collect(child, point, hits);
+                Collect(child, point, hits, camera);
             }
         }
 

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: UnityEngine.UI layout (ILayoutSelfController, the LayoutGroup family, LayoutElement,
-// LayoutRebuilder). Layout groups hold their settings and arrange nothing.
+// LayoutRebuilder). Layout groups hold their settings; a grid places its active children in one column of cells from
+// its top (after the padding, a spacing between them) each frame, the others arrange nothing.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -48,6 +49,21 @@ namespace UnityEngine.UI
         {
             get => m_ConstraintCount;
             set => m_ConstraintCount = Mathf.Max(1, value);
+        }
+
+        protected virtual void LateUpdate()
+        {
+            var row = 0;
+            foreach (Transform child in transform)
+            {
+                if (child.gameObject.activeSelf && child is RectTransform cell)
+                {
+                    cell.anchorMin = cell.anchorMax = new Vector2(0f, 1f);
+                    cell.sizeDelta = m_CellSize;
+                    cell.anchoredPosition = new Vector2(m_CellSize.x * cell.pivot.x,
+                        -m_Padding.top - row++ * (m_CellSize.y + m_Spacing.y) - m_CellSize.y * (1f - cell.pivot.y));
+                }
+            }
         }
     }
 

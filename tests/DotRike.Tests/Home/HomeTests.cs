@@ -293,6 +293,42 @@ namespace DotRike.Tests.Home
         }
 
         [Fact]
+        public void TheGamePadPicksADungeonFromTheList_AndItsBClosesOnlyTheTopDialog()
+        {
+            Environment.SetEnvironmentVariable("DOTRIKE_GAME_PAD", "Stand-in pad");
+            try
+            {
+                using (var world = AtHome(""))
+                {
+                    world.Scene.Game.OptionModel.IsUseGamePad = true;
+                    // A presses the home cursor's button (Dungeon); in the list, the stick's down moves to the second row.
+                    Press(world, KeyCode.JoystickButton0);
+                    var list = world.WaitForDialog<DungeonSelectionDialog>();
+                    Press(world, KeyCode.S);
+                    Press(world, KeyCode.JoystickButton0);
+                    var detail = world.WaitForDialog<DungeonDetailDialog>();
+                    Assert.Equal("Whispering Forest", TextOf(detail, "_titleText"));
+
+                    // The detail covers the list: B reaches the detail's button alone.
+                    Press(world, KeyCode.JoystickButton1);
+                    Assert.Equal(new DialogBase[] { list }, world.Dialogs());
+                    Press(world, KeyCode.JoystickButton1);
+                    Assert.Empty(world.Dialogs());
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("DOTRIKE_GAME_PAD", null);
+            }
+        }
+
+        static void Press(StartWorld world, KeyCode key)
+        {
+            Engine.PressKey(key);
+            world.Settle();
+        }
+
+        [Fact]
         public void J16_MemoriesShowTheGalleriesTheRecordAndTheGalleryRewards()
         {
             using (var world = AtHome(",\"ItemAchievements\":[{\"Discriminator\":\"Item\",\"GalleryMasterId\":101,\"ItemMasterId\":6,\"IsAcquired\":true}]"))

@@ -70,6 +70,11 @@ namespace WelneLio.UI.Controls
 
         public ObservableEvent<object> DataContextChanged { get; }
 
+        /// <summary>
+        /// Raises DataContextChanged again for the current DataContext.
+        /// </summary>
+        protected void AnnounceDataContext() => _dataContextChanged.OnNext(_dataContext);
+
         public ObservableEvent<EventPattern<PropertyChangedEventArgs>> SourcePropertyChangedEvent { get; }
 
         public bool IsVisible => this != null && gameObject.activeInHierarchy;

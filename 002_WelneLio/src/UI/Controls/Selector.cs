@@ -46,6 +46,16 @@ namespace WelneLio.UI.Controls
             }));
         }
 
+        /// <summary>
+        /// The second stage of a list: once it has started, the item views of a DataContext set before then are
+        /// announced once more, so that what subscribed at its owner's start (a game pad's cursor) finds them.
+        /// </summary>
+        protected override void StartInternal()
+        {
+            base.StartInternal();
+            if (DataContext != null) AnnounceDataContext();
+        }
+
         protected override void OnDataContextChanged()
         {
             base.OnDataContextChanged();

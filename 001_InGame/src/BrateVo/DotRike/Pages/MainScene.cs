@@ -40,14 +40,14 @@ namespace BrateVo.DotRike.Pages
         public RectTransform Page;
 
         /// <summary>
-        /// The parent of the dialogs and dramas, above the pages.
-        /// </summary>
-        public RectTransform UpperPanel;
-
-        /// <summary>
-        /// The parent of the dark background behind the dialogs.
+        /// The parent of the dark background behind the dialogs, drawn over the pages.
         /// </summary>
         public RectTransform LowerPanel;
+
+        /// <summary>
+        /// The parent of the dialogs and dramas, above the pages and the background.
+        /// </summary>
+        public RectTransform UpperPanel;
 
         /// <summary>
         /// Where the pages put the SpriteStudio characters shown on screen (the mesh that shows

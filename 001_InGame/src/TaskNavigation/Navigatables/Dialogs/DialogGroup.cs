@@ -118,6 +118,10 @@ namespace TaskNavigation.Navigatables.Dialogs
                 _background = new GameObject("DialogBackground", typeof(RectTransform), typeof(Image));
                 _background.transform.SetParent(_lowerParent.transform, false);
                 _background.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0.5f);
+                var rect = (RectTransform)_background.transform;
+                rect.anchorMin = Vector2.zero;
+                rect.anchorMax = Vector2.one;
+                rect.sizeDelta = Vector2.zero;
             }
             _background.SetActive(_dialogs.Count > 0);
         }
