@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: UnityEngine.UI layout (ILayoutSelfController, the LayoutGroup family, LayoutElement,
 // LayoutRebuilder). Layout groups hold their settings; a grid places its active children in one column of cells from
-// its top (after the padding, a spacing between them) each frame, the others arrange nothing.
+// its top (after the padding, a spacing between them) each frame, and as a scroll view's content holds them all; the
+// others arrange nothing.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -54,6 +55,22 @@ namespace UnityEngine.UI
         protected virtual void LateUpdate()
         {
             var row = 0;
+            var scroll = GetComponentInParent<ScrollRect>();
+            if (scroll != null && scroll.content == transform)
+            {
+                // A scroll view's content holds all its rows from the top of the view (the editor's content is sized
+                // to them), so that the view scrolls over them.
+                var content = (RectTransform)transform;
+                var rows = 0;
+                foreach (Transform child in transform)
+                {
+                    rows += child.gameObject.activeSelf ? 1 : 0;
+                }
+                content.anchorMin = new Vector2(0f, 1f);
+                content.anchorMax = Vector2.one;
+                content.pivot = new Vector2(0.5f, 1f);
+                content.sizeDelta = new Vector2(0f, m_Padding.top + m_Padding.bottom + rows * m_CellSize.y + Mathf.Max(0, rows - 1) * m_Spacing.y);
+            }
             foreach (Transform child in transform)
             {
                 if (child.gameObject.activeSelf && child is RectTransform cell)
