@@ -122,8 +122,9 @@ namespace BrateVo.DotRike
             yield return _loading.LoadingOn(_ => t);
             AudioListener.volume = soundVolume; // 戻す
 
-            setResult(t.Result);
-            if (t.Result)
+            bool result = !t.IsFaulted && t.Result;
+            setResult(result);
+            if (result)
             {
                 yield break;
             }
@@ -164,7 +165,7 @@ namespace BrateVo.DotRike
         /// </summary>
         public void PushAndHideAdBanner()
         {
-            _isShowAdMobBanner = _adController.IsShowAdMobBanner;
+            _isShowAdMobBanner = _adController != null && _adController.IsShowAdMobBanner;
             HideAdBanner();
         }
 
