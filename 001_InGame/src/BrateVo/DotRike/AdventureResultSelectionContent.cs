@@ -109,6 +109,8 @@ namespace BrateVo.DotRike
             }
             else if (1 <= value && value <= 3)
             {
+                _rankGroup.SetActive(true);
+                _rankIconImage.gameObject.SetActive(true);
                 _rankText.gameObject.SetActive(false);
                 // The sprite is looked up by name with a two-digit rank, so rank 2 needs a sprite
                 // named "Rank_02" in _rankIconSprites.
@@ -118,6 +120,7 @@ namespace BrateVo.DotRike
             {
                 // The icon is hidden and the text shown so the two never appear together for ranks
                 // above 3.
+                _rankGroup.SetActive(true);
                 _rankIconImage.gameObject.SetActive(false);
                 _rankText.text = value.ToString();
                 _rankText.gameObject.SetActive(true);
