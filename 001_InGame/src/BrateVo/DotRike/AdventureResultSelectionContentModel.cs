@@ -42,12 +42,14 @@ namespace BrateVo.DotRike
 
         /// <summary>
         /// The subscription is made on first attach and added to Disposables, so it lives only
-        /// while the model is attached. IsProtected stays false until the first ProtectedChanged
-        /// event.
+        /// while the model is attached. IsProtected is read from the result on attach and kept in
+        /// step by ProtectedChanged events.
         /// </summary>
         protected override void OnFirstAttaching()
         {
             base.OnFirstAttaching();
+
+            this.IsProtected = this.AdventureResult.IsProtected;
 
             // Reflect the result from the result object.
             this.Disposables.Add(this.AdventureResult.ProtectedChanged.Subscribe(value => this.IsProtected = this.AdventureResult.IsProtected));
