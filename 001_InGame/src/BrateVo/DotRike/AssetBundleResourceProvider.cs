@@ -50,7 +50,7 @@ namespace BrateVo.DotRike
                 return null;
             }
 
-            var items = AssetBundleAssetLoader.LoadAll<object>(fullPath);
+            var items = AssetBundleAssetLoader.LoadAll<object>(fullPath).Where(type.IsInstanceOfType).ToArray();
             // An empty bundle entry is reported as null, the same as a missing path, so callers
             // never see an empty sequence.
             return items.Length > 0 ? Task.FromResult(items.AsEnumerable()) : null;
