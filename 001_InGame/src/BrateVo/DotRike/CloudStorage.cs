@@ -58,7 +58,7 @@ namespace BrateVo.DotRike
                                   Action<SavedGameRequestStatus, ISavedGameMetadata> callback)
         {
             SavedGameMetadataUpdate.Builder builder = default(SavedGameMetadataUpdate.Builder);
-            builder.WithUpdatedPlayedTime(TimeSpan.FromMinutes(game.TotalTimePlayed.Minutes + 1));
+            builder.WithUpdatedPlayedTime(game.TotalTimePlayed + TimeSpan.FromMinutes(1));
             builder.WithUpdatedDescription("Saved at: " + DateTime.Now);
             SavedGameMetadataUpdate updatedMetadata = builder.Build();
             PlayGamesPlatform.Instance.SavedGame.CommitUpdate(game, updatedMetadata, savedData, callback);
