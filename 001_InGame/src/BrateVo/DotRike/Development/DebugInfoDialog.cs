@@ -227,8 +227,10 @@ namespace BrateVo.DotRike.Development
             {
                 switch (value.EventArgs.PropertyName)
                 {
-                // The description text is copied once during binding and is not refreshed here.
+                // The description text is copied during binding and refreshed here when it changes.
                 case "InfoText":
+                    if (ViewModel != null)
+                        _descriptionText.text = ViewModel.InfoText;
                     break;
                 case "IsDebug":
                     SetIsDebug(ViewModel != null && ViewModel.IsDebug);
