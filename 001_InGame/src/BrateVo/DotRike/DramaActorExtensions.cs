@@ -6,6 +6,7 @@ using System.Collections;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Runtime.CompilerServices;
 using GeneratedCommon.Tasks;
 using WelneLio;
 
@@ -31,6 +32,8 @@ namespace BrateVo.DotRike
         private const string FaceTexPropertyName = "_FaceTex";
         private const string FaceClipPropertyName = "_FaceClip";
         private static CancellationTokenSource _cts;
+        private static readonly ConditionalWeakTable<GameObject, CancellationTokenSource> _ctsByActor =
+            new ConditionalWeakTable<GameObject, CancellationTokenSource>();
 
         public static void SetFaceSprite(Sprite faceSprite, GameObject actorObject)
         {
@@ -128,9 +131,12 @@ namespace BrateVo.DotRike
                 .Where(s => s.name == name)
                 .FirstOrDefault();
 
-            // _cts is static, so a blink running for any actor is cancelled here, not just the one
-            // for this actor.
-            _cts?.Cancel();
+            // Only the blink running for this actor is cancelled here.
+            if (_ctsByActor.TryGetValue(actorObject, out var actorCts))
+            {
+                actorCts.Cancel();
+                _ctsByActor.Remove(actorObject);
+            }
 
             SetFaceSprite(sprite, actorObject);
 
@@ -143,6 +149,7 @@ namespace BrateVo.DotRike
                 if (blinkSprites.Count() > 0)
                 {
                     _cts = new CancellationTokenSource();
+                    _ctsByActor.Add(actorObject, _cts);
                     TaskHelper.StartCoroutine(BlinkAnimationIterator(sprite, blinkSprites, actorObject,
                         _cts.Token), actorObject).FireAndForget();
                 }
