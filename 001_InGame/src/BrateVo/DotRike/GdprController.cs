@@ -15,13 +15,14 @@ namespace BrateVo.DotRike
     public class GdprController
     {
         /// <summary>
-        /// Codes compared with PreciseLocale.GetRegion(). Greece is "EL" here rather than its ISO
-        /// "GR".
+        /// Codes compared with PreciseLocale.GetRegion(). Greece and the UK are listed under both
+        /// "EL"/"UK" and their ISO "GR"/"GB".
         /// </summary>
         private static readonly HashSet<string> _eeaRegions = new HashSet<string>
         {
             // 英国 - 現状すでに解除状態になってはいるが、念のためEEAと同様とする
             "UK",
+            "GB",
             // オーストリア
             "AT",
             // ベルギー
@@ -46,6 +47,7 @@ namespace BrateVo.DotRike
             "DE",
             // ギリシャ
             "EL",
+            "GR",
             // ハンガリー
             "HU",
             // アイルランド
