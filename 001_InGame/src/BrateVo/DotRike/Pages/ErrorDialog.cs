@@ -36,6 +36,8 @@ namespace BrateVo.DotRike.Pages
 		#region バインディングの設定
 		private void SetBindingThis(ErrorDialogModel value)
 		{
+			_titleText.text = value.Title;
+
 			_descriptionText.text = value.Description;
 
 			_closeButton.Label = value.CloseBtnLabel;
