@@ -103,17 +103,21 @@ namespace BrateVo.DotRike.Pages
             }));
         }
 
+        IDisposable _itemClickedSubscription;
+
         /// <summary>
-        /// Each call adds another ItemClicked subscription, so a ContentModels change without a
-        /// context change keeps the earlier handler too.
+        /// Each call replaces the earlier ItemClicked subscription, so only the handler for the
+        /// current ContentModels stays active.
         /// </summary>
         void SetContentModels(GallerySelectionContentModelBase[] value)
         {
             _contentListView.DataContext = value;
-            DataContextDisposables.Add(_contentListView.ItemClicked.Subscribe(x =>
+            _itemClickedSubscription?.Dispose();
+            _itemClickedSubscription = _contentListView.ItemClicked.Subscribe(x =>
             {
                 ShowGalleryDetailDialogAsync(x, value);
-            }));
+            });
+            DataContextDisposables.Add(_itemClickedSubscription);
         }
 
         void OnStart()
