@@ -320,6 +320,7 @@ namespace BrateVo.DotRike.Pages.Home
 			{
 				Destroy(_actorObject);
 			}
+			if (vm.BaseAndSelectedContent.Item2 == null) return;
 			string actorPath = vm.BaseAndSelectedContent.Item2.ActorPath;
 			_actorObject = InGame.UnityUtils.CreateUIView(actorPath, _dramaActorContainer);
 			var faceObj = DramaActorExtensions.GetFaceObject(_actorObject);
