@@ -54,8 +54,12 @@ namespace BrateVo.DotRike.Pages.Home
 
         private void SetThumbnail(ItemMaster value)
         {
-            // Thumbnail may be null when the shop entry has no reward item, so this assumes a
-            // reward is present.
+            // Thumbnail may be null when the shop entry has no reward item, so nothing is drawn then.
+            if (value == null)
+            {
+                return;
+            }
+
             SetThumbnail(value.Type, value.ImageId);
         }
 

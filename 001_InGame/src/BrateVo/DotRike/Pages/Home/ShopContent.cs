@@ -48,6 +48,11 @@ namespace BrateVo.DotRike.Pages.Home
 
         private void SetThumbnail(ItemMaster value)
         {
+            if (value == null)
+            {
+                return;
+            }
+
             SetThumbnail(value.Type, value.ImageId);
         }
 
