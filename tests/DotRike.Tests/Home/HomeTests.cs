@@ -178,7 +178,7 @@ namespace DotRike.Tests.Home
                 world.WaitForDialog<ShopDialog>();
                 TapRow(world, "ShopContent(Clone)#1");
                 world.TapIn(world.WaitForDialog<ShopPurchaseDialog>(), "_purchaseWithGoldButton");
-                Assert.Equal(string.Format(TermDefinition.ShopDialog.BuyMessageForJustOnceItemFormat, "Healing Potion"), world.Message());
+                Assert.Equal(string.Format(TermDefinition.ShopDialog.BuyMessageFormat, "Healing Potion"), world.Message());
                 Assert.Equal(400, game.ItemModel.Gold.Item);
                 world.TapIn(world.WaitForDialog<CommonDialog>(), "_positiveButton");
                 world.Close<ShopDialog>();

@@ -102,9 +102,9 @@ namespace BrateVo.DotRike.Pages.Home
                         if (model.BuyItem(gold))
                         {
                             var message = string.Empty;
-                            // Normal items get the just-once wording; other selling types get the
+                            // Non-normal selling types get the just-once wording; normal items get the
                             // general message.
-                            if (gold.SellingType == SellingType.Normal)
+                            if (gold.SellingType != SellingType.Normal)
                                 message = string.Format(TermDefinition.ShopDialog.BuyMessageForJustOnceItemFormat, gold.Item.GetDisplayName());
                             else
                                 message = string.Format(TermDefinition.ShopDialog.BuyMessageFormat, gold.Item.GetDisplayName());
