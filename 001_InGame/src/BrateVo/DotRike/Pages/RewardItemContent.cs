@@ -49,13 +49,18 @@ namespace BrateVo.DotRike.Pages
                 // greyed too.
                 foreach(var graph in _contentGroup.GetComponentsInChildren<Graphic>(true))
                 {
-                    // Zero duration applies the grey at once; the tint is never reset here, so a
-                    // reused row stays grey after IsAcquired turns false.
+                    // Zero duration applies the grey at once.
                     graph.CrossFadeColor(Color.gray, 0, true, true);
                 }
-
-                _checkIconToggle.isOn = value.Value;
             }
+            else
+            {
+                foreach(var graph in _contentGroup.GetComponentsInChildren<Graphic>(true))
+                {
+                    graph.CrossFadeColor(Color.white, 0, true, true);
+                }
+            }
+            _checkIconToggle.isOn = value == true;
         }
 
         /// <summary>
