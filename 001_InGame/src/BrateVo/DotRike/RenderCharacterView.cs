@@ -43,6 +43,7 @@ namespace BrateVo.DotRike
     private void SetBindingThis(RenderCharacterViewModel value)
     {
       // _spriteStudioView is set in StartInternal, so this must not run before it.
+      HideCharacter();
       _character = SSCharacter.Create(CharacterType.HomePlayer, value.CharacterImageId, _spriteStudioView);
       _character.UpdatePosition(_spriteStudioView.position);
       _character.UpdateScale(Vector3.one);

@@ -113,6 +113,7 @@ namespace BrateVo.DotRike.Pages.Home
         /// </summary>
         private void CreateCharacter(ExpeditionCharacter expeditionCharacter)
         {
+            HideCharacter();
             _characterRenderRawImage.gameObject.SetActive(false);
             // Any character type not listed keeps image 0 as a home NPC.
             var imageId = 0;
