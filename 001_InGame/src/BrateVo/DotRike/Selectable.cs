@@ -41,6 +41,7 @@ namespace BrateVo.DotRike
             normalColor      = Color.white,
             highlightedColor = Color.white,
             pressedColor     = Color.white,
+            selectedColor    = Color.white,
             disabledColor    = new Color(0.5f,0.5f,0.5f),
             colorMultiplier  = 1,
             fadeDuration     = 0,
@@ -137,8 +138,11 @@ namespace BrateVo.DotRike
                 case SelectionState.Disabled:
                     tintColor = colors.disabledColor;
                     break;
+                case SelectionState.Selected:
+                    tintColor = colors.selectedColor;
+                    break;
                 default:
-                    // States without a matching colour, such as Selected, tint black.
+                    // States without a matching colour tint black.
                     tintColor = Color.black;
                     break;
             }

@@ -70,6 +70,7 @@ namespace BrateVo.DotRike
       normalColor = Color.white,
       highlightedColor = Color.white,
       pressedColor = new Color(0.7f, 0.7f, 0.7f),
+      selectedColor = Color.white,
       disabledColor = new Color(0.5f, 0.5f, 0.5f),
       colorMultiplier = 1.0f,
       fadeDuration = 0.0f,
@@ -229,6 +230,9 @@ namespace BrateVo.DotRike
           break;
         case Selectable.SelectionState.Disabled:
           armedColor = this.colors.disabledColor;
+          break;
+        case Selectable.SelectionState.Selected:
+          armedColor = this.colors.selectedColor;
           break;
         default:
           armedColor = Color.black;
