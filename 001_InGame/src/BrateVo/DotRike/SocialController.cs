@@ -78,6 +78,7 @@ namespace BrateVo.DotRike
                 _tcs.TrySetCanceled();
             }
             _tcs = new TaskCompletionSource<object>();
+            var tcs = _tcs;
 
 			var spdIdle = WelneLio.TaskHelper.DelayFrame(30 * 60);
 
@@ -86,12 +87,13 @@ namespace BrateVo.DotRike
                 if (r)
                 {
 					ConditionalDebug.Log("Authenticated, checking achievements name=" + Social.localUser.userName + " id=" + Social.localUser.id);
-                    _tcs.TrySetResult(null);
+                    tcs.TrySetResult(null);
 
                 }
                 else
                 {
                     ConditionalDebug.Log("Failed to authenticate:" + error);
+                    tcs.TrySetResult(null);
 
                     if (showError)
                     {
@@ -101,7 +103,7 @@ namespace BrateVo.DotRike
                 }
             });
 
-			return Task.WhenAny(spdIdle, _tcs.Task).Then(_ => { _tcs.TrySetCanceled(); });
+			return Task.WhenAny(spdIdle, tcs.Task).Then(_ => { tcs.TrySetCanceled(); });
 
         }
 
