@@ -73,10 +73,9 @@ namespace BrateVo.DotRike
     {
       if (ts.TotalDays >= 1)
       {
-        // TotalDays is a fractional double, such as 1.5 for 36 hours, so the format string decides
-        // how it is rounded.
+        // Days is the whole day count, so 36 hours gives 1 day and 12 hours.
         return string.Format(TermDefinition.Common.DaysTimeSpanFormat,
-          ts.TotalDays, ts.Hours, ts.Minutes, ts.Seconds);
+          ts.Days, ts.Hours, ts.Minutes, ts.Seconds);
       }
 
       if (ts.TotalHours >= 1)
