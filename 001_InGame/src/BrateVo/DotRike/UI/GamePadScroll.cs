@@ -110,13 +110,17 @@ namespace BrateVo.DotRike.UI
                     // the cursor is on at that moment.
                     _disposables.Add(gamePad.ButtonDown(GamePadController.ButtonType.A, () =>
                     {
+                        if (_cursorIndex < 0 || _cursorIndex >= ItemsCount)
+                        {
+                            return null;
+                        }
                         var button = Item.gameObject.GetComponent<Button>();
                         if (button == null)
                         {
                             button = Item.gameObject.GetComponentInChildren<Button>();
                         }
                         return button;
-                    }, () => selected(_cursorIndex)));
+                    }, () => { if (_cursorIndex >= 0 && _cursorIndex < ItemsCount) selected(_cursorIndex); }));
                 }
             }));
         }
@@ -161,9 +165,13 @@ namespace BrateVo.DotRike.UI
             // ボタンの配置をずらしている場合は、子要素で取得する
             if (selectable == null)
             {
-                // If neither the item nor its children hold a Selectable, Select below is called
-                // on null.
+                // If neither the item nor its children hold a Selectable, the focus is left as it
+                // is.
                 selectable = target.GetComponentInChildren<Selectable>();
+            }
+            if (selectable == null)
+            {
+                return;
             }
 
             // 既にどれかのボタンにフォーカスが当たっているなら選択状態は解除
