@@ -31,11 +31,15 @@ namespace BrateVo.DotRike.UI
         /// <param name="direction"> グラデーションの方向 </param>
         public void SetGradation(Color color1, Color color2, Direction direction = Direction.Vertical)
         {
-            // The graphic is not marked dirty here, so the new colours show only on the next mesh
+            // The graphic is marked dirty here, so the new colours show on the next mesh
             // rebuild.
             _color1 = color1;
             _color2 = color2;
             _direction = direction;
+            if (graphic != null)
+            {
+                graphic.SetVerticesDirty();
+            }
         }
 
         public override void ModifyMesh(Mesh mesh)
