@@ -164,7 +164,7 @@ namespace BrateVo.DotRike.UI
 					}
 
 					if (useGraphicAlpha)
-						newColor.a = (byte)((newColor.a * vert.color.a) / 255);
+						newColor.a = (byte)((newColor.a * verts[i].color.a) / 255);
 
 					vert.color = newColor;
 				}
