@@ -46,11 +46,12 @@ namespace BrateVo.DotRike.UI
 		public static void SetItemIcon(this Image image, DungeonItem itemModel)
 		{
 			// Unidentified items show the generic icon for their type instead of their own image.
-			// Scale is left as it was on this path.
+			// Scale is reset to normal size on this path.
 			if (itemModel.IsUnidentified)
 			{
 				var sprite = ResourceLoader.LoadItemIconSprite(itemModel.Type);
 				image.SetSprite(sprite);
+				image.rectTransform.localScale = Vector3.one;
 			}
 			else
 			{
