@@ -113,6 +113,7 @@ namespace InGame
             // Targets are unchecked, visible items in the player's room, plus the room entrances,
             // plus the stairs when they are visible. Navigate calls FindRoom and passes the result
             // here without checking for null.
+            if (room == null) return null;
             var itemsLocs = CreateFieldItemFinder().GetObjects(room.Id).Where(x => !x.IsChecked && x.Visible).SelectMany(x => x.GetLocs());
             itemsLocs = itemsLocs.Concat(room.InnerEntrances); //部屋の入口は不透明マップだと情報が分かるためここに含める
             if (floor.IsStairsVisible && floor.IsStairsRoom(room) && playerLoc != floor.StairsLoc)
