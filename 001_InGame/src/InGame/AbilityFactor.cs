@@ -39,9 +39,9 @@ namespace InGame
 
 				if (prodVal != null)
 				{
-					// A protector value of 80 gives damage + damage × 0.2, so the result is larger
+					// A protector value of 80 gives damage - damage × 0.2, so the result is smaller
 					// than the input unless the value is 100 or more.
-					return (int)(damage + damage * (1 - prodVal));
+					return (int)(damage - damage * (1 - prodVal));
 				}
 			}
 
