@@ -25,14 +25,14 @@ namespace InGame
         }
 
         /// <summary>
-        /// Reflection happens only when the target has the ReflectWand ability and is not already
-        /// in the MagicReflecting status; a null target (no one in front) never reflects.
+        /// Reflection happens when the target has the ReflectWand ability or is in the
+        /// MagicReflecting status; a null target (no one in front) never reflects.
         /// </summary>
         private bool IsReflectMagic(CharacterBase target)
         {
             if (target == null)
                 return false;
-            return target.HasAbility(AbilityType.ReflectWand) && !target.IsStatus(StatusType.MagicReflecting);
+            return target.HasAbility(AbilityType.ReflectWand) || target.IsStatus(StatusType.MagicReflecting);
         }
 
         private IEnumerator Anim_Swing(Vector3 actorDest)
