@@ -183,7 +183,7 @@ namespace InGame
             }
             // Other groups wait while any high-priority act is running or is still waiting to
             // start and valid.
-            if (_highPriorityActs.Any(e => e.IsRunning || !e.IsStarted && !e.IsInvalid())) return ActUpdateResultType.Running;
+            if (_highPriorityActs.Any(e => e.IsRunning || !e.IsStarted && !e.IsInvalid() && !e.Actor.IsUseless)) return ActUpdateResultType.Running;
 
             // プレイヤーが死んでいたら、死亡を報告
             if (player.Hp <= 0) return ActUpdateResultType.PlayerDied;
