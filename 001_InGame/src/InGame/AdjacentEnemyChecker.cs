@@ -131,18 +131,18 @@ namespace InGame
 					result=_candidates[0];
 				} else {
 					// With several tied candidates, the nearest direction to the current facing
-					// wins, anticlockwise first at each step; it searches every direction in
-					// _next, not only the tied ones.
+					// wins, anticlockwise first at each step; it searches only the tied
+					// candidates.
 					for(var i=1;i<=3;++i) {
 						var anticlockwise = dir.Anticlockwise(i);
-						if (_next[(int)anticlockwise] != null)
+						if (IsCandidate(anticlockwise, cnt))
 						{
 							result = anticlockwise;
 							break;
 						}
 
 						var clockwise = dir.Clockwise(i);
-						if (_next[(int)clockwise] != null)
+						if (IsCandidate(clockwise, cnt))
 						{
 							result = clockwise;
 							break;
@@ -156,6 +156,18 @@ namespace InGame
 			Array.Copy(_next, _prev, _prev.Length);
 			Array.Clear(_next, 0, _next.Length);
 			return result;
+		}
+
+		private bool IsCandidate(Dir d, int cnt)
+		{
+			for (var k = 0; k < cnt; ++k)
+			{
+				if (_candidates[k] == d)
+				{
+					return true;
+				}
+			}
+			return false;
 		}
 	}
 }
