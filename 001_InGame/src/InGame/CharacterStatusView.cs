@@ -32,6 +32,7 @@ namespace InGame
             public void Show()
             {
                 if (GameObject != null) {
+                    GameObject.SetActive(true);
                     SSRoot.gameObject.SetActive(true);
                 }
             }
