@@ -65,7 +65,7 @@ namespace InGame
 			Assert.IsNotNull(itemMaster);
 
 			var i = itemInterruptionData.Item;
-			// Passing All would normally mark the item unidentified. Here the saved state is
+			// All marks every category identified, so the item is created identified. Here the saved state is
 			// applied afterwards, so a saved Identified item stays identified.
 			var result = CreateDungeonItemWithId(i.Id, itemMaster, i.Value, i.BonusAbility, ItemIdentificationType.All);
 			// A saved Unidentified or IndirectlyIdentified state is restored through
