@@ -199,7 +199,7 @@ namespace InGame.FloorBuilder
                 _masterGetter.CollectFloorItemMasters(floorId, _dungeon.IsExcludeDungeonEscapeItemInFloorPlacement);
             
             // 識別していない薬剤が落ちてしまうとなにかと不便なので除外する(未識別は店で手に入るものだけにしたい)
-            if (_dungeon.ItemIdentificationFlags.IsIdentified(ItemCategoryType.Potion))
+            if (!_dungeon.ItemIdentificationFlags.IsIdentified(ItemCategoryType.Potion))
             {
                 floorItemMasters = floorItemMasters.Where(m =>
                 {
