@@ -49,9 +49,8 @@ namespace InGame
                     }
                     else
                     {
-                        // Floors past the end of the records reuse the last entry; an empty array
-                        // would throw here.
-                        bestSeconds = _bestLapRecords[_bestLapRecords.Length - 1];
+                        // Floors past the end of the records have no best time.
+                        bestSeconds = null;
                     }
                 }
             }
