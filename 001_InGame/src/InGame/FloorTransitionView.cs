@@ -72,6 +72,8 @@ namespace InGame
                     break;
 
                 default:
+                    _floorNameText.gameObject.SetActive(true);
+                    _floorNumberText.gameObject.SetActive(true);
                     break;
             }
 
