@@ -59,6 +59,11 @@ namespace InGame
         /// <summary>
         /// The whole floor is lit.
         /// </summary>
+        public void Dispose()
+        {
+            Object.Destroy(_root);
+        }
+
         public void Bright()
         {
             foreach (var mask in _roomMasks.Values)

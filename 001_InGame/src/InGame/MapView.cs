@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using BrateVo.DotRike;
 using WelneLio.Randoms;
@@ -178,6 +179,7 @@ namespace InGame
 		private StairsView _stairsView;
 		private MapMeshBuilder _meshBuilder;
 		private IDisposable _subscription;
+		private readonly List<GameObject> _mapChipObjects = new List<GameObject>();
 		
 		public MapView(MapModel map)
 		{
@@ -221,7 +223,11 @@ namespace InGame
 		{
 			MiniMap.Dispose();
 			_stairsView.Dispose();
+			_spotlight.Dispose();
 			_meshBuilder.Clear();
+			foreach (var mapChipObject in _mapChipObjects)
+				GameObject.Destroy(mapChipObject);
+			_mapChipObjects.Clear();
 			_subscription.Dispose();
 		}
 
@@ -410,6 +416,7 @@ namespace InGame
 
 						animator.runtimeAnimatorController = animatorOverrideController;
 						setupMapChip(gameObjectTorch, new Loc(row, col), null);
+						_mapChipObjects.Add(gameObjectTorch);
 					}
 					else if (isRemainsMap && wallMark[row, col])
 					{
@@ -417,7 +424,7 @@ namespace InGame
 								new MapMeshBuilder.MapChipInfo(new Loc(row, col), mapChipSet[no]);
 
 						// 折れ壁の下に背景を作成
-						instantiateMapChip(mapChipBgPrefab, new Loc(row, col), null);
+						_mapChipObjects.Add(instantiateMapChip(mapChipBgPrefab, new Loc(row, col), null));
 					}
 					else
 					{
@@ -433,6 +440,7 @@ namespace InGame
 			var stairsGameObject = instantiateMapChip(mapChipPrefab, stairsLoc, mapChipSet[isBottomFloor ? 98 : 96]);
 			var floorGameObject = instantiateMapChip(mapChipPrefab, stairsLoc, mapChipSet[0]);
 			_stairsView = new StairsView(stairsLoc, isBottomFloor, stairsGameObject, floorGameObject);
+			_mapChipObjects.AddRange(new[] { stairsGameObject, floorGameObject });
 		}
 
 		private bool IsTorchMap(int mapChipId)
