@@ -31,9 +31,9 @@ namespace InGame
                 if (_isPause)
                     return _elapsedTime;
 
-                // Before Start this is zero, even when initial seconds were given.
+                // When not running, the accumulated total (including initial seconds) is returned.
                 if (!_isStarted)
-                    return TimeSpan.Zero;
+                    return _elapsedTime;
 
                 return DateTimeOffset.UtcNow - _startTime + _elapsedTime;
             }
