@@ -165,7 +165,7 @@ namespace InGame
 			// The upper limits are never below the loaded values, so a saved max HP or power above
 			// the setting is not cut down.
 			_maxHpUpperLimit = Math.Max(hp.MaxHp, settingMaster.PlayerMaxHp);
-			_maxPowerUpperLimit = Math.Max(power, settingMaster.PlayerMaxPower);
+			_maxPowerUpperLimit = Math.Max(maxPower, settingMaster.PlayerMaxPower);
 			_sealing = sealing;
 			ContinueCount = continueCount;
 
