@@ -372,9 +372,9 @@ namespace InGame
                     nextQuad[i] = nextQuad[i].Forward(frontDir);
                     
                     // An enemy found in several cells of the quad, or on several steps, is added
-                    // once per find and so may take damage more than once.
+                    // only once.
                     var enemy = enemyFinder.Find(nextQuad[i]);
-                    if (enemy != null)
+                    if (enemy != null && !targets.Contains(enemy))
                     {
                         targets.Add(enemy);
                     }
