@@ -32,9 +32,9 @@ namespace InGame
             // the factor is 1 and damage is unchanged.
             var be = target.GetAbilityProductValue(
                 AbilityType.DarknessResistance, v => v / (float)100) ?? 1.0f;
-            // Adds damage times (1 - resistance): damage 100 with 50% gives 150, and 120% gives
-            // 80.
-            return (int)(damage + damage * (1 - be));
+            // Subtracts damage times (1 - resistance): damage 100 with 50% gives 50, and 120% gives
+            // 120.
+            return (int)(damage - damage * (1 - be));
         }
 
         private IEnumerator StartAttack(CharacterBase sender, CharacterBase target, MainSystem sys)
