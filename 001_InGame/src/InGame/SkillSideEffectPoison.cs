@@ -14,8 +14,8 @@ namespace InGame
 	public class SkillSideEffectPoison : SkillBase
 	{
 		/// <summary>
-		/// Once set this flag is never cleared, so on a reused instance every later poison also
-		/// counts as guarded.
+		/// Set when the guard roll wins; cleared at the start of each NeedsApplySideEffect call,
+		/// so a reused instance judges every poison afresh.
 		/// </summary>
 		private bool _isPoisonGuarded = false;
 
@@ -41,6 +41,8 @@ namespace InGame
 		/// </summary>
 		public override bool NeedsApplySideEffect( CharacterBase target, RandomBase random )
 		{
+			_isPoisonGuarded = false;
+
 			// Already poisoned targets get no side effect at all.
 			if ( target.IsStatus( StatusType.PoisonMagic ) )
 			{
