@@ -12,8 +12,8 @@ namespace InGame
 	public abstract class SkillStatusBase : SkillBase
 	{
 		/// <summary>
-		/// Set by Run and read by OnPostEvent; it is never reset, so it keeps the last applied
-		/// result.
+		/// Set by Run and read by OnPostEvent; Run clears it on entry, so it holds the result of
+		/// the latest run.
 		/// </summary>
 		private bool _isStatusApplied = false;
 
@@ -110,6 +110,8 @@ namespace InGame
 
 		protected IEnumerator Run( CharacterBase target, bool isSuppressLog, bool isSuppressPopupResist, MainSystem sys )
 		{
+			_isStatusApplied = false;
+
 			if ( IsInvalidStatusData() )
 			{
 				yield break;
