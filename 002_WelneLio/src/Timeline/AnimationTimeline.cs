@@ -49,7 +49,8 @@ namespace WelneLio.Timeline
         public override void Resume()
         {
             State = TimelineState.Playing;
-            // Moving the last update time to now keeps paused time out of the progress.
+            // Moving the start and last update times forward keeps paused time out of the progress and playing time.
+            _startTime += Clock.CurrentTime - _lastUpdateTime;
             _lastUpdateTime = Clock.CurrentTime;
         }
 
