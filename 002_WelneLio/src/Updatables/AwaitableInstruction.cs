@@ -63,6 +63,7 @@ namespace WelneLio.Updatables
                 if (_instructions.All(x => x.IsCompleted))
                 {
                     if (_instructions.Any(x => x.IsCanceled)) Cancel();
+                    else if (_instructions.FirstOrDefault(x => x.IsFaulted) is AwaitableInstruction faulted) SetException(faulted.Exception);
                     else Complete();
                 }
             }
@@ -101,6 +102,7 @@ namespace WelneLio.Updatables
                 {
                     if (IsCompleted || IsDisposed) return;
                     if (Task.IsCanceledRecursively()) Cancel();
+                    else if (Task.IsFaulted) SetException(Task.Exception.InnerException ?? Task.Exception);
                     else Complete();
                 });
             }
@@ -118,6 +120,7 @@ namespace WelneLio.Updatables
                 {
                     if (IsCompleted || IsDisposed) return;
                     if (Task.IsCanceledRecursively()) Cancel();
+                    else if (Task.IsFaulted) SetException(Task.Exception.InnerException ?? Task.Exception);
                     else Complete(Task.Result);
                 });
             }
@@ -153,10 +156,11 @@ namespace WelneLio.Updatables
             }
 
             // If already finished, the continuation runs now. Dispose has already invoked and
-            // cleared the list, so the added entry is not called a second time.
+            // cleared the list, so the continuation is not added to it.
             if (IsCompleted || IsDisposed)
             {
                 continuation();
+                return;
             }
 
             _continuation += continuation;
@@ -282,7 +286,14 @@ namespace WelneLio.Updatables
         /// <summary>
         /// Gives default(T) if the instruction finished without a result.
         /// </summary>
-        public T GetResult() => _instruction.Result;
+        public T GetResult()
+        {
+            if (_instruction.IsFaulted)
+            {
+                ExceptionDispatchInfo.Capture(_instruction.Exception).Throw();
+            }
+            return _instruction.Result;
+        }
 
         public void OnCompleted(Action continuation) => _instruction.SetContinutionForAwait(continuation);
     }
