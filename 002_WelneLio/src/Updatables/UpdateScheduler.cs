@@ -55,7 +55,10 @@ namespace WelneLio.Updatables
         /// Remove works on the list directly, not the queue, so an item still waiting in the queue
         /// is not found.
         /// </summary>
-        public bool Remove(IUpdatable<UpdateTime> updatable) => _updatables.Remove(updatable);
+        public bool Remove(IUpdatable<UpdateTime> updatable)
+        {
+            lock (_updatables) return _updatables.Remove(updatable);
+        }
 
         public async Task RunAsync(ITimekeeper timekeeper = null, CancellationToken ct = new())
         {
@@ -101,15 +104,20 @@ namespace WelneLio.Updatables
                     break;
                 }
 
-                list.Add(updatable);
+                lock (list) list.Add(updatable);
             }
         }
 
         protected void Update(List<IUpdatable<UpdateTime>> updatables, ref UpdateTime updateTime)
         {
             // Disposed items are dropped before each frame's updates.
-            updatables.RemoveAll(x => x.IsDisposed);
-            foreach (var updatable in updatables)
+            IUpdatable<UpdateTime>[] snapshot;
+            lock (updatables)
+            {
+                updatables.RemoveAll(x => x.IsDisposed);
+                snapshot = updatables.ToArray();
+            }
+            foreach (var updatable in snapshot)
             {
                 try
                 {
