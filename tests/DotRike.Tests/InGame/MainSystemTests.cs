@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using BrateVo.DotRike;
 using BrateVo.DotRike.Game;
 using BrateVo.DotRike.Pages.Dungeon;
@@ -247,6 +248,51 @@ namespace DotRike.Tests.InGameTests
                 Assert.NotSame(recorded, replayed);
                 Assert.Equal(end, (replayed.Player.Loc, replayed.Player.Hp, replayed.Player.Exp, replayed.Player.Satiety, replayed.FloorTurnCount, replayed.FloorNumber,
                     string.Join(",", replayed.Player.Items.Select(x => x.Id))));
+            }
+        }
+
+        [Fact]
+        public void AResistanceOrAProtectorLessensTheDamage()
+        {
+            using (var run = new DungeonRun(1))
+            {
+                var character = run.Sys.Masters.Characters.First();
+                var resistant = PlayerFactory.Create(character, Loc.Zero, run.Sys.MasterGetter, boostAbility: new Ability(AbilityType.DarknessResistance, 50));
+                Assert.Equal(50, SkillBossSkillAttack.DarknessReduction(resistant, 100));
+                var guarded = PlayerFactory.Create(character, Loc.Zero, run.Sys.MasterGetter, boostAbility: new Ability(AbilityType.BeastProtector, 50));
+                Assert.Equal(50, AbilityFactor.EnemyProtector(guarded, 100, EnemyType.Beast));
+            }
+        }
+
+        [Fact]
+        public void AContinuedRunKeepsItsSavedMaxPowerAndPlayTime()
+        {
+            using (var run = new DungeonRun(1))
+            {
+                var limit = run.Sys.DungeonSettingMaster.PlayerMaxPower;
+                var data = new PlayerInterruptionData { Hp = 10, MaxHp = 10, Satiety = 100, MaxSatiety = 100, Power = 5, MaxPower = limit + 10, IdentifiedItemMasterIds = new int[0] };
+                var player = PlayerFactory.Create(data, run.Sys.Masters.Characters.First(), run.Sys.MasterGetter);
+                player.IncreaseMaxPower(1);
+                Assert.Equal(limit + 10, player.MaxPower);
+                // The floor's banner shows the saved time before the timer starts.
+                Assert.Equal(90, (int)new PlayTimer(90).ElapsedTime.TotalSeconds);
+            }
+        }
+
+        [Fact]
+        public void AReactionQueuedForAnEnemyThatDiesBeforeItStartsDoesNotHoldTheTurn()
+        {
+            using (var run = new DungeonRun(1))
+            {
+                var sys = run.Sys;
+                var enemy = sys.GetEnemies().First();
+                var turns = sys.FloorTurnCount;
+                var updater = (ActUpdater)typeof(MainSystem).GetField("_actUpdater", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(sys);
+                enemy.DamageHp(enemy.Hp, default(DamageCause), sys.Random);
+                updater.Add(new ActEnemyPassiveWarp(enemy), ActPriority.Highest);
+                Engine.PressKey(KeyCode.C);
+                run.Idle();
+                Assert.Equal(turns + 1, sys.FloorTurnCount);
             }
         }
     }

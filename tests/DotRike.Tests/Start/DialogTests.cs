@@ -26,6 +26,7 @@ namespace DotRike.Tests.Start
 
                 var error = title.GetDialogGroup().ShowAsync<bool>(factory.CreateError("Error", "The data is broken.", "Close"));
                 var dialog = world.WaitForDialog<ErrorDialog>();
+                Assert.Contains(dialog.GetComponentsInChildren<Text>(), x => x.text == "Error");
                 Assert.Contains(dialog.GetComponentsInChildren<Text>(), x => x.text == "The data is broken.");
                 world.Tap("_closeButton");
                 Assert.True(StartWorld.Until(() => error.IsCompleted));

@@ -63,6 +63,7 @@ namespace DotRike.Tests.Start
 
         [Theory]
         [InlineData("de-DE", true)]
+        [InlineData("el-GR", true)]
         [InlineData("en-US", false)]
         public void ThePrivacyRowOffersTheOptOutInTheEea_ElseOpensThePolicy(string culture, bool isEea)
         {

@@ -108,5 +108,43 @@ namespace DotRike.Tests.WelneLioTests
             Assert.NotEmpty(errors);
             Assert.All(errors, e => Assert.Equal("tick", e.Message));
         });
+
+        private class SelfRemoving : ContinualInstruction
+        {
+            public UpdateScheduler Scheduler;
+            public int Updates;
+
+            public override void Update(ref UpdateTime time)
+            {
+                Updates++;
+                Scheduler.Remove(this);
+            }
+        }
+
+        [Fact]
+        public Task AnItemThatRemovesItselfInItsUpdateStopsNoFrame() => Task.Run(async () =>
+        {
+            var scheduler = new UpdateScheduler(1000);
+            var removing = new SelfRemoving { Scheduler = scheduler };
+            var delay = new DelayInstruction(TimeSpan.FromMilliseconds(300));
+            scheduler.Add(removing);
+            scheduler.Add(delay);
+
+            await RunUntil(scheduler, () => delay.IsCompleted);
+
+            Assert.True(delay.IsCompleted && !delay.IsCanceled);
+            Assert.Equal(1, removing.Updates);
+        });
+
+        [Fact]
+        public async Task AFaultedTaskEndsItsInstructionWithTheError()
+        {
+            var plain = AwaitableInstruction.FromTask(Task.FromException(new InvalidOperationException("plain")));
+            await Assert.ThrowsAsync<InvalidOperationException>(async () => await plain);
+
+            var generic = Task.Run(async () => await AwaitableInstruction.FromTask(Task.FromException<int>(new InvalidOperationException("generic"))));
+            Assert.Same(generic, await Task.WhenAny(generic, Task.Delay(TimeSpan.FromSeconds(5))));
+            await Assert.ThrowsAsync<InvalidOperationException>(() => generic);
+        }
     }
 }
