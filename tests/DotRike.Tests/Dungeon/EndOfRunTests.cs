@@ -11,7 +11,7 @@ using TermDefinition = BrateVo.DotRike.TermDefinition;
 namespace DotRike.Tests.Dungeon
 {
     /// <summary>
-    /// The end of a run (J10): salvage, the salvaged items, the results and home.
+    /// The end of a run: salvage, the salvaged items, the results and home.
     /// </summary>
     public class EndOfRunTests
     {

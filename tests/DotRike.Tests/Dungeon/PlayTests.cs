@@ -15,7 +15,7 @@ using TermDefinition = BrateVo.DotRike.TermDefinition;
 namespace DotRike.Tests.Dungeon
 {
     /// <summary>
-    /// Playing floors (J9): the page's keys and the in-dungeon dialogs.
+    /// Playing floors: the page's keys and the in-dungeon dialogs.
     /// </summary>
     public class PlayTests
     {

@@ -14,7 +14,7 @@ using Assert = Xunit.Assert;
 namespace DotRike.Tests.Dungeon
 {
     /// <summary>
-    /// Replays (J11): a run is recorded and watched from its results and from the memories.
+    /// Replays: a run is recorded and watched from its results and from the memories.
     /// </summary>
     public class ReplayTests
     {

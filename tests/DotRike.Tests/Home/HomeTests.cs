@@ -18,7 +18,7 @@ using TermDefinition = BrateVo.DotRike.TermDefinition;
 namespace DotRike.Tests.Home
 {
     /// <summary>
-    /// The home jobs (issue 10), played as the host plays them: taps on the screen's objects.
+    /// The home jobs, played as the host plays them: taps on the screen's objects.
     /// </summary>
     public class HomeTests
     {
@@ -56,7 +56,7 @@ namespace DotRike.Tests.Home
         }
 
         [Fact]
-        public void J6_TheHubShowsItsHelpAndGiftsOnce_AndTheGoldTheyBring()
+        public void TheHubShowsItsHelpAndGiftsOnce_AndTheGoldTheyBring()
         {
             using (var world = new StartWorld().Returning().Boot())
             {
@@ -88,7 +88,7 @@ namespace DotRike.Tests.Home
         }
 
         [Fact]
-        public void J7_TheChosenCharacterAndItsHeadgearAreKept()
+        public void TheChosenCharacterAndItsHeadgearAreKept()
         {
             using (var world = AtHome(",\"UnlockedCharacterIds\":[1,3],\"HeadgearItemMasterIds\":[20]"))
             {
@@ -115,7 +115,7 @@ namespace DotRike.Tests.Home
         }
 
         [Fact]
-        public void J8_ADungeonChosenFromItsCheckpointGivesTheRunsParametersToTheDungeon()
+        public void ADungeonChosenFromItsCheckpointGivesTheRunsParametersToTheDungeon()
         {
             const string forest = ",\"Dungeons\":[{\"DungeonMasterId\":2,\"IsUnlocked\":true,\"IsSeen\":true,\"CompletedFloorNumber\":3," +
                                   "\"Checkpoint\":{\"FloorNumber\":3,\"StartPlayerLevel\":5}}]";
@@ -143,7 +143,7 @@ namespace DotRike.Tests.Home
         }
 
         [Fact]
-        public void J12_AnItemIsSoldForGold_AndAnotherMovedToTheBag()
+        public void AnItemIsSoldForGold_AndAnotherMovedToTheBag()
         {
             using (var world = AtHome(",\"ItemIdCounter\":2,\"StorehouseItems\":[{\"Id\":1,\"MasterId\":6},{\"Id\":2,\"MasterId\":8}]"))
             {
@@ -169,7 +169,7 @@ namespace DotRike.Tests.Home
         }
 
         [Fact]
-        public void J13_GoldBuysInTheShop_MedalsComeForAds_AndUnpaidStoreItemsStayLocked()
+        public void GoldBuysInTheShop_MedalsComeForAds_AndUnpaidStoreItemsStayLocked()
         {
             using (var world = AtHome(",\"Gold\":500"))
             {
@@ -210,7 +210,7 @@ namespace DotRike.Tests.Home
         }
 
         [Fact]
-        public void J14_AnExpeditionStartsOnATicket_AndFinishedEarlyGoesToItsRun()
+        public void AnExpeditionStartsOnATicket_AndFinishedEarlyGoesToItsRun()
         {
             using (var world = AtHome(",\"FreeExpeditionTicket\":3"))
             {
@@ -236,7 +236,7 @@ namespace DotRike.Tests.Home
         }
 
         [Fact]
-        public void J14_NoExpeditionStartsWhileTheTimeServerCannotBeReached()
+        public void NoExpeditionStartsWhileTheTimeServerCannotBeReached()
         {
             var setting = Environment.GetEnvironmentVariable(TimeServer.TimeServerClient.SettingName);
             Environment.SetEnvironmentVariable(TimeServer.TimeServerClient.SettingName, "time-server.invalid");
@@ -260,7 +260,7 @@ namespace DotRike.Tests.Home
         }
 
         [Fact]
-        public void J15_TheFairyGivesBread_AndTheBoostIsTurnedOnForAnAd()
+        public void TheFairyGivesBread_AndTheBoostIsTurnedOnForAnAd()
         {
             using (var world = AtHome(""))
             {
@@ -283,7 +283,7 @@ namespace DotRike.Tests.Home
         }
 
         [Fact]
-        public void J15_TheBoostTurnedOnAtHomeRaisesTheExpOfARunInADungeonThatTakesIt()
+        public void TheBoostTurnedOnAtHomeRaisesTheExpOfARunInADungeonThatTakesIt()
         {
             using (var dungeon = new DotRike.Tests.Dungeon.DungeonWorld("{" + Cleared + ",\"IsBoosting\":true}"))
             {
@@ -329,7 +329,7 @@ namespace DotRike.Tests.Home
         }
 
         [Fact]
-        public void J16_MemoriesShowTheGalleriesTheRecordAndTheGalleryRewards()
+        public void MemoriesShowTheGalleriesTheRecordAndTheGalleryRewards()
         {
             using (var world = AtHome(",\"ItemAchievements\":[{\"Discriminator\":\"Item\",\"GalleryMasterId\":101,\"ItemMasterId\":6,\"IsAcquired\":true}]"))
             {

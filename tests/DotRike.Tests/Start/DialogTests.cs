@@ -11,8 +11,7 @@ using Xunit;
 namespace DotRike.Tests.Start
 {
     /// <summary>
-    /// The error and input dialogs (J19; the confirm dialog serves the title's tests) and the debug overlay
-    /// (J20).
+    /// The error and input dialogs (the confirm dialog serves the title's tests) and the debug overlay.
     /// </summary>
     public class DialogTests
     {

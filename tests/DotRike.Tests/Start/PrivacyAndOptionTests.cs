@@ -9,7 +9,7 @@ using TermDefinition = BrateVo.DotRike.TermDefinition;
 namespace DotRike.Tests.Start
 {
     /// <summary>
-    /// The GDPR consent and opt-out (J5) and the option menu of home (J18).
+    /// The GDPR consent and opt-out and the option menu of home.
     /// </summary>
     public class PrivacyAndOptionTests
     {

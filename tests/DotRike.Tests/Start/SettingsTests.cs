@@ -13,7 +13,7 @@ using TermDefinition = BrateVo.DotRike.TermDefinition;
 namespace DotRike.Tests.Start
 {
     /// <summary>
-    /// The language (J2), the settings (J3) and the cloud save (J4), from the title.
+    /// The language, the settings and the cloud save, from the title.
     /// </summary>
     public class SettingsTests
     {

@@ -14,7 +14,7 @@ using CommonDialog = TaskNavigation.Navigatables.Dialogs.CommonDialog;
 namespace DotRike.Tests.Start
 {
     /// <summary>
-    /// The start (issue 8) and the title's rules (J1).
+    /// The start and the title's rules.
     /// </summary>
     public class TitleTests
     {
