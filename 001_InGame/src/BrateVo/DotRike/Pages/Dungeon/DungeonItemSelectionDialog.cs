@@ -1,339 +1,242 @@
 using System;
-using System.Collections.Generic;
-using System.Linq;
-using InGame;
-using WelneLio;
-using WelneLio.UI.Controls;
-using BrateVo.DotRike.ResourceModel;
-using BrateVo.DotRike.Pages.Dungeon;
-using BrateVo.DotRike.UI;
-using GeneratedCommon.Data;
-using GeneratedCommon.Tasks;
 using System.Collections;
+using System.Linq;
+using GeneratedCommon.Tasks;
+using WelneLio;
+using WelneLio.Common;
+using WelneLio.UI.Controls;
+using BrateVo.DotRike.Dialog;
+using BrateVo.DotRike.ResourceModel;
+using BrateVo.DotRike.UI;
 using TaskNavigation.Navigatables.Dialogs;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace BrateVo.DotRike.Pages.Dungeon
 {
+	/// <summary>
+	/// Main item/crystal browser. Closes with a DungeonItemSelectionDialogResult that says what the
+	/// caller should do next: close, select an item, look underfoot or open the shop.
+	/// </summary>
+	[DataContextType(typeof(DungeonItemSelectionDialogModel))]
+	public class DungeonItemSelectionDialog : ResultDialogBase<DungeonItemSelectionDialogResult>, IDataContextType
+	{
+		[SerializeField] private Text _titleText = default!;
+		[SerializeField] private System.Collections.Generic.List<CommonToggle> _tabToggles = default!;
+		[SerializeField] private Text _contentListText = default!;
+		[SerializeField] private OcScrollRect _scrollRect = default!;
+		[SerializeField] private ListView _contentListView = default!;
+		[SerializeField] private CommonButton _sortButton = default!;
+		[SerializeField] private CommonButton _underfootButton = default!;
+		[SerializeField] private CommonButton _closeButton = default!;
+		[SerializeField] private CommonButton _upScrollButton = default!;
+		[SerializeField] private CommonButton _downScrollButton = default!;
+		[SerializeField] private CommonButton _obtainSpecialMeatButton = default!;
 
-#if false // the older view of DungeonItemSelectionDialogModel; DungeonItemSelectionDialog.2.cs is the one in use
-    [DataContextType(typeof(DungeonItemSelectionDialogModel))]
-    public class DungeonItemSelectionAndOperationDialog : ResultDialogBase<DungeonItemSelectionDialogResult>,
-        IAudioConsumer
+		Type IDataContextType.DataContextType => typeof(DungeonItemSelectionDialogModel);
+
+		public new DungeonItemSelectionDialogModel ViewModel => (DungeonItemSelectionDialogModel)DataContext;
+
+		/// <summary>
+		/// The tab label puts the name on one line and the count in smaller rich text below it,
+		/// e.g. "Item\n&lt;size=24&gt;(3/20)&lt;/size&gt;".
+		/// </summary>
+		const string TabLabelFormat = "{0}\n<size=24>({1})</size>";
+
+		/// <summary>
+		/// The serialized toggle list must hold the item tab at index 0 and the crystal tab at
+		/// index 1.
+		/// </summary>
+		CommonToggle ItemTab => _tabToggles[0];
+		CommonToggle CrystalTab => _tabToggles[1];
+
+		/// <summary>
+		/// Runs on every data context change as well as at start, so every subscription goes into
+		/// DataContextDisposables and is released along with the old model.
+		/// </summary>
+		void SetBindingThis(DungeonItemSelectionDialogModel value)
     {
-        [SerializeField]
-        private Text _titleText;
-        [SerializeField]
-        private List<CommonToggle> _tabToggles;
-        [SerializeField]
-        private Text _itemCountLabelText;
-        [SerializeField]
-        private Text _itemCountValueText;
-        [SerializeField]
-        private Text _contentListText;
-        [SerializeField]
-        private OcScrollRect _scrollRect;
-        [SerializeField]
-        private ListView _contentListView;
-        [SerializeField]
-        private CommonButton _sortButton;
-        [SerializeField]
-        private CommonButton _underfootButton;
-        [SerializeField]
-        private CommonButton _closeButton;
-        [SerializeField]
-        private ContentControl _thumbnailControl;
-        [SerializeField]
-        private Text _itemNameText;
-        [SerializeField]
-        private Text _comparisonText;
-        [SerializeField]
-        private Text _itemDescriptionText;
-        [SerializeField]
-        private List<CommonButton> _operationButtons;
+	    var gamePadController = CompositeExtensions.GetDataBagValue<GamePadController>(this);
+	    
+			// The tab state is taken from the model, so reopening the dialog restores the tab the
+			// player last used.
+			CrystalTab.IsOn = value.IsCrystal;
+			ItemTab.IsOn = !value.IsCrystal;
+			_obtainSpecialMeatButton.gameObject.SetActive(value.IsEnemyCaptuableDungeon);
+			
+			gamePadController.ToggleChangedButtonDown(GamePadController.ButtonType.Left, ItemTab,
+					DataContextDisposables, _ => value.SetIsCrystal(false));
+			gamePadController.ToggleChangedButtonDown(GamePadController.ButtonType.Right, CrystalTab,
+					DataContextDisposables, _ => value.SetIsCrystal(true));
 
-        /// <summary>
-        /// The inspector lists must keep this order: tab 0 is items, tab 1 is crystals.
-        /// </summary>
-        private CommonToggle ItemTab { get { return _tabToggles[0]; } }
-        private CommonToggle CrystaTab { get { return _tabToggles[1]; } }
-        /// <summary>
-        /// Operation buttons are addressed by index 0 to 4, so the inspector list needs at least
-        /// five entries in this order.
-        /// </summary>
-        private CommonButton PutOrTakeButton { get { return _operationButtons[0]; } }
-        private CommonButton ThrowOrShoot { get { return _operationButtons[1]; } }
-        private CommonButton UseButton { get { return _operationButtons[2]; } }
-        private CommonButton ExchangeButton { get { return _operationButtons[3]; } }
-        private CommonButton ShuffleButton { get { return _operationButtons[4]; } }
+			gamePadController.ClickButtonDown(GamePadController.ButtonType.Y, _underfootButton, DataContextDisposables,
+					() => Close(DungeonItemSelectionDialogResult.CreateShowFoot()), false);
+			gamePadController.ClickButtonDown(GamePadController.ButtonType.B, _closeButton, DataContextDisposables,
+					() => Close(DungeonItemSelectionDialogResult.CreateClose()), false);
 
-        protected override void StartInternal()
-        {
-            base.StartInternal();
+			gamePadController.ClickButtonDown(GamePadController.ButtonType.X, _sortButton, DataContextDisposables, () =>
+			{
+				value.SortItems();
+			}, false);
 
-            ItemTab.Label = TermDefinition.Common.Item;
-            CrystaTab.Label = TermDefinition.Common.Crystal;
-            _sortButton.Label = TermDefinition.DungeonItemSelectionDialog.SortItems;
-            _underfootButton.Label = TermDefinition.DungeonItemSelectionDialog.UnderFoot;
-            _itemCountLabelText.text = TermDefinition.HomeItemSelectionDialog.StorageCountOfBaggage;
-            _closeButton.Label = TermDefinition.Common.Close;
-            _closeButton.Sound = SoundEffects.SystemCancel;
-        }
+			// X is bound to both sort and the shop button; which one reacts depends on which
+			// button is active, and the shop button is hidden outside capturable dungeons.
+			gamePadController.ClickButtonDown(GamePadController.ButtonType.X, _obtainSpecialMeatButton,
+					DataContextDisposables, () =>
+					{
+						// With a full bag the dialog stays open and only shows a notice, so the
+						// shop is never entered with no room left.
+						if (value.IsItemFull)
+						{
+							TaskHelper.StartCoroutine(ShowItemFullDialogIterator(), null).FireAndForget();
+						}
+						else
+						{
+							Close(DungeonItemSelectionDialogResult.CreateDungeonShop());
+						}
+					}, false);
 
-        private void SetBindingThis(DungeonItemSelectionDialogModel value)
-        {
-            var gamepad = this.GetDataBagValue<GamePadController>();
-            // Both tabs are set from the model so exactly one of them is on.
-            CrystaTab.IsOn = value.IsCrystal;
-            ItemTab.IsOn = !value.IsCrystal;
+			// Normalized vertical position 1 is the top of the list and 0 is the bottom.
+			DataContextDisposables.Add(_upScrollButton.Click.Subscribe(() => SetScrollPosition(1.0f)));
+			DataContextDisposables.Add(_downScrollButton.Click.Subscribe(() => SetScrollPosition(0.0f)));
 
-            // Left and Right change the tab in the model, which decides what the list shows.
-            gamepad.ToggleChangedButtonDown(GamePadController.ButtonType.Left, ItemTab, DataContextDisposables,
-                _ => value.SetIsCrystal(false));
-            gamepad.ToggleChangedButtonDown(GamePadController.ButtonType.Right, CrystaTab, DataContextDisposables,
-                _ => value.SetIsCrystal(true));
-            // Underfoot and close end the dialog with a result that tells the caller what to do
-            // next.
-            gamepad.ClickButtonDown(GamePadController.ButtonType.Y, _underfootButton, DataContextDisposables,
-                () => Close(DungeonItemSelectionDialogResult.CreateShowFoot()), false);
-            gamepad.ClickButtonDown(GamePadController.ButtonType.B, _closeButton, DataContextDisposables,
-                () => Close(DungeonItemSelectionDialogResult.CreateClose()),false);
-            // Sorting keeps the dialog open and changes the model's order in place.
-            gamepad.ClickButtonDown(GamePadController.ButtonType.X, _sortButton, DataContextDisposables,
-                () => value.SortItems(), false);
-            // A click on a row closes with that item; the scroll rect goes along so the caller can
-            // restore the position.
-            _contentListView.SubscribeResult<DungeonItem>(
-                item => Close(DungeonItemSelectionDialogResult.CreateSelectItem(item, value.IsCrystal, _scrollRect)));
-            // The gamepad scroll is disposed with the data context, like the button bindings.
-            DataContextDisposables.Add(new GamePadScroll(
-                this.GetDataBagValue<GamePadController>(), _scrollRect,
-                index =>
-                {
-                    // The index counts only active rows, because pooled rows may be hidden; an
-                    // index past the active count throws.
-                    var target = _contentListView.Items.Where(x => x.activeInHierarchy).ElementAt(index)
-                        .GetComponent<IViewResult<DungeonItem>>();
-                    Close(DungeonItemSelectionDialogResult.CreateSelectItem(target.Result, value.IsCrystal, _scrollRect));
-                }));
-        }
-    }
-#endif
+			_contentListView.SubscribeResult<InGame.DungeonItem>(
+					x => Close(DungeonItemSelectionDialogResult.CreateSelectItem(x, value.IsCrystal, _scrollRect)));
 
-    [DataContextType(typeof(DungeonCrystalSelectionContentModel))]
-    public class DungeonCrystalSelectionContent : CommonButton, IViewResult<DungeonItem>
-    {
-        [SerializeField]
-        private ContentControl _thumbnailControl;
-        [SerializeField]
-        private Text _itemNameText;
-        [SerializeField]
-        private Text _itemDescriptionText;
+			DataContextDisposables.Add(new GamePadScroll(
+					CompositeExtensions.GetDataBagValue<GamePadController>(this),
+					_scrollRect, index =>
+			{
+				// The index counts only active list entries, so inactive pooled rows do not shift
+				// it. An index past the active count throws in ElementAt.
+				var listItem = _contentListView.Items.Where(x => x.activeInHierarchy)
+				                               .ElementAt(index)
+				                               .GetComponent<IViewResult<InGame.DungeonItem>>();
+				Close(DungeonItemSelectionDialogResult.CreateSelectItem(listItem.Result, value.IsCrystal, _scrollRect));
+			}));
 
-        public DungeonCrystalSelectionContentModel
-            ViewModel
-        {
-            get { return (DungeonCrystalSelectionContentModel) DataContext; }
-        }
+			// The delegate is new on every call, so RemoveListener cannot find the one added on an
+			// earlier binding, and listeners build up on rebinding.
+			UnityAction<Vector2> onChangeScrollPosition = null!;
+			onChangeScrollPosition = v =>
+			{
+				_upScrollButton.Interactable = v.y < 1.0f;
+				_downScrollButton.Interactable = v.y > 0.0f;
+			};
+			_scrollRect.onValueChanged.RemoveListener(onChangeScrollPosition);
+			_scrollRect.onValueChanged.AddListener(onChangeScrollPosition);
+			// Waits one frame so the list layout exists before the saved position is restored; set
+			// any earlier, the position would be applied to an empty content rect.
+			TaskHelper.DelayFrame(1).OnSuccess(() => SetScrollPosition(value.ScrollPosition)).FireAndForget();
+		}
 
-        public DungeonItem Result { get; private set; }
+		void SetContentModels(DungeonItemSelectionContentModelBase[] value)
+		{
+			// The "no items" text shows only for a null or empty list.
+			_contentListText.text = value.EmptyIfNull().Any() ? string.Empty : TermDefinition.Common.NoItemsFoundMessage;
+			_contentListView.DataContext = value;
+		}
 
-        private void SetBindingThis(DungeonCrystalSelectionContentModel value)
-        {
-            // Result is what the list reports on a click, so it must be set before the row is
-            // usable.
-            Result = value.Item;
-            _itemNameText.text = value.Item.DisplayNameWithColor;
-            // Crystals always use false for the thumbnail flag.
-            _thumbnailControl.DataContext = new Common.Thumbnail.ItemThumbnailContentModel(value.Item, false);
-            _itemDescriptionText.text = value.Item.Desc;
+		void SetIsCrystal(bool value)
+		{
+			_titleText.text = value ? TermDefinition.Common.MonsterCrystal : TermDefinition.DungeonItemSelectionDialog.Title;
+		}
 
-        }
+		void SetItemCount(Fraction<int> value)
+     {
+	     ItemTab.Label = string.Format(TabLabelFormat, TermDefinition.Common.Item, value.Format());
+     }
 
-        private void SetItemName(string value)
-        {
-            _itemNameText.text = value;
-        }
+		void SetCrystalCount(Fraction<int> value)
+		{
+			CrystalTab.Label = string.Format(TabLabelFormat, TermDefinition.Common.Crystal, value.Format());
+		}
 
-        private void OnStart()
-        {
-            DataContextChanged.Subscribe(dc =>
-                {
-                    if (ViewModel is null) return;
+		/// <summary>
+		/// Binds the view in three ways: on data context change, on single property change, and
+		/// once here for a model that was set before Start.
+		/// </summary>
+		void OnStart()
+		{
+			DataContextChanged.Subscribe(dc =>
+			{
+				if (ViewModel == null)
+				{
+					return;
+				}
 
-                    SetBindingThis(ViewModel);
-                    SetItemName(ViewModel == null ? null : ViewModel.ItemName);
-                });
+				SetBindingThis(ViewModel);
+				SetContentModels(ViewModel?.ContentModels);
+				SetIsCrystal(ViewModel?.IsCrystal ?? false);
+				SetItemCount(ViewModel?.ItemCount);
+				SetCrystalCount(ViewModel?.CrystalCount);
+			});
 
-            // Only the name is refreshed live; changes to item, type and colour are ignored.
-            SourcePropertyChangedEvent.Subscribe(value =>
-                {
-                    switch (value.EventArgs.PropertyName)
-                    {
-                        case "Item":
-                        case "ItemType":
-                        case "FontColor":
-                            break;
-                        case "ItemName":
-                            SetItemName(ViewModel == null ? null : ViewModel.ItemName);
-                            break;
-                    }
-                });
-            // Binds a model that was set before start, since the subscription only sees later
-            // changes.
-            if (ViewModel != null)
-            {
-                SetBindingThis(ViewModel);
+			SourcePropertyChangedEvent.Subscribe(value =>
+			{
+				switch (value.EventArgs.PropertyName)
+				{
+					case nameof(ViewModel.ContentModels):
+						SetContentModels(ViewModel?.ContentModels);
+						break;
+					case nameof(ViewModel.IsCrystal):
+						SetIsCrystal(ViewModel?.IsCrystal ?? false);
+						break;
+					case nameof(ViewModel.ItemCount):
+						SetItemCount(ViewModel?.ItemCount);
+						break;
+					case nameof(ViewModel.CrystalCount):
+						SetCrystalCount(ViewModel?.CrystalCount);
+						break;
+					// ScrollPosition is deliberately not pushed to the view after binding; it is
+					// only read once, when binding.
+					case nameof(ViewModel.ScrollPosition):
+						break;
+				}
+			});
+			if (ViewModel != null)
+			{
+				SetBindingThis(ViewModel);
+				SetContentModels(ViewModel?.ContentModels);
+				SetIsCrystal(ViewModel?.IsCrystal ?? false);
+				SetItemCount(ViewModel?.ItemCount);
+				SetCrystalCount(ViewModel?.CrystalCount);
+			}
+		}
 
-                SetItemName(ViewModel == null ? null : ViewModel.ItemName);
-            }
-        }
+		protected override void AwakeInternal()
+		{
+			base.AwakeInternal();
+			// Both scroll buttons start disabled until the first scroll change event says which
+			// way can move.
+			_upScrollButton.Interactable = false;
+			_downScrollButton.Interactable = false;
+		}
 
-        protected override void StartInternal()
-        {
-            base.StartInternal();
-            OnStart();
-        }
-    }
+		protected override void StartInternal()
+		{
+			base.StartInternal();
+			OnStart();
+			
+			// These plain labels are written after OnStart, so on first show they replace the
+			// count labels that binding just set, until the next count change.
+			ItemTab.Label = TermDefinition.Common.Item;
+			CrystalTab.Label = TermDefinition.Common.Crystal;
+			_sortButton.Label = TermDefinition.DungeonItemSelectionDialog.SortItems;
+			_underfootButton.Label = TermDefinition.DungeonItemSelectionDialog.UnderFoot;
+			_closeButton.Label = TermDefinition.Common.Close;
+			_closeButton.Sound = SoundEffects.SystemCancel;
+		}
+		
+		IEnumerator ShowItemFullDialogIterator()
+		{
+			yield return this.GetDialogGroup().ShowAsync(TermDefinition.ShopDialog.BaggageIsFull);
+		}
 
-    /// <summary>
-    /// Row model for a crystal; its values are fixed once built.
-    /// </summary>
-    public class DungeonCrystalSelectionContentModel : DungeonItemSelectionContentModelBase
-    {
-        public DungeonItem
-            Item { get; private set; }
-
-        public string ItemName { get; private set; }
-
-        public DungeonCrystalSelectionContentModel(DungeonItem item)
-        {
-            Item = item;
-            ItemName = item.DisplayNameWithColor;
-        }
-    }
-
-    [DataContextType(typeof(DungeonItemSelectionContentModel))]
-    public class DungeonItemSelectionContent : CommonButton, IViewResult<DungeonItem>
-    {
-        [SerializeField]
-        private ContentControl _thumbnailControl;
-        [SerializeField]
-        private Text _itemNameText;
-
-        public DungeonItemSelectionContentModel ViewModel
-        {
-            get { return (DungeonItemSelectionContentModel) DataContext; }
-        }
-
-        public DungeonItem Result { get; private set; }
-
-        private void SetBindingThis(DungeonItemSelectionContentModel value)
-        {
-            Result = value.Item;
-            // The equipped flag is passed to the thumbnail so it can mark worn gear.
-            _thumbnailControl.DataContext = new Common.Thumbnail.ItemThumbnailContentModel(value.Item, value.IsEquipped);
-            // A selected row starts the highlight flash each time it is bound.
-            if (value.IsSelected)
-            {
-                TaskHelper.StartCoroutine(PointOutInternal(gameObject.GetComponent<Button>()));
-            }
-        }
-
-        private void SetItemName(string value)
-        {
-            _itemNameText.text = value;
-        }
-
-        private void OnStart()
-        {
-            DataContextChanged.Subscribe(dc =>
-                {
-                    if (ViewModel is null) return;
-
-                    SetBindingThis(ViewModel);
-                    SetItemName(ViewModel == null ? null : ViewModel.ItemName);
-                });
-
-            SourcePropertyChangedEvent.Subscribe(value =>
-                {
-                    switch (value.EventArgs.PropertyName)
-                    {
-                        case "Item":
-                        case "IsEquipped":
-                        case "ItemType":
-                            break;
-                        case "ItemName":
-                            SetItemName(ViewModel == null ? null : ViewModel.ItemName);
-                            break;
-                    }
-                });
-            if (ViewModel != null)
-            {
-                SetBindingThis(ViewModel);
-
-                SetItemName(ViewModel == null ? null : ViewModel.ItemName);
-            }
-        }
-
-        protected override void StartInternal()
-        {
-            base.StartInternal();
-            OnStart();
-        }
-
-        /// <summary>
-        /// After 1 s it highlights, clears after 0.3 s, and highlights again after another 0.3 s;
-        /// the final 0.9 s wait does not restore the colours, so the row stays highlighted.
-        /// </summary>
-        private IEnumerator PointOutInternal(Button button)
-        {
-            var activeColors = button.colors;
-            // Semi-transparent blue at 40% alpha, replacing only the normal state colour.
-            activeColors.normalColor = new Color(0.321569f, 0.619608f, 0.886275f, 0.4f);
-
-            // ColorBlock is a struct, so this is an unchanged copy of the original colours.
-            var deactiveColors = button.colors;
-
-            yield return TaskHelper.Delay(1, this);
-            button.colors = activeColors;
-            yield return TaskHelper.Delay(0.3f, this);
-            button.colors = deactiveColors;
-            yield return TaskHelper.Delay(0.3f, this);
-            button.colors = activeColors;
-            yield return TaskHelper.Delay(0.9f, this);
-        }
-    }
-
-    public class DungeonItemSelectionContentModel : DungeonItemSelectionContentModelBase
-    {
-        public DungeonItem Item { get; private set; }
-        public bool IsEquipped { get; private set; }
-        public bool IsSelected { get; private set; }
-        public string ItemName { get; private set; }
-
-        /// <summary>
-        /// Rows built this way are never pre-selected.
-        /// </summary>
-        public DungeonItemSelectionContentModel(DungeonItem item, bool isEquipped) : this(item, isEquipped, false)
-        {
-
-        }
-
-        public DungeonItemSelectionContentModel(DungeonItem item, bool isEquipped, bool isSelected)
-        {
-            Item = item;
-            IsEquipped = isEquipped;
-            ItemName = item.DisplayNameWithColor;
-            IsSelected = isSelected;
-        }
-    }
-
-    /// <summary>
-    /// Shared base type for the item and crystal row models.
-    /// </summary>
-    public class DungeonItemSelectionContentModelBase : BindableBase
-    {
-    }
+		void SetScrollPosition(float value)
+		{
+			_scrollRect.verticalNormalizedPosition = value;
+		}
+	}
 }
