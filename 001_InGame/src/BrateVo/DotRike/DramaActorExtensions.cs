@@ -31,7 +31,6 @@ namespace BrateVo.DotRike
         private const string ShaderName = "UI/Custom/DramaActor";
         private const string FaceTexPropertyName = "_FaceTex";
         private const string FaceClipPropertyName = "_FaceClip";
-        private static CancellationTokenSource _cts;
         private static readonly ConditionalWeakTable<GameObject, CancellationTokenSource> _ctsByActor =
             new ConditionalWeakTable<GameObject, CancellationTokenSource>();
 
@@ -148,10 +147,10 @@ namespace BrateVo.DotRike
 
                 if (blinkSprites.Count() > 0)
                 {
-                    _cts = new CancellationTokenSource();
-                    _ctsByActor.Add(actorObject, _cts);
+                    var cts = new CancellationTokenSource();
+                    _ctsByActor.Add(actorObject, cts);
                     TaskHelper.StartCoroutine(BlinkAnimationIterator(sprite, blinkSprites, actorObject,
-                        _cts.Token), actorObject).FireAndForget();
+                        cts.Token), actorObject).FireAndForget();
                 }
             }
         }
