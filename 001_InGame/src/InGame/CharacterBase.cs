@@ -451,7 +451,7 @@ namespace InGame
         public bool ApplyStatus(StatusType statusType)
         {
             // Defaults to 65535 turns, used as an effectively unlimited duration.
-            return ApplyStatus(statusType, new StatusParams(65535));
+            return ApplyStatus(statusType, new StatusParams(Status.MaximumEffectiveTurns));
         }
 
         public virtual bool ApplyStatus(StatusType statusType, StatusParams statusParams)
@@ -461,7 +461,7 @@ namespace InGame
 
         // 武器印(一時行動不能)の状態異常の例外付与をするための特別メソッド
         // 異常度や効果確率を操作しないので透明性(副作用)が高い
-        public bool ForceApplyStatus(StatusType statusType, int turns = 65535)
+        public bool ForceApplyStatus(StatusType statusType, int turns = Status.MaximumEffectiveTurns)
         {
             return _status.Apply(statusType, new StatusParams(turns));
         }

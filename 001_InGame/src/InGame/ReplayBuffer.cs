@@ -97,8 +97,7 @@ namespace InGame
 
         public DungeonReplayHistoryData GetPlayerHistoryData()
         {
-            // The first argument 18 is passed as is into the history data.
-            return new DungeonReplayHistoryData(18,
+            return new DungeonReplayHistoryData(BrateVo.DotRike.Game.DungeonInterruptionStorage.DataVersion,
                 SerializeActData(_playerActRecords), SerializeItemSortedData());
         }
 

@@ -37,7 +37,7 @@ namespace InGame
             Action<Enemy> preActionOnHit = enemy =>
             {
                 enemy.ApplyStatus(StatusType.ItemDropProbabilityChange,
-                    new StatusParams(new [] { 65535, ItemDropProbabilityBonus}));
+                    new StatusParams(new [] { Status.MaximumEffectiveTurns, ItemDropProbabilityBonus}));
             };
             yield return SkillCrystalAttackFront3.Exec(sender, DamageFactor, EffectType, preActionOnHit, sys);
         }

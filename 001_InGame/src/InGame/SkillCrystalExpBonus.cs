@@ -32,7 +32,7 @@ namespace InGame
                 yield return SSEffect.Rise(sender);
                 sys.Play(SoundEffects.EffectGoodness2);
                 // First parameter is 65535, the second the bonus from Value1.
-                sender.ApplyStatus(StatusType.ExpBonus, new StatusParams(new [] { 65535, ExpBonus}));
+                sender.ApplyStatus(StatusType.ExpBonus, new StatusParams(new [] { Status.MaximumEffectiveTurns, ExpBonus}));
                 sys.Message(string.Format(TermDefinition.SkillCrystal.ExpBonus_ApplyFormat, sender.Name, ExpBonus));
             }
             yield return new WaitForSeconds(1.3f);

@@ -104,7 +104,7 @@ namespace InGame
         private IEnumerator MoveAnimation(Enemy enemy, Vector3 src, Vector3 dst)
         {
             var diff = Vector2.Distance(new Vector2(src.x, src.y), new Vector2(dst.x, dst.y));
-            var duration = diff / 1200;
+            var duration = diff / SkillThrust.ThrustSpeed;
             var elapsed = 0f;
             var targetPositionZ = enemy.PositionZ;
             while (elapsed < duration)
