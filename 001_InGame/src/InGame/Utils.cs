@@ -319,14 +319,14 @@ namespace InGame
             // element is picked twice. n equal to 0 returns an empty array.
             Assert.IsTrue(n <= array.Length);
             var result = new T[n];
-            var array2 = array.ToArray();
+            var pool = array.ToArray();
             for (var i = 0; i < n; ++i)
             {
-                var j = random.Next(i, array2.Length);
-                result[i] = array2[j];
+                var j = random.Next(i, pool.Length);
+                result[i] = pool[j];
                 // Moves the unpicked element at i into slot j, so later draws from i+1 onward
                 // still see every unpicked element.
-                array2[j] = array2[i];
+                pool[j] = pool[i];
             }
 
             return result;

@@ -9,7 +9,7 @@ namespace WelneLio.Updatables
     public class TimerInstruction : ContinualInstruction
     {
         private Action<TimerInstruction, object> _tick;
-        private TimeSpan _t;
+        private TimeSpan _elapsed;
 
         public TimeSpan Interval { get; }
 
@@ -45,12 +45,12 @@ namespace WelneLio.Updatables
 
         public override void Update(ref UpdateTime data)
         {
-            _t += data.DeltaTime;
-            if(_t >= Interval)
+            _elapsed += data.DeltaTime;
+            if(_elapsed >= Interval)
             {
                 // The counter resets to zero instead of subtracting Interval, so overshoot is
                 // dropped. At 16 ms steps with a 50 ms interval, ticks come every 64 ms.
-                _t = TimeSpan.Zero;
+                _elapsed = TimeSpan.Zero;
                 _tick?.Invoke(this, _state);
             }
         }

@@ -140,24 +140,24 @@ namespace BrateVo.DotRike
             for (int i = 0; i < value.PrevAchievement.Count; i++)
             {
                 var achievement = value.PrevAchievement.ElementAt(i);
-                var gameObject = _iconAnimators[i];
-                var gameObject2 = _textAnimators[i];
-                var y = value.NowAchievement[achievement.Key];
+                var iconAnimator = _iconAnimators[i];
+                var textAnimator = _textAnimators[i];
+                var isReachedNow = value.NowAchievement[achievement.Key];
                 // A goal that was reached before and still is shows its reached state at once
                 // through "Pre"; a goal reached in neither stays unlit; a goal whose value changed
                 // is queued for the "New" animation.
-                if (achievement.Value == y)
+                if (achievement.Value == isReachedNow)
                 {
-                    if (y)
+                    if (isReachedNow)
                     {
-                        gameObject.SetTrigger("Pre");
-                        gameObject2.SetTrigger("Pre");
+                        iconAnimator.SetTrigger("Pre");
+                        textAnimator.SetTrigger("Pre");
                     }
                 }
                 else
                 {
-                    _newIconAnimators.Add(gameObject);
-                    _newTextAnimators.Add(gameObject2);
+                    _newIconAnimators.Add(iconAnimator);
+                    _newTextAnimators.Add(textAnimator);
                 }
             }
 
