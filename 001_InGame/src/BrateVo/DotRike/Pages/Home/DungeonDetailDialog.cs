@@ -172,11 +172,11 @@ namespace BrateVo.DotRike.Pages.Home
                 this.SetDungeonName(this.ViewModel == null ? default(string) : this.ViewModel.DungeonName);
                 this.SetDungeonType(this.ViewModel == null ? default(BrateVo.DotRike.DungeonType) : this.ViewModel.DungeonType);
                 this.SetDungeonDescription(this.ViewModel == null ? default(string) : this.ViewModel.DungeonDescription);
-                this.SetDungeonFloorCount(this.ViewModel == null ? (int)0 : this.ViewModel.DungeonFloorCount);
-                this.SetDungeonClearCount(this.ViewModel == null ? (int)0 : this.ViewModel.DungeonClearCount);
-                this.SetDungeonTotalPlayCount(this.ViewModel == null ? (int)0 : this.ViewModel.DungeonTotalPlayCount);
-                this.SetDungeonRecordGroupEnabled(this.ViewModel == null ? (bool)false : this.ViewModel.DungeonRecordGroupEnabled);
-                this.SetCanBringItem(this.ViewModel == null ? (bool)false : this.ViewModel.CanBringItem);
+                this.SetDungeonFloorCount(this.ViewModel == null ? 0 : this.ViewModel.DungeonFloorCount);
+                this.SetDungeonClearCount(this.ViewModel == null ? 0 : this.ViewModel.DungeonClearCount);
+                this.SetDungeonTotalPlayCount(this.ViewModel == null ? 0 : this.ViewModel.DungeonTotalPlayCount);
+                this.SetDungeonRecordGroupEnabled(this.ViewModel == null ? false : this.ViewModel.DungeonRecordGroupEnabled);
+                this.SetCanBringItem(this.ViewModel == null ? false : this.ViewModel.CanBringItem);
             });
 
             this.SourcePropertyChangedEvent.Subscribe(value =>
@@ -193,23 +193,23 @@ namespace BrateVo.DotRike.Pages.Home
                         this.SetDungeonDescription(this.ViewModel == null ? default(string) : this.ViewModel.DungeonDescription);
                         break;
                     case nameof(DungeonDetailDialogModel.DungeonFloorCount):
-                        this.SetDungeonFloorCount(this.ViewModel == null ? (int)0 : this.ViewModel.DungeonFloorCount);
+                        this.SetDungeonFloorCount(this.ViewModel == null ? 0 : this.ViewModel.DungeonFloorCount);
                         break;
                     case nameof(DungeonDetailDialogModel.DungeonClearCount):
-                        this.SetDungeonClearCount(this.ViewModel == null ? (int)0 : this.ViewModel.DungeonClearCount);
+                        this.SetDungeonClearCount(this.ViewModel == null ? 0 : this.ViewModel.DungeonClearCount);
                         break;
                     // A DungeonAchievement change is accepted but does not redraw the clear icons;
                     // they update only through SetBindingThis.
                     case nameof(DungeonDetailDialogModel.DungeonAchievement):
                         break;
                     case nameof(DungeonDetailDialogModel.DungeonTotalPlayCount):
-                        this.SetDungeonTotalPlayCount(this.ViewModel == null ? (int)0 : this.ViewModel.DungeonTotalPlayCount);
+                        this.SetDungeonTotalPlayCount(this.ViewModel == null ? 0 : this.ViewModel.DungeonTotalPlayCount);
                         break;
                     case nameof(DungeonDetailDialogModel.DungeonRecordGroupEnabled):
-                        this.SetDungeonRecordGroupEnabled(this.ViewModel == null ? (bool)false : this.ViewModel.DungeonRecordGroupEnabled);
+                        this.SetDungeonRecordGroupEnabled(this.ViewModel == null ? false : this.ViewModel.DungeonRecordGroupEnabled);
                         break;
                     case nameof(DungeonDetailDialogModel.CanBringItem):
-                        this.SetCanBringItem(this.ViewModel == null ? (bool)false : this.ViewModel.CanBringItem);
+                        this.SetCanBringItem(this.ViewModel == null ? false : this.ViewModel.CanBringItem);
                         break;
                 }
             });
@@ -222,11 +222,11 @@ namespace BrateVo.DotRike.Pages.Home
                 this.SetDungeonName(this.ViewModel == null ? default(string) : this.ViewModel.DungeonName);
                 this.SetDungeonType(this.ViewModel == null ? default(BrateVo.DotRike.DungeonType) : this.ViewModel.DungeonType);
                 this.SetDungeonDescription(this.ViewModel == null ? default(string) : this.ViewModel.DungeonDescription);
-                this.SetDungeonFloorCount(this.ViewModel == null ? (int)0 : this.ViewModel.DungeonFloorCount);
-                this.SetDungeonClearCount(this.ViewModel == null ? (int)0 : this.ViewModel.DungeonClearCount);
-                this.SetDungeonTotalPlayCount(this.ViewModel == null ? (int)0 : this.ViewModel.DungeonTotalPlayCount);
-                this.SetDungeonRecordGroupEnabled(this.ViewModel == null ? (bool)false : this.ViewModel.DungeonRecordGroupEnabled);
-                this.SetCanBringItem(this.ViewModel == null ? (bool)false : this.ViewModel.CanBringItem);
+                this.SetDungeonFloorCount(this.ViewModel == null ? 0 : this.ViewModel.DungeonFloorCount);
+                this.SetDungeonClearCount(this.ViewModel == null ? 0 : this.ViewModel.DungeonClearCount);
+                this.SetDungeonTotalPlayCount(this.ViewModel == null ? 0 : this.ViewModel.DungeonTotalPlayCount);
+                this.SetDungeonRecordGroupEnabled(this.ViewModel == null ? false : this.ViewModel.DungeonRecordGroupEnabled);
+                this.SetCanBringItem(this.ViewModel == null ? false : this.ViewModel.CanBringItem);
             }
         }
         private Sprite GoldIconSprite
