@@ -135,14 +135,14 @@ namespace InGame
 					// candidates.
 					for(var i=1;i<=3;++i) {
 						var anticlockwise = dir.Anticlockwise(i);
-						if (IsCandidate(anticlockwise, cnt))
+						if (Array.IndexOf(_candidates, anticlockwise, 0, cnt) >= 0)
 						{
 							result = anticlockwise;
 							break;
 						}
 
 						var clockwise = dir.Clockwise(i);
-						if (IsCandidate(clockwise, cnt))
+						if (Array.IndexOf(_candidates, clockwise, 0, cnt) >= 0)
 						{
 							result = clockwise;
 							break;
@@ -156,18 +156,6 @@ namespace InGame
 			Array.Copy(_next, _prev, _prev.Length);
 			Array.Clear(_next, 0, _next.Length);
 			return result;
-		}
-
-		private bool IsCandidate(Dir d, int cnt)
-		{
-			for (var k = 0; k < cnt; ++k)
-			{
-				if (_candidates[k] == d)
-				{
-					return true;
-				}
-			}
-			return false;
 		}
 	}
 }

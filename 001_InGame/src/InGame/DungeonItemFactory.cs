@@ -65,8 +65,8 @@ namespace InGame
 			Assert.IsNotNull(itemMaster);
 
 			var i = itemInterruptionData.Item;
-			// All marks every category identified, so the item is created identified. Here the saved state is
-			// applied afterwards, so a saved Identified item stays identified.
+			// All marks every category identified, so the item is created identified. Here the saved
+			// state is applied afterwards, so a saved Identified item stays identified.
 			var result = CreateDungeonItemWithId(i.Id, itemMaster, i.Value, i.BonusAbility, ItemIdentificationType.All);
 			// A saved Unidentified or IndirectlyIdentified state is restored through
 			// SetUnidentified, which also assigns a fresh alias from the alias maker.
