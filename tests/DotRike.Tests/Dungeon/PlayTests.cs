@@ -51,6 +51,8 @@ namespace DotRike.Tests.Dungeon
                 foreach (var (button, left) in new[] { ("_useButton", 1), ("_throwButton", 0) })
                 {
                     Assert.True(dungeon.Press(KeyCode.X, () => world.Dialogs().LastOrDefault() is DungeonItemSelectionDialog));
+                    world.Settle();
+                    Assert.Contains("(" + (left + 1) + "/", world.Dialogs().Last().GetComponentsInChildren<CommonToggle>()[0].Label);
                     world.TapIn(world.Dialogs().Last(), "DungeonItemSelectionContent(Clone)");
                     var operation = world.WaitForDialog<DungeonItemOperationDialog>();
                     world.Settle();

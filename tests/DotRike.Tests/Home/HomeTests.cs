@@ -6,6 +6,7 @@ using BrateVo.DotRike.Pages;
 using BrateVo.DotRike.Pages.Dungeon;
 using BrateVo.DotRike.Pages.Home;
 using BrateVo.DotRike.Pages.Startup;
+using BrateVo.DotRike.UI;
 using DotRike.Host;
 using DotRike.Tests.Start;
 using TaskNavigation.Navigatables.Dialogs;
@@ -150,7 +151,9 @@ namespace DotRike.Tests.Home
                 var items = world.Scene.Game.ItemModel;
                 world.Tap("_itemButton");
                 // The home list is the storehouse, and Sort orders the list shown.
-                world.WaitForDialog<HomeItemSelectionDialog>();
+                var dialog = world.WaitForDialog<HomeItemSelectionDialog>();
+                world.Settle();
+                Assert.Contains("(2/50)", dialog.GetComponentsInChildren<CommonToggle>()[1].Label);
                 TapRow(world, "_itemButtons#3");
                 Assert.Equal(new[] { 8, 6 }, items.StorehouseItems.Items.Select(x => x.MasterId));
                 TapRow(world, "HomeItemSelectionContent(Clone)#2");

@@ -217,12 +217,12 @@ namespace BrateVo.DotRike.Pages.Dungeon
 		protected override void StartInternal()
 		{
 			base.StartInternal();
-			OnStart();
-			
-			// These plain labels are written after OnStart, so on first show they replace the
-			// count labels that binding just set, until the next count change.
+			// The plain tab labels come first, so the count labels that binding writes in OnStart
+			// replace them.
 			ItemTab.Label = TermDefinition.Common.Item;
 			CrystalTab.Label = TermDefinition.Common.Crystal;
+			OnStart();
+			
 			_sortButton.Label = TermDefinition.DungeonItemSelectionDialog.SortItems;
 			_underfootButton.Label = TermDefinition.DungeonItemSelectionDialog.UnderFoot;
 			_closeButton.Label = TermDefinition.Common.Close;

@@ -281,16 +281,15 @@ namespace BrateVo.DotRike.Pages.Home
         {
             base.StartInternal();
 
-            // OnStart must run before the labels below are written, and the count setters it calls
-            // replace the plain tab labels; the plain labels set afterwards then win until the
-            // next count change.
+            // The plain tab labels come first, so the count labels that OnStart's setters write
+            // when a model is already set replace them.
+            BaggageTab.Label = TermDefinition.HomeItemSelectionDialog.BaggageTab;
+            StorehouseTab.Label = TermDefinition.HomeItemSelectionDialog.StorehouseTab;
             OnStart();
 
             this.Play(SoundEffects.SystemOpenDialog);
 
             _titleText.text = TermDefinition.HomeItemSelectionDialog.Title;
-            BaggageTab.Label = TermDefinition.HomeItemSelectionDialog.BaggageTab;
-            StorehouseTab.Label = TermDefinition.HomeItemSelectionDialog.StorehouseTab;
             _selectAllToggleNameText.text = TermDefinition.HomeItemSelectionDialog.AllSelect;
             _priceLabelText.text = TermDefinition.HomeItemSelectionDialog.ListHeader;
             _closeButton.Label = TermDefinition.Common.Close;
