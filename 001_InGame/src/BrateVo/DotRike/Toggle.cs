@@ -105,6 +105,9 @@ namespace BrateVo.DotRike
 
       // UnityのNormalColor参照バグ対応
       PlayEffect(true);
+
+      // ON/OFFによる画像変更
+      onValueChanged.AddListener(this.SetIsOnChanged);
     }
 
     protected override void Start()
@@ -113,12 +116,9 @@ namespace BrateVo.DotRike
 
       // UnityのNormalColor参照バグ対応
       PlayEffect(true);
-      // Applies the current isOn once at start, since the listener added below only fires on later
-      // changes.
+      // Applies the current isOn once at start, since the listener added in OnEnable only fires on
+      // later changes.
       SetIsOnChanged(isOn);
-
-      // ON/OFFによる画像変更
-      onValueChanged.AddListener(this.SetIsOnChanged);
     }
 
     protected override void OnDisable()
@@ -126,7 +126,7 @@ namespace BrateVo.DotRike
       base.OnDisable();
 
       // ON/OFFによる画像変更
-      onValueChanged.RemoveAllListeners();
+      onValueChanged.RemoveListener(this.SetIsOnChanged);
     }
 
     private void SetIsOnChanged(bool isOn)
@@ -137,7 +137,7 @@ namespace BrateVo.DotRike
         {
           // Graphics already in the tint list get their on/off alpha from StartColorTweenInternal,
           // so they are skipped here to avoid two fades on the same renderer.
-          if (Graphics.Contains(toggleGraphic) == false)
+          if (Graphics == null || Graphics.Contains(toggleGraphic) == false)
           {
             toggleGraphic.CrossFadeAlpha(isOn ? 1f : 0f, 0, true);
           }
@@ -301,20 +301,22 @@ namespace BrateVo.DotRike
       var duration =
           instant || this._state == Selectable.SelectionState.Disabled ? 0f : this.colors.fadeDuration;
 
+      var tintAlpha = targetColor.a;
       var alpha = graphic.canvasRenderer.GetAlpha();
-      // Keeps the renderer's current alpha, so a graphic faded out by SetIsOnChanged stays hidden.
-      // For example, alpha 0 times any tint gives 0.
+      // Keeps the renderer's current alpha for other graphics, so one faded out elsewhere stays
+      // hidden. For example, alpha 0 times any tint gives 0.
       targetColor.a *= alpha;
       if (IsToggleGraphic(graphic))
       {
-        // The check graphic and the toggle graphics are shown only while on. Without this, the
-        // tint would bring the check mark back when off.
-        targetColor.a = this.isOn ? targetColor.a : 0f;
+        // The check graphic and the toggle graphics are shown only while on, with the tint's own
+        // alpha, so one turned off comes back. Without this, the tint would bring the check mark
+        // back when off.
+        targetColor.a = this.isOn ? tintAlpha : 0f;
       }
       else if (_toggleGraphics != null&&
                _toggleGraphics.Contains(graphic))
       {
-        targetColor.a = this.isOn ? targetColor.a : 0f;
+        targetColor.a = this.isOn ? tintAlpha : 0f;
       }
 
       // CrossFadeColor is called with useAlpha true, so the alpha set above takes effect.
