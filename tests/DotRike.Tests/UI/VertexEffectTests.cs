@@ -204,6 +204,12 @@ namespace DotRike.Tests.UI
             {
                 Assert.Equal(v.position.y > 0f ? new Color32(255, 0, 0, 255) : new Color32(0, 0, 255, 255), v.color);
             }
+
+            // Without the gradient or the graphic's alpha, the copies take the effect colour.
+            copies.Clear();
+            GradientOutline.CreateGradientOutline(verts, copies, new BrateVo.DotRike.UI.Range(verts), 2, 1, 1, new Vector2(0f, 0f),
+                new Color32(0, 0, 0, 128), false, false, GradientOutline.Direction.Vertical, Color.white, Color.white);
+            Assert.All(copies, v => Assert.Equal(new Color32(0, 0, 0, 128), v.color));
         }
     }
 }

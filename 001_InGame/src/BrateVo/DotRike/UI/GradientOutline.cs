@@ -127,8 +127,7 @@ namespace BrateVo.DotRike.UI
 		{
 			var count = verts.Count;
 
-			// When both flags are off, every copy keeps the source vertex colour and only its
-			// position moves.
+			// When both flags are off, every copy takes the effect colour as it is.
 			var useGradient = useGradientColor || useGraphicAlpha;
 
 			for (var i = 0; i < count; i++)
@@ -167,6 +166,10 @@ namespace BrateVo.DotRike.UI
 						newColor.a = (byte)((newColor.a * verts[i].color.a) / 255);
 
 					vert.color = newColor;
+				}
+				else
+				{
+					vert.color = color;
 				}
 
 				// Copies are appended, never written back, so the source verts are left untouched.
