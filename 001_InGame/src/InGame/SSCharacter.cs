@@ -538,11 +538,11 @@ namespace InGame
         {
             if (src.Row < dst.Row)
             {
-                return src.ToPosition().z - GetThresholdZ();
+                return dst.ToPosition().z - GetThresholdZ();
             }
             if (src.Row > dst.Row)
             {
-                return dst.ToPosition().z - GetThresholdZ();
+                return src.ToPosition().z - GetThresholdZ();
             }
             return src.ToPosition().z;
         }

@@ -57,6 +57,15 @@ namespace DotRike.Tests.InGameTests
         }
 
         [Fact]
+        public void AWalkerBetweenTwoRowsIsDrawnInFrontOfBoth()
+        {
+            var upper = new Loc(2, 3);
+            var lower = new Loc(3, 3);
+            Assert.True(SSCharacter.GetMovingPositionZ(upper, lower) < lower.ToPosition().z);
+            Assert.True(SSCharacter.GetMovingPositionZ(lower, upper) < lower.ToPosition().z);
+        }
+
+        [Fact]
         public void AnAttackLowersTheEnemysHpByTheCalculatedDamageAndItsDeathGivesExp()
         {
             using (var run = new DungeonRun(1))
