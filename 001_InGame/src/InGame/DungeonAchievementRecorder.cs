@@ -67,7 +67,7 @@ namespace InGame
             foreach (var itemMasterId in itemAchievementInterruptionData)
             {
                 obj._itemAchievementDictionary.Add(itemMasterId,
-                    galleryModel.CreateGalleryAchievementItem(itemMasterId, false));
+                    galleryModel.CreateGalleryAchievementItem(itemMasterId, true));
             }
 
             return obj;
@@ -165,9 +165,8 @@ namespace InGame
 
             foreach (var enemyAchievement in _enemyAchievementDictionary.Values)
             {
-                // This changes the stored record of the first enemy in the group, so calling this
-                // twice adds the same counts again. The summed totals can also exceed the limits
-                // of the save fields.
+                // The first record of a group is copied, so the sums leave the stored per-master
+                // records unchanged.
                 if (dictionary.TryGetValue(enemyAchievement.GalleryMasterId, out var x))
                 {
                     var allRecord = (GalleryAchievementEnemy)x;
@@ -177,7 +176,8 @@ namespace InGame
                 }
                 else
                 {
-                    dictionary.Add(enemyAchievement.GalleryMasterId, enemyAchievement);
+                    dictionary.Add(enemyAchievement.GalleryMasterId, _galleryModel.CreateGalleryAchievementEnemy(enemyAchievement.GalleryMasterId,
+                        enemyAchievement.EnemyMasterId, enemyAchievement.KilledCount, enemyAchievement.CrystalDroppedCount, enemyAchievement.IsTamed));
                 }
             }
 

@@ -90,9 +90,8 @@ namespace BrateVo.DotRike.Game.Children
                         saved.IsTamed = saved.IsTamed == true || enemy.IsTamed == true;
                     }
                 }
-                // A run records only the items it found; a resumed run rebuilds them without the flag.
                 var item = achievement as GalleryAchievementItem;
-                if (item != null)
+                if (item != null && item.IsAcquired)
                 {
                     var saved = Data.ItemAchievements.FirstOrDefault(x => x.GalleryMasterId == item.GalleryMasterId);
                     if (saved == null)
